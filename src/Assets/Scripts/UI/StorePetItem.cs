@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class StorePetItem : StoreItem 
+{	
+    public string dataName;
+    public string petType;
+
+    public StorePetItem(string i_catagory, string i_subcatagory, int i_uid, string i_name, int i_price, string i_description, string i_assetName, int i_positive, bool i_unpurchasable ,string i_dataName, string i_petType) 
+        : base(i_catagory, i_subcatagory, i_uid, i_name, i_price, i_description, i_assetName, i_positive, i_unpurchasable)
+    {
+        dataName = i_dataName;
+        petType = i_petType;
+    }
+}

@@ -1,0 +1,4 @@
+public class ePetType  {
+	public const int dog = 0;
+	public const int cat = 1;
+}

@@ -1,0 +1,4 @@
+public class eSexType  {
+	public const int male = 0;
+	public const int female = 1;
+}

@@ -1,0 +1,72 @@
+using System;
+
+public class SelectHomeTypePanel : AFUIPanel
+{
+    private HouseType _houseType;
+
+  #region IUiPanel
+    protected override void ButtonPressed( ref POINTER_INFO ptr )
+    {
+      if (ptr.evt != POINTER_INFO.INPUT_EVENT.TAP) return;
+
+      UIButton btn = ptr.targetObj as UIButton;
+      if (btn == null || !btn.enabled || !controlIsEnabled)    return;
+
+      switch( btn.name.ToLower() ) // switches are case sensitive
+      {
+      case "capebutton":
+        _houseType = HouseType.allTypes[0];
+        break;
+      case "ranchbutton":
+        _houseType = HouseType.allTypes[1];
+        break;
+      case "modernbutton":
+        _houseType = HouseType.allTypes[2];
+        break;
+      case "victorianbutton":
+        _houseType = HouseType.allTypes[3];
+        break;
+      default:
+        return;
+      }
+
+      EZGUIController.AddPopup("CONFIRM", _houseType.name + ": \n\n" + _houseType.description, new[] {"NO", "", "YES"}, new[] {new EZInputDelegate(CancelHandler), null, new EZInputDelegate(ConfirmHandler)});
+    }
+
+    protected void ConfirmHandler(ref POINTER_INFO ptr)
+    {
+      if (ptr.evt != POINTER_INFO.INPUT_EVENT.TAP) return;
+
+      UIButton btn = ptr.targetObj as UIButton;
+      if (btn == null || !btn.enabled) return;
+      popupPanel.Dismiss();
+      SelectHouse(_houseType.id);      
+    }
+    #endregion
+    
+    
+    private void SelectHouse(int houseType) {
+        globalDataModel.houseHold.HouseType = houseType;
+        controlIsEnabled = false;
+        globalDataModel.PostUserData(PostResult);
+    }
+    private void PostResult(int errorVal) {
+        if (errorVal == 0) {
+            UIPanelManager.instance.Dismiss();
+          
+            //set up default house first
+            SetupDefaultHouse();
+
+            globalDataModel.StartLoadingTheGame();
+        } else {
+            UnityEngine.Debug.LogError("t#result.Erroval is: " + errorVal);
+            throw new System.Exception("postResult Error in HouseSelect gui state... Error was: " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)errorVal));
+        }
+    }
+    protected void SetupDefaultHouse() {
+        TimedActionManager.instance.createAndPostNewUserDefaults();
+        globalDataModel.AddDefaultOwnedAndActiveItemsToDatabase();
+        globalDataModel.AddCurrentPlayerClothingSelectionsToDatabase();
+    }
+
+}

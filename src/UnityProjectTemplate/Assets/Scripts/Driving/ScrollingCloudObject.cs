@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScrollingCloudObject : ScrollingObject
+{
+	public ScrollingCloudObject()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScrollingCollectableRoadObject : ScrollingRoadObject
+{
+	public ScrollingCollectableRoadObject()
+	{
+	}
+}

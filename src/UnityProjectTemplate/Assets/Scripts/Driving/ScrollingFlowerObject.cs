@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class ScrollingFlowerObject : ScrollingObject
+{
+	public ScrollingFlowerObject()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+public class ScrollingTreeObject : ScrollingObject
+{
+	public ScrollingTreeObject()
+	{
+	}
+}
