@@ -1,0 +1,70 @@
+// Stands in for Unity's Component: the script or part attached to a GameObject.
+using System;
+
+namespace UnityEngine
+{
+    public class Component : Object
+    {
+        [NonSerialized] internal GameObject m_gameObject;
+
+        public GameObject gameObject { get { return m_gameObject; } }
+        public Transform transform { get { return m_gameObject.transform; } }
+        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public Animation animation { get { return GetComponent<Animation>(); } }
+
+        public T GetComponent<T>() where T : Component
+        {
+            return m_gameObject.GetComponent<T>();
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return m_gameObject.GetComponent(type);
+        }
+
+        public Component GetComponent(string type)
+        {
+            return m_gameObject.GetComponent(type);
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return m_gameObject.GetComponents(type);
+        }
+
+        public T GetComponentInChildren<T>() where T : Component
+        {
+            return m_gameObject.GetComponentInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>() where T : Component
+        {
+            return m_gameObject.GetComponentsInChildren<T>();
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive) where T : Component
+        {
+            return m_gameObject.GetComponentsInChildren<T>(includeInactive);
+        }
+
+        public void SendMessage(string methodName)
+        {
+            m_gameObject.SendMessage(methodName);
+        }
+
+        public void SendMessage(string methodName, object value)
+        {
+            m_gameObject.SendMessage(methodName, value);
+        }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            m_gameObject.SendMessage(methodName, value, options);
+        }
+    }
+}
