@@ -11,6 +11,10 @@ static class Program
     static int Main(string[] args)
     {
         string firstScene = args.Length > 0 ? args[0] : "LoginCreate";
+        string service = FamilyService.Start(0);
+        string urlMap = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
+        Environment.SetEnvironmentVariable("UNITY_URL_MAP", (string.IsNullOrEmpty(urlMap) ? "" : urlMap + ";")
+            + "https://prod.gameservice.example/familyservice/=" + service + "familyservice/");
         Application.LoadLevel(firstScene);
         EngineLoop.Step();
         string line;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using BraveBexUtils;
 
 /// <summary>
 ///   <para>Handles the positioning and scrolling of a layer of ScrollingSprites within the Driving game world.</para>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using BraveBexUtils;
 
 /// <summary>
 ///   <para>Handles the positioning and scrolling of a ScrollingSprite within a ScrollingLayer of the Driving game world or just globally.</para>

@@ -9,7 +9,8 @@ public class HouseType
     RANCH,
     MODERN,
     VICTORIAN,
-    NUM_HOUSE_TYPES
+    NUM_HOUSE_TYPES,
+    Suburban = CAPE
   };
 
   public int id;

@@ -10,6 +10,13 @@ public class ePlantStage
 	public const int witheredStart = 4;
 	public const int witheredComplete = 5;
 	public const int undetermined = 6;
+
+	public const int DIRT = emptyPlot;
+	public const int SEED = sprout;
+	public const int FINISHED = full;
+	public const int BLOOM = full;
+	public const int WILTED = witheredStart;
+	public const int WILTED_DONE = witheredComplete;
 	
 	public static string getNameByType(int type, string plant = "")
 	{

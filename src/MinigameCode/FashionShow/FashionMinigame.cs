@@ -1,4 +1,3 @@
-using BraveBexUtils;
 using UnityEngine;
 
 /**

@@ -1,5 +1,4 @@
 using UnityEngine;
-using BraveBexUtils;
 
 public class PositiveEventManager
 {

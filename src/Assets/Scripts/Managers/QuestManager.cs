@@ -19,6 +19,11 @@ public class QuestManager : IDisposable
 	
 	public event BraveBexUtils.Action UpdateUnfinishedQuestCount; 
 
+	public enum QuestRelatedActions
+	{
+		SendGift = eQuestActionType.sendGift
+	}
+
 	public static QuestManager instance
 	{
 		get

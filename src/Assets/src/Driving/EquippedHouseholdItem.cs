@@ -185,7 +185,7 @@ public class EquippedHouseholdItem
   {
     if( gameObject != null )
     {
-      GameObject.Find( "House Architecture" ).GetComponent<BraveBexApartment.Grid>().RemoveItemFromGrid( this.gameObject );
+      GameObject.Find( "House Architecture" ).GetComponent<Grid>().RemoveItemFromGrid( this.gameObject );
       GameObject.Destroy( gameObject );
       gameObject = null;
     }

@@ -1,4 +1,4 @@
-using BraveBexUtils;
+using System;
 
 public class ChildCharacter : Character {
 	public bool readyToLeave = true;

@@ -1,5 +1,4 @@
 using BrinoVia.WebServices.ReturnObjects;
-using BraveBexUtils;
 
 public class SpouseCharacter : Character {
 

@@ -2,7 +2,6 @@ using BrinoVia.WebServices.Header;
 using BrinoVia.WebServices.Parameters;
 using SimpleAI;
 using BrinoVia.WebServices.ReturnObjects;
-using BraveBexUtils;
 using UnityEngine;
 
 public class Pet : Actor {

@@ -27,7 +27,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 	[SerializeField]
 	private FloatingTextController _floatingTextGreen;
 	
-	private static List<HiddenAtticThing> _hiddenThings;
+	private static List<HiddenThing> _hiddenThings;
 	private static List<int> _desiredThings;
 	private static List<int> _theTenThings;
 	
@@ -183,7 +183,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 			
 			
 		for(int i=0;i<50;i++) {
-			HiddenAtticThing thing = _hiddenThings[i];
+			HiddenThing thing = _hiddenThings[i];
 			int newWidth = (int)(thing.myWidth * widthFactor);
 			int newHeight = (int)((thing.myHeight * heightFactor) * 0.8545455f);			
 			
@@ -298,14 +298,14 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 	
 	public void makeTheFiftyThings(){
 		
-		_hiddenThings = new List<HiddenAtticThing>();
+		_hiddenThings = new List<HiddenThing>();
 		
 		GameObject prefab = Resources.Load("HiddenObjectPrefab") as GameObject;
 		
 		for (int i = 0; i < 50; i++) {
 			
 			GameObject go = Instantiate(prefab) as GameObject;			
-			HiddenAtticThing t = go.GetComponent<HiddenAtticThing>();
+			HiddenThing t = go.GetComponent<HiddenThing>();
 			go.transform.localPosition = new Vector3(_placements[i].x,_placements[i].y,0);
 			go.name = "item_" + i;
 			go.transform.parent = hiddenObjectParent;
@@ -652,7 +652,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		RaycastHit[] hits = Physics.RaycastAll(ezcam.ScreenPointToRay(new Vector3(fingerPos.x, fingerPos.y, 0)), float.PositiveInfinity, ezcam.cullingMask);
 		foreach (RaycastHit hit in hits) {
 			
-			HiddenAtticThing thing = hit.collider.gameObject.GetComponent<HiddenAtticThing>();
+			HiddenThing thing = hit.collider.gameObject.GetComponent<HiddenThing>();
 			
 			if (thing) {
 				print("Hit on " + thing.itemname);
@@ -666,7 +666,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		}
 	}
 
-	protected void onFoundThing(HiddenAtticThing t, int itemIndex) {
+	protected void onFoundThing(HiddenThing t, int itemIndex) {
 		print("You wanted this " + t.itemname + "! Good job!");
 	
 		int foundAt = -1; //index

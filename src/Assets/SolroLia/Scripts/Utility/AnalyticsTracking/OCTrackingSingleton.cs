@@ -8,6 +8,8 @@ public class OCTrackingSingleton : MonoBehaviour {
 	private static bool _parallelGATracking = false;
 	
 	public static OCTrackingSingleton analytics = null;
+
+	public const string EVENT_PRIME_65_INVITE_FRIENDS = "iBraveBex:Invite Friends";
 	
 	private void Awake() 
 	{

@@ -174,16 +174,16 @@ public class Grid : MonoBehaviour, System.IDisposable
 
 			switch(edge)
 			{
-			case CellWalls.CELL_UP:
+			case Cell.Walls.UP:
 				cellToAdd.walls.up = go;
 				break;
-			case CellWalls.CELL_DOWN:
+			case Cell.Walls.DOWN:
 				cellToAdd.walls.down = go;
 				break;
-			case CellWalls.CELL_LEFT:
+			case Cell.Walls.LEFT:
 				cellToAdd.walls.left = go;
 				break;
-			case CellWalls.CELL_RIGHT:
+			case Cell.Walls.RIGHT:
 				cellToAdd.walls.right = go;
 				break;
 			default:
@@ -269,7 +269,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 			int i = topLeftX;
 			for(int j=topLeftZ; j<bottomRightZ; ++j)
 			{
-				AddWallToGridCell(i,j, CellWalls.CELL_RIGHT, go);
+				AddWallToGridCell(i,j, Cell.Walls.RIGHT, go);
 			}
 
 			if(i != bottomRightX)
@@ -277,7 +277,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 				i = bottomRightX;
 				for(int j=topLeftZ; j<bottomRightZ; ++j)
 				{
-					AddWallToGridCell(i,j, CellWalls.CELL_LEFT, go);
+					AddWallToGridCell(i,j, Cell.Walls.LEFT, go);
 				}
 			}
 		}
@@ -286,7 +286,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 			int j = topLeftZ;
 			for(int i=topLeftX; i<bottomRightX; ++i)
 			{
-				AddWallToGridCell(i,j, CellWalls.CELL_UP, go);
+				AddWallToGridCell(i,j, Cell.Walls.UP, go);
 			}
 
 			if(j != bottomRightZ)
@@ -294,7 +294,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 				j = bottomRightZ;
 				for(int i=topLeftX; i<bottomRightX; ++i)
 				{
-					AddWallToGridCell(i,j, CellWalls.CELL_DOWN, go);
+					AddWallToGridCell(i,j, Cell.Walls.DOWN, go);
 				}
 			}
 		}

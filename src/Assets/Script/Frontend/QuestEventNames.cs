@@ -1,0 +1,4 @@
+public static class QuestEventNames
+{
+	public const int OnDQHiddenPlayed = eQuestActionType.playMinigame;
+}

@@ -1,0 +1,3 @@
+using UnityEngine;
+
+public delegate void UpdatedPositionEventHandler( Vector3 pos );

@@ -1,0 +1,1 @@
+public delegate void ChildGoesToCollegeCompletedEventHandler(object sender, ChildGoesToCollegeCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void ChildGoesToWorkCompletedEventHandler(object sender, ChildGoesToWorkCompletedEventArgs e);

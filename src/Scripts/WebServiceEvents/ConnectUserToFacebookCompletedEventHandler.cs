@@ -1,0 +1,1 @@
+public delegate void ConnectUserToFacebookCompletedEventHandler(object sender, ConnectUserToFacebookCompletedEventArgs e);

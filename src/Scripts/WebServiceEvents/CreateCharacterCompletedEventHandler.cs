@@ -1,0 +1,1 @@
+public delegate void CreateCharacterCompletedEventHandler(object sender, CreateCharacterCompletedEventArgs e);

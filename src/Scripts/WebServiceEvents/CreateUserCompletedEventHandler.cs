@@ -1,0 +1,1 @@
+public delegate void CreateUserCompletedEventHandler(object sender, CreateUserCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void GetFacebookFriendsDataCompletedEventHandler(object sender, GetFacebookFriendsDataCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void GetMessagesCompletedEventHandler(object sender, GetMessagesCompletedEventArgs e);

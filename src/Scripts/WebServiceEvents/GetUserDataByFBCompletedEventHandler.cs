@@ -1,0 +1,1 @@
+public delegate void GetUserDataByFBCompletedEventHandler(object sender, GetUserDataByFBCompletedEventArgs e);

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+
+public class LoginFacebookUserCompletedEventArgs : AsyncCompletedEventArgs
+{
+    private object[] results;
+
+    public LoginFacebookUserCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
+        : base(exception, cancelled, userState)
+    {
+        this.results = results;
+    }
+
+    public BrinoVia.WebServices.ReturnObjects.LogonReturn Result
+    {
+        get
+        {
+            this.RaiseExceptionIfNecessary();
+            return ((BrinoVia.WebServices.ReturnObjects.LogonReturn)(this.results[0]));
+        }
+    }
+}

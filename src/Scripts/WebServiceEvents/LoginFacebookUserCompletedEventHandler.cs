@@ -1,0 +1,1 @@
+public delegate void LoginFacebookUserCompletedEventHandler(object sender, LoginFacebookUserCompletedEventArgs e);

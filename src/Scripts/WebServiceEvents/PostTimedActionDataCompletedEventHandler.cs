@@ -1,0 +1,1 @@
+public delegate void PostTimedActionDataCompletedEventHandler(object sender, PostTimedActionDataCompletedEventArgs e);

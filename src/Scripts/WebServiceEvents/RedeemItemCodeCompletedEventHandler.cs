@@ -1,0 +1,1 @@
+public delegate void RedeemItemCodeCompletedEventHandler(object sender, RedeemItemCodeCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void RemoveGardenPlotsByGardenIDCompletedEventHandler(object sender, RemoveGardenPlotsByGardenIDCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void RemovePlacedItemCompletedEventHandler(object sender, RemovePlacedItemCompletedEventArgs e);

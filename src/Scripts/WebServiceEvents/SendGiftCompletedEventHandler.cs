@@ -1,0 +1,1 @@
+public delegate void SendGiftCompletedEventHandler(object sender, SendGiftCompletedEventArgs e);

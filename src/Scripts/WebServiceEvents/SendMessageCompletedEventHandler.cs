@@ -1,0 +1,1 @@
+public delegate void SendMessageCompletedEventHandler(object sender, SendMessageCompletedEventArgs e);

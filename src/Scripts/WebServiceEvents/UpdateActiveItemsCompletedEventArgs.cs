@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+
+public class UpdateActiveItemsCompletedEventArgs : AsyncCompletedEventArgs
+{
+    private object[] results;
+
+    public UpdateActiveItemsCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
+        : base(exception, cancelled, userState)
+    {
+        this.results = results;
+    }
+
+    public BrinoVia.WebServices.ReturnObjects.ReturnObject Result
+    {
+        get
+        {
+            this.RaiseExceptionIfNecessary();
+            return ((BrinoVia.WebServices.ReturnObjects.ReturnObject)(this.results[0]));
+        }
+    }
+}

@@ -1,0 +1,1 @@
+public delegate void UpdateActiveItemsCompletedEventHandler(object sender, UpdateActiveItemsCompletedEventArgs e);

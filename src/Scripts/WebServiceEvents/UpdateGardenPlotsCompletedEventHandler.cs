@@ -1,0 +1,1 @@
+public delegate void UpdateGardenPlotsCompletedEventHandler(object sender, UpdateGardenPlotsCompletedEventArgs e);

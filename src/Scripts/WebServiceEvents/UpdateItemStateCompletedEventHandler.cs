@@ -1,0 +1,1 @@
+public delegate void UpdateItemStateCompletedEventHandler(object sender, UpdateItemStateCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void UpdateMessagesCompletedEventHandler(object sender, UpdateMessagesCompletedEventArgs e);

@@ -1,0 +1,1 @@
+public delegate void UpdatePlacedItemCompletedEventHandler(object sender, UpdatePlacedItemCompletedEventArgs e);

@@ -1,0 +1,11 @@
+namespace BrinoVia.Game.AFAttributes
+{
+	public interface IAFAttribute
+	{
+		bool Applicable( IAFAttributable target = null );
+
+		bool PreviewApplication( IAFAttributable target = null );
+
+		bool Apply( IAFAttributable target = null );
+	}
+}

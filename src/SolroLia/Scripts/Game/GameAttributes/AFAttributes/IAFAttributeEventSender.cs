@@ -1,0 +1,7 @@
+namespace BrinoVia.Game.AFAttributes
+{
+	public interface IAFAttributeEventSender
+	{
+		event AttributeEventHandler OnAttributeApplication;
+	}
+}

@@ -1,0 +1,4 @@
+public static class CharacterTypes
+{
+	public const int Kid = 2;
+}

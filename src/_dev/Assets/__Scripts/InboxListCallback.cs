@@ -1,0 +1,3 @@
+using BrinoVia.WebServices.ReturnObjects;
+
+public delegate void InboxListCallback(MessagesReturn messages);

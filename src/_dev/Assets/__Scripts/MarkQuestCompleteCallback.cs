@@ -1,0 +1,1 @@
+public delegate void MarkQuestCompleteCallback(int errorVal, QuestListItem quest);

@@ -1,0 +1,1 @@
+public delegate void PurchaseInsuranceCallback(int errorVal, InsuranceType type);

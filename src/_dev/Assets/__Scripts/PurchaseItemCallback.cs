@@ -1,0 +1,1 @@
+public delegate void PurchaseItemCallback(int errorVal, StoreItem item, Character ch);

@@ -1,0 +1,14 @@
+// Stands in for EZGUI's POINTER_INFO: the input event a control receives.
+public struct POINTER_INFO
+{
+    public enum INPUT_EVENT
+    {
+        PRESS,
+        RELEASE,
+        TAP
+    }
+
+    public INPUT_EVENT evt;
+
+    public IUIObject targetObj;
+}
