@@ -14,7 +14,8 @@ static class Program
         string service = FamilyService.Start(0);
         string urlMap = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
         Environment.SetEnvironmentVariable("UNITY_URL_MAP", (string.IsNullOrEmpty(urlMap) ? "" : urlMap + ";")
-            + "https://prod.gameservice.example/familyservice/=" + service + "familyservice/");
+            + FamilyService.UrlMap(service));
+        GameStart.Install();
         Application.LoadLevel(firstScene);
         EngineLoop.Step();
         string line;
@@ -33,6 +34,16 @@ static class Program
                     return 0;
                 case "wait":
                     Wait(float.Parse(rest, CultureInfo.InvariantCulture));
+                    break;
+                case "tap":
+                    Tap(rest);
+                    break;
+                case "type":
+                    TypeText(rest);
+                    break;
+                case "console":
+                    DebugConsole.Run(rest);
+                    EngineLoop.Step();
                     break;
                 case "key":
                     Console.WriteLine("key " + rest + ": no script reads keys");
@@ -63,6 +74,40 @@ static class Program
             EngineLoop.Step();
     }
 
+    static T FindControl<T>(string path) where T : class
+    {
+        GameObject go = GameObject.Find(path);
+        if (go == null)
+        {
+            Console.WriteLine("no active object " + path);
+            return null;
+        }
+        foreach (MonoBehaviour mb in go.GetComponents(typeof(MonoBehaviour)))
+            if (mb is T control)
+                return control;
+        Console.WriteLine(path + " is not a control");
+        return null;
+    }
+
+    // A tap on a UI control: its input delegates, then its value-changed delegates and the method it invokes.
+    static void Tap(string path)
+    {
+        IUIObject control = FindControl<IUIObject>(path);
+        if (control != null)
+            control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = control });
+        Wait(0.1f);
+    }
+
+    static void TypeText(string rest)
+    {
+        int space = rest.IndexOf(' ');
+        string path = space < 0 ? rest : rest.Substring(0, space);
+        UITextField field = FindControl<UITextField>(path);
+        if (field != null)
+            field.Type(space < 0 ? "" : rest.Substring(space + 1));
+        Wait(0.1f);
+    }
+
     // A tap on a world object: its screen point through the camera that sees it, checked with a raycast.
     static void Click(string name)
     {
@@ -86,30 +131,46 @@ static class Program
         RaycastHit hit;
         bool hits = Physics.Raycast(camera.ScreenPointToRay(screen), out hit);
         Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(screen.x) + ", " + Mathf.RoundToInt(screen.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
+        FingerGestures.FireFingerDown(0, screen);
+        EngineLoop.Step();
+        FingerGestures.FireFingerUp(0, screen, Time.deltaTime);
         EngineLoop.Step();
     }
 
+    // The scene, the money, the active panels with their shown controls and texts, and what OnGUI shows.
     static void Show()
     {
-        Console.WriteLine("scene: " + Application.loadedLevelName);
         var sb = new StringBuilder();
-        foreach (Object o in Object.FindObjectsOfType(typeof(GameObject)))
+        sb.AppendLine("scene: " + Application.loadedLevelName);
+        GameObject model = GameObject.Find("Data Model/GlobalDataModel");
+        GlobalDataModel data = model == null ? null : model.GetComponent<GlobalDataModel>();
+        if (data != null && data.houseHold != null)
+            sb.AppendLine("money: " + data.houseHold.BankBalance);
+        foreach (UIPanelBase panel in Object.FindObjectsOfType(typeof(UIPanelBase)))
         {
-            var go = (GameObject)o;
-            if (go.transform.parent == null)
-                ShowTree(go.transform, 1, sb);
+            sb.AppendLine("panel " + panel.name + (UIPanelManager.instance != null && UIPanelManager.instance.CurrentPanel == panel ? " (current)" : ""));
+            ShowControls(panel.transform, panel.name, sb);
         }
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
     }
 
-    static void ShowTree(Transform t, int depth, StringBuilder sb)
+    static void ShowControls(Transform parent, string path, StringBuilder sb)
     {
-        if (!t.gameObject.activeSelf)
-            return;
-        sb.Append(new string(' ', depth * 2)).AppendLine(t.name);
-        foreach (Transform child in t)
-            ShowTree(child, depth + 1, sb);
+        foreach (Transform child in parent)
+        {
+            if (!child.gameObject.activeSelf || child.GetComponent<UIPanelBase>() != null)
+                continue;
+            string childPath = path + "/" + child.name;
+            string text = null;
+            if (child.GetComponent<AutoSpriteControlBase>() is AutoSpriteControlBase control && !control.IsHidden())
+                text = "[" + control.Text + "]" + (control.controlIsEnabled ? "" : " (disabled)");
+            else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
+                text = label.Text;
+            if (text != null)
+                sb.AppendLine("  " + childPath + " " + text.Replace("\n", " "));
+            ShowControls(child, childPath, sb);
+        }
     }
 }

@@ -1,6 +1,6 @@
 // Stands in for the family game service's web server (https://prod.gameservice.example/familyservice/): an HTTP
 // server on 127.0.0.1 that answers the SOAP 1.1 operations BraveBexWebService posts to ".../<version>/service.asmx"
-// and serves ".../mobileversionstatus.xml".
+// and serves ".../mobileversionstatus.xml"; the other endpoints the game fetches are answered by AssetService.
 // Settings: FAMILY_SERVICE_DATA = the JSON file the accounts are kept in (default family-service.json in the working
 // folder); FAMILY_SERVICE_VERSION_FILE = the version status file to serve (default mobileversionstatus.xml beside
 // this assembly, which lets the shipped client in).
@@ -47,6 +47,13 @@ public static class FamilyService
         s_thread.IsBackground = true;
         s_thread.Start();
         return baseUrl;
+    }
+
+    // The UNITY_URL_MAP entries that point the game's fixed URLs at the server at baseUrl.
+    public static string UrlMap(string baseUrl)
+    {
+        return "https://prod.gameservice.example/familyservice/=" + baseUrl + "familyservice/;http://assets.example/mobile/=" + baseUrl
+            + "assets/;http://checkip.dyndns.org=" + baseUrl + "checkip;http://www.insurer.example/=" + baseUrl + "insurer/;https://graph.facebook.com/=" + baseUrl + "graph/";
     }
 
     public static void Stop()
@@ -112,6 +119,8 @@ public static class FamilyService
             AnswerSoap(context, body);
             return;
         }
+        if (AssetService.Answer(context))
+            return;
         Send(context, 404, "text/plain", "Not found: " + context.Request.HttpMethod + " " + path);
     }
 

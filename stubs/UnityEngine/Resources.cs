@@ -39,7 +39,7 @@ namespace UnityEngine
             if (typeof(Texture).IsAssignableFrom(systemTypeInstance))
                 return new Texture2D(1, 1) { name = shortName };
             if (systemTypeInstance == typeof(Material))
-                return new Material((Shader)null) { name = shortName };
+                return new Material((Shader)null) { name = shortName, mainTexture = new Texture2D(1, 1) { name = shortName } };
             if (systemTypeInstance == typeof(AudioClip))
                 return new AudioClip { name = shortName };
             return null;

@@ -22,7 +22,7 @@ public class ActionData
 	{
 		get
 		{
-			return _time;
+			return bOverrideTime ? nOverrideTime : _time;
 		}
 		set
 		{

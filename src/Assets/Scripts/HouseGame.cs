@@ -63,12 +63,12 @@ public class HouseGame : MonoBehaviour
 		_leafPiles.Clear();
 		_lemonadeChild = null;
 
-		QuestManager.instance.SetHouseGame(this);
 		TextAsset questText = Resources.Load(QUESTS_XML, typeof(TextAsset)) as TextAsset;
 		if (questText != null)
 			QuestManager.instance.Init(new XMLReader().read(questText.text), globalDataModel);
 		else
 			Debug.LogError("Could not load the quests from " + QUESTS_XML);
+		QuestManager.instance.SetHouseGame(this);
 
 		foreach (Character c in getAllCharacters())
 		{

@@ -62,8 +62,8 @@ public class ePlantStage
 		if (sType == "garden:garden") return emptyPlot;
 		if (sType.Contains("sprout")) return sprout;
 		if (sType.Contains("growing")) return growing;
-		if (sType == "withered1") return witheredStart;
-		if (sType == "withered2") return witheredComplete;
+		if (sType == "garden:withered1") return witheredStart;
+		if (sType == "garden:withered2") return witheredComplete;
 		if (sType.Contains("garden:")) return full;
 		return invalid;
 	}

@@ -40,20 +40,21 @@ public class PipeTile : AFUIStateToggleBtn, IDisposable {
 	}
 	
 	public List< string > getConnectedSides() {
+		int angle = Mathf.RoundToInt( transform.eulerAngles.z );
 		if( _type == PipeTypes.I ) {
-			if( ( int )transform.eulerAngles.z % 180 == 90 ) {
+			if( angle % 180 == 90 ) {
 				return new List< string >( new string[]{ PipeSides.N, PipeSides.S } );
 			} else {
 				return new List< string >( new string[]{ PipeSides.E, PipeSides.W } );
 			}
 		} else if( _type == PipeTypes.L ) {
-			if( ( int )transform.eulerAngles.z % 360 == 0 ) {
+			if( angle % 360 == 0 ) {
 				return new List< string >( new string[]{ PipeSides.S, PipeSides.W } );
-			} else if( ( int )transform.eulerAngles.z % 360 == 270 ) {
+			} else if( angle % 360 == 270 ) {
 				return new List< string >( new string[]{ PipeSides.W, PipeSides.N } );
-			} else if( ( int )transform.eulerAngles.z % 360 == 180 ) {
+			} else if( angle % 360 == 180 ) {
 				return new List< string >( new string[]{ PipeSides.N, PipeSides.E } );
-			} else if( ( int )transform.eulerAngles.z % 360 == 90 ) {
+			} else if( angle % 360 == 90 ) {
 				return new List< string >( new string[]{ PipeSides.E, PipeSides.S } );
 			}
 		}

@@ -744,9 +744,8 @@ public class GlobalDataModel : MonoBehaviour
 	{
 		// save no login
 		SavedLoginInfo info = new SavedLoginInfo();
-		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Create( Application.persistentDataPath + SAVED_LOGIN_FILE);
-		bf.Serialize( file, info );
+		BinaryWriter file = new BinaryWriter( File.Create( Application.persistentDataPath + SAVED_LOGIN_FILE) );
+		file.Write( info.username ); file.Write( info.password ); file.Write( info.fbid ); file.Write( info.isTempLogin ); file.Write( info.version );
 		file.Close();
 		
 		StartOver( ref ptr );
@@ -776,6 +775,7 @@ public class GlobalDataModel : MonoBehaviour
 			if( ezGUIController != null )
 				ezGUIController.FacebookLogout();
 			
+			Application.LoadLevel( "LoginCreate" );
 			return;
 		}
 	}

@@ -454,6 +454,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		_timeToNextObject = 0.1f;
 		_timeToNextTree = 1.5f;
 		_timeToNextCloud = 0.5f;
+		_timeToNextFlower = 0f;
 		_roadPixelsToBuilding = 22300f;
 		
 		_vehicleController.Reset();

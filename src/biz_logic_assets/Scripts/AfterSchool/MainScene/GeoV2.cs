@@ -83,6 +83,7 @@ public class GeoV2
 		if (delimited.Length != 2)
 		{
 			Debug.Log("ERROR from weather service.  Data received: " + dataResult);
+			globalDataModel.weatherManager.geoIOErrorHandler();
 			return;
 		}
 		

@@ -58,7 +58,7 @@ public class DebugConsoleScript : MonoBehaviour
                 Array enumvals = Enum.GetValues(typeof(Logger.Level));
                 foreach (var val in enumvals)
                 {
-                    if (val.ToString().ToLower().Equals(level))
+                    if (val.ToString().ToLower().Equals(level.ToLower()))
                     {
                         Logger._level = Logger.levelToInt[(Logger.Level)(int)val];
                         return "log level set!";

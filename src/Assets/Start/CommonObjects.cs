@@ -1,0 +1,35 @@
+using UnityEngine;
+
+// The objects both scenes share: the data model, the web service and its SOAP client, the sound, the loading
+// screen and the asset loader. Made with the first scene and kept across scene loads.
+public static class CommonObjects
+{
+	public static GlobalDataModel DataModel { get; private set; }
+	public static BraveBexWebService WebService { get; private set; }
+	public static BraveBexFacebookConnector FacebookConnector { get; private set; }
+
+	public static void Build()
+	{
+		if( DataModel != null )
+			return;
+
+		GameObject soap = SceneKit.Make( "SoapPackage", null, typeof( SoapObject ), typeof( DontDestroyOnLoad ) );
+
+		WebService = SceneKit.Make( "BraveBexWebService", null, typeof( DontDestroyOnLoad ) ).AddComponent<BraveBexWebService>();
+		WebService.soapobject = soap;
+
+		GameObject dataModel = SceneKit.Make( "Data Model", null, typeof( DontDestroyOnLoad ) );
+		DataModel = SceneKit.Make( "GlobalDataModel", dataModel.transform ).AddComponent<GlobalDataModel>();
+		SceneKit.Set( DataModel, "_afService", WebService );
+		FacebookConnector = SceneKit.Make( "BraveBexFacebookConnector", dataModel.transform ).AddComponent<BraveBexFacebookConnector>();
+
+		SceneKit.Make( "SoundFXManager", null, typeof( SoundFXManager ), typeof( DontDestroyOnLoad ) );
+
+		// LoadManager keeps itself across scenes
+		LoadManager loadManager = SceneKit.Make( "LoadManager", null ).AddComponent<LoadManager>();
+		SceneKit.Set( loadManager, "_loadingScreen", SceneKit.Make( "LoadingScreen", loadManager.transform ) );
+		SceneKit.Set( loadManager, "_spinnySprite", SceneKit.Make( "SpinnySprite", loadManager.transform, typeof( MeshRenderer ) ).AddComponent<SpinnySprite>() );
+
+		SceneKit.Make( "AssetLoader", null, typeof( BraveBexLoader ), typeof( DontDestroyOnLoad ) );
+	}
+}

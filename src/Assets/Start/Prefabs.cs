@@ -1,0 +1,104 @@
+using UnityEngine;
+
+// The prefabs the code loads by path as a GameObject: each built with the children and components the scripts
+// look for. Null = none here (the engine gives a blank placeholder: clothing and other art).
+public static class Prefabs
+{
+	// The animations CharacterControls plays.
+	static readonly string[] CHARACTER_ANIMATIONS = { "idle", "walk", "work", "sit", "rake", "dance", "sweep", "gardening", "talk", "swim", "exercise", "eat", "sleep", "play", "jump", "shower", "detect", "detectidle" };
+
+	public static GameObject Build( string path )
+	{
+		switch( path )
+		{
+			case "MaleModel":
+			case "FemaleModel":
+			case "BoyModel":
+			case "GirlModel":
+				return CharacterModel( path );
+			case "StoreMaleModel":
+			case "StoreFemaleModel":
+			case "StoreBoyModel":
+			case "StoreGirlModel":
+				return SceneKit.Make( path, null, typeof( StoreCharacter ) );
+			case "WallCube":
+				return WallCube();
+			case "Gui/StoreListItem":
+				return StoreListItem();
+		}
+		if( path.StartsWith( "GameItems/" ) )
+			return GameItem( path.Substring( "GameItems/".Length ) );
+		if( path.StartsWith( "StoreImagePrefabs/" ) )
+			return SceneKit.Make( path.Substring( "StoreImagePrefabs/".Length ), null, typeof( MeshRenderer ), typeof( PackedSprite ) );
+		return null;
+	}
+
+	// A family member: CharacterControls and AFCharacter on the root, the animated body, the action progress bar,
+	// the floating text, the need bubble and the character's own camera on a pivot.
+	static GameObject CharacterModel( string name )
+	{
+		GameObject root = SceneKit.Make( name, null, typeof( Rigidbody ), typeof( NavigationAgentComponent ), typeof( PathAgentComponent ), typeof( AFCharacter ), typeof( CharacterControls ) );
+
+		GameObject body = SceneKit.Make( "All_Animations_Test", root.transform, typeof( Animation ) );
+		Animation animation = body.GetComponent<Animation>();
+		foreach( string state in CHARACTER_ANIMATIONS )
+			animation.AddClip( new AnimationClip(), state );
+		SceneKit.Make( "handle", body.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = false;
+		SceneKit.Make( "Broom", body.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = false;
+
+		SceneKit.Make( "ProgressBar", root.transform, typeof( UIProgressBar ) );
+		GameObject floatingText = SceneKit.Make( "FloatingTextController", root.transform, typeof( FloatingTextController ) );
+		SceneKit.Label( "Text", floatingText.transform, "" );
+
+		GameObject bubble = SceneKit.Make( "NeedIcon", root.transform, typeof( MeshRenderer ) );
+		bubble.transform.localPosition = new Vector3( 0, 80, 0 );
+		MeshRenderer bubbleRenderer = bubble.GetComponent<MeshRenderer>();
+		bubbleRenderer.material = new Material( (Shader)null );
+		bubble.AddComponent<NeedIcon>().bubbleRenderer = bubbleRenderer;
+
+		GameObject pivot = SceneKit.Make( "CameraPivot", root.transform );
+		GameObject cameraObject = SceneKit.Make( "Camera", pivot.transform, typeof( Camera ), typeof( ZoomCamera ) );
+		cameraObject.transform.localPosition = new Vector3( 0, 400, -400 );
+		cameraObject.transform.localRotation = Quaternion.Euler( 45, 0, 0 );
+
+		CharacterControls controls = root.GetComponent<CharacterControls>();
+		SceneKit.Set( controls, "cameraObject", cameraObject );
+		SceneKit.Set( controls, "cameraPivot", pivot.transform );
+		return root;
+	}
+
+	// The wall block HouseBuilder scales and dresses face by face: one material a face.
+	static GameObject WallCube()
+	{
+		GameObject wall = SceneKit.Make( "WallCube", null, typeof( MeshRenderer ), typeof( BoxCollider ) );
+		Material[] materials = new Material[6];
+		for( int i = 0; i < materials.Length; i++ )
+			materials[i] = new Material( (Shader)null );
+		wall.GetComponent<MeshRenderer>().materials = materials;
+		return wall;
+	}
+
+	// A house object: a blank model one grid cell large that a tap hits.
+	static GameObject GameItem( string definition )
+	{
+		GameObject item = SceneKit.Make( definition, null, typeof( MeshRenderer ), typeof( BoxCollider ) );
+		BoxCollider box = item.GetComponent<BoxCollider>();
+		box.size = new Vector3( Grid.CELL_SIZE - 2, Grid.CELL_SIZE, Grid.CELL_SIZE - 2 );
+		box.center = new Vector3( 0, Grid.HALF_CELL_SIZE, 0 );
+		return item;
+	}
+
+	// A row of a store screen: the item's picture, name and price, and buy / owned buttons.
+	static GameObject StoreListItem()
+	{
+		GameObject row = SceneKit.Make( "StoreListItem", null, typeof( UIListItemContainer ), typeof( StoreListItem ) );
+		SceneKit.Control<UIRadioBtn>( "ItemBack", row.transform, "" );
+		SceneKit.Control<UIButton>( "PurchaseButton", row.transform, "Buy" );
+		SceneKit.Control<UIButton>( "OwnedButton", row.transform, "Owned" );
+		SceneKit.Make( "no", row.transform );
+		SceneKit.Label( "name", row.transform, "" );
+		SceneKit.Label( "price", row.transform, "" );
+		SceneKit.Make( "picture", row.transform );
+		return row;
+	}
+}
