@@ -42,8 +42,7 @@ static class Program
                     TypeText(rest);
                     break;
                 case "console":
-                    DebugConsole.Run(rest);
-                    EngineLoop.Step();
+                    EngineLoop.Step(() => DebugConsole.Run(rest));
                     break;
                 case "key":
                     Console.WriteLine("key " + rest + ": no script reads keys");
@@ -94,17 +93,25 @@ static class Program
     {
         IUIObject control = FindControl<IUIObject>(path);
         if (control != null)
-            control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = control });
+            EngineLoop.Step(() => control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = control }));
         Wait(0.1f);
     }
 
+    // Types into a text field; on a slider, drags it to the value typed.
     static void TypeText(string rest)
     {
         int space = rest.IndexOf(' ');
         string path = space < 0 ? rest : rest.Substring(0, space);
-        UITextField field = FindControl<UITextField>(path);
-        if (field != null)
-            field.Type(space < 0 ? "" : rest.Substring(space + 1));
+        string text = space < 0 ? "" : rest.Substring(space + 1);
+        AutoSpriteControlBase control = FindControl<AutoSpriteControlBase>(path);
+        if (control is UITextField field)
+            EngineLoop.Step(() => field.Type(text));
+        else if (control is UISlider slider)
+            EngineLoop.Step(() =>
+            {
+                slider.Value = float.Parse(text, CultureInfo.InvariantCulture);
+                slider.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = slider });
+            });
         Wait(0.1f);
     }
 
@@ -131,10 +138,8 @@ static class Program
         RaycastHit hit;
         bool hits = Physics.Raycast(camera.ScreenPointToRay(screen), out hit);
         Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(screen.x) + ", " + Mathf.RoundToInt(screen.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
-        FingerGestures.FireFingerDown(0, screen);
-        EngineLoop.Step();
-        FingerGestures.FireFingerUp(0, screen, Time.deltaTime);
-        EngineLoop.Step();
+        EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
+        EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
     }
 
     // The scene, the money, the active panels with their shown controls and texts, and what OnGUI shows.
@@ -146,6 +151,13 @@ static class Program
         GlobalDataModel data = model == null ? null : model.GetComponent<GlobalDataModel>();
         if (data != null && data.houseHold != null)
             sb.AppendLine("money: " + data.houseHold.BankBalance);
+        if (Camera.main != null)
+            sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) + " degrees");
+        SoundFXManager sound = SoundFXManager.FindSoundFXManager();
+        AudioSource music = sound == null ? null : sound.GetComponent<AudioSource>();
+        if (music != null)
+            sb.AppendLine("sound: music " + (music.clip == null ? "none" : music.clip.name) + " at " + sound.GetMusicVolume().ToString("0.00", CultureInfo.InvariantCulture)
+                + ", effects at " + sound.fxVolume.ToString("0.00", CultureInfo.InvariantCulture));
         foreach (UIPanelBase panel in Object.FindObjectsOfType(typeof(UIPanelBase)))
         {
             sb.AppendLine("panel " + panel.name + (UIPanelManager.instance != null && UIPanelManager.instance.CurrentPanel == panel ? " (current)" : ""));
@@ -165,7 +177,7 @@ static class Program
             string childPath = path + "/" + child.name;
             string text = null;
             if (child.GetComponent<AutoSpriteControlBase>() is AutoSpriteControlBase control && !control.IsHidden())
-                text = "[" + control.Text + "]" + (control.controlIsEnabled ? "" : " (disabled)");
+                text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control.controlIsEnabled ? "" : " (disabled)");
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
             if (text != null)

@@ -280,8 +280,8 @@ namespace UnityEngine
                     CallMessage(mb, message, null);
         }
 
-        // One frame: Start, Update, coroutines and invokes, LateUpdate, OnGUI, then the end-of-frame work.
-        public static void Step()
+        // One frame: Start, the host's input, Update, coroutines and invokes, LateUpdate, OnGUI, then the end-of-frame work.
+        public static void Step(Action input = null)
         {
             WWW.WaitForPending();
             s_inFrame = true;
@@ -292,6 +292,7 @@ namespace UnityEngine
                     mb.m_started = true;
                     CallMessage(mb, "Start", null);
                 }
+            input?.Invoke();
             Broadcast("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
                 if (!co.m_done && Ready(co))

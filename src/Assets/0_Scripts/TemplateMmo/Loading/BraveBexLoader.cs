@@ -219,7 +219,8 @@ public class BraveBexLoader : MonoBehaviour
 		});
 
 		_manifestLoaded = true;
-		Ready();
+		if (Ready != null)
+			Ready();
 	}
 	#endregion
 
