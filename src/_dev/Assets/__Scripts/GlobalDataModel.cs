@@ -150,7 +150,7 @@ public class GlobalDataModel : MonoBehaviour
 		
 		set { 
 			value %= 4;
-			Player.UserStatus = Player.UserStatus & ~USER_STATUS_CURRENT_DREAMQUEST_MASK; 
+			Player.UserStatus = Player.UserStatus & ~(long)USER_STATUS_CURRENT_DREAMQUEST_MASK; 
 			Player.UserStatus = Player.UserStatus | (value << 4); 
 			houseHold.PostBasicHouseholdDataOnNextTick(2);
 		}
@@ -813,7 +813,7 @@ public class GlobalDataModel : MonoBehaviour
 		BraveBexUser bravebexUserObject = new BraveBexUser();
 		bravebexUserObject.UserName = i_houseHold.Player.UserName;
 		bravebexUserObject.FacebookID = i_houseHold.Player.FacebookID;
-		bravebexUserObject.StatusFlags = Player.UserStatus;
+		bravebexUserObject.StatusFlags = i_houseHold.Player.UserStatus;
 		userDataInput.BraveBexUser = bravebexUserObject; 
 
 		HouseholdData houseHoldDataObject = BuildHouseholdBasicDataObject( i_houseHold );
@@ -850,13 +850,12 @@ public class GlobalDataModel : MonoBehaviour
 	
 	public void UpdateCharacter( Character i_character, BasicDataServiceCallback callBack  )
 	{
-		CharacterInput characterData = BuildCharacterInputObject( i_character );
-	
 		if( i_character is ChildCharacter) {
 			if (i_character.CareerId != -1) {
 				i_character.CareerId = -1;					
 			}
 		}
+		CharacterInput characterData = BuildCharacterInputObject( i_character );
 		
 
 		_UpdateCharacterCallback = callBack;
@@ -1151,6 +1150,7 @@ public class GlobalDataModel : MonoBehaviour
 			}
 			
 			// Step 3: Get the kid data in the list
+			_oldKids = new List<CharacterData>();
 			for( int i = userDataResult.HouseholdData.Characters.Length, j = 0; j < i; ++j ) 
 			{
 				CharacterData charDataItem = userDataResult.HouseholdData.Characters[j];
@@ -1288,7 +1288,7 @@ public class GlobalDataModel : MonoBehaviour
 
 		Player.OwnedItems.Add(itemID);
 		
-		_afService.PurchaseItemCompleted += PurchaseItemCompletedEventHandler;
+		_afService.PurchaseItemCompleted += PurchaseItemAddCompletedEventHandler;
 		_afService.PurchaseItemAsync( Player.UserName, SessionID, itemID, 0 );
 	}
 	
@@ -1556,6 +1556,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		
 		UpdateListReturn id = e.Result;
 		GardenPlotData[] plots = _updateGardenPlotsCallbackPlots;
+		_updateGardenPlotsCallbackPlots = null;
 		
 		if( id.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess ) 
 		{
@@ -1590,8 +1591,6 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 					YourHousehold.gardenPlots.Add( plots[i] );
 				}
 			}
-						
-			_updateGardenPlotsCallbackPlots = null;
 		}
 		else 
 		{
@@ -1736,16 +1735,16 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 			}
 			
 		}
-		else
-		{
-			houseHold.Dispose();	//discard the stuff we don't need
-		}				       
 		
 		HUDController hud = GameObject.Find("House GUI/EZGui Camera/Screen Placement/HUD").GetComponent<HUDController>();
 		hud.ShowHud( false );
 		LoadManager.Instance.ShowLoadingScreen( true );
 		
 		ClearScene();
+		if( homestead[0] != houseHold )
+		{
+			houseHold.Dispose();	//discard the stuff we don't need
+		}
 		
 		_getUserDataCallback = postPrepCallback;
 		

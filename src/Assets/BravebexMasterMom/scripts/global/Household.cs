@@ -120,7 +120,7 @@ public class Household : IDisposable
 		switch (actionType.name)
 		{
 		case "cleanlinessDegrade":
-			AddCleanliness(actionType.value);
+			AddCleanliness(action.factoredValue);
 			postNow = true;
 			break;
 		case "foodUsagePerMember":

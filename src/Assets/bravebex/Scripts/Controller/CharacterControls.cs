@@ -1558,7 +1558,7 @@ public class CharacterControls : MonoBehaviour {
 		if ( actionData.showActionBar ) {
 			progressBar.gameObject.SetActive ( true );
 			performingAction = true;
-			actionTimer.delay = actionData.time / 1000;
+			actionTimer.delay = actionData.time / 1000f;
 			actionTimer.start ();
 			_currentAction = actionData;
 		}

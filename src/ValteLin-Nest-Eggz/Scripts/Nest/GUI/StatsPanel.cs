@@ -338,7 +338,6 @@ public class StatsPanel : AFUIPanel
 			{
 				marriedText.Text = "no";
 			}
-			positionText.Text = statsChar.Position.name;
 			leaveNestButton.Hide(true);
 		}
 		

@@ -159,7 +159,7 @@ public class LoginPanel : AFUIPanel
         passed = false;
         titleErrorMessage = "Login Error";
         bodyErrorMessage = "Please enter a password to login.";
-      } else if (System.Text.RegularExpressions.Regex.IsMatch(userNameEntry.Text, "/^\\d+$/") && _allowNumericalUsername == false) {
+      } else if (System.Text.RegularExpressions.Regex.IsMatch(userNameEntry.Text, "^\\d+$") && _allowNumericalUsername == false) {
         passed = false;
         titleErrorMessage = "Login Error";
         bodyErrorMessage = "Please enter a valid username.";
@@ -477,7 +477,7 @@ public class LoginPanel : AFUIPanel
         }
       }     
       Debug.Log(titleErrorMessage + "    " + bodyErrorMessage);
-      if(success){
+      if(success && popupPanel == null){
         ConfirmCreation();
       }
     }
