@@ -117,6 +117,18 @@ public static class HouseScene
 		goHomeButton.Hide( true );
 		Invoker( goHomeButton, hud, "GoHome" );
 
+		// edit mode: the way out, and the rotate and sell buttons that follow the item being placed
+		EditModeController editMode = SceneKit.Make( "EditMode", placement.transform ).AddComponent<EditModeController>();
+		UIButton exitEditButton = SceneKit.Control<UIButton>( "ExitEditButton", editMode.transform, "Done" );
+		Invoker( exitEditButton, editMode, "Exit" );
+		UIPanel placementButtons = SceneKit.Make( "PlacementButtons", editMode.transform, typeof( EZScreenPlacement ) ).AddComponent<UIPanel>();
+		Invoker( SceneKit.Control<UIButton>( "RotateItemButton", placementButtons.transform, "Rotate" ), editMode, "Rotate" );
+		Invoker( SceneKit.Control<UIButton>( "SellItemButton", placementButtons.transform, "Sell" ), editMode, "Sell" );
+		SceneKit.Set( editMode, "exitButton", exitEditButton );
+		SceneKit.Set( editMode, "placementButtons", placementButtons );
+		exitEditButton.gameObject.SetActive( false );
+		placementButtons.gameObject.SetActive( false );
+
 		SceneKit.Set( hud, "_topBarPanel", topBar );
 		SceneKit.Set( hud, "_topRightPanel", topRight );
 		SceneKit.Set( hud, "_toolBarPanel", toolBar );
