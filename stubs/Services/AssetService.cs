@@ -4,7 +4,7 @@
 //   http://checkip.dyndns.org=<base>checkip          IP lookup (GeoV2): the caller's address
 //   http://www.insurer.example/=<base>insurer/       weather lookup (GeoV2): "<temperature>,<condition>"
 //   https://graph.facebook.com/=<base>graph/         profile pictures (FBFriendBox): a 1x1 PNG
-// Settings: ASSET_MANIFEST_FILE = the manifest to serve (default manifest.xml beside this assembly).
+// The manifest is the manifest.xml shipped beside this assembly.
 using System;
 using System.Globalization;
 using System.IO;
@@ -29,13 +29,7 @@ public static class AssetService
         {
             if (path.EndsWith("/Resources/xml/manifest.xml", StringComparison.Ordinal))
             {
-                string manifest = Environment.GetEnvironmentVariable("ASSET_MANIFEST_FILE");
-                if (string.IsNullOrEmpty(manifest))
-                    manifest = Path.Combine(AppContext.BaseDirectory, "manifest.xml");
-                if (File.Exists(manifest))
-                    Send(context, 200, "text/xml; charset=utf-8", File.ReadAllBytes(manifest));
-                else
-                    Send(context, 404, "text/plain", Encoding.UTF8.GetBytes("No manifest file " + manifest));
+                Send(context, 200, "text/xml; charset=utf-8", File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "manifest.xml")));
             }
             else if (path.Contains("/AssetBundles/"))
                 Send(context, 200, "application/octet-stream", new byte[0]);

@@ -16,16 +16,6 @@ namespace UnityEngine
             this.a = a;
         }
 
-        // Unity 4 clamps to [0, 1] and truncates (it does not round).
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(
-                (byte)(Mathf.Clamp01(c.r) * 255f),
-                (byte)(Mathf.Clamp01(c.g) * 255f),
-                (byte)(Mathf.Clamp01(c.b) * 255f),
-                (byte)(Mathf.Clamp01(c.a) * 255f));
-        }
-
         public static implicit operator Color(Color32 c)
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);

@@ -9,12 +9,9 @@ namespace UnityEngine
 
         public GameObject gameObject { get { return m_gameObject; } }
         public Transform transform { get { return m_gameObject.transform; } }
-        public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
 
         public T GetComponent<T>() where T : Component
@@ -30,11 +27,6 @@ namespace UnityEngine
         public Component GetComponent(string type)
         {
             return m_gameObject.GetComponent(type);
-        }
-
-        public Component[] GetComponents(Type type)
-        {
-            return m_gameObject.GetComponents(type);
         }
 
         public T GetComponentInChildren<T>() where T : Component
@@ -60,11 +52,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value)
         {
             m_gameObject.SendMessage(methodName, value);
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            m_gameObject.SendMessage(methodName, value, options);
         }
     }
 }

@@ -257,11 +257,6 @@ namespace UnityEngine
             s_invokes.RemoveAll(e => e.owner == (object)owner && (method == null || e.method == method));
         }
 
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_invokes.Exists(e => e.owner == (object)owner && e.method == method);
-        }
-
         static List<MonoBehaviour> LiveBehaviours()
         {
             var list = new List<MonoBehaviour>();

@@ -15,10 +15,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, false)
         {
         }
@@ -66,7 +62,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public Collider collider { get { return GetComponent<Collider>(); } }
-        public Animation animation { get { return GetComponent<Animation>(); } }
 
         public T AddComponent<T>() where T : Component
         {
@@ -162,12 +157,6 @@ namespace UnityEngine
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                EngineLoop.CallMessage(mb, methodName, value);
-        }
-
         public static GameObject Find(string name)
         {
             if (name.Contains("/"))
@@ -206,17 +195,11 @@ namespace UnityEngine
 
     public enum PrimitiveType
     {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad
+        Plane = 4
     }
 
     public enum SendMessageOptions
     {
-        RequireReceiver,
-        DontRequireReceiver
+        RequireReceiver
     }
 }

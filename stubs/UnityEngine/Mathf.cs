@@ -7,10 +7,7 @@ namespace UnityEngine
     {
         public const float PI = 3.14159274f;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = PI * 2f / 360f;
-        public const float Rad2Deg = 1f / Deg2Rad;
-        public static readonly float Epsilon = float.Epsilon;
 
         public static float Abs(float f)
         {
@@ -107,21 +104,6 @@ namespace UnityEngine
             return (float)System.Math.Tan(f);
         }
 
-        public static float Atan2(float y, float x)
-        {
-            return (float)System.Math.Atan2(y, x);
-        }
-
-        public static float Acos(float f)
-        {
-            return (float)System.Math.Acos(f);
-        }
-
-        public static float Asin(float f)
-        {
-            return (float)System.Math.Asin(f);
-        }
-
         public static float Max(float a, float b)
         {
             return a > b ? a : b;
@@ -130,42 +112,6 @@ namespace UnityEngine
         public static int Max(int a, int b)
         {
             return a > b ? a : b;
-        }
-
-        public static float Max(params float[] values)
-        {
-            int length = values.Length;
-            if (length == 0)
-            {
-                return 0f;
-            }
-            float result = values[0];
-            for (int i = 1; i < length; i++)
-            {
-                if (values[i] > result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
-        }
-
-        public static int Max(params int[] values)
-        {
-            int length = values.Length;
-            if (length == 0)
-            {
-                return 0;
-            }
-            int result = values[0];
-            for (int i = 1; i < length; i++)
-            {
-                if (values[i] > result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
         }
 
         public static float Min(float a, float b)
@@ -178,42 +124,6 @@ namespace UnityEngine
             return a < b ? a : b;
         }
 
-        public static float Min(params float[] values)
-        {
-            int length = values.Length;
-            if (length == 0)
-            {
-                return 0f;
-            }
-            float result = values[0];
-            for (int i = 1; i < length; i++)
-            {
-                if (values[i] < result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
-        }
-
-        public static int Min(params int[] values)
-        {
-            int length = values.Length;
-            if (length == 0)
-            {
-                return 0;
-            }
-            int result = values[0];
-            for (int i = 1; i < length; i++)
-            {
-                if (values[i] < result)
-                {
-                    result = values[i];
-                }
-            }
-            return result;
-        }
-
         public static float Pow(float f, float p)
         {
             return (float)System.Math.Pow(f, p);
@@ -222,36 +132,6 @@ namespace UnityEngine
         public static float Sqrt(float f)
         {
             return (float)System.Math.Sqrt(f);
-        }
-
-        // Unity's Sign returns 1 for zero.
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
-
-        public static float Lerp(float a, float b, float t)
-        {
-            return a + (b - a) * Clamp01(t);
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float delta = Repeat(b - a, 360f);
-            if (delta > 180f)
-            {
-                delta -= 360f;
-            }
-            return a + delta * Clamp01(t);
-        }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a != b)
-            {
-                return Clamp01((value - a) / (b - a));
-            }
-            return 0f;
         }
 
         public static float Repeat(float t, float length)
@@ -267,30 +147,6 @@ namespace UnityEngine
                 delta -= 360f;
             }
             return delta;
-        }
-
-        public static float MoveTowards(float current, float target, float maxDelta)
-        {
-            if (Abs(target - current) <= maxDelta)
-            {
-                return target;
-            }
-            return current + Sign(target - current) * maxDelta;
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         // Unity's critically damped spring (Game Programming Gems 4, ch. 1.10).
@@ -320,11 +176,6 @@ namespace UnityEngine
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
         {
             return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-        }
-
-        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-        {
-            return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
         }
 
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)

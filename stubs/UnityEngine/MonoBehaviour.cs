@@ -14,21 +14,6 @@ namespace UnityEngine
             return EngineLoop.StartCoroutine(this, routine);
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            return EngineLoop.StartCoroutine(this, (IEnumerator)EngineLoop.FindMethod(GetType(), methodName, 0).Invoke(this, null));
-        }
-
-        public void StopCoroutine(string methodName)
-        {
-            EngineLoop.StopCoroutines(this, methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            EngineLoop.StopCoroutines(this, null);
-        }
-
         public void Invoke(string methodName, float time)
         {
             EngineLoop.AddInvoke(this, methodName, time, -1f);
@@ -39,19 +24,9 @@ namespace UnityEngine
             EngineLoop.AddInvoke(this, methodName, time, repeatRate);
         }
 
-        public void CancelInvoke()
-        {
-            EngineLoop.CancelInvoke(this, null);
-        }
-
         public void CancelInvoke(string methodName)
         {
             EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
         }
 
         public static void print(object message)

@@ -69,11 +69,6 @@ namespace UnityEngine
             return new Quaternion(-rotation.x, -rotation.y, -rotation.z, rotation.w);
         }
 
-        public static float Dot(Quaternion a, Quaternion b)
-        {
-            return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
         public static Quaternion LookRotation(Vector3 forward)
         {
             return LookRotation(forward, Vector3.up);
@@ -125,63 +120,6 @@ namespace UnityEngine
             return Normalized(new Quaternion(c.x, c.y, c.z, 1f + d));
         }
 
-        // t is clamped to [0, 1]; takes the shortest path.
-        public static Quaternion Slerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            double dot = (double)from.x * to.x + (double)from.y * to.y + (double)from.z * to.z + (double)from.w * to.w;
-            double sign = 1.0;
-            if (dot < 0.0)
-            {
-                dot = -dot;
-                sign = -1.0;
-            }
-            double wa, wb;
-            if (dot > 0.9995)
-            {
-                wa = 1.0 - t;
-                wb = t * sign;
-                return Normalized(new Quaternion(
-                    (float)(from.x * wa + to.x * wb),
-                    (float)(from.y * wa + to.y * wb),
-                    (float)(from.z * wa + to.z * wb),
-                    (float)(from.w * wa + to.w * wb)));
-            }
-            double theta = System.Math.Acos(dot);
-            double sinTheta = System.Math.Sin(theta);
-            wa = System.Math.Sin((1.0 - t) * theta) / sinTheta;
-            wb = System.Math.Sin(t * theta) / sinTheta * sign;
-            return new Quaternion(
-                (float)(from.x * wa + to.x * wb),
-                (float)(from.y * wa + to.y * wb),
-                (float)(from.z * wa + to.z * wb),
-                (float)(from.w * wa + to.w * wb));
-        }
-
-        // Normalised linear interpolation; t is clamped to [0, 1]; takes the shortest path.
-        public static Quaternion Lerp(Quaternion from, Quaternion to, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float wa = 1f - t;
-            float wb = Dot(from, to) < 0f ? -t : t;
-            return Normalized(new Quaternion(
-                from.x * wa + to.x * wb,
-                from.y * wa + to.y * wb,
-                from.z * wa + to.z * wb,
-                from.w * wa + to.w * wb));
-        }
-
-        // Angle in degrees between two rotations.
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Mathf.Min(Mathf.Abs(Dot(a, b)), 1f);
-            if (dot > 1f - kEpsilon)
-            {
-                return 0f;
-            }
-            return Mathf.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
         public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
         {
             return new Quaternion(
@@ -212,16 +150,6 @@ namespace UnityEngine
             return result;
         }
 
-        public static bool operator ==(Quaternion lhs, Quaternion rhs)
-        {
-            return Dot(lhs, rhs) > 1f - kEpsilon;
-        }
-
-        public static bool operator !=(Quaternion lhs, Quaternion rhs)
-        {
-            return !(lhs == rhs);
-        }
-
         public override bool Equals(object other)
         {
             if (!(other is Quaternion))
@@ -240,11 +168,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return "(" + Mathf.Format(x, "F1") + ", " + Mathf.Format(y, "F1") + ", " + Mathf.Format(z, "F1") + ", " + Mathf.Format(w, "F1") + ")";
-        }
-
-        public string ToString(string format)
-        {
-            return "(" + Mathf.Format(x, format) + ", " + Mathf.Format(y, format) + ", " + Mathf.Format(z, format) + ", " + Mathf.Format(w, format) + ")";
         }
 
         private static Quaternion Normalized(Quaternion q)

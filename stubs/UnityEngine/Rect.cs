@@ -16,11 +16,6 @@ namespace UnityEngine
             m_Height = height;
         }
 
-        public static Rect MinMaxRect(float left, float top, float right, float bottom)
-        {
-            return new Rect(left, top, right - left, bottom - top);
-        }
-
         public float x
         {
             get { return m_XMin; }
@@ -43,72 +38,6 @@ namespace UnityEngine
         {
             get { return m_Height; }
             set { m_Height = value; }
-        }
-
-        // Setting xMin/yMin keeps xMax/yMax where they were.
-        public float xMin
-        {
-            get { return m_XMin; }
-            set
-            {
-                float oldXMax = xMax;
-                m_XMin = value;
-                m_Width = oldXMax - m_XMin;
-            }
-        }
-
-        public float yMin
-        {
-            get { return m_YMin; }
-            set
-            {
-                float oldYMax = yMax;
-                m_YMin = value;
-                m_Height = oldYMax - m_YMin;
-            }
-        }
-
-        public float xMax
-        {
-            get { return m_Width + m_XMin; }
-            set { m_Width = value - m_XMin; }
-        }
-
-        public float yMax
-        {
-            get { return m_Height + m_YMin; }
-            set { m_Height = value - m_YMin; }
-        }
-
-        public Vector2 center
-        {
-            get { return new Vector2(x + m_Width / 2f, y + m_Height / 2f); }
-            set
-            {
-                m_XMin = value.x - m_Width / 2f;
-                m_YMin = value.y - m_Height / 2f;
-            }
-        }
-
-        // Min edges inclusive, max edges exclusive, as in Unity.
-        public bool Contains(Vector2 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public static bool operator ==(Rect lhs, Rect rhs)
-        {
-            return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
-        }
-
-        public static bool operator !=(Rect lhs, Rect rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public override bool Equals(object other)

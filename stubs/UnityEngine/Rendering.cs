@@ -121,12 +121,6 @@ namespace UnityEngine
         public void Apply()
         {
         }
-
-        internal void Resize(int newWidth, int newHeight)
-        {
-            width = newWidth;
-            height = newHeight;
-        }
     }
 
     public enum TextureFormat

@@ -17,9 +17,6 @@ namespace UnityEngine
 
     public enum ForceMode
     {
-        Force = 0,
-        Impulse = 1,
-        VelocityChange = 2,
-        Acceleration = 5
+        Impulse = 1
     }
 }

@@ -39,12 +39,6 @@ namespace UnityEngine
             set { rotation = Quaternion.Euler(value); }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return m_localRotation.eulerAngles; }
-            set { m_localRotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale
         {
             get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
@@ -55,9 +49,6 @@ namespace UnityEngine
             get { return rotation * Vector3.forward; }
             set { rotation = Quaternion.LookRotation(value); }
         }
-
-        public Vector3 right { get { return rotation * Vector3.right; } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
 
         public Transform parent
         {
@@ -97,11 +88,6 @@ namespace UnityEngine
         }
 
         public int childCount { get { return m_children.Count; } }
-
-        public Transform GetChild(int index)
-        {
-            return m_children[index];
-        }
 
         public Transform Find(string name)
         {
@@ -149,11 +135,6 @@ namespace UnityEngine
             return rotation * direction;
         }
 
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
         internal Vector3 InverseTransformVector(Vector3 vector)
         {
             return InverseTransformPoint(vector) - InverseTransformPoint(Vector3.zero);
@@ -164,11 +145,6 @@ namespace UnityEngine
             m_localRotation = m_localRotation * Quaternion.Euler(eulerAngles);
         }
 
-        public void Rotate(float xAngle, float yAngle, float zAngle)
-        {
-            Rotate(new Vector3(xAngle, yAngle, zAngle));
-        }
-
         public void Translate(Vector3 translation)
         {
             position = position + TransformDirection(translation);
@@ -177,11 +153,6 @@ namespace UnityEngine
         public void Translate(float x, float y, float z)
         {
             Translate(new Vector3(x, y, z));
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-            forward = worldPosition - position;
         }
 
         static float Divide(float a, float b)

@@ -59,13 +59,9 @@ namespace UnityEngine
         }
 
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
-        public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 
         public float magnitude
         {
@@ -80,19 +76,6 @@ namespace UnityEngine
         public Vector3 normalized
         {
             get { return Normalize(this); }
-        }
-
-        public void Normalize()
-        {
-            float num = Magnitude(this);
-            if (num > kEpsilon)
-            {
-                this = this / num;
-            }
-            else
-            {
-                this = zero;
-            }
         }
 
         public static Vector3 Normalize(Vector3 value)
@@ -113,12 +96,6 @@ namespace UnityEngine
         public static float SqrMagnitude(Vector3 a)
         {
             return a.x * a.x + a.y * a.y + a.z * a.z;
-        }
-
-        public static float Distance(Vector3 a, Vector3 b)
-        {
-            Vector3 d = new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-            return (float)System.Math.Sqrt(d.x * d.x + d.y * d.y + d.z * d.z);
         }
 
         public static float Dot(Vector3 lhs, Vector3 rhs)
@@ -144,33 +121,9 @@ namespace UnityEngine
                 from.z + (to.z - from.z) * t);
         }
 
-        public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
-        {
-            Vector3 a = target - current;
-            float magnitude = a.magnitude;
-            if (magnitude <= maxDistanceDelta || magnitude == 0f)
-            {
-                return target;
-            }
-            return current + a / magnitude * maxDistanceDelta;
-        }
-
         public static Vector3 Scale(Vector3 a, Vector3 b)
         {
             return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        }
-
-        public void Scale(Vector3 scale)
-        {
-            x *= scale.x;
-            y *= scale.y;
-            z *= scale.z;
-        }
-
-        // Unsigned angle in degrees between the two vectors.
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            return Mathf.Acos(Mathf.Clamp(Dot(from.normalized, to.normalized), -1f, 1f)) * Mathf.Rad2Deg;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b)
@@ -183,17 +136,7 @@ namespace UnityEngine
             return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         }
 
-        public static Vector3 operator -(Vector3 a)
-        {
-            return new Vector3(-a.x, -a.y, -a.z);
-        }
-
         public static Vector3 operator *(Vector3 a, float d)
-        {
-            return new Vector3(a.x * d, a.y * d, a.z * d);
-        }
-
-        public static Vector3 operator *(float d, Vector3 a)
         {
             return new Vector3(a.x * d, a.y * d, a.z * d);
         }
@@ -218,11 +161,6 @@ namespace UnityEngine
             return new Vector2(v.x, v.y);
         }
 
-        public static implicit operator Vector3(Vector2 v)
-        {
-            return new Vector3(v.x, v.y, 0f);
-        }
-
         public override bool Equals(object other)
         {
             if (!(other is Vector3))
@@ -241,11 +179,6 @@ namespace UnityEngine
         public override string ToString()
         {
             return "(" + Mathf.Format(x, "F1") + ", " + Mathf.Format(y, "F1") + ", " + Mathf.Format(z, "F1") + ")";
-        }
-
-        public string ToString(string format)
-        {
-            return "(" + Mathf.Format(x, format) + ", " + Mathf.Format(y, format) + ", " + Mathf.Format(z, format) + ")";
         }
     }
 }

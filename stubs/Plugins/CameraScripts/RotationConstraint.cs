@@ -9,9 +9,7 @@ public class RotationConstraint : MonoBehaviour
 {
     public enum ConstraintAxis
     {
-        X,
-        Y,
-        Z
+        Y = 1
     }
 
     public ConstraintAxis Axis;

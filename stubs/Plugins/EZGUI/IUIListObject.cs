@@ -7,8 +7,6 @@ public interface IUIListObject : IUIObject
 
     bool selected { get; set; }
 
-    UIScrollList GetScrollList();
-
     // Called by the list that holds the item.
     void SetList(UIScrollList list);
 }

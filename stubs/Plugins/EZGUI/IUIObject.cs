@@ -13,8 +13,6 @@ public interface IUIObject
 
     Transform transform { get; }
 
-    bool controlIsEnabled { get; set; }
-
     void Hide(bool tf);
 
     // The entry of every input: the host calls it with evt TAP and targetObj the control for a tap.

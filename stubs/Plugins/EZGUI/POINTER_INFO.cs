@@ -3,9 +3,8 @@ public struct POINTER_INFO
 {
     public enum INPUT_EVENT
     {
-        PRESS,
-        RELEASE,
-        TAP
+        RELEASE = 1,
+        TAP = 2
     }
 
     public INPUT_EVENT evt;

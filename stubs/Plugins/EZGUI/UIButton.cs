@@ -5,9 +5,7 @@ public class UIButton : AutoSpriteControlBase
     public enum CONTROL_STATE
     {
         NORMAL,
-        OVER,
-        ACTIVE,
-        DISABLED
+        DISABLED = 3
     }
 
     int m_state;

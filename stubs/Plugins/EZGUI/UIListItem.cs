@@ -15,11 +15,6 @@ public class UIListItem : UIButton, IUIListObject
     {
     }
 
-    public UIScrollList GetScrollList()
-    {
-        return m_list;
-    }
-
     public void SetList(UIScrollList list)
     {
         m_list = list;

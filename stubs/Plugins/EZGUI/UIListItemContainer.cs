@@ -13,16 +13,8 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
     protected List<SpriteText> textObjs = new List<SpriteText>();
     protected bool m_started;
 
-    bool m_controlIsEnabled = true;
     bool m_selected;
-    bool m_hidden;
     UIScrollList m_list;
-
-    public bool controlIsEnabled
-    {
-        get { return m_controlIsEnabled; }
-        set { m_controlIsEnabled = value; }
-    }
 
     public virtual bool selected
     {
@@ -59,7 +51,6 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
 
     public virtual void Hide(bool tf)
     {
-        m_hidden = tf;
         for (int i = 0; i < uiObjs.Count; ++i)
         {
             uiObjs[i].Hide(tf);
@@ -72,11 +63,6 @@ public class UIListItemContainer : MonoBehaviour, IUIListObject
         {
             spriteText.Hide(tf);
         }
-    }
-
-    public bool IsHidden()
-    {
-        return m_hidden;
     }
 
     // Adds the controls and labels of go and its children (active or not) to the container's.

@@ -7,17 +7,9 @@ public class UIScrollList : MonoBehaviour, IUIObject
 {
     protected List<IUIListObject> items = new List<IUIListObject>();
 
-    bool m_controlIsEnabled = true;
-    bool m_hidden;
     float m_scrollPosition;
     IUIListObject m_selectedItem;
     List<EZValueChangedDelegate> m_changeDelegates;
-
-    public bool controlIsEnabled
-    {
-        get { return m_controlIsEnabled; }
-        set { m_controlIsEnabled = value; }
-    }
 
     public int Count
     {
@@ -131,16 +123,10 @@ public class UIScrollList : MonoBehaviour, IUIObject
 
     public void Hide(bool tf)
     {
-        m_hidden = tf;
         foreach (IUIListObject item in items)
         {
             item.Hide(tf);
         }
-    }
-
-    public bool IsHidden()
-    {
-        return m_hidden;
     }
 
     // Taps reach the items, not the list.
