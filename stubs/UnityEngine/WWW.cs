@@ -1,6 +1,7 @@
 // Stands in for Unity's WWW: really fetches (http, https, file; GET, or POST with headers) on a background task and
 // sets isDone. The setting UNITY_URL_MAP ("from=to;from=to") rewrites URL prefixes, which points the game's fixed
-// URLs at this machine. Downloaded art (bundles, sounds, textures) comes back as blank placeholders.
+// URLs at this machine; a URL left on another host fails as an unreachable one would. Downloaded art (bundles,
+// sounds, textures) comes back as blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +80,11 @@ namespace UnityEngine
                 if (url.StartsWith("file://", StringComparison.Ordinal))
                 {
                     m_bytes = File.ReadAllBytes(new Uri(url).LocalPath);
+                    return;
+                }
+                if (!new Uri(url).IsLoopback)
+                {
+                    m_error = "Couldn't resolve host " + new Uri(url).Host + " (not mapped to this machine by UNITY_URL_MAP)";
                     return;
                 }
                 var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);

@@ -61,8 +61,6 @@ public class HouseRulesTests
     [Fact]
     public void StorePurchaseIsRefusedForWantOfMoney()
     {
-        // GlobalDataModel's weather lookup asks an IP service that has no stand-in yet: keep it on this machine
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", "http://checkip.dyndns.org=http://127.0.0.1:9");
         GameObject dataModel = new GameObject("Data Model");
         GlobalDataModel globalDataModel = SceneKit.Make("GlobalDataModel", dataModel.transform, typeof(GlobalDataModel)).GetComponent<GlobalDataModel>();
         globalDataModel.CreateDefaultUser(); // a new user's household: 400 coins
@@ -83,7 +81,6 @@ public class HouseRulesTests
         Assert.Equal(400, globalDataModel.houseHold.BankBalance);
         Assert.DoesNotContain(410051L, globalDataModel.Player.OwnedItems);
         Assert.True(buy.gameObject.activeSelf);
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
     }
 
     static TimedActionData WorkedAt(DateTime lastUsed)
