@@ -259,6 +259,11 @@ public class GameStartJobsTests : IDisposable
 
         Assert.Equal("CreateCharacterPanel", CurrentPanel);
         Assert.Equal(100001L, Data.Player.FacebookID);
+
+        // a restart logs in with the saved Facebook id, back to the unfinished character
+        Launch();
+        Wait(1);
+        Assert.Equal("CreateCharacterPanel", CurrentPanel);
     }
 
     [Fact]

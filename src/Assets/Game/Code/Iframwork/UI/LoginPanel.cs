@@ -54,6 +54,7 @@ public class LoginPanel : AFUIPanel
         userNameEntry.Text = _savedLogin.fbid;
         passwordEntry.Text = _savedLogin.fbid;
         print("Saved fbid: " + userNameEntry.Text);
+        _allowNumericalUsername = true;
         loginGroup.transform.localScale = new Vector3(0,0,0);
         LoginButtonPressed();
       } else if(_savedLogin.username != string.Empty){
