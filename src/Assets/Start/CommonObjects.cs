@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // The objects both scenes share: the data model, the web service and its SOAP client, the sound, the loading
-// screen and the asset loader. Made with the first scene and kept across scene loads.
+// screen, the asset loader and the debug console. Made with the first scene and kept across scene loads.
 public static class CommonObjects
 {
 	public static GlobalDataModel DataModel { get; private set; }
@@ -31,5 +31,8 @@ public static class CommonObjects
 		SceneKit.Set( loadManager, "_spinnySprite", SceneKit.Make( "SpinnySprite", loadManager.transform, typeof( MeshRenderer ) ).AddComponent<SpinnySprite>() );
 
 		SceneKit.Make( "AssetLoader", null, typeof( BraveBexLoader ), typeof( DontDestroyOnLoad ) );
+
+		// the in-game debug console's commands
+		SceneKit.Make( "DebugConsole", null, typeof( DebugConsoleScript ), typeof( DontDestroyOnLoad ) );
 	}
 }
