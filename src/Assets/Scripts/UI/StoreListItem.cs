@@ -224,6 +224,7 @@ public class StoreListItem : MonoBehaviour
                             break;
                         }
                 }
+                globalDataModel.houseHold.SpendMoney(storeItem.price);
                 OCTrackingSingleton.GenericEvent(new string[]{"event35", "event8"},
                                                     "iBraveBex:Grocery Item Purchase",
                                                     string.Empty,
