@@ -4,7 +4,6 @@ public class PlacedItemStatus
 {
 	public enum STATUSFLAG : long
 	{
-		NONE = 0,
 		ZERO_COST = 1
 	}
 

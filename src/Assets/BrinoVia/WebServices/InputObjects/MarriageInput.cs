@@ -2,10 +2,6 @@ namespace BrinoVia.WebServices.InputObjects
 {
     public class MarriageInput
     {
-        public MarriageInput()
-        {
-        }
-
         public long FacebookUserIDA { get; set; }
 
         public long FacebookUserIDB { get; set; }
