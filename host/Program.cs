@@ -142,7 +142,8 @@ static class Program
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
     }
 
-    // The scene, the money, the active panels with their shown controls and texts, and what OnGUI shows.
+    // The scene, the money, the camera in use, the active panels with their shown controls (by the paths tap takes)
+    // and texts, and what OnGUI shows.
     static void Show()
     {
         var sb = new StringBuilder();
@@ -161,18 +162,24 @@ static class Program
         foreach (UIPanelBase panel in Object.FindObjectsOfType(typeof(UIPanelBase)))
         {
             sb.AppendLine("panel " + panel.name + (UIPanelManager.instance != null && UIPanelManager.instance.CurrentPanel == panel ? " (current)" : ""));
-            ShowControls(panel.transform, panel.name, sb);
+            ShowControls(panel.transform, PathOf(panel.transform), sb);
         }
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
     }
 
+    // the path from the root, as tap takes it
+    static string PathOf(Transform t)
+    {
+        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
     static void ShowControls(Transform parent, string path, StringBuilder sb)
     {
         foreach (Transform child in parent)
         {
-            if (!child.gameObject.activeSelf || child.GetComponent<UIPanelBase>() != null)
+            if (!child.gameObject.activeSelf || child.localScale == Vector3.zero || child.GetComponent<UIPanelBase>() != null)
                 continue;
             string childPath = path + "/" + child.name;
             string text = null;

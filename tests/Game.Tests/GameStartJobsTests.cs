@@ -196,6 +196,11 @@ public class GameStartJobsTests : IDisposable
         Assert.True(house.Find("Items").childCount > 0);
         Assert.Equal("Pat", Data.Player.Profile.Name);
         Assert.True(Data.Player.objPlayer.activeInHierarchy);
+        Assert.NotNull(house.Find("Items/AFItem_TV_Plasma")); // the new player's own furniture, from the first entry
+
+        Launch(); // the sign-up saved the login
+        Assert.Equal("UIScene", Application.loadedLevelName);
+        Assert.Equal("Pat", Data.Player.Profile.Name);
     }
 
     [Fact]

@@ -41,6 +41,7 @@ public static class LoginCreateScene
 		SceneKit.Set( createAccount, "userNameEntry", SceneKit.Control<UITextField>( "UserNameEntry", createAccount.transform, "" ) );
 		SceneKit.Set( createAccount, "passwordEntry", SceneKit.Control<UITextField>( "PasswordEntry", createAccount.transform, "" ) );
 		SceneKit.Set( createAccount, "emailEntry", SceneKit.Control<UITextField>( "EmailEntry", createAccount.transform, "" ) );
+		SceneKit.Set( createAccount, "loginPanel", login );
 		Button<UIButton>( "CreateButton", createAccount.transform, "Sign Up", createAccount, "CreateButtonPressed" );
 		SceneKit.Control<UIBtnChangePanel>( "BackButton", createAccount.transform, "Back" ).changeTo = "LoginPanel";
 

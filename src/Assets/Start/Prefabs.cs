@@ -58,6 +58,7 @@ public static class Prefabs
 
 		GameObject pivot = SceneKit.Make( "CameraPivot", root.transform );
 		GameObject cameraObject = SceneKit.Make( "Camera", pivot.transform, typeof( Camera ), typeof( ZoomCamera ) );
+		cameraObject.tag = "MainCamera";
 		cameraObject.transform.localPosition = new Vector3( 0, 400, -400 );
 		cameraObject.transform.localRotation = Quaternion.Euler( 45, 0, 0 );
 

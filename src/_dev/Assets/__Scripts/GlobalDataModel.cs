@@ -1237,6 +1237,7 @@ public class GlobalDataModel : MonoBehaviour
 	}
 	
 	public void AddDefaultOwnedAndActiveItemsToDatabase() {
+		firstLog = true;
 		AddOwnedAndActiveItemToDatabase( Player.UserName, 410008);	//f living room, plasma TV 			410008
 		AddOwnedAndActiveItemToDatabase( Player.UserName, 410011);	//f kitchen, 					410011
 		AddOwnedAndActiveItemToDatabase( Player.UserName, 410049);	//fkitchen, grape juice			410049

@@ -9,6 +9,8 @@ public class CreateAccountPanel : AFUIPanel
     protected UITextField passwordEntry;
     [SerializeField]
     protected UITextField emailEntry;
+    [SerializeField]
+    protected LoginPanel loginPanel;
 
     private bool _createInProgress = false;
 
@@ -27,6 +29,7 @@ public class CreateAccountPanel : AFUIPanel
     private void CreateUserCompleteHandler(int errorVal) {
       _createInProgress = false;
       if (errorVal == 0) {
+        loginPanel.SaveSignUpLogin(userNameEntry.Text, passwordEntry.Text);
         UIPanelManager.instance.BringIn("CreateCharacterPanel");
       } else {
         string bodyErrorMessage = "Your " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)errorVal) + ".  Please try again.";

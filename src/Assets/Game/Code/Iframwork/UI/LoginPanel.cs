@@ -583,6 +583,13 @@ public class LoginPanel : AFUIPanel
         }
       }
     }
+    // a new account made in the sign-up panel is logged into from now on, as a login would save it
+    public void SaveSignUpLogin(string username, string password) {
+      _savedLogin.isTempLogin = false;
+      _savedLogin.username = username;
+      _savedLogin.password = password;
+      SaveLoginInfo();
+    }
     private void SaveLoginInfo() {
       using (BinaryWriter writer = new BinaryWriter(File.Create(Application.persistentDataPath + "login.bin"))) {
         writer.Write(_savedLogin.username ?? string.Empty);
