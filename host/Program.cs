@@ -152,13 +152,16 @@ static class Program
         GlobalDataModel data = model == null ? null : model.GetComponent<GlobalDataModel>();
         if (data != null && data.houseHold != null)
             sb.AppendLine("money: " + data.houseHold.BankBalance);
+        HouseGame house = Object.FindObjectOfType(typeof(HouseGame)) as HouseGame;
+        if (house != null && data != null && data.houseHold != null)
+            ShowFamily(house, data, sb);
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) + " degrees");
         SoundFXManager sound = SoundFXManager.FindSoundFXManager();
         AudioSource music = sound == null ? null : sound.GetComponent<AudioSource>();
         if (music != null)
             sb.AppendLine("sound: music " + (music.clip == null ? "none" : music.clip.name) + " at " + sound.GetMusicVolume().ToString("0.00", CultureInfo.InvariantCulture)
-                + ", effects at " + sound.fxVolume.ToString("0.00", CultureInfo.InvariantCulture));
+                + ", effects at " + sound.fxVolume.ToString("0.00", CultureInfo.InvariantCulture) + PlayingEffects(sound, music));
         foreach (UIPanelBase panel in Object.FindObjectsOfType(typeof(UIPanelBase)))
         {
             sb.AppendLine("panel " + panel.name + (UIPanelManager.instance != null && UIPanelManager.instance.CurrentPanel == panel ? " (current)" : ""));
@@ -167,6 +170,39 @@ static class Program
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
+    }
+
+    // The household's supplies, and each member's figures, place and the animation played, with the action's progress.
+    static void ShowFamily(HouseGame house, GlobalDataModel data, StringBuilder sb)
+    {
+        Household h = data.houseHold;
+        sb.AppendLine("household: food " + h.FoodSupply + ", cleanliness " + h.Cleanliness + ", vitamins " + h.VitaminSupply + ", pet food " + h.PetFoodSupply
+            + ", lemons " + h.LemonSupply + ", flowers " + h.FlowersGathered);
+        foreach (Character c in house.getAllCharacters())
+        {
+            string line = "  " + c.Profile.Name + (c == data.CurrentCharacter ? " (current)" : "") + ": energy " + c.Energy + ", happiness " + c.Happiness + ", positives " + c.Positives;
+            CharacterControls controls = c.playerControls;
+            if (controls != null)
+            {
+                line += ", at (" + Mathf.RoundToInt(controls.transform.position.x) + ", " + Mathf.RoundToInt(controls.transform.position.z) + ")";
+                foreach (AnimationState state in controls.thisAnimation)
+                    if (controls.thisAnimation.IsPlaying(state.name))
+                        line += ", " + state.name;
+                if (controls.performingAction)
+                    line += " " + Mathf.RoundToInt(controls.progressBar.Value * 100) + "%";
+            }
+            sb.AppendLine(line);
+        }
+    }
+
+    // the effects that play now, beside the music
+    static string PlayingEffects(SoundFXManager sound, AudioSource music)
+    {
+        var playing = new System.Collections.Generic.List<string>();
+        foreach (AudioSource source in sound.gameObject.GetComponents(typeof(AudioSource)))
+            if (source != music && source.isPlaying)
+                playing.Add(source.clip.name + (source.loop ? " (loop)" : ""));
+        return playing.Count == 0 ? "" : ", playing " + string.Join(", ", playing);
     }
 
     // the path from the root, as tap takes it

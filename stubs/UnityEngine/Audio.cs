@@ -1,8 +1,10 @@
-// Stands in for Unity's audio: sources hold their clip, volume and play state; no sound is made.
+// Stands in for Unity's audio: sources hold their clip, volume and play state; no sound is made. A clip is a blank
+// placeholder a second long: a source that does not loop it stops playing after that.
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
+        public float length = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -10,16 +12,23 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
-        public bool isPlaying { get; private set; }
+        bool m_playing;
+        float m_started;
+
+        public bool isPlaying
+        {
+            get { return m_playing && clip != null && (loop || Time.time < m_started + clip.length); }
+        }
 
         public void Play()
         {
-            isPlaying = clip != null;
+            m_playing = clip != null;
+            m_started = Time.time;
         }
 
         public void Stop()
         {
-            isPlaying = false;
+            m_playing = false;
         }
     }
 }
