@@ -10,6 +10,8 @@ public class HouseGame : MonoBehaviour
 
 	public	Camera			cam2;
 	public	ZoomCamera		cam2Zoom;
+	// shows where the current character was sent
+	public	GameObject		marker;
 
 	private GlobalDataModel			globalDataModel;
 	private Grid					_grid;
@@ -76,6 +78,10 @@ public class HouseGame : MonoBehaviour
 			{
 				c.playerControls.CleanUpDirtPile -= RemoveDirtPile;
 				c.playerControls.CleanUpDirtPile += RemoveDirtPile;
+				c.playerControls.PlaceMarker -= PlaceMarker;
+				c.playerControls.PlaceMarker += PlaceMarker;
+				c.playerControls.RemoveMarker -= RemoveMarker;
+				c.playerControls.RemoveMarker += RemoveMarker;
 			}
 		}
 
@@ -122,6 +128,17 @@ public class HouseGame : MonoBehaviour
 			EditTap(ray);
 		else if (globalDataModel.CurrentCharacter != null && globalDataModel.CurrentCharacter.playerControls != null)
 			globalDataModel.CurrentCharacter.playerControls.MoveTo(ray);
+	}
+
+	private void PlaceMarker(Vector3 pos)
+	{
+		marker.transform.position = pos;
+		marker.SetActive(true);
+	}
+
+	private void RemoveMarker()
+	{
+		marker.SetActive(false);
 	}
 
 	//

@@ -24,6 +24,8 @@ public static class HouseScene
 		HouseGame houseGame = SceneKit.Make( "HouseGame", null ).AddComponent<HouseGame>();
 		houseGame.cam2 = cam2;
 		houseGame.cam2Zoom = cameraObject.GetComponent<ZoomCamera>();
+		houseGame.marker = SceneKit.Make( "Marker", null, typeof( MeshRenderer ) );
+		houseGame.marker.SetActive( false );
 
 		SceneKit.Make( "PlayerSpawn", null ).transform.position = new Vector3( 2048, 0, 2176 );
 
@@ -39,6 +41,9 @@ public static class HouseScene
 		BuildSettingsPanel( panelManager.transform );
 		BuildStatsPanel( panelManager.transform );
 		BuildStorePanels( panelManager.transform );
+		// opened by the fridge and the newspaper (CharacterControls); no script of their own
+		ClosablePanel( "OpenFridgePanel", "Fridge", panelManager );
+		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
@@ -168,6 +173,13 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "ClaimButton", panel.transform, "Claim" );
 		SceneKit.Control<UIButton>( "IgnoreButton", panel.transform, "Ignore" );
 		return panel;
+	}
+
+	static void ClosablePanel( string name, string title, UIPanelManager panelManager )
+	{
+		UIPanel panel = SceneKit.Panel<UIPanel>( name, panelManager.transform );
+		SceneKit.Label( "TitleLabel", panel.transform, title );
+		Invoker( SceneKit.Control<UIButton>( "CloseButton", panel.transform, "Close" ), panelManager, "Dismiss" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

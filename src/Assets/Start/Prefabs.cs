@@ -38,6 +38,7 @@ public static class Prefabs
 	static GameObject CharacterModel( string name )
 	{
 		GameObject root = SceneKit.Make( name, null, typeof( Rigidbody ), typeof( NavigationAgentComponent ), typeof( PathAgentComponent ), typeof( AFCharacter ), typeof( CharacterControls ) );
+		root.GetComponent<NavigationAgentComponent>().speed = 4 * Grid.CELL_SIZE; // four cells a second
 
 		GameObject body = SceneKit.Make( "All_Animations_Test", root.transform, typeof( Animation ) );
 		Animation animation = body.GetComponent<Animation>();
@@ -80,13 +81,52 @@ public static class Prefabs
 	}
 
 	// A house object: a blank model one grid cell large that a tap hits.
+	// The places where a family member stands, sits or lies to use an item (CharacterControls.GetAttachPoint).
+	static readonly string[] ATTACH_POINTS = { "AttachPoint_MALE", "AttachPoint_FEMALE", "AttachPoint_BOY", "AttachPoint_GIRL" };
+
 	static GameObject GameItem( string definition )
 	{
 		GameObject item = SceneKit.Make( definition, null, typeof( MeshRenderer ), typeof( BoxCollider ) );
-		BoxCollider box = item.GetComponent<BoxCollider>();
+		CellBox( item );
+		AttachPoints( item.transform, "" );
+		if( definition == "AFItem_DiningTable" )
+			DiningTable( item );
+		else if( definition == "AFItem_Outdoor_Newspaper" )
+			item.AddComponent<Newspaper>();
+		return item;
+	}
+
+	static void CellBox( GameObject go )
+	{
+		BoxCollider box = go.GetComponent<BoxCollider>();
 		box.size = new Vector3( Grid.CELL_SIZE - 2, Grid.CELL_SIZE, Grid.CELL_SIZE - 2 );
 		box.center = new Vector3( 0, Grid.HALF_CELL_SIZE, 0 );
-		return item;
+	}
+
+	static void AttachPoints( Transform item, string suffix )
+	{
+		foreach( string point in ATTACH_POINTS )
+			SceneKit.Make( point + suffix, item );
+	}
+
+	// The table's place settings that cooking lays ("Food"), and a chair on each side with its own setting, where
+	// the family sits, or eats when its setting is laid.
+	static void DiningTable( GameObject table )
+	{
+		table.AddComponent<DiningTable>();
+		Transform food = SceneKit.Make( "Food", table.transform ).transform;
+		Vector3[] sides = { new Vector3( Grid.CELL_SIZE, 0, 0 ), new Vector3( -Grid.CELL_SIZE, 0, 0 ), new Vector3( 0, 0, Grid.CELL_SIZE ), new Vector3( 0, 0, -Grid.CELL_SIZE ) };
+		for( int i = 0; i < sides.Length; i++ )
+		{
+			GameObject setting = SceneKit.Make( "Setting" + ( i + 1 ), food );
+			setting.SetActive( false );
+			GameObject chair = SceneKit.Make( "Chair" + ( i + 1 ), table.transform, typeof( BoxCollider ) );
+			CellBox( chair );
+			chair.AddComponent<DiningChair>().foodDish = setting;
+			AttachPoints( chair.transform, "" );
+			AttachPoints( chair.transform, "_EAT" );
+			chair.transform.localPosition = sides[i]; // with its attach points
+		}
 	}
 
 	// A row of a store screen: the item's picture, name and price, and buy / owned buttons.

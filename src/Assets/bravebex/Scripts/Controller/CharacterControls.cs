@@ -758,7 +758,7 @@ public class CharacterControls : MonoBehaviour {
 
 				if ( globalDataModel.houseHold.FoodSupply > 0 ) {
 					actionData.time = 30000;
-					actionData.callBack = handleActionComplete;
+					actionData.callBack = doneCooking;
 					actionData.showActionBar = true;
 					actionData.idleWhenDone = true;
 				} else {
