@@ -75,7 +75,7 @@ static class Program
 
     static T FindControl<T>(string path) where T : class
     {
-        GameObject go = GameObject.Find(path);
+        GameObject go = FindPath(path);
         if (go == null)
         {
             Console.WriteLine("no active object " + path);
@@ -118,7 +118,7 @@ static class Program
     // A tap on a world object: its screen point through the camera that sees it, checked with a raycast.
     static void Click(string name)
     {
-        GameObject target = GameObject.Find(name);
+        GameObject target = FindPath(name);
         if (target == null)
         {
             Console.WriteLine("click: no active object " + name);
@@ -142,8 +142,8 @@ static class Program
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
     }
 
-    // The scene, the money, the camera in use, the active panels with their shown controls (by the paths tap takes)
-    // and texts, and what OnGUI shows.
+    // The scene, the money, the family, the camera in use, the sound, the active panels with their shown controls (by
+    // the paths tap takes) and texts, the shown controls outside panels, and what OnGUI shows.
     static void Show()
     {
         var sb = new StringBuilder();
@@ -167,6 +167,10 @@ static class Program
             sb.AppendLine("panel " + panel.name + (UIPanelManager.instance != null && UIPanelManager.instance.CurrentPanel == panel ? " (current)" : ""));
             ShowControls(panel.transform, PathOf(panel.transform), sb);
         }
+        foreach (AutoSpriteControlBase control in Object.FindObjectsOfType(typeof(AutoSpriteControlBase)))
+            if (control.gameObject.activeInHierarchy && !control.IsHidden() && control.transform.lossyScale != Vector3.zero
+                && !InPanel(control.transform))
+                sb.AppendLine("control " + PathOf(control.transform) + " [" + control.Text + "]");
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
@@ -211,13 +215,67 @@ static class Program
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
     }
 
+
+    // An active object by name or path, as GameObject.Find takes them; in a path, of siblings of the same name
+    // "Row[2]" is the second, as show prints them.
+    static GameObject FindPath(string path)
+    {
+        if (path.IndexOf('[') < 0)
+            return GameObject.Find(path);
+        Transform found = null;
+        foreach (string part in path.Split('/'))
+        {
+            string name = part;
+            int place = 1, open = part.LastIndexOf('[');
+            if (open > 0 && part.EndsWith("]"))
+            {
+                name = part.Substring(0, open);
+                place = int.Parse(part.Substring(open + 1, part.Length - open - 2), CultureInfo.InvariantCulture);
+            }
+            Transform next = null;
+            foreach (Transform t in found == null ? (System.Collections.IEnumerable)Object.FindObjectsOfType(typeof(Transform)) : found)
+                if ((found != null || t.parent == null) && t.name == name && --place == 0)
+                {
+                    next = t;
+                    break;
+                }
+            if (next == null)
+                return null;
+            found = next;
+        }
+        return found.gameObject.activeInHierarchy ? found.gameObject : null;
+    }
+
+    static bool InPanel(Transform t)
+    {
+        for (; t != null; t = t.parent)
+            if (t.GetComponent<UIPanelBase>() != null)
+                return true;
+        return false;
+    }
+
+    // the child's name in a path, with its place among siblings of the same name
+    static string PathName(Transform child)
+    {
+        int place = 0, count = 0;
+        foreach (Transform sibling in child.parent)
+        {
+            if (sibling.name != child.name)
+                continue;
+            count++;
+            if (sibling == child)
+                place = count;
+        }
+        return count > 1 ? child.name + "[" + place + "]" : child.name;
+    }
+
     static void ShowControls(Transform parent, string path, StringBuilder sb)
     {
         foreach (Transform child in parent)
         {
             if (!child.gameObject.activeSelf || child.localScale == Vector3.zero || child.GetComponent<UIPanelBase>() != null)
                 continue;
-            string childPath = path + "/" + child.name;
+            string childPath = path + "/" + PathName(child);
             string text = null;
             if (child.GetComponent<AutoSpriteControlBase>() is AutoSpriteControlBase control && !control.IsHidden())
                 text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control.controlIsEnabled ? "" : " (disabled)");
