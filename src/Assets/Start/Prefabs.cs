@@ -21,6 +21,9 @@ public static class Prefabs
 			case "StoreBoyModel":
 			case "StoreGirlModel":
 				return SceneKit.Make( path, null, typeof( StoreCharacter ) );
+			case "DogModel":
+			case "CatModel":
+				return PetModel( path );
 			case "WallCube":
 				return WallCube();
 			case "Gui/StoreListItem":
@@ -51,11 +54,7 @@ public static class Prefabs
 		GameObject floatingText = SceneKit.Make( "FloatingTextController", root.transform, typeof( FloatingTextController ) );
 		SceneKit.Label( "Text", floatingText.transform, "" );
 
-		GameObject bubble = SceneKit.Make( "NeedIcon", root.transform, typeof( MeshRenderer ) );
-		bubble.transform.localPosition = new Vector3( 0, 80, 0 );
-		MeshRenderer bubbleRenderer = bubble.GetComponent<MeshRenderer>();
-		bubbleRenderer.material = new Material( (Shader)null );
-		bubble.AddComponent<NeedIcon>().bubbleRenderer = bubbleRenderer;
+		NeedBubble( root.transform, 80 );
 
 		GameObject pivot = SceneKit.Make( "CameraPivot", root.transform );
 		GameObject cameraObject = SceneKit.Make( "Camera", pivot.transform, typeof( Camera ), typeof( ZoomCamera ) );
@@ -66,6 +65,28 @@ public static class Prefabs
 		CharacterControls controls = root.GetComponent<CharacterControls>();
 		SceneKit.Set( controls, "cameraObject", cameraObject );
 		SceneKit.Set( controls, "cameraPivot", pivot.transform );
+		return root;
+	}
+
+	// The bubble over a character's or a pet's head that shows its most pressing need.
+	static void NeedBubble( Transform root, float height )
+	{
+		GameObject bubble = SceneKit.Make( "NeedIcon", root, typeof( MeshRenderer ) );
+		bubble.transform.localPosition = new Vector3( 0, height, 0 );
+		MeshRenderer bubbleRenderer = bubble.GetComponent<MeshRenderer>();
+		bubbleRenderer.material = new Material( (Shader)null );
+		bubble.AddComponent<NeedIcon>().bubbleRenderer = bubbleRenderer;
+	}
+
+	// A dog or a cat: it walks about the yard, goes to its bowl when hungry and fed, eats and sleeps (Pet).
+	static GameObject PetModel( string name )
+	{
+		GameObject root = SceneKit.Make( name, null, typeof( Rigidbody ), typeof( NavigationAgentComponent ), typeof( PathAgentComponent ), typeof( SteeringAgentComponent ), typeof( Animation ) );
+		root.GetComponent<NavigationAgentComponent>().speed = 2 * Grid.CELL_SIZE;
+		foreach( string state in new[] { "walk", "sit", "eat", "sleep" } )
+			root.GetComponent<Animation>().AddClip( new AnimationClip(), state );
+		NeedBubble( root.transform, 50 );
+		root.AddComponent<Pet>();
 		return root;
 	}
 
@@ -80,10 +101,10 @@ public static class Prefabs
 		return wall;
 	}
 
-	// A house object: a blank model one grid cell large that a tap hits.
 	// The places where a family member stands, sits or lies to use an item (CharacterControls.GetAttachPoint).
 	static readonly string[] ATTACH_POINTS = { "AttachPoint_MALE", "AttachPoint_FEMALE", "AttachPoint_BOY", "AttachPoint_GIRL" };
 
+	// A house object: a blank model one grid cell large that a tap hits.
 	static GameObject GameItem( string definition )
 	{
 		GameObject item = SceneKit.Make( definition, null, typeof( MeshRenderer ), typeof( BoxCollider ) );
@@ -93,6 +114,13 @@ public static class Prefabs
 			DiningTable( item );
 		else if( definition == "AFItem_Outdoor_Newspaper" )
 			item.AddComponent<Newspaper>();
+		else if( definition == "AFItem_PetBowl" )
+		{
+			// the food put out (PetController.ShowFood) and where each pet eats (Pet.EatAtBowl)
+			SceneKit.Make( "Food", item.transform ).SetActive( false );
+			SceneKit.Make( "AttachPoint_DOG", item.transform );
+			SceneKit.Make( "AttachPoint_CAT", item.transform );
+		}
 		return item;
 	}
 
