@@ -90,6 +90,24 @@ public class HouseActionsJobsTests : GameRun
     }
 
     [Fact]
+    public void APileTheDirtMakesIsSweptOrRakedAwayForCleanliness()
+    {
+        Launch();
+        LogIn("ranch", "pw");
+        Household household = Data.houseHold;
+        household.AddCleanliness(-2); // dirtier by two points: a pile, indoors dirt, outdoors leaves
+        Transform items = GameObject.Find(ITEMS.TrimEnd('/')).transform;
+        Transform pile = items.Find("AFItem_DirtPile") ?? items.Find("AFItem_LeafPile");
+        int cleanliness = household.Cleanliness;
+
+        // a tap right above the pile, whatever the camera sees in front of it
+        Data.Player.playerControls.MoveTo(new Ray(pile.position + Vector3.up * 500, Vector3.up * -1));
+        Wait(4);
+        Assert.True(pile == null);
+        Assert.Equal(cleanliness + 2, household.Cleanliness);
+    }
+
+    [Fact]
     public void TheFifthFlowerFillsTheVaseOnceForItsBonus()
     {
         Launch();
