@@ -42,6 +42,7 @@ public static class HouseScene
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
+		BuildQuestPanel( panelManager.transform, hud.transform );
 		ezgui.topBarPanel = hud.transform.Find( "TopBarPanel" ).GetComponent<UIPanel>();
 		ezgui.topRightPanel = hud.transform.Find( "TopRightPanel" ).GetComponent<UIPanel>();
 		ezgui.disasterPopupPanel = disasterPopupPanel;
@@ -210,6 +211,17 @@ public static class HouseScene
 		}
 		SceneKit.Set( stats, "CharacterChangeButtons", buttons );
 		SceneKit.Set( stats, "CharacterChangeImages", images );
+	}
+
+	// The quest list (QuestPanel, its rows made of the Gui/QuestListItemContainer prefab), opened by the HUD's button
+	// beside the count of unfinished quests.
+	static void BuildQuestPanel( Transform panelManager, Transform hud )
+	{
+		QuestPanel quests = SceneKit.Panel<QuestPanel>( "QuestPanel", panelManager );
+		SceneKit.Set( quests, "_questListItemResourcePath", "Gui/QuestListItemContainer" );
+		SceneKit.Set( quests, "_questList", SceneKit.Make( "QuestList", quests.transform ).AddComponent<UIScrollList>() );
+		SceneKit.Set( quests, "_descriptionText", SceneKit.Label( "DescriptionText", quests.transform, "" ) );
+		SceneKit.Control<UIBtnChangePanel>( "QuestButton", hud.Find( "TopRightPanel" ), "Quests" ).changeTo = "QuestPanel";
 	}
 
 	// The store: the departments, each opening a store screen of items (StoreScreen, its list made of the

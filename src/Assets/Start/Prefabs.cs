@@ -25,6 +25,8 @@ public static class Prefabs
 				return WallCube();
 			case "Gui/StoreListItem":
 				return StoreListItem();
+			case "Gui/QuestListItemContainer":
+				return QuestRow();
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
@@ -100,6 +102,19 @@ public static class Prefabs
 		SceneKit.Label( "name", row.transform, "" );
 		SceneKit.Label( "price", row.transform, "" );
 		SceneKit.Make( "picture", row.transform );
+		return row;
+	}
+
+	// A row of the quest list: the quest's name and its checkbox, over a background that shows the selection.
+	static GameObject QuestRow()
+	{
+		GameObject row = SceneKit.Make( "QuestListItemContainer", null );
+		QuestListItemContainer container = row.AddComponent<QuestListItemContainer>();
+		AFUIStateToggleBtn checkbox = SceneKit.Control<AFUIStateToggleBtn>( "Checkbox", row.transform, "" );
+		checkbox.states = new string[] { "Unchecked", "Checked" };
+		SceneKit.Set( container, "_background", SceneKit.Control<UIRadioBtn>( "Background", row.transform, "" ) );
+		SceneKit.Set( container, "_checkbox", checkbox );
+		SceneKit.Set( container, "_goalText", SceneKit.Label( "GoalText", row.transform, "" ) );
 		return row;
 	}
 }
