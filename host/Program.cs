@@ -220,7 +220,7 @@ static class Program
             string childPath = path + "/" + child.name;
             string text = null;
             if (child.GetComponent<AutoSpriteControlBase>() is AutoSpriteControlBase control && !control.IsHidden())
-                text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control.controlIsEnabled ? "" : " (disabled)");
+                text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : "") + (control.controlIsEnabled ? "" : " (disabled)");
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
             if (text != null)
