@@ -50,6 +50,8 @@ public abstract class GameRun : IDisposable
         ((IList)typeof(EZGUIController).GetField("popupQueue", statics).GetValue(null)).Clear();
         IFacebook.FB.Logout();
         typeof(GameData).GetField("_loaded", statics).SetValue(null, false);
+        typeof(ItemStateManager).GetField("_instance", statics).SetValue(null, null);
+        QuestManager.instance.Dispose();
     }
 
     // As the host starts: the start's builders, the first scene, then a second of frames (the version check).

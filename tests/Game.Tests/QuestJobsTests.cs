@@ -1,94 +1,21 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // The quests (issue 9, job 3), driven as the host drives them, as the user "ranch" of family.seed.json (Dan, Eve and
 // Fay, 1600 coins); then the rules the quest list rests on, entered where the game enters them.
-public class QuestJobsTests : IDisposable
+public class QuestJobsTests : GameRun
 {
-    const string HUD = "House GUI/EZGui Camera/Screen Placement/HUD/";
     const string BADGE = HUD + "TopRightPanel/QuestCount";
 
-    readonly string _dir = Path.Combine(Path.GetTempPath(), "bravebex-quests-" + Guid.NewGuid().ToString("N"));
-
-    public QuestJobsTests()
-    {
-        Directory.CreateDirectory(_dir);
-        string data = Path.Combine(_dir, "family.json");
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "family.seed.json"), data);
-        Settings(Path.Combine(_dir, "data") + Path.DirectorySeparatorChar, FamilyService.UrlMap(FamilyService.Start(0, data)));
-    }
-
-    public void Dispose()
-    {
-        ClearEngine();
-        FamilyService.Stop();
-        Settings(null, null);
-        Directory.Delete(_dir, true);
-    }
-
-    static void Settings(string dataPath, string urlMap)
-    {
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", urlMap);
-    }
-
-    // as GameStartJobsTests.ClearEngine, and the quest managers' singletons: the next start is a new run of the program
-    static void ClearEngine()
-    {
-        EngineLoop.SceneBuilder = null;
-        Application.LoadLevel("Empty");
-        foreach (Transform root in UnityEngine.Object.FindObjectsOfType(typeof(Transform)).Cast<Transform>().Where(t => t != null && t.parent == null))
-            UnityEngine.Object.DestroyImmediate(root.gameObject);
-        BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
-        typeof(LoginPanel).GetField("numTimesSeenLoginPanel", statics).SetValue(null, 0);
-        ((System.Collections.IList)typeof(EZGUIController).GetField("popupQueue", statics).GetValue(null)).Clear();
-        typeof(GameData).GetField("_loaded", statics).SetValue(null, false);
-        typeof(ItemStateManager).GetField("_instance", statics).SetValue(null, null);
-        QuestManager.instance.Dispose();
-    }
-
     // The program started (again) in the same data folder: logs in as ranch, or from the saved login.
-    static void Launch()
+    static void Start()
     {
-        ClearEngine();
-        GameStart.Install();
-        Application.LoadLevel("LoginCreate");
-        Wait(1);
-        if (Application.loadedLevelName == "UIScene")
-            return;
-        Tap("PanelManager/LoginPanel/LoginGroup/ShowLoginButton");
-        Control<UITextField>("PanelManager/LoginPanel/LoginForm/UserNameEntry").Type("ranch");
-        Control<UITextField>("PanelManager/LoginPanel/LoginForm/PasswordEntry").Type("pw");
-        Tap("PanelManager/LoginPanel/LoginForm/LoginButton");
-        Wait(3);
+        Launch();
+        if (Application.loadedLevelName != "UIScene")
+            LogIn("ranch", "pw");
     }
-
-    static void Wait(float seconds)
-    {
-        for (int frame = Mathf.CeilToInt(seconds * 30); frame > 0; frame--)
-            EngineLoop.Step();
-    }
-
-    static T Control<T>(string path) where T : class
-    {
-        GameObject go = GameObject.Find(path);
-        Assert.True(go != null, "no active object " + path);
-        return go.GetComponents(typeof(MonoBehaviour)).OfType<T>().First();
-    }
-
-    static void Tap(string path) => Tap(Control<IUIObject>(path));
-
-    static void Tap(IUIObject control)
-    {
-        EngineLoop.Step(() => control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = control }));
-        Wait(0.1f);
-    }
-
-    static GlobalDataModel Data => GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>();
 
     // the quest list's rows, top to bottom
     static QuestListItemContainer[] Rows()
@@ -112,7 +39,7 @@ public class QuestJobsTests : IDisposable
     [Fact]
     public void TheQuestListOpensFromTheHudAndBuyingFurnitureCompletesRedecorateForGood()
     {
-        Launch();
+        Start();
         Tap(HUD + "TopRightPanel/QuestButton");
         QuestListItemContainer[] rows = Rows();
         Assert.Equal(rows.Length.ToString(), Control<SpriteText>(BADGE).Text); // none done yet
@@ -139,7 +66,7 @@ public class QuestJobsTests : IDisposable
         }
         Assert.Contains("Congratulations;", titles);
 
-        Launch(); // the service kept it: still done
+        Start(); // the service kept it: still done
         Assert.Equal((rows.Length - 1).ToString(), Control<SpriteText>(BADGE).Text);
         Tap(HUD + "TopRightPanel/QuestButton");
         QuestListItemContainer last = Rows().Last();
@@ -150,7 +77,7 @@ public class QuestJobsTests : IDisposable
     [Fact]
     public void AQuestIsListedOnceItsPrerequisitesHoldAndDoneQuestsSinkBelowTheOpenOnes()
     {
-        Launch();
+        Start();
         Assert.Contains("Happy Home", Listed());
         Assert.DoesNotContain("Happier Home", Listed()); // after Happy Home
         Assert.DoesNotContain("Make a Splash", Listed()); // over 2000 coins
@@ -168,13 +95,13 @@ public class QuestJobsTests : IDisposable
     [Fact]
     public void TheSecondRakedLeafPileCompletesYardWorkEvenAfterARestart()
     {
-        Launch();
+        Start();
         EngineLoop.Step(() => QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.clean, XMLData.houseHoldItems["AFItem_LeafPile"]));
         EngineLoop.Step(() => QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.clean, XMLData.houseHoldItems["AFItem_DirtPile"]));
         Wait(1);
         Assert.DoesNotContain(450009L, Data.You.OwnedItems);
 
-        Launch(); // the service keeps the count
+        Start(); // the service keeps the count
         EngineLoop.Step(() => QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.clean, XMLData.houseHoldItems["AFItem_LeafPile"]));
         Wait(1);
         Assert.Contains(450009L, Data.You.OwnedItems); // Yard Work
