@@ -11,6 +11,7 @@ public class TimedActionManager
 
 	private List<TimedAction> _actions = new List<TimedAction> ();
 	private List<TimedAction> _completed = new List<TimedAction> (); // reported once, until restarted
+	private List<TimedAction> _unsaved = new List<TimedAction> (); // started at login, not yet kept by the service
 	private Timer _updateTimer;
 
 	public static TimedActionManager instance {
@@ -56,34 +57,31 @@ public class TimedActionManager
 				_actions.Add (action);
 			}
 		}
-		// types added since the user was created start now
-		createDefaults ();
+		// types added since the user was created start now; the house hands them to the service (startUpdating)
+		_unsaved = createDefaults ();
 	}
 
 	public void createAndPostNewUserDefaults ()
 	{
 		_actions = new List<TimedAction> ();
 		_completed.Clear ();
-		createDefaults ();
-
-		TimedActionData[] data = new TimedActionData[_actions.Count];
-		for (int i = 0; i < _actions.Count; i++) {
-			data [i] = buildData (_actions [i]);
-		}
-		globalDataModel.PostTimedActionData (data, PostResult);
+		postActions (createDefaults ());
 	}
 
 	// one action per type; the per-object ones (insurance, gardens, zen garden) are made when first asked for
-	private void createDefaults ()
+	private List<TimedAction> createDefaults ()
 	{
+		List<TimedAction> created = new List<TimedAction> ();
 		foreach (TimedActionType type in TimedActionType.allTypes) {
 			if (type == TimedActionType.PAY_INSURANCE || type == TimedActionType.GARDEN_DEGRADE || type == TimedActionType.WAIT_FOR_GARDEN || type == TimedActionType.WAIT_FOR_ZEN_RAKE) {
 				continue;
 			}
 			if (getActionByType (type) == null) {
-				_actions.Add (createAction (type, "default"));
+				created.Add (createAction (type, "default"));
+				_actions.Add (created [created.Count - 1]);
 			}
 		}
+		return created;
 	}
 
 	// recurring actions (usage, degrading) count from now; one-shot waits (work, stork, rewards) are ready at once
@@ -96,6 +94,8 @@ public class TimedActionManager
 
 	public void startUpdating ()
 	{
+		postActions (_unsaved);
+		_unsaved = new List<TimedAction> ();
 		if (_updateTimer == null) {
 			GameObject timerObject = new GameObject ("TimedActionManager-UpdateTimer");
 			timerObject.transform.parent = globalDataModel.transform;
@@ -159,6 +159,18 @@ public class TimedActionManager
 	{
 		_completed.Remove (i_action);
 		globalDataModel.PostTimedActionData (new TimedActionData[] { buildData (i_action) }, PostResult);
+	}
+
+	private void postActions (List<TimedAction> i_actions)
+	{
+		if (i_actions.Count == 0) {
+			return;
+		}
+		TimedActionData[] data = new TimedActionData[i_actions.Count];
+		for (int i = 0; i < i_actions.Count; i++) {
+			data [i] = buildData (i_actions [i]);
+		}
+		globalDataModel.PostTimedActionData (data, PostResult);
 	}
 
 	private TimedActionData buildData (TimedAction i_action)
