@@ -86,6 +86,22 @@ public class NeedsJobsTests : IDisposable
         get { return GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>(); }
     }
 
+    static void LogIn()
+    {
+        Tap("PanelManager/LoginPanel/LoginGroup/ShowLoginButton");
+        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/UserNameEntry").GetComponent<UITextField>().Type("ranch"));
+        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/PasswordEntry").GetComponent<UITextField>().Type("pw"));
+        Tap("PanelManager/LoginPanel/LoginForm/LoginButton");
+        Wait(3);
+    }
+
+    // eight hours pass in the house: the next tick takes a meal
+    static void EightHoursPass()
+    {
+        TimedActionManager.instance.getActionByType(TimedActionType.CONSUME_FOOD).lastTimeUsed -= TimedActionType.CONSUME_FOOD.waitTime;
+        Wait(1.1f);
+    }
+
     // The player away for a while: the service's clocks go back by that much (the service is stopped meanwhile).
     void Away(TimeSpan time, params JsonObject[] added)
     {
@@ -104,11 +120,7 @@ public class NeedsJobsTests : IDisposable
     public void TimeInTheHouseAndADayAwayUseTheSuppliesPayCoinsAndInsuranceAndARestartKeepsThem()
     {
         Launch();
-        Tap("PanelManager/LoginPanel/LoginGroup/ShowLoginButton");
-        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/UserNameEntry").GetComponent<UITextField>().Type("ranch"));
-        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/PasswordEntry").GetComponent<UITextField>().Type("pw"));
-        Tap("PanelManager/LoginPanel/LoginForm/LoginButton");
-        Wait(3);
+        LogIn();
         Household house = Data.houseHold;
         Assert.Equal(1600 + 100, house.BankBalance); // the day's login coins
 
@@ -121,9 +133,7 @@ public class NeedsJobsTests : IDisposable
         Tap("House GUI/EZGui Camera/Screen Placement/EditMode/ExitEditButton");
         Assert.Equal(1500, house.BankBalance);
 
-        // eight hours pass in the house: the next tick takes a meal
-        TimedActionManager.instance.getActionByType(TimedActionType.CONSUME_FOOD).lastTimeUsed -= TimedActionType.CONSUME_FOOD.waitTime;
-        Wait(1.1f);
+        EightHoursPass();
         Assert.Equal(9, house.FoodSupply);
         Wait(20); // the batched saves
 
@@ -144,6 +154,21 @@ public class NeedsJobsTests : IDisposable
         Assert.Equal(new[] { 1550, 6, 4, 4, 68 }, new[] { house.BankBalance, house.FoodSupply, house.Cleanliness, house.VitaminSupply, Data.Player.UnadjEnergyForDB });
         Assert.Equal(1, EquipedHouseholdItemManager.instance.GetPlacedItemsCount());
         Assert.NotNull(GameObject.Find("House Architecture/Items/AFItem_Armchair"));
+    }
+
+    [Fact]
+    public void AfterALogoutTheNextLoginsHouseholdTakesWhatComesDue()
+    {
+        Launch();
+        LogIn();
+        Tap(HUD + "ToolBarPanel/SettingsButton");
+        Tap("PanelManager/SettingsPanel/LogoutButton");
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(1);
+        LogIn();
+
+        EightHoursPass();
+        Assert.Equal(9, Data.houseHold.FoodSupply);
     }
 
     [Fact]

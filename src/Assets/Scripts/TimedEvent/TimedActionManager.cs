@@ -23,8 +23,10 @@ public class TimedActionManager
 		}
 	}
 
-	public TimedActionManager ()
+	// at each login: the events are cleared when the game starts over (GlobalDataModel.StartOver)
+	private void listen ()
 	{
+		TimedActionEvent.Updated -= postAction;
 		TimedActionEvent.Updated += postAction;
 	}
 
@@ -42,6 +44,7 @@ public class TimedActionManager
 
 	public void initFromWebServiceData (TimedActionData[] i_data)
 	{
+		listen ();
 		_actions = new List<TimedAction> ();
 		_completed.Clear ();
 		DateTime origin = new DateTime (1970, 1, 1);
@@ -63,6 +66,7 @@ public class TimedActionManager
 
 	public void createAndPostNewUserDefaults ()
 	{
+		listen ();
 		_actions = new List<TimedAction> ();
 		_completed.Clear ();
 		postActions (createDefaults ());

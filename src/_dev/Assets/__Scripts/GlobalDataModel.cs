@@ -766,6 +766,7 @@ public class GlobalDataModel : MonoBehaviour
 		UIPanelManager.instance.Dismiss();
 		
 		BraveBexUtils.DebugLog( "Starting Over" );
+		TimedActionEvent.Dispose();
 		
 		GameObject ezGui = GameObject.Find( "EZGUIController" );
 		
