@@ -16,14 +16,20 @@ public abstract class GameRun : IDisposable
     protected const string HUD = "House GUI/EZGui Camera/Screen Placement/HUD/";
 
     protected readonly string _dir = Path.Combine(Path.GetTempPath(), "bravebex-start-" + Guid.NewGuid().ToString("N"));
+    protected readonly string _data; // the service's accounts
 
     protected GameRun()
     {
         Directory.CreateDirectory(_dir);
-        string data = Path.Combine(_dir, "family.json");
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "family.seed.json"), data);
+        _data = Path.Combine(_dir, "family.json");
+        File.Copy(Path.Combine(AppContext.BaseDirectory, "family.seed.json"), _data);
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(_dir, "data") + Path.DirectorySeparatorChar);
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", FamilyService.UrlMap(FamilyService.Start(0, data)));
+        StartService();
+    }
+
+    protected void StartService()
+    {
+        Environment.SetEnvironmentVariable("UNITY_URL_MAP", FamilyService.UrlMap(FamilyService.Start(0, _data)));
     }
 
     public void Dispose()

@@ -1,8 +1,6 @@
 using System;
-using System.Collections;
 using System.Globalization;
 using System.IO;
-using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -11,90 +9,8 @@ using Object = UnityEngine.Object;
 // Needs and timed actions (issue 9), driven as the host drives the game. Time passes as the game means it: the
 // timed actions count real milliseconds since their last use, kept by the service; a stay away is the service's
 // clocks set back by that much. family.seed.json holds the user "ranch" (Dan, Eve and Fay) with no timed actions.
-public class NeedsJobsTests : IDisposable
+public class NeedsJobsTests : GameRun
 {
-    const string HUD = "House GUI/EZGui Camera/Screen Placement/HUD/";
-
-    readonly string _dir = Path.Combine(Path.GetTempPath(), "bravebex-needs-" + Guid.NewGuid().ToString("N"));
-    readonly string _data;
-
-    public NeedsJobsTests()
-    {
-        Directory.CreateDirectory(_dir);
-        _data = Path.Combine(_dir, "family.json");
-        File.Copy(Path.Combine(AppContext.BaseDirectory, "family.seed.json"), _data);
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", Path.Combine(_dir, "data") + Path.DirectorySeparatorChar);
-        StartService();
-    }
-
-    public void Dispose()
-    {
-        ClearEngine();
-        FamilyService.Stop();
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", null);
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", null);
-        Directory.Delete(_dir, true);
-    }
-
-    void StartService()
-    {
-        Environment.SetEnvironmentVariable("UNITY_URL_MAP", FamilyService.UrlMap(FamilyService.Start(0, _data)));
-    }
-
-    // a new run of the program in the same data folder, as the host starts it
-    static void Launch()
-    {
-        ClearEngine();
-        GameStart.Install();
-        Application.LoadLevel("LoginCreate");
-        Wait(3);
-    }
-
-    // the scripts' statics as a new process has them, and no objects left
-    static void ClearEngine()
-    {
-        BindingFlags statics = BindingFlags.Static | BindingFlags.NonPublic;
-        typeof(GameData).GetField("_loaded", statics).SetValue(null, false);
-        typeof(LoginPanel).GetField("numTimesSeenLoginPanel", statics).SetValue(null, 0);
-        ((IList)typeof(EZGUIController).GetField("popupQueue", statics).GetValue(null)).Clear();
-        EngineLoop.SceneBuilder = null;
-        Application.LoadLevel("Empty");
-        foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
-            if (t != null && t.parent == null)
-                Object.DestroyImmediate(t.gameObject);
-    }
-
-    static void Wait(float seconds)
-    {
-        for (int frame = 0; frame < Mathf.CeilToInt(seconds * 30); frame++)
-            EngineLoop.Step();
-    }
-
-    static void Tap(IUIObject control)
-    {
-        EngineLoop.Step(() => control.OnInput(new POINTER_INFO { evt = POINTER_INFO.INPUT_EVENT.TAP, targetObj = control }));
-        Wait(0.1f);
-    }
-
-    static void Tap(string path)
-    {
-        Tap(GameObject.Find(path).GetComponent<UIButton>());
-    }
-
-    static GlobalDataModel Data
-    {
-        get { return GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>(); }
-    }
-
-    static void LogIn()
-    {
-        Tap("PanelManager/LoginPanel/LoginGroup/ShowLoginButton");
-        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/UserNameEntry").GetComponent<UITextField>().Type("ranch"));
-        EngineLoop.Step(() => GameObject.Find("PanelManager/LoginPanel/LoginForm/PasswordEntry").GetComponent<UITextField>().Type("pw"));
-        Tap("PanelManager/LoginPanel/LoginForm/LoginButton");
-        Wait(3);
-    }
-
     // eight hours pass in the house: the next tick takes a meal
     static void EightHoursPass()
     {
@@ -120,7 +36,7 @@ public class NeedsJobsTests : IDisposable
     public void TimeInTheHouseAndADayAwayUseTheSuppliesPayCoinsAndInsuranceAndARestartKeepsThem()
     {
         Launch();
-        LogIn();
+        LogIn("ranch", "pw");
         Household house = Data.houseHold;
         Assert.Equal(1600 + 100, house.BankBalance); // the day's login coins
 
@@ -139,6 +55,7 @@ public class NeedsJobsTests : IDisposable
 
         Away(TimeSpan.FromHours(25), new JsonObject { ["ActionType"] = 8, ["LastUsed"] = DateTime.UtcNow.AddDays(-8).ToString("s"), ["ObjectID"] = "440001" });
         Launch();
+        Wait(2); // the saved login
         house = Data.houseHold;
         Assert.Equal(1500 + 100 - 50, house.BankBalance); // login coins, a week's home insurance
         Assert.Equal("Insurance Payment", GameObject.Find("PanelManager/PopupPanel").GetComponent<PopupPanel>().titleLabel.Text);
@@ -150,6 +67,7 @@ public class NeedsJobsTests : IDisposable
         Wait(20);
 
         Launch(); // straight back: all as it was left
+        Wait(2);
         house = Data.houseHold;
         Assert.Equal(new[] { 1550, 6, 4, 4, 68 }, new[] { house.BankBalance, house.FoodSupply, house.Cleanliness, house.VitaminSupply, Data.Player.UnadjEnergyForDB });
         Assert.Equal(1, EquipedHouseholdItemManager.instance.GetPlacedItemsCount());
@@ -160,12 +78,12 @@ public class NeedsJobsTests : IDisposable
     public void AfterALogoutTheNextLoginsHouseholdTakesWhatComesDue()
     {
         Launch();
-        LogIn();
+        LogIn("ranch", "pw");
         Tap(HUD + "ToolBarPanel/SettingsButton");
         Tap("PanelManager/SettingsPanel/LogoutButton");
         Tap("PanelManager/PopupPanel/RightButton");
         Wait(1);
-        LogIn();
+        LogIn("ranch", "pw");
 
         EightHoursPass();
         Assert.Equal(9, Data.houseHold.FoodSupply);
