@@ -156,7 +156,7 @@ static class Program
         if (house != null && data != null && data.houseHold != null)
             ShowFamily(house, data, sb);
         if (Camera.main != null)
-            sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) + " degrees");
+            sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
         SoundFXManager sound = SoundFXManager.FindSoundFXManager();
         AudioSource music = sound == null ? null : sound.GetComponent<AudioSource>();
         if (music != null)
