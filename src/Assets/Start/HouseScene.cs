@@ -44,6 +44,8 @@ public static class HouseScene
 		// opened by the fridge and the newspaper (CharacterControls); no script of their own
 		ClosablePanel( "OpenFridgePanel", "Fridge", panelManager );
 		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
+		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
+			Minigame<ShiftMinigame>( career, panelManager.transform );
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
@@ -174,6 +176,16 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "ClaimButton", panel.transform, "Claim" );
 		SceneKit.Control<UIButton>( "IgnoreButton", panel.transform, "Ignore" );
 		return panel;
+	}
+
+	// "Minigame" + career: the panel a shift of that career brings in, holding the game in a child of the same name
+	// (CharacterControls); the No Thanks button skips the game.
+	static T Minigame<T>( string career, Transform panelManager ) where T : MinigamePanel
+	{
+		Transform panel = SceneKit.Panel<UIPanel>( "Minigame" + career, panelManager ).transform;
+		T game = SceneKit.Make( "Minigame" + career, panel ).AddComponent<T>();
+		Invoker( SceneKit.Control<UIButton>( "NoThanksButton", game.transform, "No Thanks" ), game, "NoThanksButtonPressed" );
+		return game;
 	}
 
 	static void ClosablePanel( string name, string title, UIPanelManager panelManager )

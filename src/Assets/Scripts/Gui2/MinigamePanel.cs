@@ -34,8 +34,10 @@ public abstract class MinigamePanel : AFUIPanel {
 		FinishShift( false );
 	}
 
+	// The game is over, won or lost: the shift is paid and the panel goes.
 	public virtual void EndGame( Timer timer ) {
 		FinishShift( WinCondition );
+		UIPanelManager.instance.Dismiss();
 	}
 
 	protected void FinishShift( bool receivedBonus ) {

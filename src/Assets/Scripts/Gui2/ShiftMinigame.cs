@@ -1,0 +1,15 @@
+// The shift of a career with no game of its own here (Finance, Jewelry, Writing): the shift is worked and ends through
+// the skip, paid without a bonus.
+public class ShiftMinigame : MinigamePanel {
+
+	public int difficulty = 1;
+
+	protected override bool WinCondition {
+		get { return false; }
+	}
+
+	public void NoThanksButtonPressed() {
+		OnSkipClick();
+		UIPanelManager.instance.Dismiss();
+	}
+}
