@@ -58,6 +58,7 @@ public abstract class GameRun : IDisposable
         typeof(GameData).GetField("_loaded", statics).SetValue(null, false);
         typeof(ItemStateManager).GetField("_instance", statics).SetValue(null, null);
         QuestManager.instance.Dispose();
+        ActionData.bOverrideTime = false;
     }
 
     // As the host starts: the start's builders, the first scene, then a second of frames (the version check).

@@ -81,6 +81,9 @@ public class EZGUIController : MonoBehaviour
 			Debug.LogError("BraveBexFacebookConnector not found for EZGuiController.");
 		}
 
+		debugPanelController = new DebugPanelController();
+		debugPanelController.Init(globalDataModel);
+
 		InvokeRepeating("UpdateDisplayData", 0, 2.0f);
 	}
 

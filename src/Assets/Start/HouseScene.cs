@@ -42,8 +42,10 @@ public static class HouseScene
 		BuildStatsPanel( panelManager.transform );
 		BuildStorePanels( panelManager.transform );
 		// opened by the fridge and the newspaper (CharacterControls); no script of their own
-		ClosablePanel( "OpenFridgePanel", "Fridge", panelManager );
-		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
+		ClosablePanel<UIPanel>( "OpenFridgePanel", "Fridge", panelManager );
+		ClosablePanel<UIPanel>( "NewspaperPanel", "Newspaper", panelManager );
+		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
+		BuildDebugPanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -108,7 +110,8 @@ public static class HouseScene
 
 		ToolBarPanel toolBar = SceneKit.Make( "ToolBarPanel", hudTransform ).AddComponent<ToolBarPanel>();
 		UIButton expandButton = SceneKit.Control<UIButton>( "ExpandButton", toolBar.transform, "" );
-		UIButton debugButton = SceneKit.Control<UIButton>( "DebugButton", toolBar.transform, "Debug" );
+		UIBtnChangePanel debugButton = SceneKit.Control<UIBtnChangePanel>( "DebugButton", toolBar.transform, "Debug" );
+		debugButton.changeTo = "DebugPanel";
 		SceneKit.Set( toolBar, "_expandButton", expandButton );
 		SceneKit.Set( toolBar, "_debugButton", debugButton );
 		SceneKit.Control<UIBtnChangePanel>( "SettingsButton", toolBar.transform, "Settings" ).changeTo = "SettingsPanel";
@@ -188,11 +191,24 @@ public static class HouseScene
 		return game;
 	}
 
-	static void ClosablePanel( string name, string title, UIPanelManager panelManager )
+	static T ClosablePanel<T>( string name, string title, UIPanelManager panelManager ) where T : UIPanel
 	{
-		UIPanel panel = SceneKit.Panel<UIPanel>( name, panelManager.transform );
+		T panel = SceneKit.Panel<T>( name, panelManager.transform );
 		SceneKit.Label( "TitleLabel", panel.transform, title );
 		Invoker( SceneKit.Control<UIButton>( "CloseButton", panel.transform, "Close" ), panelManager, "Dismiss" );
+		return panel;
+	}
+
+	// The tool bar's Debug button brings it in: a page of DebugPanel.NUMBER_OF_BUTTONS buttons "op-a".."op-n" that
+	// DebugPanelController captions and runs, the page buttons and the version.
+	static void BuildDebugPanel( UIPanelManager panelManager )
+	{
+		DebugPanel debug = ClosablePanel<DebugPanel>( "DebugPanel", "Debug", panelManager );
+		for( int i = 0; i < DebugPanel.NUMBER_OF_BUTTONS; i++ )
+			SceneKit.Control<UIButton>( "op-" + (char)( 'a' + i ), debug.transform, "" );
+		SceneKit.Control<UIButton>( "PreviousPageButton", debug.transform, "<" );
+		SceneKit.Control<UIButton>( "NextPageButton", debug.transform, ">" );
+		SceneKit.Set( debug, "_version", SceneKit.Label( "VersionLabel", debug.transform, "" ) );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
