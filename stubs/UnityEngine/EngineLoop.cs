@@ -20,6 +20,7 @@ namespace UnityEngine
         static bool s_inFrame;
 
         internal static int BuildingAsset;
+        static readonly List<GameObject> s_nestedAssets = new List<GameObject>();
 
         // Set by the game's start: builds the named scene's objects; and builds the prefab at a Resources path (or null).
         public static Action<string> SceneBuilder;
@@ -45,17 +46,20 @@ namespace UnityEngine
                     yield return go;
         }
 
-        // Builds a prefab: the objects made inside are assets, outside the scene, until instantiated.
+        // Builds a prefab: the objects made inside are assets, outside the scene, until instantiated (also a prefab
+        // that a scene being built makes).
         public static GameObject BuildAsset(Func<GameObject> build)
         {
             BuildingAsset++;
+            int first = s_objects.Count;
             try
             {
                 return build();
             }
             finally
             {
-                BuildingAsset--;
+                if (--BuildingAsset > 0)
+                    s_nestedAssets.AddRange(s_objects.GetRange(first, s_objects.Count - first));
             }
         }
 
@@ -338,8 +342,10 @@ namespace UnityEngine
                 s_levels.Add(name);
             Application.loadedLevelName = name;
             int first = s_objects.Count;
+            s_nestedAssets.Clear();
             BuildAsset(() => { SceneBuilder?.Invoke(name); return null; });
             List<GameObject> built = s_objects.GetRange(first, s_objects.Count - first);
+            built.RemoveAll(s_nestedAssets.Contains);
             foreach (GameObject go in built)
                 go.m_isAsset = false;
             foreach (GameObject go in built)
