@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
+		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
@@ -186,6 +187,32 @@ public static class HouseScene
 		T game = SceneKit.Make( "Minigame" + career, panel ).AddComponent<T>();
 		Invoker( SceneKit.Control<UIButton>( "NoThanksButton", game.transform, "No Thanks" ), game, "NoThanksButtonPressed" );
 		return game;
+	}
+
+	// The art shift: how to play, Play Now, the timer bar, the you-won sprite and the jigsaw, whose pieces are toggle
+	// buttons with a state for each fragment of the picture (the pictures are art, blank here).
+	static void ArtControls( ArtMinigame game )
+	{
+		Transform t = game.transform;
+		game.howToPlayText = SceneKit.Label( "HowToPlayText", t, "Tap two pieces to swap them. Put the picture together before the time runs out!" );
+		game.youWonSprite = SceneKit.Make( "YouWonSprite", t, typeof( MeshRenderer ) ).AddComponent<PackedSprite>();
+		game.playNowButton = SceneKit.Control<UIButton>( "PlayNowButton", t, "Play Now" );
+		Invoker( game.playNowButton, game, "PlayNowButtonPressed" );
+		SceneKit.Control<UIProgressBar>( "Timer", t, "" );
+		ArtJigsawPuzzle jigsaw = game.jigsawPuzzle = SceneKit.Make( "JigsawPuzzle", t ).AddComponent<ArtJigsawPuzzle>();
+		jigsaw.pieceAsset = EngineLoop.BuildAsset( JigsawPiece );
+		jigsaw.topLeft = new Vector2( -150, 150 );
+		jigsaw.spacing = 75;
+	}
+
+	// The jigsaw's piece, an asset the puzzle copies: a state for each fragment of the hardest board (5 x 5)
+	static GameObject JigsawPiece()
+	{
+		UIStateToggleBtn piece = SceneKit.Make( "JigsawPiece", null, typeof( MeshRenderer ) ).AddComponent<UIStateToggleBtn>();
+		piece.states = new string[25];
+		for( int i = 0; i < piece.states.Length; i++ )
+			piece.states[i] = "fragment" + i;
+		return piece.gameObject;
 	}
 
 	static void ClosablePanel( string name, string title, UIPanelManager panelManager )
