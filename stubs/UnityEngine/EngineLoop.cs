@@ -341,7 +341,7 @@ namespace UnityEngine
             BuildAsset(() => { SceneBuilder?.Invoke(name); return null; });
             List<GameObject> built = s_objects.GetRange(first, s_objects.Count - first);
             foreach (GameObject go in built)
-                go.m_isAsset = false;
+                go.m_isAsset = go.m_inPrefab;
             foreach (GameObject go in built)
                 if (go.transform.m_parent == null && !go.m_destroyed)
                     Activate(go);

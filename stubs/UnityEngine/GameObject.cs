@@ -9,6 +9,7 @@ namespace UnityEngine
         [NonSerialized] internal readonly List<Component> m_components = new List<Component>();
         [NonSerialized] internal bool m_activeSelf = true;
         [NonSerialized] internal bool m_isAsset;
+        [NonSerialized] internal bool m_inPrefab; // made by a prefab builder while a scene was being built
         [NonSerialized] internal bool m_dontDestroyOnLoad;
         [NonSerialized] readonly Transform m_transform;
 
@@ -23,6 +24,7 @@ namespace UnityEngine
         {
             this.name = name;
             m_isAsset = EngineLoop.BuildingAsset > 0;
+            m_inPrefab = EngineLoop.BuildingAsset > 1;
             m_transform = new Transform();
             m_transform.m_gameObject = this;
             m_components.Add(m_transform);
