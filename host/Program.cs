@@ -170,7 +170,7 @@ static class Program
         foreach (AutoSpriteControlBase control in Object.FindObjectsOfType(typeof(AutoSpriteControlBase)))
             if (control.gameObject.activeInHierarchy && !control.IsHidden() && control.transform.lossyScale != Vector3.zero
                 && !InPanel(control.transform))
-                sb.AppendLine("control " + PathOf(control.transform) + " [" + control.Text + "]");
+                sb.AppendLine("control " + PathOf(control.transform) + RootPlace(control.transform) + " [" + control.Text + "]" + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : ""));
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
@@ -213,6 +213,21 @@ static class Program
     static string PathOf(Transform t)
     {
         return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+    }
+
+    // of objects at the root with the same name, "[2]" for the second, as tap takes them
+    static string RootPlace(Transform t)
+    {
+        int place = 0, count = 0;
+        foreach (Transform root in Object.FindObjectsOfType(typeof(Transform)))
+        {
+            if (root.parent != null || root.name != t.name)
+                continue;
+            count++;
+            if (root == t)
+                place = count;
+        }
+        return t.parent != null || count < 2 ? "" : "[" + place + "]";
     }
 
 
