@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
+		BuildFashionShow( Minigame<FashionMinigame>( "Fashion", panelManager.transform ) );
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
@@ -186,6 +187,31 @@ public static class HouseScene
 		T game = SceneKit.Make( "Minigame" + career, panel ).AddComponent<T>();
 		Invoker( SceneKit.Control<UIButton>( "NoThanksButton", game.transform, "No Thanks" ), game, "NoThanksButtonPressed" );
 		return game;
+	}
+
+	// The fashion show (FashionMinigame): Play Now, the "Timer" bar, New Rack, the count of outfits, the score and its
+	// floating "+1000"; the model (ModelStand) on the game with the style it shows, the spot it is dressed on and its
+	// Submit button. The rack's garments come from the prefab Gui/Minigames/RackItem.
+	static void BuildFashionShow( FashionMinigame game )
+	{
+		Transform t = game.transform;
+		game.playNowButton = SceneKit.Control<UIButton>( "PlayNowButton", t, "Play Now" );
+		Invoker( game.playNowButton, game, "PlayNowButtonPressed" );
+		SceneKit.Control<UIProgressBar>( "Timer", t, "" );
+		SceneKit.Set( game, "_newRackBtn", SceneKit.Control<UIButton>( "NewRackButton", t, "New Rack" ) );
+		SceneKit.Set( game, "_submitCountTxt", SceneKit.Label( "SubmitCountText", t, "" ) );
+		SceneKit.Set( game, "_scoreTxt", SceneKit.Label( "ScoreText", t, "" ) );
+		GameObject floatingText = SceneKit.Make( "FloatingTextController", t, typeof( FloatingTextController ) );
+		SceneKit.Label( "Text", floatingText.transform, "" );
+		SceneKit.Set( game, "flooatingText", floatingText.GetComponent<FloatingTextController>() );
+
+		ModelStand model = game.gameObject.AddComponent<ModelStand>();
+		SceneKit.Set( model, "_modelItemAsset", Resources.Load( "Gui/Minigames/ModelItem", typeof( GameObject ) ) );
+		SceneKit.Set( model, "_modelSpot", SceneKit.Make( "ModelSpot", t ).transform );
+		SceneKit.Set( model, "_styleTxt", SceneKit.Label( "StyleText", t, "" ) );
+		UIButton submit = SceneKit.Control<UIButton>( "SubmitButton", t, "Submit" );
+		submit.gameObject.SetActive( false );
+		SceneKit.Set( model, "_submitBtn", submit );
 	}
 
 	static void ClosablePanel( string name, string title, UIPanelManager panelManager )

@@ -30,6 +30,10 @@ public static class Prefabs
 				return StoreListItem();
 			case "Gui/QuestListItemContainer":
 				return QuestRow();
+			case "Gui/Minigames/RackItem":
+				return Garment( typeof( RackItem ) );
+			case "Gui/Minigames/ModelItem":
+				return Garment( typeof( ModelItem ) );
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
@@ -184,5 +188,18 @@ public static class Prefabs
 		SceneKit.Set( container, "_checkbox", checkbox );
 		SceneKit.Set( container, "_goalText", SceneKit.Label( "GoalText", row.transform, "" ) );
 		return row;
+	}
+
+	// A garment of the fashion show, on the rack (RackItem) or on the model (ModelItem): a blank picture whose states
+	// are the garments of the clothing list, each named by its id.
+	static GameObject Garment( System.Type type )
+	{
+		UIStateToggleBtn garment = (UIStateToggleBtn)SceneKit.Make( type.Name, null, type ).GetComponent( type );
+		XMLNode clothing = new XMLReader().read( ( Resources.Load( "xml/minigames/clothing", typeof( TextAsset ) ) as TextAsset ).text );
+		System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+		foreach( XMLNode item in new XPath().parse( clothing, "Item" ) )
+			ids.Add( item.attributes["id"] );
+		garment.states = ids.ToArray();
+		return garment.gameObject;
 	}
 }

@@ -12,11 +12,19 @@ public class ModelStand : MonoBehaviour
     private Transform _modelSpot;
     [SerializeField]
     private UIButton _submitBtn;
+    [SerializeField]
+    private SpriteText _styleTxt;           // the style the judges want
 
     private FashionMinigame _game;
     private List<ModelItem> _clothes = new List<ModelItem>();
 
-    public string style;
+    private string _style;
+
+    public string style
+    {
+        get { return _style; }
+        set { _style = value; _styleTxt.Text = value; }
+    }
 
     public List<ModelItem> clothes
     {
@@ -34,7 +42,8 @@ public class ModelStand : MonoBehaviour
     public void showItem(RackItem rackItem)
     {
         ModelItem item = (Instantiate(_modelItemAsset) as GameObject).GetComponent<ModelItem>();
-        item.SetToggleState(rackItem.StateNum);
+        // the tap has already moved the rack item on to its next state: the garment is the one its data names
+        item.SetToggleState(System.Array.IndexOf(item.states, rackItem.xmlData.attributes["id"]));
         item.init(rackItem);
         item.model = this;
 
