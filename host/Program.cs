@@ -170,7 +170,7 @@ static class Program
         foreach (AutoSpriteControlBase control in Object.FindObjectsOfType(typeof(AutoSpriteControlBase)))
             if (control.gameObject.activeInHierarchy && !control.IsHidden() && control.transform.lossyScale != Vector3.zero
                 && !InPanel(control.transform))
-                sb.AppendLine("control " + PathOf(control.transform) + " [" + control.Text + "]");
+                sb.AppendLine("control " + PathOf(control.transform) + " " + ControlText(control));
         foreach (string text in GUI.Shown)
             sb.AppendLine("  gui " + text);
         Console.Write(sb.ToString());
@@ -212,9 +212,8 @@ static class Program
     // the path from the root, as tap takes it
     static string PathOf(Transform t)
     {
-        return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+        return (t.parent == null ? "" : PathOf(t.parent) + "/") + PathName(t);
     }
-
 
     // An active object by name or path, as GameObject.Find takes them; in a path, of siblings of the same name
     // "Row[2]" is the second, as show prints them.
@@ -254,12 +253,14 @@ static class Program
         return false;
     }
 
-    // the child's name in a path, with its place among siblings of the same name
+    // the name in a path, with its place among siblings (or objects at the root) of the same name
     static string PathName(Transform child)
     {
         int place = 0, count = 0;
-        foreach (Transform sibling in child.parent)
+        foreach (Transform sibling in child.parent != null ? child.parent : (System.Collections.IEnumerable)Object.FindObjectsOfType(typeof(Transform)))
         {
+            if (child.parent == null && sibling.parent != null)
+                continue;
             if (sibling.name != child.name)
                 continue;
             count++;
@@ -267,6 +268,13 @@ static class Program
                 place = count;
         }
         return count > 1 ? child.name + "[" + place + "]" : child.name;
+    }
+
+    // a control's text, with a slider's value, a toggle's state and whether it is disabled
+    static string ControlText(AutoSpriteControlBase control)
+    {
+        return "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "")
+            + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : "") + (control.controlIsEnabled ? "" : " (disabled)");
     }
 
     static void ShowControls(Transform parent, string path, StringBuilder sb)
@@ -278,7 +286,7 @@ static class Program
             string childPath = path + "/" + PathName(child);
             string text = null;
             if (child.GetComponent<AutoSpriteControlBase>() is AutoSpriteControlBase control && !control.IsHidden())
-                text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : "") + (control.controlIsEnabled ? "" : " (disabled)");
+                text = ControlText(control);
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
             if (text != null)
