@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel( "NewspaperPanel", "Newspaper", panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
+		ComputingControls( Minigame<ComputingMinigame>( "Computing", panelManager.transform ) );
 
 		EZGUIController ezgui = SceneKit.Make( "EZGUIController", null ).AddComponent<EZGUIController>();
 		HUDController hud = BuildHud( ezgui, houseGame );
@@ -186,6 +187,17 @@ public static class HouseScene
 		T game = SceneKit.Make( "Minigame" + career, panel ).AddComponent<T>();
 		Invoker( SceneKit.Control<UIButton>( "NoThanksButton", game.transform, "No Thanks" ), game, "NoThanksButtonPressed" );
 		return game;
+	}
+
+	// The circuit game's Play Now button, its time bar and the electron that runs along a solved circuit; the tiles
+	// come from the prefabs when a round starts (ComputingMinigame).
+	static void ComputingControls( ComputingMinigame game )
+	{
+		game.playNowButton = SceneKit.Control<UIButton>( "PlayNowButton", game.transform, "Play Now" );
+		Invoker( game.playNowButton, game, "PlayNowButtonPressed" );
+		SceneKit.Control<UIProgressBar>( "Timer", game.transform, "" );
+		game._electron = SceneKit.Make( "Electron", game.transform ).AddComponent<BallAnimation>();
+		game._electron.gameObject.SetActive( false );
 	}
 
 	static void ClosablePanel( string name, string title, UIPanelManager panelManager )

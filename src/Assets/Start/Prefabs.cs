@@ -30,6 +30,9 @@ public static class Prefabs
 				return StoreListItem();
 			case "Gui/QuestListItemContainer":
 				return QuestRow();
+			case "Gui/Minigames/pipeStraight":
+			case "Gui/Minigames/pipeElbow":
+				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
@@ -184,5 +187,15 @@ public static class Prefabs
 		SceneKit.Set( container, "_checkbox", checkbox );
 		SceneKit.Set( container, "_goalText", SceneKit.Label( "GoalText", row.transform, "" ) );
 		return row;
+	}
+
+	// A tile of the circuit game (ComputingMinigame): lit while the current reaches it, turned a quarter by a tap; 50
+	// units a side, so seven to a row span the board from its left edge at -174.
+	static GameObject PipeTile( string name )
+	{
+		PipeTile tile = SceneKit.Control<PipeTile>( name, null, "" );
+		tile.states = new string[] { "Dark", "Lit" };
+		tile.width = tile.height = 50;
+		return tile.gameObject;
 	}
 }
