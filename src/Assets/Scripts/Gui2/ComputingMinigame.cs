@@ -70,6 +70,7 @@ public class ComputingMinigame : MinigamePanel {
 
 		if ( WinCondition ) {
 			_electron.Reset();
+			soundFXManager.stopSound( "circuit_Animation" );
 		}
 		disableBoxes();
 		removeBoxes();
