@@ -34,6 +34,9 @@ public static class Prefabs
 				return Garment( typeof( RackItem ) );
 			case "Gui/Minigames/ModelItem":
 				return Garment( typeof( ModelItem ) );
+			case "Gui/Minigames/pipeStraight":
+			case "Gui/Minigames/pipeElbow":
+				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
@@ -201,5 +204,15 @@ public static class Prefabs
 			ids.Add( item.attributes["id"] );
 		garment.states = ids.ToArray();
 		return garment.gameObject;
+	}
+
+	// A tile of the circuit game (ComputingMinigame): lit while the current reaches it, turned a quarter by a tap; 50
+	// units a side, so seven to a row span the board from its left edge at -174.
+	static GameObject PipeTile( string name )
+	{
+		PipeTile tile = SceneKit.Control<PipeTile>( name, null, "" );
+		tile.states = new string[] { "Dark", "Lit" };
+		tile.width = tile.height = 50;
+		return tile.gameObject;
 	}
 }
