@@ -146,6 +146,9 @@ public class StoreScreen : AFUIPanel
 		}
 		else
 		{
+            _itemLimitButton.gameObject.SetActive(true);
+            _itemLimitButton.Hide(false);
+            _itemCount.Hide(false);
             int itemCount = EquipedHouseholdItemManager.instance.GetPlacedItemsCount();
             _itemCount.Text = itemCount.ToString() + '/' + Settings.MAX_ITEM_COUNT;
             if (itemCount > Settings.MAX_ITEM_COUNT)
@@ -263,7 +266,7 @@ public class StoreScreen : AFUIPanel
 	
 	private void ChangeStoreCharacter()
 	{
-		string screenName = _storeLabel.Text;
+		string screenName = _storeLabel.Text.ToUpper();
 		if (screenName == "OUTFITS")
 			screenName = "Shirts";
 		else if (screenName == "ACCESSORIES")
