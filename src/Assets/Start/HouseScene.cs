@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "NewspaperPanel", "Newspaper", panelManager );
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
+		BuildItemLimitPanels( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -211,6 +212,23 @@ public static class HouseScene
 		SceneKit.Set( debug, "_version", SceneKit.Label( "VersionLabel", debug.transform, "" ) );
 	}
 
+	// The item limit: the store screen's Item Limit button brings in the intro, whose Done shows the house's count
+	// against the limit (OverItemLimitPanel), with the way into edit mode when there are too many.
+	static void BuildItemLimitPanels( UIPanelManager panelManager )
+	{
+		ItemLimitIntroPanel intro = SceneKit.Panel<ItemLimitIntroPanel>( "ItemLimitIntroPanel", panelManager.transform );
+		SceneKit.Set( intro, "_mainLabel", SceneKit.Label( "MainLabel", intro.transform, "" ) );
+		SceneKit.Control<UIButton>( "DoneButton", intro.transform, "Done" );
+
+		OverItemLimitPanel over = SceneKit.Panel<OverItemLimitPanel>( "OverItemLimitPanel", panelManager.transform );
+		Transform t = over.transform;
+		SceneKit.Set( over, "_title", SceneKit.Label( "TitleLabel", t, "" ) );
+		SceneKit.Set( over, "_mainLabel", SceneKit.Label( "MainLabel", t, "" ) );
+		SceneKit.Set( over, "_itemCount", SceneKit.Label( "ItemCount", t, "" ) );
+		SceneKit.Set( over, "_editButton", SceneKit.Control<UIButton>( "EditModeButton", t, "Edit" ) );
+		SceneKit.Control<UIButton>( "DoneButton", t, "Done" );
+	}
+
 	static void BuildSettingsPanel( Transform panelManager )
 	{
 		SettingsPanel settings = SceneKit.Panel<SettingsPanel>( "SettingsPanel", panelManager );
@@ -309,7 +327,9 @@ public static class HouseScene
 		SceneKit.Set( screen, "_characterSprite", SceneKit.Make( "CharacterSprite", t, typeof( MeshRenderer ) ).AddComponent<SimpleSprite>() );
 		SceneKit.Set( screen, "_leftCharacterButton", SceneKit.Control<UIButton>( "LeftCharacterButton", t, "<" ) );
 		SceneKit.Set( screen, "_rightCharacterButton", SceneKit.Control<UIButton>( "RightCharacterButton", t, ">" ) );
-		SceneKit.Set( screen, "_itemLimitButton", SceneKit.Control<UIButton>( "ItemLimitButton", t, "" ) );
+		UIBtnChangePanel itemLimitButton = SceneKit.Control<UIBtnChangePanel>( "ItemLimitButton", t, "Item Limit" );
+		itemLimitButton.changeTo = "ItemLimitIntroPanel";
+		SceneKit.Set( screen, "_itemLimitButton", itemLimitButton );
 		ItemCount itemCount = SceneKit.Make( "ItemCount", t ).AddComponent<ItemCount>();
 		itemCount.Text = "0/" + Settings.MAX_ITEM_COUNT;
 		SceneKit.Set( screen, "_itemCount", itemCount );
