@@ -281,6 +281,8 @@ static class Program
                 text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : "") + (control.controlIsEnabled ? "" : " (disabled)");
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
+            else if (child.GetComponent<UIScrollList>() is UIScrollList list && list.Count > 0)
+                text = "scrolled to " + list.ScrollPosition.ToString("0.00", CultureInfo.InvariantCulture);
             if (text != null)
                 sb.AppendLine("  " + childPath + " " + text.Replace("\n", " "));
             ShowControls(child, childPath, sb);
