@@ -129,6 +129,12 @@ public abstract class GameRun : IDisposable
         get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Control<SpriteText>("PanelManager/PopupPanel/TitleText").Text; }
     }
 
+    // the house scene's popup title, null while no popup is up
+    protected static string HousePopupTitle
+    {
+        get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Text("PanelManager/PopupPanel/TitleLabel"); }
+    }
+
     protected static GlobalDataModel Data
     {
         get { return GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>(); }

@@ -9,11 +9,6 @@ public class HouseActionsJobsTests : GameRun
 {
     const string ITEMS = "House Architecture/Items/";
 
-    static string HousePopupTitle
-    {
-        get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Text("PanelManager/PopupPanel/TitleLabel"); }
-    }
-
     static void ClosePopup()
     {
         Tap("PanelManager/PopupPanel/CenterButton");

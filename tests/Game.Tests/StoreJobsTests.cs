@@ -11,11 +11,6 @@ public class StoreJobsTests : GameRun
     const string SCREEN = "PanelManager/StoreScreen/";
     const string EDIT = "House GUI/EZGui Camera/Screen Placement/EditMode/";
 
-    static string HousePopupTitle
-    {
-        get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Text("PanelManager/PopupPanel/TitleLabel"); }
-    }
-
     static void OpenStore(string department, string screen)
     {
         Tap(HUD + "ToolBarPanel/StoreButton");
