@@ -143,7 +143,7 @@ static class Program
     }
 
     // The scene, the money, the family, the camera in use, the sound, the active panels with their shown controls (by
-    // the paths tap takes) and texts, the shown controls outside panels, and what OnGUI shows.
+    // the paths tap takes) and texts (a spinning body: its turn), the shown controls outside panels, and what OnGUI shows.
     static void Show()
     {
         var sb = new StringBuilder();
@@ -281,6 +281,8 @@ static class Program
                 text = "[" + control.Text + "]" + (control is UISlider slider ? " = " + slider.Value.ToString("0.00", CultureInfo.InvariantCulture) : "") + (control is UIStateToggleBtn toggle ? " " + toggle.StateName : "") + (control.controlIsEnabled ? "" : " (disabled)");
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
+            else if (child.GetComponent<Rigidbody>() is Rigidbody body)
+                text = "turned " + Mathf.RoundToInt(child.eulerAngles.z) + " degrees" + (body.angularVelocity == Vector3.zero ? "" : ", spinning");
             if (text != null)
                 sb.AppendLine("  " + childPath + " " + text.Replace("\n", " "));
             ShowControls(child, childPath, sb);

@@ -1,6 +1,6 @@
 // Not a Unity type: the frame loop that the engine runs and the host drives. It keeps the scene's objects, calls the
-// scripts' messages in Unity's order (Awake, OnEnable, Start, Update, coroutines and invokes, LateUpdate, OnGUI,
-// Destroy at the end of the frame, OnDisable, OnDestroy), loads scenes through the start's builder and steps Time.
+// scripts' messages in Unity's order (Awake, OnEnable, Start, the physics, Update, coroutines and invokes, LateUpdate,
+// OnGUI, Destroy at the end of the frame, OnDisable, OnDestroy), loads scenes through the start's builder and steps Time.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -275,7 +275,7 @@ namespace UnityEngine
                     CallMessage(mb, message, null);
         }
 
-        // One frame: Start, the host's input, Update, coroutines and invokes, LateUpdate, OnGUI, then the end-of-frame work.
+        // One frame: Start, physics, the host's input, Update, coroutines and invokes, LateUpdate, OnGUI, end-of-frame work.
         public static void Step(Action input = null)
         {
             WWW.WaitForPending();
@@ -287,6 +287,11 @@ namespace UnityEngine
                     mb.m_started = true;
                     CallMessage(mb, "Start", null);
                 }
+            foreach (GameObject go in SceneObjects())
+                if (go.activeInHierarchy)
+                    foreach (Component c in go.m_components.ToArray())
+                        if (c is Rigidbody body)
+                            body.Simulate(Time.deltaTime);
             input?.Invoke();
             Broadcast("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
