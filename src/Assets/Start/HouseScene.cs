@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "NewspaperPanel", "Newspaper", panelManager );
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
+		BuildServicesPanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -116,6 +117,7 @@ public static class HouseScene
 		SceneKit.Set( toolBar, "_debugButton", debugButton );
 		SceneKit.Control<UIBtnChangePanel>( "SettingsButton", toolBar.transform, "Settings" ).changeTo = "SettingsPanel";
 		SceneKit.Control<UIBtnChangePanel>( "StoreButton", toolBar.transform, "Store" ).changeTo = "StorePanel";
+		SceneKit.Control<UIBtnChangePanel>( "ServicesButton", toolBar.transform, "Services" ).changeTo = "ServicesPanel";
 
 		UIPanel rotatePanel = SceneKit.Make( "RotatePanel", hudTransform ).AddComponent<UIPanel>();
 		Invoker( SceneKit.Control<UIButton>( "RotateLeftButton", rotatePanel.transform, "Rotate Left" ), ezgui, "RotateLeft" );
@@ -209,6 +211,21 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "PreviousPageButton", debug.transform, "<" );
 		SceneKit.Control<UIButton>( "NextPageButton", debug.transform, ">" );
 		SceneKit.Set( debug, "_version", SceneKit.Label( "VersionLabel", debug.transform, "" ) );
+	}
+
+	// The tool bar's Services button brings it in: its buttons bring in the services, the dating one hidden for the
+	// married. Real estate, career and dating have no script of their own.
+	static void BuildServicesPanel( UIPanelManager panelManager )
+	{
+		ServicesPanel services = ClosablePanel<ServicesPanel>( "ServicesPanel", "Services", panelManager );
+		SceneKit.Control<UIButton>( "RealEstateButton", services.transform, "Real Estate" );
+		SceneKit.Control<UIButton>( "InsuranceButton", services.transform, "Insurance" );
+		SceneKit.Control<UIButton>( "CareerButton", services.transform, "Career" );
+		SceneKit.Set( services, "_datingButton", SceneKit.Control<UIButton>( "DatingButton", services.transform, "Dating" ) );
+		SceneKit.Control<UIButton>( "StorkButton", services.transform, "Stork" );
+		ClosablePanel<UIPanel>( "RealEstatePanel", "Real Estate", panelManager );
+		ClosablePanel<UIPanel>( "CareerPanel", "Career", panelManager );
+		ClosablePanel<UIPanel>( "DatingPanel", "Dating", panelManager );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
