@@ -47,6 +47,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
 		BuildServicesPanel( panelManager );
+		BuildStorkPanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -226,6 +227,18 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "RealEstatePanel", "Real Estate", panelManager );
 		ClosablePanel<UIPanel>( "CareerPanel", "Career", panelManager );
 		ClosablePanel<UIPanel>( "DatingPanel", "Dating", panelManager );
+	}
+
+	// The stork's wheel: a spinner that the spin button's torque turns until its drag stops it, and a glow a sector.
+	static void BuildStorkPanel( UIPanelManager panelManager )
+	{
+		StorkPanel stork = ClosablePanel<StorkPanel>( "StorkPanel", "Stork", panelManager );
+		GameObject spinner = SceneKit.Make( "Spinner", stork.transform, typeof( Rigidbody ) );
+		spinner.GetComponent<Rigidbody>().angularDrag = 1f;
+		SceneKit.Set( stork, "_spinner", spinner );
+		for( int i = 1; i <= 3; i++ )
+			SceneKit.Set( stork, "_glow" + i, SceneKit.Make( "Glow" + i, stork.transform, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
+		SceneKit.Set( stork, "_spinButton", SceneKit.Control<UIButton>( "SpinButton", stork.transform, "Spin" ) );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
