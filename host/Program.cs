@@ -143,7 +143,7 @@ static class Program
     }
 
     // The scene, the money, the family, the camera in use, the sound, the active panels with their shown controls (by
-    // the paths tap takes) and texts, the shown controls outside panels, and what OnGUI shows.
+    // the paths tap takes) and texts (a spinning body: its turn), the shown controls outside panels, and what OnGUI shows.
     static void Show()
     {
         var sb = new StringBuilder();
@@ -291,6 +291,8 @@ static class Program
                 text = label.Text;
             else if (child.GetComponent<UIScrollList>() is UIScrollList list && list.Count > 0)
                 text = "scrolled to " + list.ScrollPosition.ToString("0.00", CultureInfo.InvariantCulture);
+            else if (child.GetComponent<Rigidbody>() is Rigidbody body)
+                text = "turned " + Mathf.RoundToInt(child.eulerAngles.z) + " degrees" + (body.angularVelocity == Vector3.zero ? "" : ", spinning");
             if (text != null)
                 sb.AppendLine("  " + childPath + " " + text.Replace("\n", " "));
             ShowControls(child, childPath, sb);

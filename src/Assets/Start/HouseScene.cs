@@ -47,6 +47,8 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
 		BuildItemLimitPanels( panelManager );
+		BuildServicesPanel( panelManager );
+		BuildStorkPanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -120,6 +122,7 @@ public static class HouseScene
 		SceneKit.Set( toolBar, "_debugButton", debugButton );
 		SceneKit.Control<UIBtnChangePanel>( "SettingsButton", toolBar.transform, "Settings" ).changeTo = "SettingsPanel";
 		SceneKit.Control<UIBtnChangePanel>( "StoreButton", toolBar.transform, "Store" ).changeTo = "StorePanel";
+		SceneKit.Control<UIBtnChangePanel>( "ServicesButton", toolBar.transform, "Services" ).changeTo = "ServicesPanel";
 
 		UIPanel rotatePanel = SceneKit.Make( "RotatePanel", hudTransform ).AddComponent<UIPanel>();
 		Invoker( SceneKit.Control<UIButton>( "RotateLeftButton", rotatePanel.transform, "Rotate Left" ), ezgui, "RotateLeft" );
@@ -292,6 +295,33 @@ public static class HouseScene
 		SceneKit.Set( over, "_itemCount", SceneKit.Label( "ItemCount", t, "" ) );
 		SceneKit.Set( over, "_editButton", SceneKit.Control<UIButton>( "EditModeButton", t, "Edit" ) );
 		SceneKit.Control<UIButton>( "DoneButton", t, "Done" );
+	}
+
+	// The tool bar's Services button brings it in: its buttons bring in the services, the dating one hidden for the
+	// married. Real estate, career and dating have no script of their own.
+	static void BuildServicesPanel( UIPanelManager panelManager )
+	{
+		ServicesPanel services = ClosablePanel<ServicesPanel>( "ServicesPanel", "Services", panelManager );
+		SceneKit.Control<UIButton>( "RealEstateButton", services.transform, "Real Estate" );
+		SceneKit.Control<UIButton>( "InsuranceButton", services.transform, "Insurance" );
+		SceneKit.Control<UIButton>( "CareerButton", services.transform, "Career" );
+		SceneKit.Set( services, "_datingButton", SceneKit.Control<UIButton>( "DatingButton", services.transform, "Dating" ) );
+		SceneKit.Control<UIButton>( "StorkButton", services.transform, "Stork" );
+		ClosablePanel<UIPanel>( "RealEstatePanel", "Real Estate", panelManager );
+		ClosablePanel<UIPanel>( "CareerPanel", "Career", panelManager );
+		ClosablePanel<UIPanel>( "DatingPanel", "Dating", panelManager );
+	}
+
+	// The stork's wheel: a spinner that the spin button's torque turns until its drag stops it, and a glow a sector.
+	static void BuildStorkPanel( UIPanelManager panelManager )
+	{
+		StorkPanel stork = ClosablePanel<StorkPanel>( "StorkPanel", "Stork", panelManager );
+		GameObject spinner = SceneKit.Make( "Spinner", stork.transform, typeof( Rigidbody ) );
+		spinner.GetComponent<Rigidbody>().angularDrag = 1f;
+		SceneKit.Set( stork, "_spinner", spinner );
+		for( int i = 1; i <= 3; i++ )
+			SceneKit.Set( stork, "_glow" + i, SceneKit.Make( "Glow" + i, stork.transform, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
+		SceneKit.Set( stork, "_spinButton", SceneKit.Control<UIButton>( "SpinButton", stork.transform, "Spin" ) );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
