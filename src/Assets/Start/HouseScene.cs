@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "NewspaperPanel", "Newspaper", panelManager );
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
+		BuildClaimScreen( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -209,6 +210,14 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "PreviousPageButton", debug.transform, "<" );
 		SceneKit.Control<UIButton>( "NextPageButton", debug.transform, ">" );
 		SceneKit.Set( debug, "_version", SceneKit.Label( "VersionLabel", debug.transform, "" ) );
+	}
+
+	// Brought in by the disaster popup's Claim when the household is insured: its text and the claim button.
+	static void BuildClaimScreen( UIPanelManager panelManager )
+	{
+		ClaimScreen claim = ClosablePanel<ClaimScreen>( "ClaimScreen", "Insurance Claim", panelManager );
+		SceneKit.Set( claim, "_claimText", SceneKit.Label( "ClaimText", claim.transform, "" ) );
+		SceneKit.Control<UIButton>( "ClaimButton", claim.transform, "Claim" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
