@@ -47,6 +47,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
 		BuildClaimScreen( panelManager );
+		BuildInsurancePanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -218,6 +219,14 @@ public static class HouseScene
 		ClaimScreen claim = ClosablePanel<ClaimScreen>( "ClaimScreen", "Insurance Claim", panelManager );
 		SceneKit.Set( claim, "_claimText", SceneKit.Label( "ClaimText", claim.transform, "" ) );
 		SceneKit.Control<UIButton>( "ClaimButton", claim.transform, "Claim" );
+	}
+
+	// Brought in by the services panel's insurance button: a button named after each insurance, which buys it.
+	static void BuildInsurancePanel( UIPanelManager panelManager )
+	{
+		InsurancePanel insurance = ClosablePanel<InsurancePanel>( "InsurancePanel", "Insurance", panelManager );
+		foreach( InsuranceType type in InsurancePanel.TYPES )
+			SceneKit.Control<UIButton>( type.name, insurance.transform, "" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
