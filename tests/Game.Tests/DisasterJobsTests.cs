@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -66,6 +67,8 @@ public class DisasterJobsTests : GameRun
         Assert.True(Data.houseHold.hasInsuranceType(InsuranceType.HOME_INSURANCE));
         Assert.False(Control<UIButton>("PanelManager/InsurancePanel/homeInsurance").controlIsEnabled);
         Assert.Equal(0, TimedActionManager.instance.getAction(TimedActionType.PAY_INSURANCE, "440001").usesSinceLastUpdate); // next due in a week
+        Wait(1);
+        Assert.Contains("\"440001\"", File.ReadAllText(_data)); // the payments' timed action, kept by the service
         Tap("PanelManager/InsurancePanel/CloseButton");
 
         Fire();
