@@ -10,11 +10,6 @@ public class ServicesJobsTests : GameRun
     const string SERVICES = "PanelManager/ServicesPanel/";
     const string STORK = "PanelManager/StorkPanel/";
 
-    static string HousePopupTitle
-    {
-        get { return Text("PanelManager/PopupPanel/TitleLabel"); }
-    }
-
     static void OpenStork()
     {
         Tap(HUD + "ToolBarPanel/ServicesButton");
@@ -39,7 +34,7 @@ public class ServicesJobsTests : GameRun
         Launch();
         SignUp("pat", "secret1", "pat@example.com");
         SetUpNewPlayer("Ranch");
-        foreach (string service in new[] { "RealEstate", "Career", "Dating", "Stork" })
+        foreach (string service in new[] { "RealEstate", "Insurance", "Career", "Dating", "Stork" })
         {
             Tap(HUD + "ToolBarPanel/ServicesButton");
             Tap(SERVICES + service + "Button");

@@ -49,6 +49,8 @@ public static class HouseScene
 		BuildItemLimitPanels( panelManager );
 		BuildServicesPanel( panelManager );
 		BuildStorkPanel( panelManager );
+		BuildClaimScreen( panelManager );
+		BuildInsurancePanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -322,6 +324,22 @@ public static class HouseScene
 		for( int i = 1; i <= 3; i++ )
 			SceneKit.Set( stork, "_glow" + i, SceneKit.Make( "Glow" + i, stork.transform, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
 		SceneKit.Set( stork, "_spinButton", SceneKit.Control<UIButton>( "SpinButton", stork.transform, "Spin" ) );
+	}
+
+	// Brought in by the disaster popup's Claim when the household is insured: its text and the claim button.
+	static void BuildClaimScreen( UIPanelManager panelManager )
+	{
+		ClaimScreen claim = ClosablePanel<ClaimScreen>( "ClaimScreen", "Insurance Claim", panelManager );
+		SceneKit.Set( claim, "_claimText", SceneKit.Label( "ClaimText", claim.transform, "" ) );
+		SceneKit.Control<UIButton>( "ClaimButton", claim.transform, "Claim" );
+	}
+
+	// Brought in by the services panel's insurance button: a button named after each insurance, which buys it.
+	static void BuildInsurancePanel( UIPanelManager panelManager )
+	{
+		InsurancePanel insurance = ClosablePanel<InsurancePanel>( "InsurancePanel", "Insurance", panelManager );
+		foreach( InsuranceType type in InsurancePanel.TYPES )
+			SceneKit.Control<UIButton>( type.name, insurance.transform, "" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
