@@ -197,6 +197,15 @@ static class Program
             }
             sb.AppendLine(line);
         }
+        foreach (Pet pet in Object.FindObjectsOfType(typeof(Pet)))
+        {
+            string line = "  pet " + pet.name + ": at (" + Mathf.RoundToInt(pet.transform.position.x) + ", " + Mathf.RoundToInt(pet.transform.position.z) + ")";
+            foreach (AnimationState state in pet.animation)
+                if (pet.animation.IsPlaying(state.name))
+                    line += ", " + state.name;
+            NeedIcon need = pet.GetComponentInChildren<NeedIcon>();
+            sb.AppendLine(line + (need != null && need.bubbleRenderer.enabled ? ", needs food" : ""));
+        }
     }
 
     // the effects that play now, beside the music

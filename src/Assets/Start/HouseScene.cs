@@ -72,12 +72,20 @@ public static class HouseScene
 	{
 		void Awake()
 		{
-			Household houseHold = GameObject.Find( "Data Model/GlobalDataModel" ).GetComponent<GlobalDataModel>().houseHold;
+			GlobalDataModel data = GameObject.Find( "Data Model/GlobalDataModel" ).GetComponent<GlobalDataModel>();
+			Household houseHold = data.houseHold;
 			houseHold.Player.AddToScene();
 			if( houseHold.Spouse != null )
 				houseHold.Spouse.AddToScene();
 			foreach( Character kid in houseHold.Kids )
 				kid.AddToScene();
+			// the dog and the cat the family bought (the fish tank is placed with the house)
+			foreach( object item in XMLStoreItemProvider.storeItems )
+			{
+				StorePetItem pet = item as StorePetItem;
+				if( pet != null && pet.petType != "fish" && houseHold.Player.OwnedItems.Contains( pet.uid ) )
+					Pet.CreatePet( data, pet.petType == "dog" ? 0 : 1 ).AddToScene();
+			}
 		}
 	}
 

@@ -227,7 +227,7 @@ public class Pet : Actor {
 		actionTimer = timerGO.AddComponent(typeof(Timer)) as Timer;
 		timerGO.transform.parent = thisTransform;
 
-		GameObject source = GameObject.Find("Player");
+		GameObject source = GameObject.Find("Player Model");
 		if (source)
 		{
 			charSource = source.GetComponent(typeof(AFCharacter)) as AFCharacter;
