@@ -206,6 +206,14 @@ static class Program
             NeedIcon need = pet.GetComponentInChildren<NeedIcon>();
             sb.AppendLine(line + (need != null && need.bubbleRenderer.enabled ? ", needs food" : ""));
         }
+        foreach (GardenPlot plot in Object.FindObjectsOfType(typeof(GardenPlot)))
+        {
+            string line = "  garden plot " + plot.name + ":";
+            foreach (Transform model in plot.transform)
+                if (model.GetComponent<MeshRenderer>().enabled)
+                    line += " " + model.name;
+            sb.AppendLine(line);
+        }
     }
 
     // the effects that play now, beside the music

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Text.Json.Nodes;
+using BrinoVia.WebServices.ReturnObjects.Structs;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -50,5 +53,75 @@ public class PetsGardenJobsTests : GameRun
 		Wait(2); // the saved login
 		Assert.NotNull(PetController.instance.Dog);
 		Assert.Null(PetController.instance.Cat);
+	}
+
+	const string GARDEN = "House Architecture/Items/AFItem_Outdoor_Garden_FourPlot/";
+
+	// the shown model of a garden plot's stage, over the dirt
+	static string Stage(string plot)
+	{
+		foreach (Transform model in GameObject.Find(GARDEN + plot).transform)
+			if (model.name != "garden:garden" && model.GetComponent<MeshRenderer>().enabled)
+				return model.name;
+		return "garden:garden";
+	}
+
+	[Fact]
+	public void AGardenPlotPlantsABoughtSeedThatGrowsIsHarvestedAndIsKeptOverARestart()
+	{
+		Launch();
+		LogIn("ranch", "pw");
+		Buy("Household", "Outdoor", 410156);
+		Tap("PanelManager/PopupPanel/CenterButton");
+		Tap("House GUI/EZGui Camera/Screen Placement/EditMode/ExitEditButton");
+		Assert.Equal(1700 - 300, Data.houseHold.BankBalance);
+
+		Click(GARDEN + "0");
+		Assert.Equal("SeedSelectionPanel", CurrentPanel);
+		Tap("PanelManager/SeedSelectionPanel/Carrot/CarrotPurchaseButton");
+		Tap("PanelManager/PopupPanel/RightButton"); // YES
+		Assert.Equal(1400 - 10, Data.houseHold.BankBalance);
+		Assert.Equal("garden:sprout", Stage("0"));
+		Wait(3); // the plot's post
+
+		// four hours later the carrot is grown
+		FamilyService.Stop();
+		JsonNode user = JsonNode.Parse(File.ReadAllText(_data))["Users"][0];
+		JsonNode plot = user["GardenPlots"][0];
+		Assert.Equal(1, (int)plot["PlotType"]);
+		plot["Planted"] = DateTime.UtcNow.AddHours(-4).ToString("o");
+		File.WriteAllText(_data, user.Root.ToJsonString());
+		StartService();
+		Launch();
+		Wait(2);
+		Assert.Equal("garden:Carrot", Stage("0"));
+		Click(GARDEN + "0");
+		Assert.Equal("Harvest", Text("PanelManager/PopupPanel/TitleLabel"));
+		Assert.Equal(1390 + 15, Data.houseHold.BankBalance);
+		Assert.Equal(10 + 2, Data.houseHold.FoodSupply);
+		Assert.Equal("garden:garden", Stage("0"));
+	}
+
+	// Carrot grows in 4 hours and wilts over a day, Daisy (a flower) in 3 hours and a day: sprout for the first third
+	// of the growing, growing to its end, grown until the last third of the wilting, then withered (a flower by halves).
+	[Fact]
+	public void APlantsStageFollowsTheTimeSinceItWasPlanted()
+	{
+		TextAsset settings = (TextAsset)Resources.Load("xml/settings", typeof(TextAsset));
+		Settings.init(new XMLReader().read(settings.text));
+		GardenPlot plot = new GameObject("0").AddComponent<GardenPlot>();
+		var stages = new (string plant, double hours, int stage)[] { ("Carrot", 1.2, ePlantStage.sprout), ("Carrot", 1.5, ePlantStage.growing),
+			("Carrot", 3.9, ePlantStage.growing), ("Carrot", 4.1, ePlantStage.full), ("Carrot", 19.9, ePlantStage.full),
+			("Carrot", 20.1, ePlantStage.witheredComplete), ("Daisy", 19.1, ePlantStage.witheredStart), ("Daisy", 27.1, ePlantStage.witheredComplete) };
+		foreach (var (plant, hours, stage) in stages)
+		{
+			GardenPlotData data = new GardenPlotData();
+			data.PlotType = PlantSeedType.getPlantByName(plant).typeID;
+			data.Planted = DateTime.UtcNow.AddHours(-hours);
+			plot.Init(data, ePlantStage.undetermined);
+			plot.UpdateState();
+			Assert.True(stage == plot.PlotState, plant + " after " + hours + " hours: " + plot.PlotState);
+		}
+		Object.DestroyImmediate(plot.gameObject);
 	}
 }

@@ -46,6 +46,7 @@ public static class HouseScene
 		ClosablePanel<UIPanel>( "NewspaperPanel", "Newspaper", panelManager );
 		ClosablePanel<UIPanel>( "TestGifts", "Gifts", panelManager ); // the debug panel's; no script of its own
 		BuildDebugPanel( panelManager );
+		BuildSeedPanels( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 
@@ -217,6 +218,28 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "PreviousPageButton", debug.transform, "<" );
 		SceneKit.Control<UIButton>( "NextPageButton", debug.transform, ">" );
 		SceneKit.Set( debug, "_version", SceneKit.Label( "VersionLabel", debug.transform, "" ) );
+	}
+
+	// A garden plot's seeds: a row a plant with its name, price and "<plant>PurchaseButton"; and the way to gift seeds.
+	static void BuildSeedPanels( UIPanelManager panelManager )
+	{
+		SeedSelectionPanel seeds = ClosablePanel<SeedSelectionPanel>( "SeedSelectionPanel", "Plant a Seed", panelManager );
+		SeedSelectionPanel.SeedInfo[] infos = new SeedSelectionPanel.SeedInfo[PlantSeedType.allTypes.Length - 1];
+		for( int i = 0; i < infos.Length; i++ )
+		{
+			string plant = PlantSeedType.allTypes[i + 1].name;
+			Transform row = SceneKit.Make( plant, seeds.transform ).transform;
+			infos[i] = new SeedSelectionPanel.SeedInfo();
+			infos[i].name = plant;
+			infos[i].nameText = SceneKit.Label( "NameText", row, plant );
+			infos[i].priceText = SceneKit.Label( "PriceText", row, "" );
+			infos[i].purchaseButton = SceneKit.Control<UIButton>( plant + "PurchaseButton", row, "Plant" );
+		}
+		SceneKit.Set( seeds, "_seedInfo", infos );
+		SceneKit.Control<UIBtnChangePanel>( "GiftSeedsButton", seeds.transform, "Gift Seeds" ).changeTo = "SeedTypeSelectionPanel";
+
+		SeedTypeSelectionPanel gift = ClosablePanel<SeedTypeSelectionPanel>( "SeedTypeSelectionPanel", "Gift Seeds", panelManager );
+		SceneKit.Control<UIButton>( "SendGiftButton", gift.transform, "Send Seeds" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

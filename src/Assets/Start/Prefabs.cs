@@ -123,7 +123,38 @@ public static class Prefabs
 			SceneKit.Make( "AttachPoint_DOG", item.transform );
 			SceneKit.Make( "AttachPoint_CAT", item.transform );
 		}
+		else if( definition == "AFItem_Outdoor_Garden_FourPlot" )
+			GardenFarm( item );
 		return item;
+	}
+
+	// A garden of four plots (GardenFarm), named by their place, that a tap reaches over the flat bed; each plot has a
+	// model for every stage of every plant, of which GardenPlot shows the dirt and the one named for its stage.
+	static void GardenFarm( GameObject garden )
+	{
+		BoxCollider bed = garden.GetComponent<BoxCollider>();
+		bed.size = new Vector3( 2 * Grid.CELL_SIZE - 2, 4, 2 * Grid.CELL_SIZE - 2 );
+		bed.center = new Vector3( 0, 2, 0 );
+		GardenFarm farm = garden.AddComponent<GardenFarm>();
+		for( int i = 0; i < 4; i++ )
+		{
+			GameObject plotObject = SceneKit.Make( i.ToString(), garden.transform, typeof( BoxCollider ) );
+			plotObject.transform.localPosition = new Vector3( ( i % 2 - 0.5f ) * Grid.CELL_SIZE, 0, ( i / 2 - 0.5f ) * Grid.CELL_SIZE );
+			BoxCollider box = plotObject.GetComponent<BoxCollider>();
+			box.size = new Vector3( Grid.CELL_SIZE - 2, 8, Grid.CELL_SIZE - 2 );
+			box.center = new Vector3( 0, 8, 0 );
+			GardenPlot plot = plotObject.AddComponent<GardenPlot>();
+			SceneKit.Set( plot, "_farm", farm );
+			farm.plots.Add( plot );
+			System.Collections.Generic.List<string> stages = new System.Collections.Generic.List<string> { "garden:garden", "garden:sprout", "garden:withered1", "garden:withered2" };
+			for( int type = 1; type < PlantSeedType.allTypes.Length; type++ )
+			{
+				stages.Add( ePlantStage.getNameByType( ePlantStage.growing, PlantSeedType.allTypes[type].name ) );
+				stages.Add( ePlantStage.getNameByType( ePlantStage.full, PlantSeedType.allTypes[type].name ) );
+			}
+			foreach( string stage in stages )
+				SceneKit.Make( stage, plotObject.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = stage == "garden:garden";
+		}
 	}
 
 	static void CellBox( GameObject go )

@@ -53,7 +53,7 @@ public class GardenPlotManager
                 {
                     continue;
                 }
-                plot.Init(data, data.PlotType == PlantSeedType.DIRT.typeID ? ePlantStage.DIRT : ePlantStage.SEED);
+                plot.Init(data, data.PlotType == PlantSeedType.DIRT.typeID ? ePlantStage.DIRT : ePlantStage.undetermined); // the stage (and its model) follows from the time planted
                 plot.UpdateState();
                 this._plots.Add(plot);
             }
