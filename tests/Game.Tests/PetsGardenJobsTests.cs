@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using BrinoVia.WebServices.ReturnObjects.Structs;
 using UnityEngine;
@@ -123,5 +124,78 @@ public class PetsGardenJobsTests : GameRun
 			Assert.True(stage == plot.PlotState, plant + " after " + hours + " hours: " + plot.PlotState);
 		}
 		Object.DestroyImmediate(plot.gameObject);
+	}
+
+	// the bars the metal detector's meter shows
+	static int Meter()
+	{
+		MetalDetectorUI meter = GameObject.Find(HUD + "ToolBarPanel").GetComponentInChildren<MetalDetectorUI>();
+		return meter == null ? -1 : Array.FindAll(meter.bars, bar => bar.activeSelf).Length;
+	}
+
+	static bool Playing(string clip)
+	{
+		return Array.Exists(SoundFXManager.FindSoundFXManager().gameObject.GetComponents(typeof(AudioSource)), c => ((AudioSource)c).isPlaying && ((AudioSource)c).clip.name == clip);
+	}
+
+	static Vector3 Treasure
+	{
+		get { return (Vector3)typeof(MetalDetectorManager).GetField("position", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MetalDetectorManager.instance); }
+	}
+
+	// Dan stands this far from the buried treasure
+	static void StandFromTreasure(float distance)
+	{
+		Data.Player.playerControls.TeleportTo(Treasure + new Vector3(distance, 0, 0));
+		Wait(0.1f);
+	}
+
+	[Fact]
+	public void TheMetalDetectorsMeterFollowsTheWalkTheTreasureIsDugForCoinsAndTheHuntWaits()
+	{
+		Launch();
+		LogIn("ranch", "pw");
+		Click("AFItem_Outdoor_MetalDetector");
+		Wait(1);
+		Assert.True(MetalDetectorManager.instance.metalDetectorModeOn);
+		Assert.True(Playing("bravebex_sfx_MetalDetector"));
+
+		Click("House Architecture/Floors/Street");
+		Wait(15);
+		float distance = (Treasure - Data.Player.playerControls.transform.position).magnitude;
+		Assert.Equal(distance > 750 ? 0 : distance > 375 ? 1 : distance > 225 ? 2 : 3, Meter());
+
+		StandFromTreasure(100);
+		Assert.Equal(4, Meter());
+		Click("House Architecture/Items/AFItem_Outdoor_Buried_Treasure");
+		Wait(1);
+		Assert.Equal("Found Treasure!", Text("PanelManager/PopupPanel/TitleLabel"));
+		Assert.Contains(Data.houseHold.BankBalance - 1700, new[] { 100, 150, 200, 250, 300, 350, 400, 450, 500 });
+		Assert.Equal(-1, Meter());
+		Assert.False(Playing("bravebex_sfx_MetalDetectorClosest"));
+		Tap("PanelManager/PopupPanel/CenterButton");
+
+		Click("AFItem_Outdoor_MetalDetector"); // the next treasure is buried in a day
+		Assert.Equal("No New Gold!", Text("PanelManager/PopupPanel/TitleLabel"));
+	}
+
+	// the meter shows 0 to 4 bars as Dan comes within 750, 375, 225 and 113 of the treasure, where it comes up
+	[Fact]
+	public void TheMetalDetectorsMeterRisesAtItsDistances()
+	{
+		Launch();
+		LogIn("ranch", "pw");
+		Click("AFItem_Outdoor_MetalDetector");
+		Wait(1);
+		var bands = new (float distance, int bars)[] { (751, 0), (749, 1), (376, 1), (374, 2), (226, 2), (224, 3), (114, 3) };
+		foreach (var (distance, bars) in bands)
+		{
+			StandFromTreasure(distance);
+			Assert.True(bars == Meter(), distance + ": " + Meter());
+		}
+		Assert.Null(GameObject.Find("House Architecture/Items/AFItem_Outdoor_Buried_Treasure"));
+		StandFromTreasure(112);
+		Assert.Equal(4, Meter());
+		Assert.NotNull(GameObject.Find("House Architecture/Items/AFItem_Outdoor_Buried_Treasure"));
 	}
 }

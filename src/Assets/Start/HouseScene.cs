@@ -6,6 +6,7 @@ public static class HouseScene
 	public static void Build()
 	{
 		CommonObjects.Build();
+		MetalDetectorManager.dispose(); // made afresh with this scene's grid and sound, the detector off
 
 		// the house: HouseBuilder builds floors, walls and objects from the house XML under it
 		GameObject architecture = SceneKit.Make( "House Architecture", null, typeof( Grid ), typeof( HouseBuilder ) );

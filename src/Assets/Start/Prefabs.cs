@@ -30,9 +30,13 @@ public static class Prefabs
 				return StoreListItem();
 			case "Gui/QuestListItemContainer":
 				return QuestRow();
+			case "Gui/MetalDetectorUI":
+				return MetalDetectorMeter();
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
+		if( path.StartsWith( "Clothing/" ) ) // a piece the model wears, hidden while the metal detector is carried
+			return SceneKit.Make( path.Substring( "Clothing/".Length ), null, typeof( SkinnedMeshRenderer ) );
 		if( path.StartsWith( "StoreImagePrefabs/" ) )
 			return SceneKit.Make( path.Substring( "StoreImagePrefabs/".Length ), null, typeof( MeshRenderer ), typeof( PackedSprite ) );
 		return null;
@@ -51,6 +55,7 @@ public static class Prefabs
 			animation.AddClip( new AnimationClip(), state );
 		SceneKit.Make( "handle", body.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = false;
 		SceneKit.Make( "Broom", body.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = false;
+		SceneKit.Make( "metal_detector", body.transform, typeof( MeshRenderer ) ).GetComponent<MeshRenderer>().enabled = false;
 
 		SceneKit.Make( "ProgressBar", root.transform, typeof( UIProgressBar ) );
 		GameObject floatingText = SceneKit.Make( "FloatingTextController", root.transform, typeof( FloatingTextController ) );
@@ -202,6 +207,17 @@ public static class Prefabs
 		SceneKit.Label( "price", row.transform, "" );
 		SceneKit.Make( "picture", row.transform );
 		return row;
+	}
+
+	// The metal detector's meter under the tool bar: four bars, as many shown as the treasure is near (MetalDetectorUI).
+	static GameObject MetalDetectorMeter()
+	{
+		GameObject meter = SceneKit.Make( "MetalDetectorUI", null );
+		GameObject[] bars = new GameObject[4];
+		for( int i = 0; i < bars.Length; i++ )
+			bars[i] = SceneKit.Label( "Bar" + ( i + 1 ), meter.transform, "|" ).gameObject;
+		meter.AddComponent<MetalDetectorUI>().bars = bars;
+		return meter;
 	}
 
 	// A row of the quest list: the quest's name and its checkbox, over a background that shows the selection.
