@@ -6,6 +6,7 @@ public static class HouseScene
 	public static void Build()
 	{
 		CommonObjects.Build();
+		MetalDetectorManager.dispose(); // made afresh with this scene's grid and sound, the detector off
 
 		// the house: HouseBuilder builds floors, walls and objects from the house XML under it
 		GameObject architecture = SceneKit.Make( "House Architecture", null, typeof( Grid ), typeof( HouseBuilder ) );
@@ -51,6 +52,7 @@ public static class HouseScene
 		BuildStorkPanel( panelManager );
 		BuildClaimScreen( panelManager );
 		BuildInsurancePanel( panelManager );
+		BuildSeedPanels( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -80,12 +82,20 @@ public static class HouseScene
 	{
 		void Awake()
 		{
-			Household houseHold = GameObject.Find( "Data Model/GlobalDataModel" ).GetComponent<GlobalDataModel>().houseHold;
+			GlobalDataModel data = GameObject.Find( "Data Model/GlobalDataModel" ).GetComponent<GlobalDataModel>();
+			Household houseHold = data.houseHold;
 			houseHold.Player.AddToScene();
 			if( houseHold.Spouse != null )
 				houseHold.Spouse.AddToScene();
 			foreach( Character kid in houseHold.Kids )
 				kid.AddToScene();
+			// the dog and the cat the family bought (the fish tank is placed with the house)
+			foreach( object item in XMLStoreItemProvider.storeItems )
+			{
+				StorePetItem pet = item as StorePetItem;
+				if( pet != null && pet.petType != "fish" && houseHold.Player.OwnedItems.Contains( pet.uid ) )
+					Pet.CreatePet( data, pet.petType == "dog" ? 0 : 1 ).AddToScene();
+			}
 		}
 	}
 
@@ -340,6 +350,28 @@ public static class HouseScene
 		InsurancePanel insurance = ClosablePanel<InsurancePanel>( "InsurancePanel", "Insurance", panelManager );
 		foreach( InsuranceType type in InsurancePanel.TYPES )
 			SceneKit.Control<UIButton>( type.name, insurance.transform, "" );
+	}
+
+	// A garden plot's seeds: a row a plant with its name, price and "<plant>PurchaseButton"; and the way to gift seeds.
+	static void BuildSeedPanels( UIPanelManager panelManager )
+	{
+		SeedSelectionPanel seeds = ClosablePanel<SeedSelectionPanel>( "SeedSelectionPanel", "Plant a Seed", panelManager );
+		SeedSelectionPanel.SeedInfo[] infos = new SeedSelectionPanel.SeedInfo[PlantSeedType.allTypes.Length - 1];
+		for( int i = 0; i < infos.Length; i++ )
+		{
+			string plant = PlantSeedType.allTypes[i + 1].name;
+			Transform row = SceneKit.Make( plant, seeds.transform ).transform;
+			infos[i] = new SeedSelectionPanel.SeedInfo();
+			infos[i].name = plant;
+			infos[i].nameText = SceneKit.Label( "NameText", row, plant );
+			infos[i].priceText = SceneKit.Label( "PriceText", row, "" );
+			infos[i].purchaseButton = SceneKit.Control<UIButton>( plant + "PurchaseButton", row, "Plant" );
+		}
+		SceneKit.Set( seeds, "_seedInfo", infos );
+		SceneKit.Control<UIBtnChangePanel>( "GiftSeedsButton", seeds.transform, "Gift Seeds" ).changeTo = "SeedTypeSelectionPanel";
+
+		SeedTypeSelectionPanel gift = ClosablePanel<SeedTypeSelectionPanel>( "SeedTypeSelectionPanel", "Gift Seeds", panelManager );
+		SceneKit.Control<UIButton>( "SendGiftButton", gift.transform, "Send Seeds" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
