@@ -155,6 +155,8 @@ static class Program
         HouseGame house = Object.FindObjectOfType(typeof(HouseGame)) as HouseGame;
         if (house != null && data != null && data.houseHold != null)
             ShowFamily(house, data, sb);
+        if (data != null && data.weatherManager != null && data.weatherManager.hasInitialized)
+            sb.AppendLine(Weather(data.weatherManager));
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
         SoundFXManager sound = SoundFXManager.FindSoundFXManager();
@@ -197,6 +199,17 @@ static class Program
             }
             sb.AppendLine(line);
         }
+    }
+
+    // The weather, its disaster chances and the grass of the lot.
+    static string Weather(WeatherManager weather)
+    {
+        var chances = new System.Collections.Generic.List<string>();
+        foreach (DisasterEffect effect in weather.currentWeather.disasterEffects)
+            chances.Add(effect.disasterType.name + " " + effect.percentChanceMin + "-" + effect.percentChanceMax + "%");
+        GameObject lot = GameObject.Find("House Architecture/Floors/Lot");
+        return "weather: " + weather.basicWeather + ", " + weather.currentWeather.name + ", " + weather.currentTemp + " degrees, disasters "
+            + string.Join(", ", chances) + (lot == null ? "" : "; lot " + lot.renderer.material.name);
     }
 
     // the effects that play now, beside the music

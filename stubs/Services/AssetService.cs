@@ -2,7 +2,8 @@
 // paths. Point the code's URLs at them with UNITY_URL_MAP, base = the URL FamilyService.Start returns:
 //   http://assets.example/mobile/=<base>assets/     asset manifest (BraveBexLoader) and its asset bundles
 //   http://checkip.dyndns.org=<base>checkip          IP lookup (GeoV2): the caller's address
-//   http://www.insurer.example/=<base>insurer/       weather lookup (GeoV2): "<temperature>,<condition>"
+//   http://www.insurer.example/=<base>insurer/       weather lookup (GeoV2): "<temperature>,<condition>"; the setting
+//                                                    WEATHER_REPLY, when set, is the reply as it stands (e.g. "28,16")
 //   https://graph.facebook.com/=<base>graph/         profile pictures (FBFriendBox): a 1x1 PNG
 // The manifest is the manifest.xml shipped beside this assembly.
 using System;
@@ -47,7 +48,8 @@ public static class AssetService
         if (path == "/insurer/api/game/geo-wxc-api-update.asp")
         {
             string ip = context.Request.QueryString["userIP"] ?? "";
-            Send(context, 200, "text/plain", Encoding.UTF8.GetBytes(Weather(ip, DateTime.Today)));
+            string reply = Environment.GetEnvironmentVariable("WEATHER_REPLY");
+            Send(context, 200, "text/plain", Encoding.UTF8.GetBytes(reply ?? Weather(ip, DateTime.Today)));
             return true;
         }
         if (path.StartsWith("/graph/", StringComparison.Ordinal))

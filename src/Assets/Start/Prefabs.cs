@@ -30,6 +30,10 @@ public static class Prefabs
 				return StoreListItem();
 			case "Gui/QuestListItemContainer":
 				return QuestRow();
+			case "Gui/snow":
+			case "Gui/rain":
+				// the weather falling over the house (WeatherManager), its particles paused during a minigame
+				return SceneKit.Make( path.Substring( "Gui/".Length ), null, typeof( ParticleSystem ), typeof( MeshRenderer ) );
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
