@@ -60,11 +60,18 @@ public static class HouseScene
 		ezgui.hudCharacter = hud.transform.Find( "TopBarPanel/TopBarBack/Character" ).GetComponent<SimpleSprite>();
 		ezgui.cam2 = cam2;
 		SceneKit.Set( ezgui, "_popupPanel", popupPanel );
+		ConsoleHooks( ezgui );
 
 		SceneKit.Make( "UIManager", null, typeof( UIManager ) );
 
 		// the family's models come in once the scene is up, before the house is built around them
 		SceneKit.Make( "Family", null, typeof( FamilySpawner ) );
+	}
+
+	// The controller's debug hook on the in-game console: "TriggerIceCreamTruck" brings the truck at once.
+	static void ConsoleHooks( EZGUIController ezgui )
+	{
+		DebugConsole.RegisterCommand( "TriggerIceCreamTruck", args => { ezgui.TriggerIceCreamTruck(); return "ice cream truck"; } );
 	}
 
 	// Puts the household's members in the house when the scene starts.
