@@ -48,6 +48,7 @@ public class RandomEventManager
 		}
 		else
 			_coinAddTimer = coinTimer.GetComponent<Timer>();
+		_coinAddTimer.call = addCoin;
 		
 		startCoinTimer();
 		
@@ -62,6 +63,7 @@ public class RandomEventManager
 		}
 		else
 			_iceCreamTruckTimer = iceCreamTimer.GetComponent<Timer>();
+		_iceCreamTruckTimer.call = showTruck;
 
 		startTruckTimer();
 
@@ -76,6 +78,7 @@ public class RandomEventManager
 		}
 		else
 			_flowerTimer = flowerTimer.GetComponent<Timer>();
+		_flowerTimer.call = addFlower;
 
 		if(globalDataModel.houseHold.FlowersGathered < 5)
 			startFlowerTimer();
@@ -91,6 +94,7 @@ public class RandomEventManager
 		}
 		else
 			_lemonTimer = lemonTimer.GetComponent<Timer>();
+		_lemonTimer.call = addLemon;
 		
 		startLemonTimer();
 

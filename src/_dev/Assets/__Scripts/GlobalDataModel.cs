@@ -767,6 +767,11 @@ public class GlobalDataModel : MonoBehaviour
 		
 		BraveBexUtils.DebugLog( "Starting Over" );
 		TimedActionEvent.Dispose();
+		if( houseHold != null && houseHold.positiveEventManager != null )
+		{
+			houseHold.positiveEventManager.dispose();
+			houseHold.randomEventManager.pauseTimers();
+		}
 		
 		GameObject ezGui = GameObject.Find( "EZGUIController" );
 		
