@@ -118,6 +118,16 @@ static class Program
     // A tap on a world object: its screen point through the camera that sees it, checked with a raycast.
     static void Click(string name)
     {
+        string[] point = name.Split(' ');
+        if (point.Length == 2 && float.TryParse(point[0], NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+            && float.TryParse(point[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+        {
+            if (Camera.main == null)
+                Console.WriteLine("click: no camera");
+            else
+                TapScreen(Camera.main, new Vector3(x, y, 0), name);
+            return;
+        }
         GameObject target = FindPath(name);
         if (target == null)
         {
@@ -134,7 +144,12 @@ static class Program
             return;
         }
         BoxCollider box = target.GetComponent<BoxCollider>();
-        Vector3 screen = camera.WorldToScreenPoint(box != null ? target.transform.TransformPoint(box.center) : target.transform.position);
+        TapScreen(camera, camera.WorldToScreenPoint(box != null ? target.transform.TransformPoint(box.center) : target.transform.position), name);
+    }
+
+    // A finger down and up at a screen point, with what a raycast through the camera hits there.
+    static void TapScreen(Camera camera, Vector3 screen, string name)
+    {
         RaycastHit hit;
         bool hits = Physics.Raycast(camera.ScreenPointToRay(screen), out hit);
         Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(screen.x) + ", " + Mathf.RoundToInt(screen.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
