@@ -83,6 +83,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 		_you = new BraveBexFacebookUser();
 		_you.uidStr = FB.UserId;
 		_you.uid = Convert.ToInt64( FB.UserId );
+		_you.pic = PictureURL( FB.UserId );
 		SplitName( FB.UserName, _you );
 
 		if( facebookConnected != null )
@@ -98,7 +99,6 @@ public class BraveBexFacebookConnector : MonoBehaviour
 			if( loggedIn )
 			{
 				_friendsShared = 1;
-				OnLoggedIn();
 				if( facebookFriendsAllowed != null )
 				{
 					facebookFriendsAllowed();
@@ -112,7 +112,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds GlobalDataModel.fbFriends from the Facebook friends, then asks the game service for their households.
+	/// Builds GlobalDataModel.fbFriends from the player and the Facebook friends (the player is ranked among them), then asks the game service for their households.
 	/// </summary>
 	public void GetAndPopulateFacebookFriendData()
 	{
@@ -120,11 +120,14 @@ public class BraveBexFacebookConnector : MonoBehaviour
 
 		List<BraveBexFacebookUser> friends = new List<BraveBexFacebookUser>();
 		List<long> friendIds = new List<long>();
+		friends.Add( _you );
+		friendIds.Add( _you.uid );
 		foreach( FacebookFriend fbFriend in FB.Friends )
 		{
 			BraveBexFacebookUser friend = new BraveBexFacebookUser();
 			friend.uidStr = fbFriend.id;
 			friend.uid = Convert.ToInt64( fbFriend.id );
+			friend.pic = PictureURL( fbFriend.id );
 			SplitName( fbFriend.name, friend );
 			friends.Add( friend );
 			friendIds.Add( friend.uid );
@@ -150,10 +153,11 @@ public class BraveBexFacebookConnector : MonoBehaviour
 		}
 	}
 
-	// The invite dialog is not available in this build: the caller's fallback opens it as a web page.
+	// The invite goes out as an app request to the friends, through Facebook's servers, which this sign-in does not
+	// reach: the request is only logged.
 	public void MakeFriendRequest( string message, BraveBexUtils.Action fallback )
 	{
-		fallback();
+		Debug.Log( "[Facebook] app request to friends: " + message );
 	}
 
 	// App requests go through Facebook's servers, which this sign-in does not reach: the request is only logged.
@@ -175,6 +179,11 @@ public class BraveBexFacebookConnector : MonoBehaviour
 	public void Logout()
 	{
 		DisconnectFacebook();
+	}
+
+	private static string PictureURL( string fbId )
+	{
+		return "https://graph.facebook.com/" + fbId + "/picture";
 	}
 
 	private static void SplitName( string name, BraveBexFacebookUser user )

@@ -53,6 +53,8 @@ public static class HouseScene
 		BuildClaimScreen( panelManager );
 		BuildInsurancePanel( panelManager );
 		BuildSeedPanels( panelManager );
+		BuildFriendsPanel( panelManager );
+		BuildInboxPanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -142,6 +144,7 @@ public static class HouseScene
 		SceneKit.Control<UIBtnChangePanel>( "SettingsButton", toolBar.transform, "Settings" ).changeTo = "SettingsPanel";
 		SceneKit.Control<UIBtnChangePanel>( "StoreButton", toolBar.transform, "Store" ).changeTo = "StorePanel";
 		SceneKit.Control<UIBtnChangePanel>( "ServicesButton", toolBar.transform, "Services" ).changeTo = "ServicesPanel";
+		SceneKit.Control<UIBtnChangePanel>( "FriendsButton", toolBar.transform, "Friends" ).changeTo = "FriendsPanel";
 
 		UIPanel rotatePanel = SceneKit.Make( "RotatePanel", hudTransform ).AddComponent<UIPanel>();
 		Invoker( SceneKit.Control<UIButton>( "RotateLeftButton", rotatePanel.transform, "Rotate Left" ), ezgui, "RotateLeft" );
@@ -379,6 +382,32 @@ public static class HouseScene
 
 		SeedTypeSelectionPanel gift = ClosablePanel<SeedTypeSelectionPanel>( "SeedTypeSelectionPanel", "Gift Seeds", panelManager );
 		SceneKit.Control<UIButton>( "SendGiftButton", gift.transform, "Send Seeds" );
+	}
+
+	// The tool bar's Friends button brings it in: a box a friend and the player (the Gui/Social/FBFriendBox prefab) in a
+	// list the left and right buttons scroll, and the invite button.
+	static void BuildFriendsPanel( UIPanelManager panelManager )
+	{
+		FriendsPanel friends = ClosablePanel<FriendsPanel>( "FriendsPanel", "Friends", panelManager );
+		Transform t = friends.transform;
+		SceneKit.Set( friends, "friendList", SceneKit.Make( "FriendList", t ).AddComponent<AFUIScrollList>() );
+		SceneKit.Set( friends, "_inviteFriendsButton", SceneKit.Control<UIButton>( "InviteFriendButton", t, "Invite Friends" ) );
+		SceneKit.Set( friends, "_facebookFriendsBoxResourcePath", "Gui/Social/FBFriendBox" );
+		SceneKit.Control<UIButton>( "LeftButton", t, "<" );
+		SceneKit.Control<UIButton>( "RightButton", t, ">" );
+	}
+
+	// Brought in by the mailbox and the debug panel: a row a message (InboxListItem), the selected one's title and
+	// description, and the accept button.
+	static void BuildInboxPanel( UIPanelManager panelManager )
+	{
+		InboxPanel inbox = ClosablePanel<InboxPanel>( "InboxPanel", "Inbox", panelManager );
+		Transform t = inbox.transform;
+		SceneKit.Set( inbox, "_messageList", SceneKit.Make( "MessageList", t ).AddComponent<UIScrollList>() );
+		SceneKit.Set( inbox, "_inboxListItemPrefab", EngineLoop.BuildAsset( () => SceneKit.Control<InboxListItem>( "InboxListItem", null, "" ).gameObject ) );
+		SceneKit.Set( inbox, "_titleText", SceneKit.Label( "MessageTitleText", t, "" ) );
+		SceneKit.Set( inbox, "_descriptionText", SceneKit.Label( "MessageDescriptionText", t, "" ) );
+		Invoker( SceneKit.Control<UIButton>( "AcceptButton", t, "Accept" ), inbox, "AcceptPressed" );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

@@ -37,6 +37,10 @@ public static class Prefabs
 			case "Gui/Minigames/pipeStraight":
 			case "Gui/Minigames/pipeElbow":
 				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
+			case "Gui/Social/FBFriendBox":
+				return FriendBox();
+			case "Gui/Social/SendGiftPanel":
+				return SendGiftPanel();
 			case "Gui/MetalDetectorUI":
 				return MetalDetectorMeter();
 			case "Gui/snow":
@@ -218,6 +222,49 @@ public static class Prefabs
 		SceneKit.Label( "price", row.transform, "" );
 		SceneKit.Make( "picture", row.transform );
 		return row;
+	}
+
+	// A friend's box in the friends panel: rank, name, prosperity, happiness and net worth, the picture, and the select,
+	// send gift, visit and propose buttons.
+	static GameObject FriendBox()
+	{
+		FBFriendBox box = SceneKit.Make( "FBFriendBox", null ).AddComponent<FBFriendBox>();
+		Transform t = box.transform;
+		SceneKit.Set( box, "_selectFriendButton", SceneKit.Control<UIButton>( "SelectFriendButton", t, "Select" ) );
+		SceneKit.Set( box, "_sendGiftButton", SceneKit.Control<UIButton>( "SendGiftButton", t, "Send Gift" ) );
+		SceneKit.Set( box, "_visitFriendButton", SceneKit.Control<UIButton>( "VisitFriendButton", t, "Visit" ) );
+		SceneKit.Set( box, "_brideGroomButton", SceneKit.Control<UIButton>( "BrideGroomButton", t, "Propose" ) );
+		foreach( string label in new[] { "RankText", "NameText", "ProsperityValue", "HappinessValue", "NetWorthValue" } )
+			SceneKit.Set( box, "_" + char.ToLower( label[0] ) + label.Substring( 1 ), SceneKit.Label( label, t, "" ) );
+		GameObject picture = SceneKit.Make( "Picture", t, typeof( MeshRenderer ) );
+		picture.GetComponent<MeshRenderer>().material = new Material( (Shader)null );
+		SceneKit.Set( box, "_picture", picture.AddComponent<SimpleSprite>() );
+		return box.gameObject;
+	}
+
+	// The gift picker a friend's box opens beside the panels: four gifts (rows of a name, price, picture and send
+	// button), the chosen one's name and description, and Done.
+	static GameObject SendGiftPanel()
+	{
+		GameObject go = SceneKit.Make( "SendGiftPanel", null );
+		go.SetActive( false );
+		SendGiftPanel panel = go.AddComponent<SendGiftPanel>();
+		SceneKit.Set( panel, "_giftList", SceneKit.Make( "GiftList", go.transform ).AddComponent<AFUIScrollList>() );
+		SceneKit.Set( panel, "_giftListItemPrefab", EngineLoop.BuildAsset( GiftRow ) );
+		SceneKit.Set( panel, "_giftName", SceneKit.Label( "GiftNameText", go.transform, "" ) );
+		SceneKit.Set( panel, "_giftDescription", SceneKit.Label( "GiftDescriptionText", go.transform, "" ) );
+		SceneKit.Control<UIButton>( "DoneButton", go.transform, "Done" );
+		return go;
+	}
+
+	static GameObject GiftRow()
+	{
+		SendGiftListItem row = SceneKit.Make( "SendGiftListItem", null ).AddComponent<SendGiftListItem>();
+		SceneKit.Set( row, "_giftNameText", SceneKit.Label( "NameText", row.transform, "" ) );
+		SceneKit.Set( row, "_giftPriceText", SceneKit.Label( "PriceText", row.transform, "" ) );
+		SceneKit.Set( row, "_sendGiftButton", SceneKit.Control<UIButton>( "SendGiftButton", row.transform, "Send" ) );
+		SceneKit.Set( row, "_picturePlaceHolder", SceneKit.Make( "Picture", row.transform ).transform );
+		return row.gameObject;
 	}
 
 	// The metal detector's meter under the tool bar: four bars, as many shown as the treasure is near (MetalDetectorUI).

@@ -1,5 +1,6 @@
-// Stands in for EZGUI's UIScrollList: holds list items made from a prefab under the list, the selected item and
-// a scroll position from 0 to 1. Selecting an item (DidSelect) calls the value-changed delegates.
+// Stands in for EZGUI's UIScrollList: holds list items made from a prefab under the list (a container item started
+// as it is made), the selected item and a scroll position from 0 to 1. Selecting an item (DidSelect) calls the
+// value-changed delegates.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -66,6 +67,12 @@ public class UIScrollList : MonoBehaviour, IUIObject
         }
         item.SetList(this);
         items.Add(item);
+        // as EZGUI's InsertItem measures the new item, a container item starts at once
+        UIListItemContainer container = item as UIListItemContainer;
+        if (container != null)
+        {
+            container.Start();
+        }
         return item;
     }
 

@@ -290,6 +290,7 @@ public class SendGiftPanel : AFUIPanel
 			{
 				_sendingGiftIgnoreButtonPresses = true;
 				_lastFriendGiftSentTo = _giftRecipient;
+				_giftList.SelectedItem = sendGiftListItem;
 				// begin all the wire transaction junk now...
 				globalDataModel.SendGift(globalDataModel.BuildSendGiftInput(sendGiftListItem.GetGiftForServer(), _giftRecipient), GiftSentHandler);
 			}
@@ -306,6 +307,7 @@ public class SendGiftPanel : AFUIPanel
 		{
 			// succeeded, report it.
 			SendGiftListItem sendGiftListItem = _giftList.SelectedItem as SendGiftListItem;
+			globalDataModel.YourHousehold.SpendMoney(sendGiftListItem.GiftPrice);
 
 			// do a popup.
 			EZGUIController.AddPopup("Send a Gift", "Your gift has been sent.");
