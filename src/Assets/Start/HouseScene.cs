@@ -78,10 +78,16 @@ public static class HouseScene
 		SceneKit.Make( "Family", null, typeof( FamilySpawner ) );
 	}
 
-	// The controller's debug hook on the in-game console: "TriggerIceCreamTruck" brings the truck at once.
+	// The controller's debug hooks on the in-game console, by their method names: "TriggerIceCreamTruck" brings the truck
+	// at once; the low item limit, a visit to the test friend, driving and the way home.
 	static void ConsoleHooks( EZGUIController ezgui )
 	{
 		DebugConsole.RegisterCommand( "TriggerIceCreamTruck", args => { ezgui.TriggerIceCreamTruck(); return "ice cream truck"; } );
+		DebugConsole.RegisterCommand( "LowItemLimit", args => { ezgui.LowItemLimit(); return "low item limit"; } );
+		DebugConsole.RegisterCommand( "LoadFriend", args => { ezgui.LoadFriend(); return "visiting a friend"; } );
+		DebugConsole.RegisterCommand( "ToggleDrivable", args => { ezgui.ToggleDrivable(); return "driving " + ( Settings.DRIVING_FEATURE_ENABLED ? "on" : "off" ); } );
+		DebugConsole.RegisterCommand( "DebugStartDriving", args => { ezgui.DebugStartDriving(); return "driving"; } );
+		DebugConsole.RegisterCommand( "GoHome", args => { ezgui.GoHome(); return "going home"; } );
 	}
 
 	// Puts the household's members in the house when the scene starts.

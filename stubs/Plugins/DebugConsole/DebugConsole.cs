@@ -26,7 +26,7 @@ public static class DebugConsole
 
     /// <summary>
     /// Runs one typed line: the first word names the command. Logs and returns the command's result;
-    /// an unknown name logs "Unknown command" and returns null.
+    /// an unknown name logs "Unknown command" and returns null, a command that throws logs the error and returns null.
     /// </summary>
     public static object Run(string line)
     {
@@ -43,7 +43,17 @@ public static class DebugConsole
             return null;
         }
 
-        object result = command(words);
+        object result;
+        try
+        {
+            result = command(words);
+        }
+        catch (Exception e)
+        {
+            // as Unity logs an exception in a script's callback and goes on
+            Debug.LogError(e.GetType().Name + ": " + e.Message + " in command " + words[0] + "\n" + e.StackTrace);
+            return null;
+        }
         Log(result);
         return result;
     }
