@@ -1,5 +1,5 @@
 // Stands in for Unity's immediate-mode GUI: OnGUI buttons and labels are recorded each frame; a button returns true
-// in the frame after the host asks for it by its text.
+// in the frame after the host asks for it by its text (of buttons of one text, "text[2]" is the second).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,10 +31,16 @@ namespace UnityEngine
             s_pressed = null;
         }
 
+        // Of buttons of one text in a frame, the second is shown and pressed as "text[2]", the first as "text".
         public static bool Button(Rect position, string text)
         {
-            s_frame.Add("[" + text + "]");
-            if (s_pressed != text)
+            int place = 1;
+            foreach (string shown in s_frame)
+                if (shown == "[" + text + "]" || shown.StartsWith("[" + text + "[") && shown.EndsWith("]]"))
+                    place++;
+            string name = place > 1 ? text + "[" + place + "]" : text;
+            s_frame.Add("[" + name + "]");
+            if (s_pressed != name)
                 return false;
             s_pressed = null;
             return true;

@@ -16,6 +16,7 @@ public static class GameStart
 		{
 		case "LoginCreate": LoginCreateScene.Build(); break;
 		case "UIScene": HouseScene.Build(); break;
+		case "TestGui": TestGuiScene.Build(); break;
 		}
 	}
 
