@@ -142,7 +142,7 @@ static class Program
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
     }
 
-    // The scene, the money, the family, the camera in use, the sound, the active panels with their shown controls (by
+    // The scene, the money, the family, the camera in use, the preload screen, the sound, the active panels with their shown controls (by
     // the paths tap takes) and texts (a spinning body: its turn), the shown controls outside panels, and what OnGUI shows.
     static void Show()
     {
@@ -159,6 +159,8 @@ static class Program
             sb.AppendLine(Weather(data.weatherManager));
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
+        foreach (PreloadScreen preload in Object.FindObjectsOfType(typeof(PreloadScreen)))
+            sb.AppendLine("preload screen: " + Preload(preload));
         SoundFXManager sound = SoundFXManager.FindSoundFXManager();
         AudioSource music = sound == null ? null : sound.GetComponent<AudioSource>();
         if (music != null)
@@ -227,6 +229,17 @@ static class Program
         GameObject lot = GameObject.Find("House Architecture/Floors/Lot");
         return "weather: " + weather.basicWeather + ", " + weather.currentWeather.name + ", " + weather.currentTemp + " degrees, disasters "
             + string.Join(", ", chances) + (lot == null ? "" : "; lot " + lot.renderer.material.name);
+    }
+
+    // the preload screen's background, where it is drawn, and its text and spinner while they are shown
+    static string Preload(PreloadScreen preload)
+    {
+        GUITexture background = preload.GetComponentInChildren<GUITexture>();
+        Rect r = background.pixelInset;
+        SpriteText text = preload.GetComponentInChildren<SpriteText>();
+        SpinnySprite spinner = preload.GetComponentInChildren<SpinnySprite>();
+        return background.texture.name + " " + background.texture.width + "x" + background.texture.height + " drawn at (" + r.x + ", " + r.y + ") "
+            + r.width + "x" + r.height + (text != null ? ", " + text.Text : "") + (spinner != null ? ", spinner turned " + Mathf.RoundToInt(spinner.transform.eulerAngles.z) + " degrees" : "");
     }
 
     // the effects that play now, beside the music

@@ -25,6 +25,9 @@ namespace UnityEngine
         // Set by the game's start: builds the named scene's objects; and builds the prefab at a Resources path (or null).
         public static Action<string> SceneBuilder;
         public static Func<string, GameObject> PrefabBuilder;
+        // Set by the game's start: the build's scenes in order, as Unity's build settings number the levels
+        // (OnLevelWasLoaded); a scene not named there is numbered after them in the order it is first loaded.
+        public static string[] Levels = new string[0];
 
         class InvokeEntry
         {
@@ -343,7 +346,7 @@ namespace UnityEngine
             foreach (GameObject go in SceneObjects())
                 if (go.transform.m_parent == null && !go.m_dontDestroyOnLoad && !go.m_destroyed)
                     DestroyNow(go);
-            if (!s_levels.Contains(name))
+            if (Array.IndexOf(Levels, name) < 0 && !s_levels.Contains(name))
                 s_levels.Add(name);
             Application.loadedLevelName = name;
             int first = s_objects.Count;
@@ -356,7 +359,7 @@ namespace UnityEngine
             foreach (GameObject go in built)
                 if (go.transform.m_parent == null && !go.m_destroyed)
                     Activate(go);
-            int level = s_levels.IndexOf(name);
+            int level = Array.IndexOf(Levels, name) >= 0 ? Array.IndexOf(Levels, name) : Levels.Length + s_levels.IndexOf(name);
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (!mb.m_destroyed)
                     CallMessage(mb, "OnLevelWasLoaded", level);

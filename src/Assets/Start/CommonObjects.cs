@@ -1,7 +1,8 @@
 using UnityEngine;
 
 // The objects both scenes share: the data model, the web service and its SOAP client, the sound, the loading
-// screen, the asset loader and the debug console. Made with the first scene and kept across scene loads.
+// screen, the preload screen, the asset loader and the debug console. Made with the first scene and kept across
+// scene loads.
 public static class CommonObjects
 {
 	public static GlobalDataModel DataModel { get; private set; }
@@ -32,7 +33,21 @@ public static class CommonObjects
 
 		SceneKit.Make( "AssetLoader", null, typeof( BraveBexLoader ), typeof( DontDestroyOnLoad ) );
 
+		BuildPreloadScreen();
+
 		// the in-game debug console's commands
 		SceneKit.Make( "DebugConsole", null, typeof( DebugConsoleScript ), typeof( DontDestroyOnLoad ) );
+	}
+
+	// The screen over the first scene: the background fitted to the screen, the loading text and the spinner; it
+	// hides itself when another level loads.
+	static void BuildPreloadScreen()
+	{
+		PreloadScreen preload = SceneKit.Make( "PreloadScreen", null, typeof( DontDestroyOnLoad ) ).AddComponent<PreloadScreen>();
+		GUITexture background = SceneKit.Make( "Background", preload.transform ).AddComponent<GUITexture>();
+		background.texture = new Texture2D( 960, 640 ) { name = "PreloadBackground" };
+		SceneKit.Set( preload, "backgound", background );
+		SceneKit.Set( preload, "loadingText", SceneKit.Label( "LoadingText", preload.transform, "Loading..." ).gameObject );
+		SceneKit.Set( preload, "loadingGraphic", SceneKit.Make( "LoadingGraphic", preload.transform, typeof( MeshRenderer ) ).AddComponent<SpinnySprite>() );
 	}
 }

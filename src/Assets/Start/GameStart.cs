@@ -1,12 +1,14 @@
 using UnityEngine;
 
-// The game's start: hands the engine the builders of the scenes the code loads and of the prefabs it loads by path.
+// The game's start: hands the engine the builders of the scenes the code loads and of the prefabs it loads by path,
+// and the scenes of the build in order (the first is level 0).
 public static class GameStart
 {
 	public static void Install()
 	{
 		EngineLoop.SceneBuilder = BuildScene;
 		EngineLoop.PrefabBuilder = Prefabs.Build;
+		EngineLoop.Levels = new[] { "LoginCreate", "UIScene" };
 	}
 
 	static void BuildScene( string sceneName )
