@@ -1,6 +1,14 @@
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using BrinoVia.WebServices.Enums;
+using BrinoVia.WebServices.ReturnObjects;
+using UnityEngine;
 using Xunit;
 
-// The tools behind the tool bar's Debug button (issue 15), with the user "ranch".
+// The tools behind the tool bar's Debug button, the web-service test screen and the preload screen (issue 15), with
+// the user "ranch".
 public class DebugToolsJobsTests : GameRun
 {
     const string DEBUG = "PanelManager/DebugPanel/";
@@ -27,5 +35,70 @@ public class DebugToolsJobsTests : GameRun
         Tap(HUD + "ToolBarPanel/DebugButton");
         Tap(DEBUG + "op-b");
         Assert.Equal("MinigameFinance", CurrentPanel);
+    }
+
+    [Fact]
+    public void TheConsolesCommandsRunInBothScenesAndTheControllersHooksInTheHouse()
+    {
+        Launch();
+        Assert.Equal("log level set!", DebugConsole.Run("loglevel Warning"));
+        Assert.Equal(4, Logger._level);
+        LogIn("ranch", "pw");
+        Assert.Equal("log level set!", DebugConsole.Run("loglevel 10"));
+        Assert.Equal(10, Logger._level);
+
+        Assert.Equal("driving off", DebugConsole.Run("ToggleDrivable"));
+        Assert.False(Settings.DRIVING_FEATURE_ENABLED);
+        DebugConsole.Run("ToggleDrivable");
+    }
+
+    [Fact]
+    public void TheWebServiceTestScreensButtonsCallTheFamilyServiceAloneAndAsync()
+    {
+        ClearEngine();
+        GameStart.Install();
+        Application.LoadLevel("TestGui");
+        Wait(1);
+        Gui("** GetUserData Request **"); // test123 does not exist yet
+        Assert.Equal((int)eBraveBexError.eBraveBexErrorUnknownUser, TestScreen<UserDataReturn>("userData").ErrorVal);
+
+        Gui("Create User");
+        Gui("async[5]"); // log in
+        Wait(0.5f);
+        Gui("BraveBex Purchase Item Request");
+        Assert.Contains(12345678, Items("OwnedItems"));
+        Gui("async[9]"); // put it in use
+        Wait(0.5f);
+        Assert.Contains(12345678, Items("ActiveItems"));
+        Gui("BraveBex Sell Item Request");
+        Assert.Empty(Items("OwnedItems").Concat(Items("ActiveItems")));
+    }
+
+    [Fact]
+    public void ThePreloadScreenFitsItsBackgroundOverTheFirstSceneAndHidesInTheHouse()
+    {
+        Launch();
+        PreloadScreen preload = (PreloadScreen)UnityEngine.Object.FindObjectOfType(typeof(PreloadScreen));
+        Assert.Equal(new Rect(32, 64, 960, 640), preload.GetComponentInChildren<GUITexture>().pixelInset);
+        LogIn("ranch", "pw");
+        Assert.True(preload != null && !preload.gameObject.activeSelf);
+    }
+
+    static void Gui(string label)
+    {
+        GUI.Press(label);
+        EngineLoop.Step();
+    }
+
+    static T TestScreen<T>(string field)
+    {
+        TestGuiScript screen = GameObject.Find("TestGui").GetComponent<TestGuiScript>();
+        return (T)typeof(TestGuiScript).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(screen);
+    }
+
+    long[] Items(string list)
+    {
+        JsonNode user = JsonNode.Parse(File.ReadAllText(_data))["Users"].AsArray().First(u => (string)u["UserName"] == "test123");
+        return user[list].AsArray().Select(id => (long)id).ToArray();
     }
 }
