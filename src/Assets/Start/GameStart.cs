@@ -13,12 +13,17 @@ public static class GameStart
 
 	static void BuildScene( string sceneName )
 	{
+		// the web-service test screen stands alone, without the game's data
+		if( sceneName == "TestGui" )
+		{
+			TestGuiScene.Build();
+			return;
+		}
 		SceneKit.Make( "GameData", null, typeof( DataLoader ) );
 		switch( sceneName )
 		{
 		case "LoginCreate": LoginCreateScene.Build(); break;
 		case "UIScene": HouseScene.Build(); break;
-		case "TestGui": TestGuiScene.Build(); break;
 		}
 	}
 
