@@ -51,6 +51,9 @@ static class Program
                 case "click":
                     Click(rest);
                     break;
+                case "drag":
+                    Drag(rest);
+                    break;
                 case "gui":
                     GUI.Press(rest);
                     EngineLoop.Step();
@@ -118,28 +121,57 @@ static class Program
     // A tap on a world object: its screen point through the camera that sees it, checked with a raycast.
     static void Click(string name)
     {
+        Camera camera;
+        Vector3? screen = ScreenPoint("click", name, out camera);
+        if (screen == null)
+            return;
+        Vector3 point = screen.Value;
+        RaycastHit hit;
+        bool hits = Physics.Raycast(camera.ScreenPointToRay(point), out hit);
+        Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(point.x) + ", " + Mathf.RoundToInt(point.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
+        EngineLoop.Step(() => FingerGestures.FireFingerDown(0, point));
+        EngineLoop.Step(() => FingerGestures.FireFingerUp(0, point, Time.deltaTime));
+    }
+
+    // A drag of one world object onto another: a finger down on the first, moved to the second and up there.
+    static void Drag(string rest)
+    {
+        string[] names = rest.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        Camera camera;
+        Vector3? from = names.Length == 2 ? ScreenPoint("drag", names[0], out camera) : null;
+        Vector3? to = from == null ? null : ScreenPoint("drag", names[1], out camera);
+        if (to == null)
+            return;
+        Console.WriteLine("drag " + names[0] + " to " + names[1] + ": (" + Mathf.RoundToInt(from.Value.x) + ", " + Mathf.RoundToInt(from.Value.y) + ") to ("
+            + Mathf.RoundToInt(to.Value.x) + ", " + Mathf.RoundToInt(to.Value.y) + ")");
+        EngineLoop.Step(() => FingerGestures.FireFingerDown(0, from.Value));
+        EngineLoop.Step(() => FingerGestures.FireFingerMove(0, to.Value));
+        EngineLoop.Step(() => FingerGestures.FireFingerUp(0, to.Value, Time.deltaTime));
+    }
+
+    // An object's screen point (its box's centre) through the camera that sees it.
+    static Vector3? ScreenPoint(string command, string name, out Camera camera)
+    {
+        camera = null;
         GameObject target = FindPath(name);
         if (target == null)
         {
-            Console.WriteLine("click: no active object " + name);
-            return;
+            Console.WriteLine(command + ": no active object " + name);
+            return null;
         }
-        Camera camera = Camera.main;
+        camera = Camera.main;
+        if (camera != null && (camera.cullingMask & (1 << target.layer)) == 0)
+            camera = null; // not drawn by the main camera (the UI's layer): through the camera that draws it
         foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
             if (camera == null && (c.cullingMask & (1 << target.layer)) != 0)
                 camera = (Camera)c;
         if (camera == null)
         {
-            Console.WriteLine("click: no camera");
-            return;
+            Console.WriteLine(command + ": no camera");
+            return null;
         }
         BoxCollider box = target.GetComponent<BoxCollider>();
-        Vector3 screen = camera.WorldToScreenPoint(box != null ? target.transform.TransformPoint(box.center) : target.transform.position);
-        RaycastHit hit;
-        bool hits = Physics.Raycast(camera.ScreenPointToRay(screen), out hit);
-        Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(screen.x) + ", " + Mathf.RoundToInt(screen.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
-        EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
-        EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
+        return camera.WorldToScreenPoint(box != null ? target.transform.TransformPoint(box.center) : target.transform.position);
     }
 
     // The scene, the money, the family, the camera in use, the sound, the active panels with their shown controls (by

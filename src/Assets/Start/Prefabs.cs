@@ -39,6 +39,12 @@ public static class Prefabs
 				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
 			case "Gui/MetalDetectorUI":
 				return MetalDetectorMeter();
+			case "HiddenObjectPrefab":
+				return GuiThing( "HiddenObjectPrefab", null, typeof( HiddenThing ) );
+			case "Minigames/AtticGame":
+				return AtticGame();
+			case "Minigames/AppraisalGame":
+				return AppraisalGame();
 			case "Gui/snow":
 			case "Gui/rain":
 				// the weather falling over the house (WeatherManager), its particles paused during a minigame
@@ -265,5 +271,126 @@ public static class Prefabs
 		tile.states = new string[] { "Dark", "Lit" };
 		tile.width = tile.height = 50;
 		return tile.gameObject;
+	}
+
+	// A picture on the GUI layer that a tap through the GUI camera hits (its size set by the game).
+	static GameObject GuiThing( string name, Transform parent, params System.Type[] components )
+	{
+		GameObject thing = SceneKit.Make( name, parent, typeof( PackedSprite ), typeof( BoxCollider ) );
+		thing.layer = LayerMask.NameToLayer( "GUI" );
+		foreach( System.Type type in components )
+			thing.AddComponent( type );
+		return thing;
+	}
+
+	// The attic game on "AtticGame" (AtticGameController): its picture and bars, the parent of the fifty items
+	// (HiddenObjectPrefab, placed from the game's own placements), and a bar of pause, mute, hint, speed, score and
+	// time, the ten names to find, the countdown and the floating scores; its panels under a panel manager of its own.
+	static GameObject AtticGame()
+	{
+		GameObject root = SceneKit.Make( "AtticGame", null );
+		AtticGameController game = SceneKit.Make( "AtticGame", root.transform ).AddComponent<AtticGameController>();
+		SceneKit.Set( game, "_gameBackground", SceneKit.Make( "Background", game.transform ).AddComponent<PackedSprite>() );
+		SceneKit.Set( game, "hiddenObjectParent", SceneKit.Make( "HiddenObjects", game.transform ).transform );
+		Transform bar = GameBar( game, game.transform );
+		SceneKit.Set( game, "_lowerBar", SceneKit.Make( "LowerBar", bar ).AddComponent<PackedSprite>() );
+		Transform contents = bar.Find( "TopBarContents" );
+		SceneKit.Set( game, "_speedBar", SceneKit.Control<UISlider>( "SpeedBar", contents, "" ) );
+		SceneKit.Set( game, "_hintButton", SceneKit.Control<UIButton>( "HintButton", contents, "Hint" ) );
+		SceneKit.Set( game, "_timeText", SceneKit.Label( "TimeText", contents, "" ) );
+		System.Collections.Generic.List<SpriteText> names = new System.Collections.Generic.List<SpriteText>();
+		for( int i = 1; i <= 10; i++ )
+			names.Add( SceneKit.Label( "Name" + i, bar, "" ) );
+		SceneKit.Set( game, "_names", names );
+
+		Transform panels = SceneKit.Make( "PanelManager", root.transform, typeof( UIPanelManager ) ).transform;
+		GamePanel<AtticInstructionsPanel>( "AtticInstructionsPanel", panels, "PlayNow", "Quit" );
+		GamePanel<AtticPausePanel>( "PauseAtticPanel", panels, "Resume", "Quit" );
+		SuccessPanel( GamePanel<AtticSuccessPanel>( "AtticSuccessPanel", panels, "PlayAgain", "Quit", "Share" ) );
+		return root;
+	}
+
+	// The vault of the appraisal game on "AppraisalGame" (AppraisalGameController): ten shelves, the ten attic finds
+	// (VaultThing) beside them, a check or arrow a shelf, the parent of the intro, and a bar of pause, mute, score,
+	// guesses, Submit, Skip and Learn, the countdown and the floating scores; its panels under a panel manager of its own.
+	static GameObject AppraisalGame()
+	{
+		GameObject root = SceneKit.Make( "AppraisalGame", null );
+		AppraisalGameController game = SceneKit.Make( "AppraisalGame", root.transform ).AddComponent<AppraisalGameController>();
+		Transform vault = game.transform;
+		vault.position = new Vector3( 0, 0, 100 ); // in front of the GUI camera
+		SceneKit.Set( game, "_gameBackground", SceneKit.Make( "Background", vault ).AddComponent<PackedSprite>() );
+		SceneKit.Set( game, "introAnimParent", SceneKit.Make( "IntroAnim", vault ).transform );
+		System.Collections.Generic.List<GameObject> boxes = new System.Collections.Generic.List<GameObject>();
+		System.Collections.Generic.List<GameObject> items = new System.Collections.Generic.List<GameObject>();
+		System.Collections.Generic.List<GameObject> checks = new System.Collections.Generic.List<GameObject>();
+		for( int i = 0; i < 10; i++ )
+		{
+			boxes.Add( GuiThing( "Shelf" + i, vault ) );
+			items.Add( GuiThing( "Item" + i, vault, typeof( VaultThing ) ) );
+			items[i].transform.localPosition = new Vector3( 0, 0, -10 ); // before the shelves
+			checks.Add( SceneKit.Make( "Check" + i, vault ).AddComponent<PackedSprite>().gameObject );
+		}
+		SceneKit.Set( game, "_allBoxes", boxes );
+		SceneKit.Set( game, "_allItems", items );
+		SceneKit.Set( game, "_allChecks", checks );
+		Transform bar = GameBar( game, vault );
+		Transform contents = bar.Find( "TopBarContents" );
+		SceneKit.Set( game, "_guessesText", SceneKit.Label( "GuessesText", contents, "" ) );
+		SceneKit.Set( game, "_submitButton", SceneKit.Control<UIButton>( "SubmitButton", bar, "Submit" ) );
+		SceneKit.Set( game, "_skipButton", SceneKit.Control<UIButton>( "SkipButton", bar, "Skip" ) );
+		SceneKit.Set( game, "_learnButton", SceneKit.Control<UIButton>( "LearnButton", bar, "Learn" ) );
+
+		Transform panels = SceneKit.Make( "PanelManager", root.transform, typeof( UIPanelManager ) ).transform;
+		GamePanel<AppraisalInstructionsPanel>( "AppraisalInstructionsPanel", panels, "PlayNow", "Quit" );
+		GamePanel<AppraisalPausePanel>( "PauseAppraisalPanel", panels, "Resume", "Quit" );
+		AppraisalSuccessPanel success = GamePanel<AppraisalSuccessPanel>( "AppraisalSuccessPanel", panels, "PlayAgain", "Quit", "Share" );
+		SuccessPanel( success );
+		System.Collections.Generic.List<SpriteText> prices = new System.Collections.Generic.List<SpriteText>();
+		for( int i = 0; i < 10; i++ )
+			prices.Add( SceneKit.Label( "Price" + i, success.transform, "" ) );
+		SceneKit.Set( success, "_prices", prices );
+		return root;
+	}
+
+	// The bar over a game (a panel, so its texts show): its picture, the top bar's contents (pause, mute on and off,
+	// score), the countdown and the red and green floating scores.
+	static Transform GameBar( MonoBehaviour game, Transform parent )
+	{
+		Transform bar = SceneKit.Make( "GameBar", parent, typeof( UIPanel ) ).transform;
+		SceneKit.Set( game, "_topBar", SceneKit.Make( "TopBar", bar ).AddComponent<PackedSprite>() );
+		Transform contents = SceneKit.Make( "TopBarContents", bar ).transform;
+		SceneKit.Set( game, "topBarContents", contents );
+		SceneKit.Set( game, "_pauseButton", SceneKit.Control<UIButton>( "PauseButton", contents, "Pause" ) );
+		SceneKit.Set( game, "_muteOnButton", SceneKit.Control<UIButton>( "MuteOnButton", contents, "Sound On" ) );
+		SceneKit.Set( game, "_muteOffButton", SceneKit.Control<UIButton>( "MuteOffButton", contents, "Sound Off" ) );
+		SceneKit.Set( game, "_scoreText", SceneKit.Label( "ScoreText", contents, "" ) );
+		SceneKit.Set( game, "_countdownText", SceneKit.Label( "CountdownText", bar, "" ) );
+		foreach( string colour in new[] { "Red", "Green" } )
+		{
+			GameObject floating = SceneKit.Make( "FloatingText" + colour, bar, typeof( FloatingTextController ) );
+			SceneKit.Label( "Text", floating.transform, "" );
+			SceneKit.Set( game, "_floatingText" + colour, floating.GetComponent<FloatingTextController>() );
+		}
+		return bar;
+	}
+
+	// A panel of a game, out of sight until brought in, with its buttons.
+	static T GamePanel<T>( string name, Transform panelManager, params string[] buttons ) where T : UIPanelBase
+	{
+		T panel = SceneKit.Panel<T>( name, panelManager );
+		foreach( string button in buttons )
+			SceneKit.Control<UIButton>( button + "Button", panel.transform, button );
+		return panel;
+	}
+
+	// A success panel's time, bonus and score, and the pictures of the ten finds ("vault_0".."vault_9").
+	static void SuccessPanel( UIPanelBase panel )
+	{
+		SceneKit.Set( panel, "_timeRemainingText", SceneKit.Label( "TimeRemainingText", panel.transform, "" ) );
+		SceneKit.Set( panel, "_totalBonusesText", SceneKit.Label( "TotalBonusesText", panel.transform, "" ) );
+		SceneKit.Set( panel, "_totalScoreText", SceneKit.Label( "TotalScoreText", panel.transform, "" ) );
+		for( int i = 0; i < 10; i++ )
+			SceneKit.Make( "vault_" + i, panel.transform ).AddComponent<PackedSprite>();
 	}
 }

@@ -31,4 +31,13 @@ public static class FingerGestures
             handler(fingerIndex, fingerPos, timeHeldDown);
         }
     }
+
+    public static void FireFingerMove(int fingerIndex, Vector2 fingerPos)
+    {
+        FingerMoveEventHandler handler = OnFingerMove;
+        if (handler != null)
+        {
+            handler(fingerIndex, fingerPos);
+        }
+    }
 }

@@ -971,10 +971,10 @@ public class CharacterControls : MonoBehaviour {
 				break;
 			case "enterAttic":
 				AtticGameLauncher.instance.enterModeFromHouse();
-				break;
+				return;
 			case "enterAppraisal":
 				AppraisalGameLauncher.instance.enterModeFromHouse();
-				break;
+				return;
 			case "enterHOG":
 				UnityEngine.MonoBehaviour.print( "ENTERING HOG FROM ITEM: " + actionData.item.name );
 				if( actionData.item.name == "AFItem_Outdoor_Garage" ){
