@@ -125,6 +125,8 @@ static class Program
             return;
         }
         Camera camera = Camera.main;
+        if (camera != null && (camera.cullingMask & (1 << target.layer)) == 0)
+            camera = null; // not drawn by the main camera (the UI's layer): through the camera that draws it
         foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
             if (camera == null && (c.cullingMask & (1 << target.layer)) != 0)
                 camera = (Camera)c;

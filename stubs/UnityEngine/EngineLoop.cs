@@ -274,8 +274,8 @@ namespace UnityEngine
 
         static void Broadcast(string message)
         {
-            foreach (MonoBehaviour mb in LiveBehaviours())
-                if (!mb.m_destroyed && mb.m_enabled && mb.gameObject.activeInHierarchy)
+            foreach (MonoBehaviour mb in LiveBehaviours()) // not before its Start: one made this frame waits for the next
+                if (mb.m_started && !mb.m_destroyed && mb.m_enabled && mb.gameObject.activeInHierarchy)
                     CallMessage(mb, message, null);
         }
 

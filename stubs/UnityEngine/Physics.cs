@@ -40,7 +40,8 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        static readonly string[] s_builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI" };
+        // Unity's built-in layers, then the game's own: "GUI" (8), the layer of the EZGUI camera's objects.
+        static readonly string[] s_builtIn = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "GUI" };
 
         public static int NameToLayer(string layerName)
         {

@@ -18,6 +18,8 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             string shortName = path.Substring(path.LastIndexOf('/') + 1);
+            if (systemTypeInstance == null && shortName.EndsWith("_mat"))
+                systemTypeInstance = typeof(Material); // an untyped load of a material (named "..._mat") gives a material
             if (systemTypeInstance == null || systemTypeInstance.IsAssignableFrom(typeof(TextAsset)))
                 foreach (string extension in new[] { ".xml", ".txt" })
                 {
