@@ -74,6 +74,8 @@ public class HouseGame : MonoBehaviour
 
 		foreach (Character c in getAllCharacters())
 		{
+			if (c.objPlayer == null)
+				c.AddToScene(); // a household loaded into the built scene: a friend's on a visit, ours on the way home
 			if (c.playerControls != null)
 			{
 				c.playerControls.CleanUpDirtPile -= RemoveDirtPile;

@@ -1861,7 +1861,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		Player.playerControls.StopMoving();
 		Player.playerControls.HandleActionStop();
 
-		Destroy(Player.objPlayer);
+		Destroy(Player.objPlayer.transform.root.gameObject);
 		Destroy(Player.storeCharacter);
 		Player.playerCamera = null;
 		Player.Clean ();

@@ -986,7 +986,7 @@ public class CharacterControls : MonoBehaviour {
 				}else{
 					HiddenObjectGameLauncher.instance.enterModeFromHouse( "shed" );
 				}
-				break;
+				return;
 			//Extra's go here, these dont' really belong in the list
 			case "animate":
 				actionData.action = "idle";
