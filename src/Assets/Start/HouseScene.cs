@@ -21,6 +21,7 @@ public static class HouseScene
 		cameraObject.transform.localRotation = Quaternion.Euler( 45, 0, 0 );
 		SceneKit.Set( cameraObject.GetComponent<CameraControl>(), "cameraPivot", pivot.transform );
 		Camera cam2 = cameraObject.GetComponent<Camera>();
+		cam2.cullingMask = ~( 1 << LayerMask.NameToLayer( "GUI" ) ); // the UI's layer is drawn by the EZGui Camera
 
 		HouseGame houseGame = SceneKit.Make( "HouseGame", null ).AddComponent<HouseGame>();
 		houseGame.cam2 = cam2;
@@ -33,6 +34,7 @@ public static class HouseScene
 		// renders the store copy of the current character for the portraits; away from the house
 		GameObject headCamera = SceneKit.Make( "HeadCamera", null, typeof( Camera ) );
 		headCamera.transform.position = new Vector3( -1000, 44, -60 );
+		headCamera.GetComponent<Camera>().cullingMask = cam2.cullingMask;
 
 		SceneKit.Make( "OopsStartDebug", null ).AddComponent<DetectLeaks>().enabled = false;
 
@@ -53,6 +55,7 @@ public static class HouseScene
 		BuildClaimScreen( panelManager );
 		BuildInsurancePanel( panelManager );
 		BuildSeedPanels( panelManager );
+		SceneKit.Make( "HiddenObjectGameLauncher", null, typeof( HiddenObjectGameLauncher ) ); // the garage, cellar, closet and shed games
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -113,6 +116,7 @@ public static class HouseScene
 		gui.transform.position = new Vector3( 0, -5000, 0 );
 		GameObject guiCameraObject = SceneKit.Make( "EZGui Camera", gui.transform, typeof( Camera ) );
 		guiCameraObject.GetComponent<Camera>().orthographic = true;
+		guiCameraObject.GetComponent<Camera>().orthographicSize = Screen.height / 2f; // a unit a pixel
 		GameObject placement = SceneKit.Make( "Screen Placement", guiCameraObject.transform );
 		HUDController hud = SceneKit.Make( "HUD", placement.transform ).AddComponent<HUDController>();
 		Transform hudTransform = hud.transform;

@@ -37,6 +37,8 @@ public static class Prefabs
 			case "Gui/Minigames/pipeStraight":
 			case "Gui/Minigames/pipeElbow":
 				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
+			case "Minigames/HiddenObjectGame":
+				return HiddenObjectGame();
 			case "Gui/MetalDetectorUI":
 				return MetalDetectorMeter();
 			case "Gui/snow":
@@ -46,6 +48,8 @@ public static class Prefabs
 		}
 		if( path.StartsWith( "GameItems/" ) )
 			return GameItem( path.Substring( "GameItems/".Length ) );
+		if( path.StartsWith( "HiddenObjectGame/HiddenObjectPrefab_" ) ) // a thing to find in that room's game: a blank picture a tap hits
+			return SceneKit.Make( path.Substring( "HiddenObjectGame/".Length ), null, typeof( MeshRenderer ), typeof( PackedSprite ), typeof( BoxCollider ), typeof( HiddenThing ) );
 		if( path.StartsWith( "Clothing/" ) ) // a piece the model wears, hidden while the metal detector is carried
 			return SceneKit.Make( path.Substring( "Clothing/".Length ), null, typeof( SkinnedMeshRenderer ) );
 		if( path.StartsWith( "StoreImagePrefabs/" ) )
@@ -265,5 +269,60 @@ public static class Prefabs
 		tile.states = new string[] { "Dark", "Lit" };
 		tile.width = tile.height = 50;
 		return tile.gameObject;
+	}
+
+	// The hidden-object game opened over the house (HiddenObjectGameLauncher), in front of the EZGui Camera: the game
+	// (HiddenObjectGameController) with its background and bars, the speed bar, score and time, its buttons, the
+	// countdown, the ten names to find, the parent of the things and the floating scores; and, as a scene of its own
+	// would have, a panel manager with the instructions, pause and success panels.
+	static GameObject HiddenObjectGame()
+	{
+		GameObject root = SceneKit.Make( "HiddenObjectGame", null );
+		root.transform.position = GameObject.Find( "House GUI/EZGui Camera" ).transform.position + new Vector3( 0, 0, 100 );
+		// the game's screen is a panel, as the house's bars are
+		HiddenObjectGameController game = SceneKit.Make( "HiddenObjectGame", root.transform, typeof( UIPanel ) ).AddComponent<HiddenObjectGameController>();
+		Transform t = game.transform;
+		SceneKit.Set( game, "_gameBackground", SceneKit.Make( "Background", t, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
+		SceneKit.Set( game, "_topBar", SceneKit.Make( "TopBar", t, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
+		SceneKit.Set( game, "_lowerBar", SceneKit.Make( "LowerBar", t, typeof( MeshRenderer ) ).AddComponent<PackedSprite>() );
+		Transform topBar = SceneKit.Make( "TopBarContents", t ).transform;
+		SceneKit.Set( game, "topBarContents", topBar );
+		SceneKit.Set( game, "_speedBar", SceneKit.Control<UISlider>( "SpeedBar", topBar, "" ) );
+		SceneKit.Set( game, "_scoreText", SceneKit.Label( "ScoreText", topBar, "" ) );
+		SceneKit.Set( game, "_timeText", SceneKit.Label( "TimeText", topBar, "" ) );
+		SceneKit.Set( game, "_pauseButton", SceneKit.Control<UIButton>( "PauseButton", t, "Pause" ) );
+		foreach( string sound in new[] { "On", "Off" } ) // the one shown turns the sound on or off
+			SceneKit.Set( game, "_mute" + sound + "Button", SceneKit.Control<UIButton>( "Mute" + sound + "Button", t, "Sound " + sound ) );
+		SceneKit.Set( game, "_hintButton", SceneKit.Control<UIButton>( "HintButton", t, "Hint" ) );
+		SceneKit.Set( game, "_countdownText", SceneKit.Label( "CountdownText", t, "" ) );
+		System.Collections.Generic.List<SpriteText> names = new System.Collections.Generic.List<SpriteText>();
+		for( int i = 1; i <= 10; i++ )
+			names.Add( SceneKit.Label( "Name" + i, t, "" ) );
+		SceneKit.Set( game, "_names", names );
+		// the things' placements count from the lower left of the play area, above the names
+		GameObject things = SceneKit.Make( "HiddenObjects", t );
+		things.transform.localPosition = new Vector3( Screen.width / -2f, Screen.height / -2f + 80, 0 );
+		SceneKit.Set( game, "hiddenObjectParent", things.transform );
+		foreach( string colour in new[] { "Red", "Green" } )
+		{
+			GameObject floatingText = SceneKit.Make( "FloatingText" + colour, t, typeof( FloatingTextController ) );
+			SceneKit.Label( "Text", floatingText.transform, "" );
+			SceneKit.Set( game, "_floatingText" + colour, floatingText.GetComponent<FloatingTextController>() );
+		}
+
+		Transform panels = SceneKit.Make( "PanelManager", root.transform ).AddComponent<UIPanelManager>().transform;
+		HiddenObjectInstructionsPanel instructions = SceneKit.Panel<HiddenObjectInstructionsPanel>( "HiddenObjectInstructionsPanel", panels );
+		SceneKit.Control<UIButton>( "PlayNowButton", instructions.transform, "Play Now" );
+		SceneKit.Control<UIButton>( "QuitButton", instructions.transform, "Quit" );
+		HiddenObjectPausePanel pause = SceneKit.Panel<HiddenObjectPausePanel>( "HiddenObjectPausePanel", panels );
+		SceneKit.Control<UIButton>( "ResumeButton", pause.transform, "Resume" );
+		SceneKit.Control<UIButton>( "QuitButton", pause.transform, "Quit" );
+		HiddenObjectSuccessPanel success = SceneKit.Panel<HiddenObjectSuccessPanel>( "HiddenObjectSuccessPanel", panels );
+		foreach( string stat in new[] { "_timeRemainingText", "_totalBonusesText", "_totalScoreText", "_coinsEarnedText" } )
+			SceneKit.Set( success, stat, SceneKit.Label( char.ToUpper( stat[1] ) + stat.Substring( 2 ), success.transform, "" ) );
+		SceneKit.Control<UIButton>( "ShareButton", success.transform, "Share" );
+		SceneKit.Control<UIButton>( "PlayAgainButton", success.transform, "Play Again" );
+		SceneKit.Control<UIButton>( "QuitButton", success.transform, "Quit" );
+		return root;
 	}
 }
