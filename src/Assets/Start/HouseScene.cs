@@ -59,6 +59,7 @@ public static class HouseScene
 		BuildInboxPanel( panelManager );
 		// open the attic and appraisal games (Minigames/AtticGame, Minigames/AppraisalGame) over the house
 		SceneKit.Make( "AtticGameLauncher", null, typeof( AtticGameLauncher ), typeof( AppraisalGameLauncher ) );
+		SceneKit.Make( "HiddenObjectGameLauncher", null, typeof( HiddenObjectGameLauncher ) ); // the garage, cellar, closet and shed games
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
