@@ -25,14 +25,20 @@ public class FashionMinigameJobsTests : GameRun
         Household house = Data.houseHold;
         long coins = house.BankBalance;
 
-        // the model wears only garments of her style, the rack renewed till she has shoes and a whole outfit
+        // the model wears only garments of her style, one a kind she still lacks, the rack renewed till she has shoes
+        // and a whole outfit or a top and a bottom
         PlayNow();
         ModelStand model = Control<ModelStand>(GAME.TrimEnd('/'));
         while (GameObject.Find(GAME + "NewRackButton") != null)
         {
             foreach (RackItem item in Object.FindObjectsOfType(typeof(RackItem)))
-                if (!item.placed && System.Array.IndexOf(item.xmlData.attributes["styles"].Split(','), model.style) >= 0)
+            {
+                string kind = item.xmlData.attributes["id"].Split('_')[0];
+                bool worn = model.clothes.Exists(garment => garment.type == kind || garment.type == ClothingTypes.OUTFIT && kind != ClothingTypes.SHOES);
+                if (!item.placed && !worn && System.Array.IndexOf(item.xmlData.attributes["styles"].Split(','), model.style) >= 0
+                    && (kind == ClothingTypes.SHOES || kind == ClothingTypes.OUTFIT || kind == ClothingTypes.SHIRT || kind == ClothingTypes.PANTS))
                     Tap(item);
+            }
             Tap(GAME + "SubmitButton");
             if (GameObject.Find(GAME + "NewRackButton") != null)
                 Tap(GAME + "NewRackButton");
