@@ -279,24 +279,30 @@ namespace UnityEngine
                     CallMessage(mb, message, null);
         }
 
-        // One frame: Start, physics, the host's input, Update, coroutines and invokes, LateUpdate, OnGUI, end-of-frame work.
-        public static void Step(Action input = null)
+        static void StartNew()
         {
-            WWW.WaitForPending();
-            s_inFrame = true;
-            Time.Advance();
             foreach (MonoBehaviour mb in LiveBehaviours())
                 if (!mb.m_started && !mb.m_destroyed && mb.m_enabled && mb.gameObject.activeInHierarchy)
                 {
                     mb.m_started = true;
                     CallMessage(mb, "Start", null);
                 }
+        }
+
+        // One frame: Start, physics, the host's input, Update, coroutines and invokes, LateUpdate, OnGUI, end-of-frame work.
+        public static void Step(Action input = null)
+        {
+            WWW.WaitForPending();
+            s_inFrame = true;
+            Time.Advance();
+            StartNew();
             foreach (GameObject go in SceneObjects())
                 if (go.activeInHierarchy)
                     foreach (Component c in go.m_components.ToArray())
                         if (c is Rigidbody body)
                             body.Simulate(Time.deltaTime);
             input?.Invoke();
+            StartNew(); // what the input made starts before its first Update
             Broadcast("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
                 if (!co.m_done && Ready(co))
