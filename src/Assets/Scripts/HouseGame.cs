@@ -74,6 +74,9 @@ public class HouseGame : MonoBehaviour
 
 		foreach (Character c in getAllCharacters())
 		{
+			// the models that GlobalDataModel.ClearScene took down (a minigame, a visit) come back with the house
+			if (c.objPlayer == null)
+				c.AddToScene();
 			if (c.playerControls != null)
 			{
 				c.playerControls.CleanUpDirtPile -= RemoveDirtPile;
