@@ -115,7 +115,8 @@ static class Program
         Wait(0.1f);
     }
 
-    // A tap on a world object: its screen point through the camera that sees it, checked with a raycast.
+    // A tap on a world object: its screen point through the camera that sees it (the game's own camera it is under,
+    // else the camera in use), checked with a raycast.
     static void Click(string name)
     {
         GameObject target = FindPath(name);
@@ -124,7 +125,10 @@ static class Program
             Console.WriteLine("click: no active object " + name);
             return;
         }
-        Camera camera = Camera.main;
+        Camera camera = null; // a game's own camera that the object is under, else the camera in use
+        for (Transform t = target.transform; t != null && camera == null; t = t.parent)
+            camera = t.GetComponent<Camera>();
+        camera = camera ?? Camera.main;
         foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
             if (camera == null && (c.cullingMask & (1 << target.layer)) != 0)
                 camera = (Camera)c;
@@ -319,6 +323,8 @@ static class Program
                 text = ControlText(control);
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
+            else if (child.GetComponent<PackedSprite>() is PackedSprite sprite && !sprite.IsHidden() && parent.GetComponent<UIPanelBase>() != null && child.childCount == 0)
+                text = "(shown)"; // a panel's own sprite, e.g. a fuel chit
             else if (child.GetComponent<UIScrollList>() is UIScrollList list && list.Count > 0)
                 text = "scrolled to " + list.ScrollPosition.ToString("0.00", CultureInfo.InvariantCulture);
             else if (child.GetComponent<Rigidbody>() is Rigidbody body)

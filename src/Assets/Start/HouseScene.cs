@@ -53,6 +53,7 @@ public static class HouseScene
 		BuildClaimScreen( panelManager );
 		BuildInsurancePanel( panelManager );
 		BuildSeedPanels( panelManager );
+		BuildDrivingGameLauncher();
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -379,6 +380,12 @@ public static class HouseScene
 
 		SeedTypeSelectionPanel gift = ClosablePanel<SeedTypeSelectionPanel>( "SeedTypeSelectionPanel", "Gift Seeds", panelManager );
 		SceneKit.Control<UIButton>( "SendGiftButton", gift.transform, "Send Seeds" );
+	}
+
+	// Opens the driving game (the prefab Minigames/DrivingGame) for a vehicle of the house that is clicked.
+	static void BuildDrivingGameLauncher()
+	{
+		SceneKit.Make( "DrivingGameLauncher", null, typeof( DrivingGameLauncher ) );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The prefabs the code loads by path as a GameObject: each built with the children and components the scripts
@@ -37,6 +38,8 @@ public static class Prefabs
 			case "Gui/Minigames/pipeStraight":
 			case "Gui/Minigames/pipeElbow":
 				return PipeTile( path.Substring( "Gui/Minigames/".Length ) );
+			case "Minigames/DrivingGame":
+				return DrivingGame();
 			case "Gui/MetalDetectorUI":
 				return MetalDetectorMeter();
 			case "Gui/snow":
@@ -265,5 +268,149 @@ public static class Prefabs
 		tile.states = new string[] { "Dark", "Lit" };
 		tile.width = tile.height = 50;
 		return tile.gameObject;
+	}
+
+	// The driving game (DrivingGameController) over the suspended house, seen by its own orthographic camera that
+	// makes the game's units screen pixels (1024 x 768): the road, hills and sky layers, the four lanes (their proxies
+	// stand at the car, where a touch above or below it changes lane), the vehicles named by their key, the pools of
+	// scenery and road objects, the store at the end, the HUD and the game's own panel manager with its panels.
+	static GameObject DrivingGame()
+	{
+		GameObject root = SceneKit.Make( "Driving", null );
+		GameObject cameraObject = SceneKit.Make( "DrivingCamera", root.transform, typeof( Camera ) );
+		Camera camera = cameraObject.GetComponent<Camera>();
+		camera.orthographic = true;
+		camera.orthographicSize = 384;
+		UIManager ui = SceneKit.Make( "UIManager", root.transform ).AddComponent<UIManager>();
+		ui.uiCameras = new EZCameraSettings[] { new EZCameraSettings() };
+		ui.uiCameras[0].camera = camera;
+
+		DrivingGameController game = SceneKit.Make( "DrivingGame", cameraObject.transform ).AddComponent<DrivingGameController>();
+		Transform t = game.transform;
+		SceneKit.Set( game, "_gameBackground", Sprite( "Background", t, 0, 0, 1024, 768 ) );
+		SceneKit.Set( game, "_grassLayerProxy", Sprite( "Grass", t, 0, 420, 1024, 80 ) );
+		SceneKit.Set( game, "_scrollingLayers", new List<ScrollingLayer> { Layer( "Road", t, 0, 260, 520 ), Layer( "Hills", t, 460, 100, 200 ), Layer( "Sky", t, 600, 30, 60 ) } );
+		List<Transform> lanes = new List<Transform>();
+		for( int i = 0; i < 4; i++ )
+		{
+			lanes.Add( SceneKit.Make( "Lane" + ( i + 1 ), t ).transform );
+			lanes[i].localPosition = new Vector3( 101, 330 - 60 * i, 0 );
+		}
+		SceneKit.Set( game, "_laneProxies", lanes );
+		SceneKit.Set( game, "_trees", Pool<ScrollingTreeObject>( "Tree", t, 40, 80 ) );
+		SceneKit.Set( game, "_clouds", Pool<ScrollingCloudObject>( "Cloud", t, 120, 50 ) );
+		SceneKit.Set( game, "_flowers", Pool<ScrollingFlowerObject>( "Flower", t, 20, 20 ) );
+		SceneKit.Set( game, "_safetyPoints", Pool<ScrollingCollectableRoadObject>( "SafetyPoint", t, 40, 40 ) );
+		SceneKit.Set( game, "_obstacles", Pool<ScrollingRoadObstacleObject>( "Obstacle", t, 60, 40 ) );
+		SceneKit.Set( game, "_store", Sprite( "Store", t, 0, 0, 200, 150 ).gameObject.AddComponent<ScrollingBuildingObject>() );
+
+		UIPanel hud = SceneKit.Make( "HUD", t ).AddComponent<UIPanel>();
+		PackedSprite hudBar = Sprite( "HudBar", hud.transform, 0, 0, 1024, 64 );
+		SceneKit.Set( game, "_pauseButton", SceneKit.Control<UIButton>( "PauseButton", hud.transform, "Pause" ) );
+		SceneKit.Set( game, "_muteOnButton", SceneKit.Control<UIButton>( "MuteOnButton", hud.transform, "Sound On" ) );
+		SceneKit.Set( game, "_muteOffButton", SceneKit.Control<UIButton>( "MuteOffButton", hud.transform, "Sound Off" ) );
+		SceneKit.Set( game, "_safteyPointsText", SceneKit.Label( "SafetyPointsText", hud.transform, "" ) );
+		SceneKit.Set( game, "_timeText", SceneKit.Label( "TimeText", hud.transform, "" ) );
+		SceneKit.Set( game, "_countdownText", SceneKit.Label( "CountdownText", hud.transform, "" ) );
+		List<LifeIcon> lives = new List<LifeIcon>();
+		for( int i = 1; i <= 3; i++ )
+			lives.Add( Sprite( "Life" + i, hud.transform, 0, 0, 30, 30 ).gameObject.AddComponent<LifeIcon>() );
+		SceneKit.Set( game, "_lifeIcons", lives );
+		SceneKit.Set( game, "_floatingTextRed", FloatingText( "FloatingTextRed", hud.transform ) );
+		SceneKit.Set( game, "_floatingTextGreen", FloatingText( "FloatingTextGreen", hud.transform ) );
+
+		VehicleController vehicles = SceneKit.Make( "Vehicles", t ).AddComponent<VehicleController>();
+		List<Vehicle> models = new List<Vehicle>();
+		foreach( string key in new[] { "Vehicle_Car", "Vehicle_SportsCar", "Vehicle_Motorcycle" } )
+		{
+			Vehicle vehicle = Sprite( key, vehicles.transform, 0, 0, 100, 40 ).gameObject.AddComponent<Vehicle>();
+			SceneKit.Set( vehicle, "_wheels", new Wheel[0] );
+			SceneKit.Set( vehicle, "_laneSwitchSpeed", 0.2f );
+			models.Add( vehicle );
+		}
+		SceneKit.Set( vehicles, "_vehicles", models.ToArray() );
+		SceneKit.Set( vehicles, "_laneProxies", lanes );
+		SceneKit.Set( vehicles, "_hudBar", hudBar );
+		SceneKit.Set( game, "_vehicleController", vehicles );
+
+		DrivingPanels( SceneKit.Make( "PanelManager", root.transform ).AddComponent<UIPanelManager>().transform );
+		// the game's parts made in place, the camera and the game move to where a screen pixel is a unit from its corner
+		cameraObject.transform.localPosition = new Vector3( 0, 0, -10 );
+		t.localPosition = new Vector3( -512, -384, 10 );
+		return root;
+	}
+
+	// The driving game's panels, each with the buttons its script switches on (their names less "Button").
+	static void DrivingPanels( Transform panelManager )
+	{
+		DrivingInstructionsPanel instructions = SceneKit.Panel<DrivingInstructionsPanel>( "DrivingInstructionsPanel", panelManager );
+		SceneKit.Label( "InstructionsText", instructions.transform, "Touch above or below your car to change lanes. Miss the obstacles, collect the safety points and reach the store!" );
+		SceneKit.Control<UIButton>( "PlayNowButton", instructions.transform, "Play Now" );
+
+		ChooseDrivingDestinationPanel choose = SceneKit.Panel<ChooseDrivingDestinationPanel>( "ChooseDrivingDestinationPanel", panelManager );
+		SpriteRoot[] gas = new SpriteRoot[DrivingGameController.MAX_FUEL_PER_VEHICLE];
+		for( int i = 0; i < gas.Length; i++ )
+			gas[i] = Sprite( "Gas" + ( i + 1 ), choose.transform, 0, 0, 20, 20 );
+		SceneKit.Set( choose, "_gasSprites", gas );
+		foreach( string destination in new[] { "SuperMarket", "ToyStore", "HardwareStore", "Gym" } )
+			SceneKit.Control<UIButton>( destination + "Button", choose.transform, destination );
+		SceneKit.Control<UIButton>( "QuitButton", choose.transform, "Quit" );
+
+		DrivingNeedGasPanel needGas = SceneKit.Panel<DrivingNeedGasPanel>( "DrivingNeedGasPanel", panelManager );
+		SceneKit.Label( "MessageText", needGas.transform, "Out of gas! Fill the tank for 50 coins." );
+		SceneKit.Control<UIButton>( "BuyGasButton", needGas.transform, "Buy Gas" );
+		SceneKit.Control<UIButton>( "QuitButton", needGas.transform, "Quit" );
+
+		DrivingSuccessPanel success = SceneKit.Panel<DrivingSuccessPanel>( "DrivingSuccessPanel", panelManager );
+		foreach( string stat in new[] { "_totalScoreText", "_safetyPointsText", "_positivesEarnedText", "_energyEarnedText", "_cleanlinessEarnedText" } )
+			SceneKit.Set( success, stat, SceneKit.Label( char.ToUpper( stat[1] ) + stat.Substring( 2 ), success.transform, "" ) );
+		foreach( string button in new[] { "Share", "PlayAgain", "Quit" } )
+			SceneKit.Control<UIButton>( button + "Button", success.transform, button );
+
+		DrivingFailurePanel failure = SceneKit.Panel<DrivingFailurePanel>( "DrivingFailurePanel", panelManager );
+		SceneKit.Label( "MessageText", failure.transform, "Three crashes! Try again?" );
+		SceneKit.Control<UIButton>( "PlayAgainButton", failure.transform, "Play Again" );
+		SceneKit.Control<UIButton>( "QuitButton", failure.transform, "Quit" );
+
+		PauseDrivingPanel pause = SceneKit.Panel<PauseDrivingPanel>( "PauseDrivingPanel", panelManager );
+		SceneKit.Control<UIButton>( "ResumeButton", pause.transform, "Resume" );
+		SceneKit.Control<UIButton>( "QuitButton", pause.transform, "Quit" );
+	}
+
+	static PackedSprite Sprite( string name, Transform parent, float x, float y, float width, float height )
+	{
+		PackedSprite sprite = SceneKit.Make( name, parent, typeof( MeshRenderer ) ).AddComponent<PackedSprite>();
+		sprite.transform.localPosition = new Vector3( x, y, 0 );
+		sprite.SetSize( width, height );
+		return sprite;
+	}
+
+	// A scrolling layer at the height y of two clips that follow each other, moving between its speeds (pixels a second)
+	// as the car moves right.
+	static ScrollingLayer Layer( string name, Transform parent, float y, float minSpeed, float maxSpeed )
+	{
+		ScrollingLayer layer = SceneKit.Make( name, parent ).AddComponent<ScrollingLayer>();
+		SceneKit.Set( layer, "_minSpeed", minSpeed );
+		SceneKit.Set( layer, "_maxSpeed", maxSpeed );
+		List<ScrollingSprite> clips = new List<ScrollingSprite>();
+		for( int i = 1; i <= 2; i++ )
+			clips.Add( Sprite( name + i, layer.transform, 0, y, 1024, 120 ).gameObject.AddComponent<ScrollingSprite>() );
+		SceneKit.Set( layer, "_clips", clips );
+		return layer;
+	}
+
+	static List<T> Pool<T>( string name, Transform parent, float width, float height ) where T : ScrollingObject
+	{
+		List<T> pool = new List<T>();
+		for( int i = 1; i <= 6; i++ )
+			pool.Add( Sprite( name + i, parent, 0, 0, width, height ).gameObject.AddComponent<T>() );
+		return pool;
+	}
+
+	static FloatingTextController FloatingText( string name, Transform parent )
+	{
+		GameObject floatingText = SceneKit.Make( name, parent, typeof( FloatingTextController ) );
+		SceneKit.Label( "Text", floatingText.transform, "" );
+		return floatingText.GetComponent<FloatingTextController>();
 	}
 }

@@ -107,6 +107,9 @@ public class DrivingSuccessPanel : DrivingBasePanel
         _positivesEarned = i_positivesEarned;
         _energyEarned = i_energyEarned;
         _cleanlinessEarned = i_cleanlinessEarned;
+        globalDataModel.YourHousehold.AddPositives(i_positivesEarned);
+        globalDataModel.YourHousehold.AddEnergy(i_energyEarned);
+        globalDataModel.YourHousehold.AddCleanliness(i_cleanlinessEarned);
         ApplyStatValues();
     }
 
