@@ -161,6 +161,15 @@ static class Program
             ShowFamily(house, data, sb);
         if (data != null && data.weatherManager != null && data.weatherManager.hasInitialized)
             sb.AppendLine(Weather(data.weatherManager));
+        VehicleController car = Object.FindObjectOfType(typeof(VehicleController)) as VehicleController;
+        if (car != null) // the driving game's road: the car and the obstacles and safety points on it
+        {
+            string road = "road: car at (" + Mathf.RoundToInt(car.x) + ", " + Mathf.RoundToInt(car.y) + ")";
+            foreach (ScrollingRoadObject o in Object.FindObjectsOfType(typeof(ScrollingRoadObject)))
+                if (!o.Hidden)
+                    road += ", " + o.name + " at (" + Mathf.RoundToInt(o.x) + ", " + Mathf.RoundToInt(o.y) + ")";
+            sb.AppendLine(road);
+        }
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
         SoundFXManager sound = SoundFXManager.FindSoundFXManager();
