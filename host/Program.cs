@@ -118,8 +118,9 @@ static class Program
         Wait(0.1f);
     }
 
-    // A tap on a world object: its screen point through the camera that sees it, checked with a raycast; or on the
-    // screen point "X Y" of the camera in use.
+    // A tap on a world object: its screen point through the camera that sees it (the game's own camera it is under,
+    // else the camera in use, else the one that draws its layer), checked with a raycast; or on the screen point "X Y"
+    // of the camera in use.
     static void Click(string name)
     {
         string[] point = name.Split(' ');
@@ -165,9 +166,12 @@ static class Program
             Console.WriteLine(command + ": no active object " + name);
             return null;
         }
-        camera = Camera.main;
+        for (Transform t = target.transform; t != null && camera == null; t = t.parent)
+            camera = t.GetComponent<Camera>(); // a game's own camera that the object is under
+        if (camera == null)
+            camera = Camera.main;
         if (camera != null && (camera.cullingMask & (1 << target.layer)) == 0)
-            camera = null; // not drawn by the main camera (the UI's layer): through the camera that draws it
+            camera = null; // not drawn by it (the UI's layer): through the camera that draws it
         foreach (Camera c in Object.FindObjectsOfType(typeof(Camera)))
             if (camera == null && (c.cullingMask & (1 << target.layer)) != 0)
                 camera = (Camera)c;
@@ -195,6 +199,15 @@ static class Program
             ShowFamily(house, data, sb);
         if (data != null && data.weatherManager != null && data.weatherManager.hasInitialized)
             sb.AppendLine(Weather(data.weatherManager));
+        VehicleController car = Object.FindObjectOfType(typeof(VehicleController)) as VehicleController;
+        if (car != null) // the driving game's road: the car and the obstacles and safety points on it
+        {
+            string road = "road: car at (" + Mathf.RoundToInt(car.x) + ", " + Mathf.RoundToInt(car.y) + ")";
+            foreach (ScrollingRoadObject o in Object.FindObjectsOfType(typeof(ScrollingRoadObject)))
+                if (!o.Hidden)
+                    road += ", " + o.name + " at (" + Mathf.RoundToInt(o.x) + ", " + Mathf.RoundToInt(o.y) + ")";
+            sb.AppendLine(road);
+        }
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
         foreach (PreloadScreen preload in Object.FindObjectsOfType(typeof(PreloadScreen)))
@@ -370,6 +383,8 @@ static class Program
                 text = ControlText(control);
             else if (child.GetComponent<SpriteText>() is SpriteText label && !label.IsHidden() && label.Text.Length > 0)
                 text = label.Text;
+            else if (child.GetComponent<PackedSprite>() is PackedSprite sprite && !sprite.IsHidden() && parent.GetComponent<UIPanelBase>() != null && child.childCount == 0)
+                text = "(shown)"; // a panel's own sprite, e.g. a fuel chit
             else if (child.GetComponent<UIScrollList>() is UIScrollList list && list.Count > 0)
                 text = "scrolled to " + list.ScrollPosition.ToString("0.00", CultureInfo.InvariantCulture);
             else if (child.GetComponent<Rigidbody>() is Rigidbody body)

@@ -60,6 +60,7 @@ public static class HouseScene
 		// open the attic and appraisal games (Minigames/AtticGame, Minigames/AppraisalGame) over the house
 		SceneKit.Make( "AtticGameLauncher", null, typeof( AtticGameLauncher ), typeof( AppraisalGameLauncher ) );
 		SceneKit.Make( "HiddenObjectGameLauncher", null, typeof( HiddenObjectGameLauncher ) ); // the garage, cellar, closet and shed games
+		BuildDrivingGameLauncher();
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -254,9 +255,7 @@ public static class HouseScene
 		SceneKit.Set( game, "_newRackBtn", SceneKit.Control<UIButton>( "NewRackButton", t, "New Rack" ) );
 		SceneKit.Set( game, "_submitCountTxt", SceneKit.Label( "SubmitCountText", t, "" ) );
 		SceneKit.Set( game, "_scoreTxt", SceneKit.Label( "ScoreText", t, "" ) );
-		GameObject floatingText = SceneKit.Make( "FloatingTextController", t, typeof( FloatingTextController ) );
-		SceneKit.Label( "Text", floatingText.transform, "" );
-		SceneKit.Set( game, "flooatingText", floatingText.GetComponent<FloatingTextController>() );
+		SceneKit.Set( game, "flooatingText", SceneKit.FloatingText( "FloatingTextController", t ) );
 
 		ModelStand model = game.gameObject.AddComponent<ModelStand>();
 		SceneKit.Set( model, "_modelItemAsset", Resources.Load( "Gui/Minigames/ModelItem", typeof( GameObject ) ) );
@@ -419,6 +418,12 @@ public static class HouseScene
 		SceneKit.Set( inbox, "_titleText", SceneKit.Label( "MessageTitleText", t, "" ) );
 		SceneKit.Set( inbox, "_descriptionText", SceneKit.Label( "MessageDescriptionText", t, "" ) );
 		Invoker( SceneKit.Control<UIButton>( "AcceptButton", t, "Accept" ), inbox, "AcceptPressed" );
+	}
+
+	// Opens the driving game (the prefab Minigames/DrivingGame) for a vehicle of the house that is clicked.
+	static void BuildDrivingGameLauncher()
+	{
+		SceneKit.Make( "DrivingGameLauncher", null, typeof( DrivingGameLauncher ) );
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

@@ -48,6 +48,14 @@ public static class SceneKit
 		return control;
 	}
 
+	// Floating text (a "+1000" that rises and fades) with its label.
+	public static FloatingTextController FloatingText( string name, Transform parent )
+	{
+		FloatingTextController floatingText = Make( name, parent ).AddComponent<FloatingTextController>();
+		Label( "Text", floatingText.transform, "" );
+		return floatingText;
+	}
+
 	public static SpriteText Label( string name, Transform parent, string text )
 	{
 		SpriteText label = Make( name, parent ).AddComponent<SpriteText>();
