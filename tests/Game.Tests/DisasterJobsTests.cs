@@ -8,11 +8,6 @@ public class DisasterJobsTests : GameRun
     const string ITEMS = "House Architecture/Items/";
     const string DISASTER = "PanelManager/DisasterPopupPanel/";
 
-    static string HousePopupTitle
-    {
-        get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Text("PanelManager/PopupPanel/TitleLabel"); }
-    }
-
     static void Fire()
     {
         Tap(HUD + "ToolBarPanel/DebugButton");

@@ -100,7 +100,7 @@ public class HiddenObjectJobsTests : GameRun
             score = Score;
         }
         Tap(GAME + "HintButton");
-        Assert.Single(Object.FindObjectsOfType(typeof(HiddenThing)).Cast<HiddenThing>().Where(t => t.showingHintAnimation && !t.isFound()));
+        Assert.Single(Object.FindObjectsOfType(typeof(HiddenThing)).Cast<HiddenThing>(), t => t.showingHintAnimation && !t.isFound());
     }
 
     // The success panel pays when one of the scene's three reward timers is over 8 hours old, and restarts that one;
