@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 public class HouseGame : MonoBehaviour
@@ -74,6 +75,8 @@ public class HouseGame : MonoBehaviour
 
 		foreach (Character c in getAllCharacters())
 		{
+			if (c.objPlayer == null)
+				c.AddToScene(); // a household loaded into the built scene: a friend's on a visit, ours on the way home
 			if (c.playerControls != null)
 			{
 				c.playerControls.CleanUpDirtPile -= RemoveDirtPile;
@@ -83,6 +86,21 @@ public class HouseGame : MonoBehaviour
 				c.playerControls.RemoveMarker -= RemoveMarker;
 				c.playerControls.RemoveMarker += RemoveMarker;
 			}
+			ChildCharacter kid = c as ChildCharacter;
+			if (kid != null)
+			{
+				kid.ChildLeaving -= HandleRemoveChild;
+				kid.ChildLeaving += HandleRemoveChild;
+			}
+		}
+
+		// the dog and the cat the family bought (the fish tank is placed with the house)
+		foreach (object item in XMLStoreItemProvider.storeItems)
+		{
+			StorePetItem pet = item as StorePetItem;
+			if (pet != null && pet.petType != "fish" && globalDataModel.houseHold.Player.OwnedItems.Contains(pet.uid)
+				&& (pet.petType == "dog" ? PetController.instance.Dog : PetController.instance.Cat) == null)
+				Pet.CreatePet(globalDataModel, pet.petType == "dog" ? 0 : 1).AddToScene();
 		}
 
 		if (globalDataModel.AtHome)
@@ -92,6 +110,16 @@ public class HouseGame : MonoBehaviour
 			_dirtyHousehold = globalDataModel.houseHold;
 			_dirtyHousehold.MakeHouseDirty += MakeDirtPile;
 		}
+		else
+			StartCoroutine(ShowFriendsDirt());
+	}
+
+	// a friend's house shows the dirt its cleanliness tells: a pile for each two points lost, as a house gets dirty
+	private IEnumerator ShowFriendsDirt()
+	{
+		yield return null; // the house is built
+		for (int dirt = globalDataModel.houseHold.GetDirtiness(); dirt >= 2; dirt -= 2)
+			MakeDirtPile();
 	}
 
 	private EditModeController _editModeController

@@ -84,7 +84,7 @@ public static class HouseScene
 		DebugConsole.RegisterCommand( "TriggerIceCreamTruck", args => { ezgui.TriggerIceCreamTruck(); return "ice cream truck"; } );
 	}
 
-	// Puts the household's members in the house when the scene starts.
+	// Puts the household's members in the house when the scene starts, before the house is built (HouseGame brings the pets).
 	public class FamilySpawner : MonoBehaviour
 	{
 		void Awake()
@@ -96,13 +96,6 @@ public static class HouseScene
 				houseHold.Spouse.AddToScene();
 			foreach( Character kid in houseHold.Kids )
 				kid.AddToScene();
-			// the dog and the cat the family bought (the fish tank is placed with the house)
-			foreach( object item in XMLStoreItemProvider.storeItems )
-			{
-				StorePetItem pet = item as StorePetItem;
-				if( pet != null && pet.petType != "fish" && houseHold.Player.OwnedItems.Contains( pet.uid ) )
-					Pet.CreatePet( data, pet.petType == "dog" ? 0 : 1 ).AddToScene();
-			}
 		}
 	}
 
