@@ -53,6 +53,8 @@ public static class HouseScene
 		BuildClaimScreen( panelManager );
 		BuildInsurancePanel( panelManager );
 		BuildSeedPanels( panelManager );
+		BuildLeaveNestPanel( panelManager );
+		BuildFamilyTreePanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -372,6 +374,33 @@ public static class HouseScene
 
 		SeedTypeSelectionPanel gift = ClosablePanel<SeedTypeSelectionPanel>( "SeedTypeSelectionPanel", "Gift Seeds", panelManager );
 		SceneKit.Control<UIButton>( "SendGiftButton", gift.transform, "Send Seeds" );
+	}
+
+	// The stats panel's Leave the Nest for a grown child: college, work or marriage, or cancel.
+	static void BuildLeaveNestPanel( UIPanelManager panelManager )
+	{
+		LeaveNestPanel leave = SceneKit.Panel<LeaveNestPanel>( "LeaveNestPanel", panelManager.transform );
+		SceneKit.Set( leave, "_mainLabel", SceneKit.Label( "MainLabel", leave.transform, "" ) );
+		SceneKit.Control<UIButton>( "CollegeButton", leave.transform, "College" );
+		SceneKit.Control<UIButton>( "WorkButton", leave.transform, "Work" );
+		SceneKit.Control<UIButton>( "MarriageButton", leave.transform, "Marriage" );
+		SceneKit.Control<UIButton>( "Cancel", leave.transform, "Cancel" );
+	}
+
+	// The family tree, from the stats panel: the player's and the spouse's names and portraits, and a row a former
+	// kid (the Gui/ChildItem prefab).
+	static void BuildFamilyTreePanel( UIPanelManager panelManager )
+	{
+		FamilyTreePanel tree = ClosablePanel<FamilyTreePanel>( "FamilyTreePanel", "Family Tree", panelManager );
+		Transform t = tree.transform;
+		SceneKit.Set( tree, "characterMaterial", new Material( (Shader)null ) );
+		SceneKit.Set( tree, "characterRender", new RenderTexture() );
+		SceneKit.Set( tree, "list", SceneKit.Make( "ChildList", t ).AddComponent<UIScrollList>() );
+		SceneKit.Set( tree, "playerName", SceneKit.Label( "PlayerName", t, "" ) );
+		SceneKit.Set( tree, "spouseName", SceneKit.Label( "SpouseName", t, "" ) );
+		SceneKit.Set( tree, "playerImage", SceneKit.Make( "PlayerImage", t, typeof( MeshRenderer ) ).AddComponent<SimpleSprite>() );
+		SceneKit.Set( tree, "spouseImage", SceneKit.Make( "SpouseImage", t, typeof( MeshRenderer ) ).AddComponent<SimpleSprite>() );
+		SceneKit.Control<UIBtnChangePanel>( "FamilyTreeButton", panelManager.transform.Find( "StatsPanel" ), "Family Tree" ).changeTo = "FamilyTreePanel";
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )

@@ -30,6 +30,8 @@ public static class Prefabs
 				return StoreListItem();
 			case "Gui/QuestListItemContainer":
 				return QuestRow();
+			case "Gui/ChildItem":
+				return ChildRow();
 			case "Gui/Minigames/RackItem":
 				return Garment( typeof( RackItem ) );
 			case "Gui/Minigames/ModelItem":
@@ -241,6 +243,19 @@ public static class Prefabs
 		SceneKit.Set( container, "_background", SceneKit.Control<UIRadioBtn>( "Background", row.transform, "" ) );
 		SceneKit.Set( container, "_checkbox", checkbox );
 		SceneKit.Set( container, "_goalText", SceneKit.Label( "GoalText", row.transform, "" ) );
+		return row;
+	}
+
+	// A former kid in the family tree (ChildItem): the heads and hair it may show, the college and work icons, its
+	// name and what became of it.
+	static GameObject ChildRow()
+	{
+		GameObject row = SceneKit.Make( "ChildItem", null, typeof( UIListItemContainer ) );
+		ChildItem item = row.AddComponent<ChildItem>();
+		foreach( string part in new string[] { "femaleHead1", "femaleHead2", "maleHead1", "maleHead2", "femaleHair1", "femaleHair2", "maleHair1", "maleHair2", "collegeIcon", "workIcon" } )
+			SceneKit.Set( item, part, SceneKit.Make( part, row.transform, typeof( MeshRenderer ) ) );
+		SceneKit.Set( item, "nameText", SceneKit.Label( "NameText", row.transform, "" ) );
+		SceneKit.Set( item, "text", SceneKit.Label( "Text", row.transform, "" ) );
 		return row;
 	}
 

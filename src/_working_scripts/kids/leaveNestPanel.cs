@@ -86,12 +86,12 @@ public class LeaveNestPanel : AFUIPanel
                     friendsPanel.StartCoroutine(friendsPanel.SetupForMarriage(_childName));
                 }
                 didTransition = true;
+                IncreaseHappiness(5);
             }
             else
             {
                 EZGUIController.AddPopup("Oops", "\n\n\nPlease first connect with facebook\nto marry off your children\nto your friends children.", ReturnToStatsPanel);
             }
-            IncreaseHappiness(5);
             break;
         default:
             break;
