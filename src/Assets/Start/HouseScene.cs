@@ -61,6 +61,8 @@ public static class HouseScene
 		SceneKit.Make( "AtticGameLauncher", null, typeof( AtticGameLauncher ), typeof( AppraisalGameLauncher ) );
 		SceneKit.Make( "HiddenObjectGameLauncher", null, typeof( HiddenObjectGameLauncher ) ); // the garage, cellar, closet and shed games
 		BuildDrivingGameLauncher();
+		BuildLeaveNestPanel( panelManager );
+		BuildFamilyTreePanel( panelManager );
 		foreach( string career in new[] { "Finance", "Jewelry", "Writing" } )
 			Minigame<ShiftMinigame>( career, panelManager.transform );
 		ArtControls( Minigame<ArtMinigame>( "Art", panelManager.transform ) );
@@ -98,7 +100,7 @@ public static class HouseScene
 		DebugConsole.RegisterCommand( "GoHome", args => { ezgui.GoHome(); return "going home"; } );
 	}
 
-	// Puts the household's members in the house when the scene starts.
+	// Puts the household's members in the house when the scene starts, before the house is built (HouseGame brings the pets).
 	public class FamilySpawner : MonoBehaviour
 	{
 		void Awake()
@@ -110,13 +112,6 @@ public static class HouseScene
 				houseHold.Spouse.AddToScene();
 			foreach( Character kid in houseHold.Kids )
 				kid.AddToScene();
-			// the dog and the cat the family bought (the fish tank is placed with the house)
-			foreach( object item in XMLStoreItemProvider.storeItems )
-			{
-				StorePetItem pet = item as StorePetItem;
-				if( pet != null && pet.petType != "fish" && houseHold.Player.OwnedItems.Contains( pet.uid ) )
-					Pet.CreatePet( data, pet.petType == "dog" ? 0 : 1 ).AddToScene();
-			}
 		}
 	}
 
@@ -424,6 +419,33 @@ public static class HouseScene
 	static void BuildDrivingGameLauncher()
 	{
 		SceneKit.Make( "DrivingGameLauncher", null, typeof( DrivingGameLauncher ) );
+	}
+
+	// The stats panel's Leave the Nest for a grown child: college, work or marriage, or cancel.
+	static void BuildLeaveNestPanel( UIPanelManager panelManager )
+	{
+		LeaveNestPanel leave = SceneKit.Panel<LeaveNestPanel>( "LeaveNestPanel", panelManager.transform );
+		SceneKit.Set( leave, "_mainLabel", SceneKit.Label( "MainLabel", leave.transform, "" ) );
+		SceneKit.Control<UIButton>( "CollegeButton", leave.transform, "College" );
+		SceneKit.Control<UIButton>( "WorkButton", leave.transform, "Work" );
+		SceneKit.Control<UIButton>( "MarriageButton", leave.transform, "Marriage" );
+		SceneKit.Control<UIButton>( "Cancel", leave.transform, "Cancel" );
+	}
+
+	// The family tree, from the stats panel: the player's and the spouse's names and portraits, and a row a former
+	// kid (the Gui/ChildItem prefab).
+	static void BuildFamilyTreePanel( UIPanelManager panelManager )
+	{
+		FamilyTreePanel tree = ClosablePanel<FamilyTreePanel>( "FamilyTreePanel", "Family Tree", panelManager );
+		Transform t = tree.transform;
+		SceneKit.Set( tree, "characterMaterial", new Material( (Shader)null ) );
+		SceneKit.Set( tree, "characterRender", new RenderTexture() );
+		SceneKit.Set( tree, "list", SceneKit.Make( "ChildList", t ).AddComponent<UIScrollList>() );
+		SceneKit.Set( tree, "playerName", SceneKit.Label( "PlayerName", t, "" ) );
+		SceneKit.Set( tree, "spouseName", SceneKit.Label( "SpouseName", t, "" ) );
+		SceneKit.Set( tree, "playerImage", SceneKit.Make( "PlayerImage", t, typeof( MeshRenderer ) ).AddComponent<SimpleSprite>() );
+		SceneKit.Set( tree, "spouseImage", SceneKit.Make( "SpouseImage", t, typeof( MeshRenderer ) ).AddComponent<SimpleSprite>() );
+		SceneKit.Control<UIBtnChangePanel>( "FamilyTreeButton", panelManager.transform.Find( "StatsPanel" ), "Family Tree" ).changeTo = "FamilyTreePanel";
 	}
 
 	static void BuildSettingsPanel( Transform panelManager )
