@@ -299,7 +299,7 @@ public class Character : Actor {
 	{
 		GameObject prefab = Resources.Load( ModelName + "Model", typeof(GameObject) ) as GameObject;
 		GameObject root = Instantiate( prefab ) as GameObject;
-		root.name = gameObject.name + " Model";
+		root.name = ( this is Player ? "Player" : gameObject.name ) + " Model"; // the player's model is found by that name (Pet)
 
 		Source = root.GetComponent<AFCharacter>();
 		objPlayer = root.transform.Find( "All_Animations_Test" ).gameObject;
