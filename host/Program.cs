@@ -244,9 +244,7 @@ static class Program
             if (controls != null)
             {
                 line += ", at (" + Mathf.RoundToInt(controls.transform.position.x) + ", " + Mathf.RoundToInt(controls.transform.position.z) + ")";
-                foreach (AnimationState state in controls.thisAnimation)
-                    if (controls.thisAnimation.IsPlaying(state.name))
-                        line += ", " + state.name;
+                line += Playing(controls.thisAnimation);
                 if (controls.performingAction)
                     line += " " + Mathf.RoundToInt(controls.progressBar.Value * 100) + "%";
             }
@@ -255,9 +253,7 @@ static class Program
         foreach (Pet pet in Object.FindObjectsOfType(typeof(Pet)))
         {
             string line = "  pet " + pet.name + ": at (" + Mathf.RoundToInt(pet.transform.position.x) + ", " + Mathf.RoundToInt(pet.transform.position.z) + ")";
-            foreach (AnimationState state in pet.animation)
-                if (pet.animation.IsPlaying(state.name))
-                    line += ", " + state.name;
+            line += Playing(pet.animation);
             NeedIcon need = pet.GetComponentInChildren<NeedIcon>();
             sb.AppendLine(line + (need != null && need.bubbleRenderer.enabled ? ", needs food" : ""));
         }
@@ -269,6 +265,15 @@ static class Program
                     line += " " + model.name;
             sb.AppendLine(line);
         }
+    }
+
+    // the animation that plays
+    static string Playing(Animation animation)
+    {
+        foreach (AnimationState state in animation)
+            if (animation.IsPlaying(state.name))
+                return ", " + state.name;
+        return "";
     }
 
     // The weather, its disaster chances and the grass of the lot.
@@ -326,8 +331,8 @@ static class Program
                 place = int.Parse(part.Substring(open + 1, part.Length - open - 2), CultureInfo.InvariantCulture);
             }
             Transform next = null;
-            foreach (Transform t in found == null ? (System.Collections.IEnumerable)Object.FindObjectsOfType(typeof(Transform)) : found)
-                if ((found != null || t.parent == null) && t.name == name && --place == 0)
+            foreach (Transform t in Children(found))
+                if (t.name == name && --place == 0)
                 {
                     next = t;
                     break;
@@ -337,6 +342,20 @@ static class Program
             found = next;
         }
         return found.gameObject.activeInHierarchy ? found.gameObject : null;
+    }
+
+    // the children of an object, or the objects at the root
+    static System.Collections.Generic.IEnumerable<Transform> Children(Transform parent)
+    {
+        if (parent != null)
+        {
+            foreach (Transform t in parent)
+                yield return t;
+            yield break;
+        }
+        foreach (Transform t in Object.FindObjectsOfType(typeof(Transform)))
+            if (t.parent == null)
+                yield return t;
     }
 
     static bool InPanel(Transform t)
@@ -351,10 +370,8 @@ static class Program
     static string PathName(Transform child)
     {
         int place = 0, count = 0;
-        foreach (Transform sibling in child.parent != null ? child.parent : (System.Collections.IEnumerable)Object.FindObjectsOfType(typeof(Transform)))
+        foreach (Transform sibling in Children(child.parent))
         {
-            if (child.parent == null && sibling.parent != null)
-                continue;
             if (sibling.name != child.name)
                 continue;
             count++;

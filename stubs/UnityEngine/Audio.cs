@@ -4,7 +4,6 @@ namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public float length = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -12,12 +11,13 @@ namespace UnityEngine
         public AudioClip clip;
         public bool loop;
         public float volume = 1f;
+        const float ClipLength = 1f; // a blank placeholder's
         bool m_playing;
         float m_started;
 
         public bool isPlaying
         {
-            get { return m_playing && clip != null && (loop || Time.time < m_started + clip.length); }
+            get { return m_playing && clip != null && (loop || Time.time < m_started + ClipLength); }
         }
 
         public void Play()

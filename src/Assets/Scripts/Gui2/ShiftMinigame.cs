@@ -2,7 +2,7 @@
 // the skip, paid without a bonus.
 public class ShiftMinigame : MinigamePanel {
 
-	public int difficulty = 1;
+	public int difficulty = 1; // set as each game's is (MinigamePanel.SetDifficulty); no game here reads it
 
 	protected override bool WinCondition {
 		get { return false; }
