@@ -24,10 +24,7 @@ public class ArtMinigameJobsTests : GameRun
         ranch["Household"]["Characters"][0]["CurrentCareer"]["CareerType"] = 5; // Art
         File.WriteAllText(_data, ranch.Root.ToJsonString());
         StartService();
-        Launch();
-        LogIn("ranch", "pw");
-        Tap(HUD + "RotatePanel/RotateRightButton"); // the computer is seen from this side
-        Wait(2);
+        LogInFacingTheComputer();
         int money = Data.houseHold.BankBalance;
 
         // each piece shows a fragment: swap every misplaced piece with the one that holds its fragment

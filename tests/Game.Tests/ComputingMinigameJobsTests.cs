@@ -41,10 +41,7 @@ public class ComputingMinigameJobsTests : GameRun
     [Fact]
     public void ASolvedBoardPaysTheBonusAndTimeUpTheSalary()
     {
-        Launch();
-        LogIn("ranch", "pw");
-        Tap(HUD + "RotatePanel/RotateRightButton"); // the computer is seen from this side
-        Wait(2);
+        LogInFacingTheComputer();
         int money = Data.houseHold.BankBalance;
 
         GoToWork();

@@ -129,6 +129,15 @@ public abstract class GameRun : IDisposable
         get { return GameObject.Find("PanelManager/PopupPanel") == null ? null : Control<SpriteText>("PanelManager/PopupPanel/TitleText").Text; }
     }
 
+    // The user "ranch" in the house, the camera turned so that the office computer is in sight.
+    protected static void LogInFacingTheComputer()
+    {
+        Launch();
+        LogIn("ranch", "pw");
+        Tap(HUD + "RotatePanel/RotateRightButton");
+        Wait(2);
+    }
+
     // the house scene's popup title, null while no popup is up
     protected static string HousePopupTitle
     {

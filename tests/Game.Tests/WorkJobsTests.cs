@@ -9,10 +9,7 @@ public class WorkJobsTests : GameRun
 
     static void GoToWorkAsEve()
     {
-        Launch();
-        LogIn("ranch", "pw");
-        Tap(HUD + "RotatePanel/RotateRightButton"); // the computer is seen from the garden
-        Wait(2);
+        LogInFacingTheComputer();
         Tap(HUD + "TopBarPanel/TopBarBack/RightCharacterButton");
         Assert.Equal("Eve", Data.CurrentCharacter.Profile.Name);
     }
