@@ -370,7 +370,8 @@ class FamilyOperations
         return Result(FamilyError.Success);
     }
 
-    // B (the session's user) accepts A's proposal: both grown children become married and enter both family trees.
+    // B (the session's user) accepts A's proposal for a child who is at home or grown with one of B's grown children:
+    // both become married and enter both family trees.
     XElement ChildGetsMarried(XElement marriageIn, string sessionIDB)
     {
         FamilyUser userB;
@@ -386,7 +387,8 @@ class FamilyOperations
             return Result(FamilyError.FacebookUserNotFound);
         FamilyCharacter childB = FindCharacter(userB, Text(marriageIn, "CharacterNameB"));
         FamilyCharacter childA = FindCharacter(userA, Text(marriageIn, "CharacterNameA"));
-        if (!IsMarriageable(childA) || !IsMarriageable(childB))
+        bool proposerUnmarried = childA != null && childA.CharacterType >= 2 && childA.CharacterType <= 4;
+        if (!proposerUnmarried || !IsMarriageable(childB))
             return Result(FamilyError.CharacterNotFound);
 
         childA.CharacterType = 5;

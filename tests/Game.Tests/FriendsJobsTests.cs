@@ -12,8 +12,9 @@ public class FriendsJobsTests : GameRun
     const string GIFTS = "SendGiftPanel(Clone)/GiftList";
     const string INBOX = "PanelManager/InboxPanel/";
 
-    // the friends' accounts, a message in the service and the Facebook sign-in, then a login with Facebook
-    void LogInWithFriends(string message)
+    // the friends' accounts, a message in the service, the player's own account edited, and the Facebook sign-in,
+    // then a login with Facebook
+    void LogInWithFriends(string message, System.Action<JsonNode> editPlayer = null)
     {
         FamilyService.Stop(); // it holds the accounts read at its start
         JsonNode root = JsonNode.Parse(File.ReadAllText(_data));
@@ -30,6 +31,7 @@ public class FriendsJobsTests : GameRun
         }
         if (message != null)
             root["Messages"] = JsonNode.Parse(message);
+        editPlayer?.Invoke(users[0]);
         File.WriteAllText(_data, root.ToJsonString());
         StartService();
         string settings = Path.Combine(_dir, "facebook.json");
@@ -164,6 +166,31 @@ public class FriendsJobsTests : GameRun
 
         Assert.Equal(food + 10, Data.houseHold.FoodSupply);
         Assert.Equal(0, (int)JsonNode.Parse(File.ReadAllText(_data))["Messages"][0]["Status"]);
+    }
+
+    [Fact]
+    public void AMarriageProposalInTheInboxIsAnsweredWithAGrownChildAndJoinsBothFamilies()
+    {
+        LogInWithFriends("[{\"MessageID\":8,\"FBUserIdSender\":100002,\"FBUserIdRecipient\":100001,\"Status\":1,\"ItemId\":461000,"
+            + "\"Message\":\"MARRIAGE::Fay::Sam sent you a marriage proposal\\u00A7choose the child you want to get married\"}]",
+            player => player["Household"]["Characters"][2]["CharacterType"] = 4); // the player's Fay went to work
+        Tap(HUD + "ToolBarPanel/DebugButton");
+        Tap("PanelManager/DebugPanel/op-i");
+        Wait(1);
+        Tap(INBOX + "MessageList/InboxListItem(Clone)");
+        Tap(INBOX + "AcceptButton");
+        Assert.Equal("Fay", Control<UIButton>("PanelManager/PopupPanel/CenterButton").Text);
+        Tap("PanelManager/PopupPanel/CenterButton");
+        Wait(1);
+
+        Assert.Equal("Congratulations!", HousePopupTitle);
+        JsonNode root = JsonNode.Parse(File.ReadAllText(_data));
+        foreach (int user in new[] { 0, 1 }) // the player's Fay and Sam's Fay, still at home when proposed for
+        {
+            Assert.Equal(5, (int)root["Users"][user]["Household"]["Characters"][2]["CharacterType"]);
+            Assert.Equal("Fay", (string)root["Users"][user]["FamilyTree"][0]["TheirCharactersName"]);
+        }
+        Assert.Equal(0, (int)root["Messages"][0]["Status"]);
     }
 
     [Fact]
