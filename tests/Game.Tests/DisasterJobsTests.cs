@@ -64,6 +64,7 @@ public class DisasterJobsTests : GameRun
         Assert.Equal(0, TimedActionManager.instance.getAction(TimedActionType.PAY_INSURANCE, "440001").usesSinceLastUpdate); // next due in a week
         Wait(1);
         Assert.Contains("\"440001\"", File.ReadAllText(_data)); // the payments' timed action, kept by the service
+        Assert.Contains(450006L, Data.You.OwnedItems); // Peace of Mind
         Tap("PanelManager/InsurancePanel/CloseButton");
 
         Fire();

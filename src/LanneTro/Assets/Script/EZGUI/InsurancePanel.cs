@@ -56,6 +56,7 @@ public class InsurancePanel : AFUIPanel
 		globalDataModel.houseHold.SpendMoney( type.payment );
 		globalDataModel.houseHold.addInsuranceType( type );
 		TimedActionManager.instance.getAction( TimedActionType.PAY_INSURANCE, type.uid.ToString() ).update();
+		QuestManager.instance.HandleQuestRelatedAction( eQuestActionType.purchaseInsurance, type );
 		ShowInsurance( type );
 	}
 }
