@@ -208,6 +208,9 @@ static class Program
                     road += ", " + o.name + " at (" + Mathf.RoundToInt(o.x) + ", " + Mathf.RoundToInt(o.y) + ")";
             sb.AppendLine(road);
         }
+        foreach (HiddenThing thing in Object.FindObjectsOfType(typeof(HiddenThing)))
+            if (thing.showingHintAnimation) // a hidden-object or attic game's hint
+                sb.AppendLine("hint: " + PathOf(thing.transform) + " blinking");
         if (Camera.main != null)
             sb.AppendLine("camera: " + Camera.main.name + " facing " + Mathf.RoundToInt(Camera.main.transform.eulerAngles.y) % 360 + " degrees");
         foreach (PreloadScreen preload in Object.FindObjectsOfType(typeof(PreloadScreen)))
