@@ -187,6 +187,11 @@ public abstract class GameRun : IDisposable
     {
         GameObject target = GameObject.Find(path);
         Assert.True(target != null, "no active object " + path);
+        Click(target);
+    }
+
+    protected static void Click(GameObject target)
+    {
         BoxCollider box = target.GetComponent<BoxCollider>();
         Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.TransformPoint(box.center));
         EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
