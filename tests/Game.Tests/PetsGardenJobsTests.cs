@@ -164,12 +164,22 @@ public class PetsGardenJobsTests : GameRun
 		Click("House Architecture/Floors/Street");
 		Wait(15);
 		float distance = (Treasure - Data.Player.playerControls.transform.position).magnitude;
-		Assert.Equal(distance > 750 ? 0 : distance > 375 ? 1 : distance > 225 ? 2 : 3, Meter());
+		bool passedIt = GameObject.Find("House Architecture/Items/AFItem_Outdoor_Buried_Treasure") != null; // dug up on the way
+		Assert.Equal(passedIt ? 4 : distance > 750 ? 0 : distance > 375 ? 1 : distance > 225 ? 2 : 3, Meter());
 
 		StandFromTreasure(100);
 		Assert.Equal(4, Meter());
-		Click("House Architecture/Items/AFItem_Outdoor_Buried_Treasure");
-		Wait(1);
+		// the treasure lies on a lawn cell, perhaps behind the house: the camera turns until a tap reaches it
+		for (int turn = 0; turn < 4 && HousePopupTitle == null; turn++)
+		{
+			if (turn > 0)
+			{
+				Tap(HUD + "RotatePanel/RotateRightButton");
+				Wait(2);
+			}
+			Click("House Architecture/Items/AFItem_Outdoor_Buried_Treasure");
+			Wait(1);
+		}
 		Assert.Equal("Found Treasure!", Text("PanelManager/PopupPanel/TitleLabel"));
 		Assert.Contains(Data.houseHold.BankBalance - 1700, new[] { 100, 150, 200, 250, 300, 350, 400, 450, 500 });
 		Assert.Equal(-1, Meter());

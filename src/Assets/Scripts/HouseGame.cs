@@ -187,7 +187,7 @@ public class HouseGame : MonoBehaviour
 		AdjustWalls();
 	}
 
-	// hides the walls between the camera and the middle of the house, so the rooms can be seen
+	// hides the walls between the camera and the middle of the house, so the rooms can be seen and tapped
 	public void AdjustWalls()
 	{
 		if (_houseBuilder == null || _houseBuilder.walls == null || _houseBuilder.walls.Length == 0)
@@ -205,7 +205,7 @@ public class HouseGame : MonoBehaviour
 		{
 			Vector3 toWall = wall.transform.position - center;
 			toWall.y = 0;
-			wall.renderer.enabled = Vector3.Dot(toWall, view) >= 0;
+			wall.renderer.enabled = wall.collider.enabled = Vector3.Dot(toWall, view) >= 0;
 		}
 	}
 
