@@ -138,6 +138,16 @@ public class GameStartJobsTests : GameRun
         Tap(HUD + "RotatePanel/RotateLeftButton");
         Wait(2);
         Assert.Equal(270, Mathf.RoundToInt(GameObject.Find("Camera2").transform.eulerAngles.y));
+        int hidden = 0; // the walls turned to the camera are hidden and let a tap through to what is behind them
+        foreach (Transform wall in GameObject.Find("House Architecture/Walls").transform)
+            if (!wall.renderer.enabled)
+            {
+                RaycastHit hit;
+                Assert.True(Physics.Raycast(Camera.main.ScreenPointToRay(Camera.main.WorldToScreenPoint(wall.position)), out hit));
+                Assert.NotSame(wall, hit.transform);
+                hidden++;
+            }
+        Assert.NotEqual(0, hidden);
 
         Tap(top + "RightCharacterButton");
         Assert.Equal("Eve", Text(top + "CharacterNameText"));
