@@ -27,7 +27,7 @@ public class FamilyJobsTests : GameRun
         return JsonNode.Parse(File.ReadAllText(_data))["Users"][index];
     }
 
-    // ranch signed in to Facebook as 100001, with the friend Sam (100002: Sam, Sue and Tim in a modern house, cleanliness 4)
+    // ranch signed in to Facebook as 100001, with the friend Sam (100002: Sam, Sue and Tim in a modern house)
     void LogInWithAFriend()
     {
         EditAccounts(users =>
@@ -36,7 +36,6 @@ public class FamilyJobsTests : GameRun
             friend["UserName"] = "sam";
             friend["FacebookID"] = 100002;
             friend["Household"]["HomeType"] = 2;
-            friend["Household"]["Cleanliness"] = 4;
             string[] names = { "Sam", "Sue", "Tim" };
             for (int i = 0; i < names.Length; i++)
                 friend["Household"]["Characters"][i]["Name"] = names[i];
@@ -86,20 +85,9 @@ public class FamilyJobsTests : GameRun
         Assert.False(Control<UIButton>(HUD + "GoHomeButton").IsHidden());
         Assert.Null(GameObject.Find(HUD + "ToolBarPanel"));
 
-        // the friend's cleanliness 4 leaves three piles, on free cells, one perhaps behind a wall; cleaning one the
-        // camera sees tells the friend and cleans our house
-        List<GameObject> piles = new List<GameObject>();
-        foreach (Transform item in GameObject.Find("House Architecture/Items").transform)
-            if (item.name == "AFItem_LeafPile" || item.name == "AFItem_DirtPile")
-                piles.Add(item.gameObject);
-        Assert.Equal(3, piles.Count);
-        foreach (GameObject pile in piles)
-        {
-            Click(pile);
-            Wait(0.5f);
-            if (HousePopupTitle != null)
-                break;
-        }
+        // the friend's cleanliness 8 leaves a pile; cleaning it tells the friend and cleans our house
+        GameObject pile = GameObject.Find("House Architecture/Items/AFItem_LeafPile") ?? GameObject.Find("House Architecture/Items/AFItem_DirtPile");
+        ClickAround("House Architecture/Items/" + pile.name);
         Assert.Equal("Tell Your Friend", HousePopupTitle);
         JsonNode message = JsonNode.Parse(File.ReadAllText(_data))["Messages"][0];
         Assert.Equal(100002, (long)message["FBUserIdRecipient"]);

@@ -187,14 +187,24 @@ public abstract class GameRun : IDisposable
     {
         GameObject target = GameObject.Find(path);
         Assert.True(target != null, "no active object " + path);
-        Click(target);
-    }
-
-    protected static void Click(GameObject target)
-    {
         BoxCollider box = target.GetComponent<BoxCollider>();
         Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.TransformPoint(box.center));
         EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
+    }
+
+    // a click on a house thing that a popup answers; while a wall hides it, the camera turns as a player turns it
+    protected static void ClickAround(string path)
+    {
+        for (int turn = 0; turn < 4 && HousePopupTitle == null; turn++)
+        {
+            if (turn > 0)
+            {
+                Tap(HUD + "RotatePanel/RotateRightButton");
+                Wait(2);
+            }
+            Click(path);
+            Wait(1);
+        }
     }
 }

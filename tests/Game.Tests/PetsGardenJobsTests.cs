@@ -169,17 +169,7 @@ public class PetsGardenJobsTests : GameRun
 
 		StandFromTreasure(100);
 		Assert.Equal(4, Meter());
-		// the treasure lies on a lawn cell, perhaps behind the house: the camera turns until a tap reaches it
-		for (int turn = 0; turn < 4 && HousePopupTitle == null; turn++)
-		{
-			if (turn > 0)
-			{
-				Tap(HUD + "RotatePanel/RotateRightButton");
-				Wait(2);
-			}
-			Click("House Architecture/Items/AFItem_Outdoor_Buried_Treasure");
-			Wait(1);
-		}
+		ClickAround("House Architecture/Items/AFItem_Outdoor_Buried_Treasure"); // on a lawn cell, perhaps behind the house
 		Assert.Equal("Found Treasure!", Text("PanelManager/PopupPanel/TitleLabel"));
 		Assert.Contains(Data.houseHold.BankBalance - 1700, new[] { 100, 150, 200, 250, 300, 350, 400, 450, 500 });
 		Assert.Equal(-1, Meter());
