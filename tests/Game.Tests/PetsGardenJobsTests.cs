@@ -186,6 +186,7 @@ public class PetsGardenJobsTests : GameRun
 	{
 		Launch();
 		LogIn("ranch", "pw");
+		Data.Player.playerControls.TeleportTo(Vector3.zero); // the lot's corner, far from every lawn cell the treasure may take
 		Click("AFItem_Outdoor_MetalDetector");
 		Wait(1);
 		var bands = new (float distance, int bars)[] { (751, 0), (749, 1), (376, 1), (374, 2), (226, 2), (224, 3), (114, 3) };
