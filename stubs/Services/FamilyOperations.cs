@@ -619,13 +619,14 @@ class FamilyOperations
         return Result(FamilyError.Success, E("FriendsData", friends));
     }
 
-    // 0..1: the mean of the positives (0-100) of the family living at home; NaN when nobody does.
+    // 0..1: the mean of the positives (0-10 points, as the game keeps them) of the family living at home; NaN when
+    // nobody does.
     static double Happiness(FamilyUser user)
     {
         List<FamilyCharacter> home = user.Household.Characters.FindAll(c => c.CharacterType <= 2);
         if (home.Count == 0)
             return double.NaN;
-        return Math.Min(1.0, Math.Max(0.0, home.Average(c => c.Positives) / 100.0));
+        return Math.Min(1.0, Math.Max(0.0, home.Average(c => c.Positives) / 10.0));
     }
 
     // The mean happiness of the other households the service keeps (0 when there are none).

@@ -79,6 +79,9 @@ public class FamilyJobsTests : GameRun
         Household home = Data.houseHold;
         Visit(100002);
 
+        Assert.StartsWith("You just completed quest: Good Neighbor.", Text("PanelManager/PopupPanel/MainLabel"));
+        Assert.Contains(450015L, Data.You.OwnedItems);
+        Tap("PanelManager/PopupPanel/CenterButton");
         Assert.False(Data.AtHome);
         Assert.Equal(new[] { "Sam", "Sue", "Tim" }, new HouseGameNames().Names);
         Assert.Equal(2, Data.houseHold.HouseType);
@@ -224,7 +227,11 @@ public class FamilyJobsTests : GameRun
     [Fact]
     public void AVisitLeavesThePlayersAndTheFriendsDataAsTheyWere()
     {
-        EditAccounts(users => users[0]["Household"]["Characters"][2]["CharacterType"] = 4); // Fay went to work
+        EditAccounts(users =>
+        {
+            users[0]["Household"]["Characters"][2]["CharacterType"] = 4; // Fay went to work
+            users[0]["OwnedItems"].AsArray().Add(450015); // and the visit quest is done
+        });
         LogInWithAFriend();
         Household home = Data.houseHold;
         Wait(1);

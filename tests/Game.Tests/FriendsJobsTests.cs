@@ -20,7 +20,7 @@ public class FriendsJobsTests : GameRun
         JsonNode root = JsonNode.Parse(File.ReadAllText(_data));
         JsonArray users = root["Users"].AsArray();
         users[0]["FacebookID"] = 100001;
-        foreach ((string name, int id, int positives) in new[] { ("sam", 100002, 40), ("kim", 100003, 90) })
+        foreach ((string name, int id, int positives) in new[] { ("sam", 100002, 7), ("kim", 100003, 9) })
         {
             JsonNode user = users[0].DeepClone();
             user["UserName"] = name;
@@ -95,6 +95,27 @@ public class FriendsJobsTests : GameRun
         Assert.False(Row(list, 2).Find("SendGiftButton").gameObject.activeSelf); // the player's own box
         Tap(FRIENDS + "RightButton");
         Assert.Equal(1f, Control<AFUIScrollList>(FRIENDS + "FriendList").ScrollPosition);
+    }
+
+    [Fact]
+    public void LinkingAPasswordLoginToFacebookFromTheFriendsPanelAsksForTheFriendsThenListsThem()
+    {
+        LogInWithFriends(null);
+        File.Delete(Path.Combine(_dir, "data", "login.bin"));
+        Launch();
+        LogIn("ranch", "pw");
+        Tap(HUD + "ToolBarPanel/FriendsButton");
+        Assert.Equal("LINK TO FACEBOOK", HousePopupTitle);
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(1);
+        Tap("PanelManager/PopupPanel/CenterButton"); // Congratulations!
+        Assert.Equal("CONNECT WITH FRIENDS", HousePopupTitle);
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(1);
+        Tap("PanelManager/PopupPanel/CenterButton"); // THANK YOU
+
+        Tap(HUD + "ToolBarPanel/FriendsButton");
+        Assert.Equal(new[] { "Kim Park", "Sam Lee", "Pat Smith" }, Texts(FRIENDS + "FriendList", "NameText"));
     }
 
     [Fact]
@@ -191,6 +212,15 @@ public class FriendsJobsTests : GameRun
             Assert.Equal("Fay", (string)root["Users"][user]["FamilyTree"][0]["TheirCharactersName"]);
         }
         Assert.Equal(0, (int)root["Messages"][0]["Status"]);
+
+        // after a fresh start, the family tree names the friend the child married
+        File.Delete(Path.Combine(_dir, "data", "login.bin"));
+        Launch();
+        Tap(LOGIN + "LoginGroup/FacebookButton");
+        Wait(4);
+        Tap(HUD + "TopBarPanel/TopBarBack/StatsButton");
+        Tap("PanelManager/StatsPanel/FamilyTreeButton");
+        Assert.Equal("Fay married your friend Sam's child!", Text("PanelManager/FamilyTreePanel/ChildList/ChildItem(Clone)/Text"));
     }
 
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine;
 using IFacebook;
 using IFacebook.GraphApi;
 
-// Signs the player in to Facebook and fills GlobalDataModel.fbFriends with the friends who play.
+// Signs the player in to Facebook, fills GlobalDataModel.fbFriends with the player and the friends once connected, and gets the friends' households.
 public class BraveBexFacebookConnector : MonoBehaviour
 {
 	public static string APP_ID_STR = "135792468024680";
@@ -85,6 +85,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 		_you.uid = Convert.ToInt64( FB.UserId );
 		_you.pic = PictureURL( FB.UserId );
 		SplitName( FB.UserName, _you );
+		PopulateFacebookFriends();
 
 		if( facebookConnected != null )
 		{
@@ -112,16 +113,20 @@ public class BraveBexFacebookConnector : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Builds GlobalDataModel.fbFriends from the player and the Facebook friends (the player is ranked among them), then asks the game service for their households.
+	/// Builds GlobalDataModel.fbFriends anew, then asks the game service for the friends' households.
 	/// </summary>
 	public void GetAndPopulateFacebookFriendData()
 	{
 		_dataReady = false;
+		PopulateFacebookFriends();
+		_globalDataModel.GetFacebookFriendsData( _globalDataModel.fbFriends.ConvertAll( friend => friend.uid ), FriendsDataResult );
+	}
 
+	// GlobalDataModel.fbFriends: the player and the Facebook friends (the player is ranked among them).
+	private void PopulateFacebookFriends()
+	{
 		List<BraveBexFacebookUser> friends = new List<BraveBexFacebookUser>();
-		List<long> friendIds = new List<long>();
 		friends.Add( _you );
-		friendIds.Add( _you.uid );
 		foreach( FacebookFriend fbFriend in FB.Friends )
 		{
 			BraveBexFacebookUser friend = new BraveBexFacebookUser();
@@ -130,11 +135,8 @@ public class BraveBexFacebookConnector : MonoBehaviour
 			friend.pic = PictureURL( fbFriend.id );
 			SplitName( fbFriend.name, friend );
 			friends.Add( friend );
-			friendIds.Add( friend.uid );
 		}
-
 		_globalDataModel.fbFriends = friends;
-		_globalDataModel.GetFacebookFriendsData( friendIds, FriendsDataResult );
 	}
 
 	private void FriendsDataResult( int errorVal )

@@ -1822,6 +1822,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 			hud.ShowRotateBar(true);
 			hud.ShowDebugButtonOverride(true);
 			GameObject.Find("House GUI/EZGui Camera/Screen Placement/HUD/GoHomeButton").GetComponent<UIButton>().Hide (false);
+			QuestManager.instance.HandleQuestRelatedAction( eQuestActionType.visitFriend );
 		}
 	}
 	

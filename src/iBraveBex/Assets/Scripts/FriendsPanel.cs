@@ -399,6 +399,8 @@ public class FriendsPanel : AFUIPanel
     {
 		if (fbConnector.DataReady)
 			UpdateFriendBoxes();
+		else if (fbConnector.FriendsShared != 1)
+			AddRequestFriendPermissionPopup();
     }
 
     private void ConfirmFailed()
