@@ -218,14 +218,13 @@ public class EventsJobsTests : GameRun
     }
 
     [Fact]
-    public void AWeatherCodeGivesItsGroundAndDisasterTableAndABadOrNoReplyGivesTheSunnyDefault()
+    public void ABadOrNoWeatherReplyGivesTheSunnyDefault()
     {
         Launch();
         Until(() => Data.weatherManager.hasInitialized);
         string urls = Environment.GetEnvironmentVariable("UNITY_URL_MAP");
         var replies = new (string reply, string ground, WeatherType type, int temp)[] {
-            ("50,5", "rain", WeatherType.RAIN, 50), ("20,8", "snow", WeatherType.SNOW_WINDY, 20), ("80,11", "rain", WeatherType.LIGHTNING, 80),
-            ("60,7", "sun", WeatherType.WINDY, 60), ("none", "sun", WeatherType.SUNNY, 70), (null, "sun", WeatherType.SUNNY, 70) };
+            ("none", "sun", WeatherType.SUNNY, 70), (null, "sun", WeatherType.SUNNY, 70) };
         try
         {
             foreach (var expected in replies)

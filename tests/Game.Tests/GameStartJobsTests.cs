@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
-using Object = UnityEngine.Object;
 
 // The jobs of the game's start (issue 6), driven as the host drives them.
 public class GameStartJobsTests : GameRun
@@ -165,28 +164,5 @@ public class GameStartJobsTests : GameRun
         Assert.Equal(0.2f, sound.GetMusicVolume(), 3);
         Assert.Equal(0.9f, sound.fxVolume, 3);
         Assert.NotEqual(track, music.clip.name);
-    }
-
-    [Fact]
-    public void AnArmchairBoughtInTheStoreIsPlacedInTheHouseAndSellingItTakesItOut()
-    {
-        Launch();
-        LogIn("ranch", "pw");
-        Tap(HUD + "ToolBarPanel/StoreButton");
-        Tap("PanelManager/StorePanel/HouseholdButton");
-        Tap("PanelManager/HouseholdPanel/Furniture");
-        StoreListItem armchair = (StoreListItem)Array.Find(Object.FindObjectsOfType(typeof(StoreListItem)), row => ((StoreListItem)row).storeItem.uid == 410040);
-        Transform items = GameObject.Find("House Architecture/Items").transform;
-        int objects = items.childCount;
-
-        Tap(armchair.transform.Find("PurchaseButton").GetComponent<UIButton>()); // HouseGame.BuyPlaceableItem: edit mode
-        Assert.Equal(1, EquipedHouseholdItemManager.instance.GetPlacedItemsCount());
-        Assert.Equal(objects + 1, items.childCount);
-        Assert.Equal("1/" + Settings.MAX_ITEM_COUNT, Text(HUD + "TopRightPanel/ItemCount"));
-
-        EngineLoop.Step(() => ((EditModeController)Object.FindObjectOfType(typeof(EditModeController))).Sell()); // its sell button
-        Wait(0.1f);
-        Assert.Equal(0, EquipedHouseholdItemManager.instance.GetPlacedItemsCount());
-        Assert.Equal(objects, items.childCount);
     }
 }

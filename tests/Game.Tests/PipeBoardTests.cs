@@ -30,7 +30,7 @@ public class PipeBoardTests
         return string.Join("", tile.getConnectedSides());
     }
 
-    // Angles as the engine computes them from the tile's rotations (PipeTile.cs:44-57 truncates them: slips.md).
+    // Angles as the engine computes them from the tile's rotations (PipeTile.getConnectedSides rounds them to whole degrees).
     [Fact]
     public void TappedTileTurnsItsOpenSidesClockwise()
     {
