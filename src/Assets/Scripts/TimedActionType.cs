@@ -129,7 +129,7 @@ public class TimedActionType  {
 			if(type != null) {
 				
 				if(actionElem.attributes.ContainsKey("isRecurring")) {
-					type.isRecurring = actionElem.attributes["isRecurring"] == "true";
+					type.isRecurring = false;
 				}
 				if(actionElem.attributes.ContainsKey("value")) {
 					type.value = System.Convert.ToInt32(actionElem.attributes["value"]);
