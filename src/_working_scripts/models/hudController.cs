@@ -133,6 +133,7 @@ public class HUDController : MonoBehaviour
 
     private void SetupUnfinishedQuestCount()
     {
+        int orig = System.Convert.ToInt32(_questCount.Text);
         int num = QuestManager.instance.GetUnfinishedQuestCount();
         _questCount.Text = num.ToString();
     }
@@ -143,6 +144,9 @@ public class HUDController : MonoBehaviour
 
     private void SetupItemLimitCount()
     {
+        string orig = _itemCount.Text;
+        orig = orig.Split(new char[] { '/' })[0];
+        int num = System.Convert.ToInt32(orig);
         int cur = EquipedHouseholdItemManager.instance.GetPlacedItemsCount();
         _itemCount.Text = cur.ToString() + "/" + Settings.MAX_ITEM_COUNT;
         if(cur > Settings.MAX_ITEM_COUNT)
