@@ -495,10 +495,8 @@ public static class Prefabs
 		SceneKit.Set( game, "_hintButton", SceneKit.Control<UIButton>( "HintButton", t, "Hint" ) );
 		SceneKit.Set( game, "_countdownText", SceneKit.Label( "CountdownText", t, "" ) );
 		NamesToFind( game, t );
-		// the things' placements count from the lower left of the play area, above the names
-		GameObject things = SceneKit.Make( "HiddenObjects", t );
-		things.transform.localPosition = new Vector3( Screen.width / -2f, Screen.height / -2f + 80, 0 );
-		SceneKit.Set( game, "hiddenObjectParent", things.transform );
+		// the things' placements count from the middle of the screen, as the attic's
+		SceneKit.Set( game, "hiddenObjectParent", SceneKit.Make( "HiddenObjects", t ).transform );
 		FloatingScores( game, t );
 
 		Transform panels = SceneKit.Make( "PanelManager", root.transform ).AddComponent<UIPanelManager>().transform;

@@ -404,9 +404,9 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 			GameObject hiddenObjectGameObject = Instantiate(HiddenObjectPrefab) as GameObject;
 			HiddenThing myObject = hiddenObjectGameObject.GetComponent<HiddenThing>();
 
-			hiddenObjectGameObject.transform.parent = hiddenObjectParent;
 			hiddenObjectGameObject.transform.localPosition = new Vector3(_placements[i].x, _placements[i].y, 0);
 			hiddenObjectGameObject.name = "item_" + i;	
+			hiddenObjectGameObject.transform.parent = hiddenObjectParent;
 			myObject.itemname = _placements[i].name;
 			myObject.number = i;
 			myObject.price = _placements[i].price;
