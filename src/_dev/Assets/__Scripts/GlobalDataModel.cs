@@ -744,8 +744,13 @@ public class GlobalDataModel : MonoBehaviour
 	{
 		// save no login
 		SavedLoginInfo info = new SavedLoginInfo();
-		BinaryWriter file = new BinaryWriter( File.Create( Application.persistentDataPath + SAVED_LOGIN_FILE) );
-		file.Write( info.username ); file.Write( info.password ); file.Write( info.fbid ); file.Write( info.isTempLogin ); file.Write( info.version );
+		FileStream file = File.Create( Application.persistentDataPath + SAVED_LOGIN_FILE);
+		BinaryWriter writer = new BinaryWriter( file );
+		writer.Write( info.username );
+		writer.Write( info.password );
+		writer.Write( info.fbid );
+		writer.Write( info.isTempLogin );
+		writer.Write( info.version );
 		file.Close();
 		
 		StartOver( ref ptr );
