@@ -184,11 +184,13 @@ public class PetsGardenJobsTests : GameRun
 	[Fact]
 	public void TheMetalDetectorsMeterRisesAtItsDistances()
 	{
-		Launch();
-		LogIn("ranch", "pw");
-		Data.Player.playerControls.TeleportTo(Vector3.zero); // the lot's corner, far from every lawn cell the treasure may take
-		Click("AFItem_Outdoor_MetalDetector");
-		Wait(1);
+		do // Dan starts the hunt at the detector: a treasure on a lawn cell beside it is dug at once, so the hunt begins anew
+		{
+			Launch();
+			LogIn("ranch", "pw");
+			Click("AFItem_Outdoor_MetalDetector");
+			Wait(1);
+		} while (GameObject.Find("House Architecture/Items/AFItem_Outdoor_Buried_Treasure") != null);
 		var bands = new (float distance, int bars)[] { (751, 0), (749, 1), (376, 1), (374, 2), (226, 2), (224, 3), (114, 3) };
 		foreach (var (distance, bars) in bands)
 		{
