@@ -250,6 +250,7 @@ namespace UnityEngine
             if (current is IEnumerator nested)
                 current = StartCoroutine(co.m_owner, nested);
             co.m_waitingFor = current;
+            co.m_frame = Time.frameCount;
             if (current is WaitForSeconds wait)
                 co.m_resumeTime = Time.time + wait.m_seconds;
         }
@@ -308,7 +309,7 @@ namespace UnityEngine
             StartNew(); // what the input made starts before its first Update
             Broadcast("Update");
             foreach (Coroutine co in s_coroutines.ToArray())
-                if (!co.m_done && Ready(co))
+                if (!co.m_done && co.m_frame != Time.frameCount && Ready(co))
                 {
                     if (co.m_owner.m_destroyed)
                         s_coroutines.Remove(co);

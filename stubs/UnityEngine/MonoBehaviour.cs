@@ -45,6 +45,7 @@ namespace UnityEngine
         internal IEnumerator m_routine;
         internal object m_waitingFor;
         internal float m_resumeTime;
+        internal int m_frame; // the frame it last ran in: a yield resumes on a later frame
         internal bool m_done;
     }
 

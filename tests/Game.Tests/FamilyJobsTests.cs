@@ -77,6 +77,7 @@ public class FamilyJobsTests : GameRun
     {
         LogInWithAFriend();
         Household home = Data.houseHold;
+        int items = GameObject.Find("House Architecture/Items").transform.childCount;
         Visit(100002);
 
         Assert.False(Data.AtHome);
@@ -95,9 +96,10 @@ public class FamilyJobsTests : GameRun
         Assert.Equal(9, home.Cleanliness);
 
         Tap("PanelManager/PopupPanel/CenterButton");
-        Tap(HUD + "GoHomeButton");
+        EngineLoop.Step(() => DebugConsole.Run("GoHome")); // as the host's console; the HUD's button in the next test
         Wait(1);
         Assert.True(Data.AtHome);
+        Assert.Equal(items, GameObject.Find("House Architecture/Items").transform.childCount);
         Assert.Same(home, Data.houseHold);
         Assert.Equal(new[] { "Dan", "Eve", "Fay" }, new HouseGameNames().Names);
         Assert.Equal(1, Data.houseHold.HouseType);
