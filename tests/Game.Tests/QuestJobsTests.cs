@@ -46,6 +46,8 @@ public class QuestJobsTests : GameRun
         Assert.Equal(new[] { "Moving Up", "Redecorate" }, rows.Take(2).Select(r => r.GetComponentInChildren<SpriteText>().Text));
         Tap(rows[1]);
         Assert.Equal("Buy 3 pieces of furniture from the store.", Control<SpriteText>("PanelManager/QuestPanel/DescriptionText").Text);
+        Tap("PanelManager/QuestPanel/CloseButton");
+        Assert.Null(CurrentPanel);
 
         Tap(HUD + "ToolBarPanel/StoreButton");
         Tap("PanelManager/StorePanel/HouseholdButton");

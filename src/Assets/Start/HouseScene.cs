@@ -494,7 +494,7 @@ public static class HouseScene
 	// beside the count of unfinished quests.
 	static void BuildQuestPanel( Transform panelManager, Transform hud )
 	{
-		QuestPanel quests = SceneKit.Panel<QuestPanel>( "QuestPanel", panelManager );
+		QuestPanel quests = ClosablePanel<QuestPanel>( "QuestPanel", "Quests", panelManager.GetComponent<UIPanelManager>() );
 		SceneKit.Set( quests, "_questListItemResourcePath", "Gui/QuestListItemContainer" );
 		SceneKit.Set( quests, "_questList", SceneKit.Make( "QuestList", quests.transform ).AddComponent<UIScrollList>() );
 		SceneKit.Set( quests, "_descriptionText", SceneKit.Label( "DescriptionText", quests.transform, "" ) );
