@@ -53,6 +53,7 @@ public class HouseActionsJobsTests : GameRun
         Assert.True(Data.Player.playerControls.thisAnimation.IsPlaying("eat"));
         Wait(30.1f);
         Assert.Equal(food - 1, Data.houseHold.FoodSupply);
+        Assert.Equal(1, ItemStateManager.instance.GetItemState("450020") % 100); // a day of Regular Meals' three
         Click(ITEMS + "AFItem_DiningTable/Chair1"); // that setting is eaten: only a seat now
         Assert.True(Data.Player.playerControls.thisAnimation.IsPlaying("sit"));
     }
@@ -117,6 +118,8 @@ public class HouseActionsJobsTests : GameRun
 
         Data.Player.playerControls.processActionBonus(ActionBonusType.PICK_FLOWER, Data.Player);
         Assert.Equal(5, household.FlowersGathered);
+        Wait(1);
+        Assert.Contains(450012L, Data.You.OwnedItems); // Happy Home: Dan's happiness up to 87
     }
 
     [Fact]

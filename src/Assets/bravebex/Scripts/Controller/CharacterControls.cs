@@ -1271,6 +1271,7 @@ public class CharacterControls : MonoBehaviour {
 				validBonus = false;
 				break;
 		}
+		QuestManager.instance.HandleQuestRelatedAction ( eQuestActionType.happiness, (float)currentPlayer.Happiness );
 
 		if ( validBonus && forceNotDisplay == false ) {
 			string appendString = " ";
@@ -1718,6 +1719,7 @@ public class CharacterControls : MonoBehaviour {
 		}
 
 		globalDataModel.houseHold.AddFood( -1 );
+		QuestManager.instance.HandleQuestRelatedAction( eQuestActionType.eatMeal );
 
 		//Check our sink
 		GameObject sinkObject;
