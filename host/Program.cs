@@ -44,10 +44,6 @@ static class Program
                 case "console":
                     EngineLoop.Step(() => DebugConsole.Run(rest));
                     break;
-                case "key":
-                    Console.WriteLine("key " + rest + ": no script reads keys");
-                    EngineLoop.Step();
-                    break;
                 case "click":
                     Click(rest);
                     break;
@@ -133,9 +129,15 @@ static class Program
             screen = ScreenPoint("click", name, out camera);
         if (screen == null)
             return;
+        string at = "click " + name + " at (" + Mathf.RoundToInt(screen.Value.x) + ", " + Mathf.RoundToInt(screen.Value.y) + ")";
+        if (screen.Value.x < 0 || screen.Value.y < 0 || screen.Value.x >= Screen.width || screen.Value.y >= Screen.height)
+        {
+            Console.WriteLine(at + " is off the screen (" + Screen.width + " x " + Screen.height + "): it reaches nothing");
+            return;
+        }
         RaycastHit hit;
         bool hits = Physics.Raycast(camera.ScreenPointToRay(screen.Value), out hit);
-        Console.WriteLine("click " + name + " at (" + Mathf.RoundToInt(screen.Value.x) + ", " + Mathf.RoundToInt(screen.Value.y) + ")" + (hits ? " hits " + hit.collider.name : " hits nothing"));
+        Console.WriteLine(at + (hits ? " hits " + hit.collider.name : " hits nothing"));
         EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen.Value));
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen.Value, Time.deltaTime));
     }

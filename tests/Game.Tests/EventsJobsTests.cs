@@ -110,6 +110,8 @@ public class EventsJobsTests : GameRun
         Until(() => yard.lemonCount == 0);
         Pick(FlowerPath());
         Until(() => yard.flowerCount == 0);
+        Tap(HUD + "RotatePanel/RotateRightButton"); // the truck is off the screen at first
+        Wait(2);
         Click(ITEMS + "AFItem_Outdoor_IceCream_Truck");
         Until(() => GameObject.Find(ITEMS + "AFItem_Outdoor_IceCream_Truck") == null);
         Assert.Equal(money + 10, house.BankBalance);

@@ -189,6 +189,8 @@ public abstract class GameRun : IDisposable
         Assert.True(target != null, "no active object " + path);
         BoxCollider box = target.GetComponent<BoxCollider>();
         Vector3 screen = Camera.main.WorldToScreenPoint(target.transform.TransformPoint(box.center));
+        if (screen.x < 0 || screen.y < 0 || screen.x >= Screen.width || screen.y >= Screen.height)
+            return; // off the screen: as the host's, the tap reaches nothing
         EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
         EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
     }

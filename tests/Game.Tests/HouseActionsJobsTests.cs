@@ -63,9 +63,13 @@ public class HouseActionsJobsTests : GameRun
     {
         Launch();
         LogIn("ranch", "pw");
+        Tap(HUD + "RotatePanel/RotateRightButton"); // the sandbox is off the screen at first
+        Wait(2);
         Click(ITEMS + "AFItem_Outdoor_Sandbox");
         Assert.Contains("Adults cannot", Text("PanelManager/PopupPanel/MainLabel"));
         ClosePopup();
+        Tap(HUD + "RotatePanel/RotateLeftButton");
+        Wait(2);
 
         Click(ITEMS + "AFItem_Vitamins");
         Click(ITEMS + "AFItem_Vitamins");
