@@ -3,20 +3,8 @@ using System.ComponentModel;
 
 public class CreateFacebookUserCompletedEventArgs : AsyncCompletedEventArgs
 {
-    private object[] results;
-
     public CreateFacebookUserCompletedEventArgs(object[] results, Exception exception, bool cancelled, object userState)
         : base(exception, cancelled, userState)
     {
-        this.results = results;
-    }
-
-    public BrinoVia.WebServices.ReturnObjects.LogonReturn Result
-    {
-        get
-        {
-            this.RaiseExceptionIfNecessary();
-            return ((BrinoVia.WebServices.ReturnObjects.LogonReturn)(this.results[0]));
-        }
     }
 }

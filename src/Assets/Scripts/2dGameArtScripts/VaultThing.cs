@@ -8,7 +8,6 @@ public class VaultThing : MonoBehaviour {
 
 	private int _number;
 	private Vector3 _homePosition;
-	private bool _placed;
 	private bool _final;
 
 	// frame is the 1-based attic layer; the item sheet runs in reverse, as on the attic success panel.
@@ -32,11 +31,9 @@ public class VaultThing : MonoBehaviour {
 	}
 
 	public void PlaceMe() {
-		_placed = true;
 	}
 
 	public void unplaceMe() {
-		_placed = false;
 		_final = false;
 	}
 

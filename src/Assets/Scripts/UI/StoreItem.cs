@@ -13,8 +13,6 @@ public class StoreItem
 
     public UIListItemContainer listItem;
 
-    private int _positive;
-
     public StoreItem(string i_catagory, string i_subcatagory, int i_uid, string i_name, int i_price, string i_description,
                         string i_assetName, int i_positive, bool i_unpurchasable)
     {
@@ -25,7 +23,6 @@ public class StoreItem
         price = i_price;
         description = i_description;
         iconName = i_assetName;
-        _positive = i_positive;
         unpurchasable = i_unpurchasable;
     }
 

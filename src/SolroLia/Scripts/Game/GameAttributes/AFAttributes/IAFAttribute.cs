@@ -4,8 +4,6 @@ namespace BrinoVia.Game.AFAttributes
 	{
 		bool Applicable( IAFAttributable target = null );
 
-		bool PreviewApplication( IAFAttributable target = null );
-
 		bool Apply( IAFAttributable target = null );
 	}
 }
