@@ -194,7 +194,12 @@ public class FriendsJobsTests : GameRun
     {
         LogInWithFriends("[{\"MessageID\":8,\"FBUserIdSender\":100002,\"FBUserIdRecipient\":100001,\"Status\":1,\"ItemId\":461000,"
             + "\"Message\":\"MARRIAGE::Fay::Sam sent you a marriage proposal\\u00A7choose the child you want to get married\"}]",
-            player => player["Household"]["Characters"][2]["CharacterType"] = 4); // the player's Fay went to work
+            player =>
+            {
+                player["Household"]["Characters"][2]["CharacterType"] = 4; // the player's Fay went to work
+                player["UserName"] = "100001"; // an account made by Facebook login
+                player["Password"] = "100001";
+            });
         Tap(HUD + "ToolBarPanel/DebugButton");
         Tap("PanelManager/DebugPanel/op-i");
         Wait(1);
@@ -213,7 +218,14 @@ public class FriendsJobsTests : GameRun
         }
         Assert.Equal(0, (int)root["Messages"][0]["Status"]);
 
-        // after a fresh start, the family tree names the friend the child married
+        // started again on the saved login, which does not connect to Facebook, the tree names no friend
+        Launch();
+        Wait(3);
+        Tap(HUD + "TopBarPanel/TopBarBack/StatsButton");
+        Tap("PanelManager/StatsPanel/FamilyTreeButton");
+        Assert.Equal("Fay married your friend 's child!", Text("PanelManager/FamilyTreePanel/ChildList/ChildItem(Clone)/Text"));
+
+        // after a fresh Facebook login, the family tree names the friend the child married
         File.Delete(Path.Combine(_dir, "data", "login.bin"));
         Launch();
         Tap(LOGIN + "LoginGroup/FacebookButton");

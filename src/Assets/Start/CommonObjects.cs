@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 // The objects both scenes share: the data model, the web service and its SOAP client, the sound, the loading
@@ -22,6 +23,7 @@ public static class CommonObjects
 		GameObject dataModel = SceneKit.Make( "Data Model", null, typeof( DontDestroyOnLoad ) );
 		DataModel = SceneKit.Make( "GlobalDataModel", dataModel.transform ).AddComponent<GlobalDataModel>();
 		SceneKit.Set( DataModel, "_afService", WebService );
+		DataModel.fbFriends = new List<BraveBexFacebookUser>(); // a serialized list, as the scene holds it: empty
 		FacebookConnector = SceneKit.Make( "BraveBexFacebookConnector", dataModel.transform ).AddComponent<BraveBexFacebookConnector>();
 
 		SceneKit.Make( "SoundFXManager", null, typeof( SoundFXManager ), typeof( DontDestroyOnLoad ) );
