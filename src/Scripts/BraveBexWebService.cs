@@ -117,7 +117,7 @@ public class BraveBexWebService : MonoBehaviour
 
     private IEnumerator CheckVersionStatus()
     {
-        string requestURL = serviceBaseUrl + "/mobileversionstatus.xml";
+        string requestURL = serviceBaseUrl + "mobileversionstatus.xml";
         using (WWW webRequest = new WWW(requestURL))
         {
             while (!webRequest.isDone)
@@ -173,6 +173,7 @@ public class BraveBexWebService : MonoBehaviour
                         updateVersionEntries.Add(uve);
                     }
                     this.updateRequired = false;
+                    this.serviceAvailable = true;
                     // sort by version descending
                     updateVersionEntries.Sort(delegate(UpdateVersionEntry a, UpdateVersionEntry b)
                     {
@@ -1555,13 +1556,13 @@ public class BraveBexWebService : MonoBehaviour
         return tree;
     }
 
-    public BrinoVia.WebServices.ReturnObjects.ReturnObject RedeemItemCode(string userName, string itemCode, string sessionID)
+    public BrinoVia.WebServices.ReturnObjects.IdReturn RedeemItemCode(string userName, string itemCode, string sessionID)
     {
         soap.Service = "redeemItemCode";
         SimpleTree<DictionaryEntry> inputTree = BuildRedeemItemCodeInputParameters(userName, itemCode, sessionID);
         SimpleTree<DictionaryEntry> responseTree = soap.RequestSync(inputTree, WAIT_BEFORE_TIMEOUT);
 
-        BrinoVia.WebServices.ReturnObjects.ReturnObject result = new BrinoVia.WebServices.ReturnObjects.ReturnObject();
+        BrinoVia.WebServices.ReturnObjects.IdReturn result = new BrinoVia.WebServices.ReturnObjects.IdReturn();
         ParseResults(responseTree, ref result);
 
         return result;

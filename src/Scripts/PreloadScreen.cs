@@ -38,7 +38,7 @@ public class PreloadScreen : MonoBehaviour
                 pos.height = pos.width / (ratio);
             }
             
-            if(backgound.texture.height > Screen.height)
+            if(pos.height > Screen.height)
             {
                 pos.height = Screen.height;
                 pos.width = pos.height * ratio;

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -62,9 +63,12 @@ public class DebugToolsJobsTests : GameRun
         Gui("** GetUserData Request **"); // test123 does not exist yet
         Assert.Equal((int)eBraveBexError.eBraveBexErrorUnknownUser, TestScreen<UserDataReturn>("userData").ErrorVal);
 
+        Application.LoadLevel("TestGui"); // the screen anew: no user data yet
+        Wait(1);
         Gui("Create User");
         Gui("async[5]"); // log in
         Wait(0.5f);
+        Assert.DoesNotContain("Exception", Logged(() => { Gui("async"); Gui("async[2]"); })); // a purchase or sale asks for the user's data first
         Gui("BraveBex Purchase Item Request");
         Assert.Contains(12345678, Items("OwnedItems"));
         Gui("async[9]"); // put it in use
@@ -88,6 +92,22 @@ public class DebugToolsJobsTests : GameRun
     {
         GUI.Press(label);
         EngineLoop.Step();
+    }
+
+    static string Logged(Action act)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        try
+        {
+            act();
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
+        return log.ToString();
     }
 
     static T TestScreen<T>(string field)

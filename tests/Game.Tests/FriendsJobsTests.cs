@@ -11,6 +11,8 @@ public class FriendsJobsTests : GameRun
     const string FRIENDS = "PanelManager/FriendsPanel/";
     const string GIFTS = "SendGiftPanel(Clone)/GiftList";
     const string INBOX = "PanelManager/InboxPanel/";
+    const string GIFT = "[{\"MessageID\":7,\"FBUserIdSender\":100002,\"FBUserIdRecipient\":100001,\"Status\":1,"
+        + "\"Message\":\"Sam sent a gift\\u00A7Hey!  Your friend Sam Lee sent you a Bag of Groceries\",\"ItemId\":400001}]";
 
     // the friends' accounts, a message in the service, the player's own account edited, and the Facebook sign-in,
     // then a login with Facebook
@@ -138,6 +140,15 @@ public class FriendsJobsTests : GameRun
     }
 
     [Fact]
+    public void TheFriendsPanelClosesWhenTheFriendsDataCannotBeHad()
+    {
+        LogInWithFriends(null);
+        FamilyService.Stop();
+        OpenFriends();
+        Assert.NotEqual("FriendsPanel", CurrentPanel);
+    }
+
+    [Fact]
     public void TheDrawOffersTheRarityOneGiftsFirstThenRarityTwoNeverRarityZero()
     {
         LogInWithFriends(null);
@@ -173,8 +184,7 @@ public class FriendsJobsTests : GameRun
     [Fact]
     public void TheDebugPanelsInboxListsAGiftWhichAcceptedFillsTheHouseholdAndLeavesTheInbox()
     {
-        LogInWithFriends("[{\"MessageID\":7,\"FBUserIdSender\":100002,\"FBUserIdRecipient\":100001,\"Status\":1,"
-            + "\"Message\":\"Sam sent a gift\\u00A7Hey!  Your friend Sam Lee sent you a Bag of Groceries\",\"ItemId\":400001}]");
+        LogInWithFriends(GIFT);
         int food = Data.houseHold.FoodSupply;
         Tap(HUD + "ToolBarPanel/DebugButton");
         Tap("PanelManager/DebugPanel/op-i");
@@ -187,6 +197,28 @@ public class FriendsJobsTests : GameRun
 
         Assert.Equal(food + 10, Data.houseHold.FoodSupply);
         Assert.Equal(0, (int)JsonNode.Parse(File.ReadAllText(_data))["Messages"][0]["Status"]);
+    }
+
+    [Fact]
+    public void AnInboxTheServiceCouldNotGiveIsAskedForAgainWhenOpenedAgain()
+    {
+        LogInWithFriends(GIFT, player =>
+        {
+            player["UserName"] = "100001"; // an account made by Facebook login
+            player["Password"] = "100001";
+        });
+        Launch(); // the saved login, which does not connect to Facebook, asks for no messages
+        Wait(3);
+        FamilyService.Stop();
+        Tap(HUD + "ToolBarPanel/DebugButton");
+        Tap("PanelManager/DebugPanel/op-i");
+        Wait(1);
+        StartService();
+        Tap(INBOX + "CloseButton");
+        Tap(HUD + "ToolBarPanel/DebugButton");
+        Tap("PanelManager/DebugPanel/op-i");
+        Wait(1);
+        Assert.Equal("Sam sent a gift", Control<InboxListItem>(INBOX + "MessageList/InboxListItem(Clone)").Text);
     }
 
     [Fact]

@@ -14,6 +14,11 @@ public class GameStartJobsTests : GameRun
         Assert.Null(PopupTitle);
 
         string update = Path.Combine(_dir, "update.xml");
+        File.WriteAllText(update, "<versions><update version=\"15120200\" required=\"false\" instructions=\"\"/></versions>");
+        Environment.SetEnvironmentVariable("FAMILY_SERVICE_VERSION_FILE", update);
+        Launch(); // no version newer than the client's: it is up to date
+        Assert.Equal("LoginPanel", CurrentPanel);
+
         File.WriteAllText(update, "<versions><update version=\"15120300\" required=\"true\" instructions=\"Get the new version.\"/></versions>");
         Environment.SetEnvironmentVariable("FAMILY_SERVICE_VERSION_FILE", update);
         Launch();
@@ -36,7 +41,20 @@ public class GameStartJobsTests : GameRun
 
         SignUp("pat", "secret1", "pat@example.com");
         Assert.Equal("CreateCharacterPanel", CurrentPanel);
-        SetUpNewPlayer("Modern");
+        Type("PanelManager/CreateCharacterPanel/NameEntry", "Pat");
+        Tap("PanelManager/CreateCharacterPanel/DoneButton");
+        Tap("PanelManager/SelectCareerPanel/FashionButton");
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(1);
+        FamilyService.Stop(); // the chosen house cannot be posted: the choice can be made again
+        Tap("PanelManager/SelectHomeTypePanel/CapeButton");
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(1);
+        Assert.Equal("SelectHomeTypePanel", CurrentPanel);
+        StartService();
+        Tap("PanelManager/SelectHomeTypePanel/ModernButton");
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(3);
 
         Assert.Equal("UIScene", Application.loadedLevelName);
         Assert.Equal((int)HouseType.eHouseType.MODERN, Data.houseHold.HouseType);
@@ -75,7 +93,7 @@ public class GameStartJobsTests : GameRun
         Wait(1);
         Assert.Equal("LoginCreate", Application.loadedLevelName);
         Assert.Equal("LoginPanel", CurrentPanel);
-        using (BinaryReader saved = new BinaryReader(File.OpenRead(Application.persistentDataPath + GlobalDataModel.SAVED_LOGIN_FILE)))
+        using (BinaryReader saved = new BinaryReader(File.OpenRead(Path.Combine(Application.persistentDataPath, GlobalDataModel.SAVED_LOGIN_FILE))))
             Assert.Equal("", saved.ReadString());
     }
 
@@ -92,7 +110,12 @@ public class GameStartJobsTests : GameRun
         Assert.Equal("CreateCharacterPanel", CurrentPanel);
         Assert.True(Data.tempAccount);
         Assert.StartsWith("temp_", Data.Player.UserName);
+        using (BinaryReader saved = new BinaryReader(File.OpenRead(Path.Combine(Application.persistentDataPath, GlobalDataModel.SAVED_LOGIN_FILE))))
+            Assert.NotEqual(saved.ReadString(), saved.ReadString()); // a password of its own, not the name
         SetUpNewPlayer("Cape");
+        Assert.Equal("UIScene", Application.loadedLevelName);
+
+        Launch(); // the saved login
         Assert.Equal("UIScene", Application.loadedLevelName);
     }
 

@@ -122,6 +122,7 @@ public static class HouseScene
 		GameObject guiCameraObject = SceneKit.Make( "EZGui Camera", gui.transform, typeof( Camera ) );
 		guiCameraObject.GetComponent<Camera>().orthographic = true;
 		guiCameraObject.GetComponent<Camera>().orthographicSize = Screen.height / 2f; // a unit a pixel
+		guiCameraObject.GetComponent<Camera>().cullingMask = 1 << LayerMask.NameToLayer( "GUI" ); // the UI's layer alone
 		GameObject placement = SceneKit.Make( "Screen Placement", guiCameraObject.transform );
 		HUDController hud = SceneKit.Make( "HUD", placement.transform ).AddComponent<HUDController>();
 		Transform hudTransform = hud.transform;

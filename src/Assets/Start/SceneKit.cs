@@ -51,9 +51,9 @@ public static class SceneKit
 	// Floating text (a "+1000" that rises and fades) with its label.
 	public static FloatingTextController FloatingText( string name, Transform parent )
 	{
-		FloatingTextController floatingText = Make( name, parent ).AddComponent<FloatingTextController>();
-		Label( "Text", floatingText.transform, "" );
-		return floatingText;
+		GameObject go = Make( name, parent );
+		Label( "Text", go.transform, "" ); // before the controller, whose Awake looks for it
+		return go.AddComponent<FloatingTextController>();
 	}
 
 	public static SpriteText Label( string name, Transform parent, string text )

@@ -60,7 +60,8 @@ public class SelectHomeTypePanel : AFUIPanel
             globalDataModel.StartLoadingTheGame();
         } else {
             UnityEngine.Debug.LogError("t#result.Erroval is: " + errorVal);
-            throw new System.Exception("postResult Error in HouseSelect gui state... Error was: " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)errorVal));
+            controlIsEnabled = true;
+            UnityEngine.Debug.LogError("postResult Error in HouseSelect gui state... Error was: " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)errorVal));
         }
     }
     protected void SetupDefaultHouse() {

@@ -365,8 +365,8 @@ public class GlobalDataModel : MonoBehaviour
 	
 	private void GetMessages( InboxListCallback callback, bool forceUpdate )
 	{
-		//only hit the server if we haven't already, or we specifically want to force an update
-		if( _inboxData == null || forceUpdate )
+		//only hit the server if we haven't got them already, or we specifically want to force an update
+		if( _inboxData == null || _inboxData.ErrorVal != 0 || forceUpdate )
 		{
 			if( _getMessagesCallback == null )
 			{
@@ -708,6 +708,11 @@ public class GlobalDataModel : MonoBehaviour
 		else
 		{
 			//there's something wrong with the db, it's missing friend data.
+			if(_getFacebookFriendsDataCallback != null)
+			{
+				_getFacebookFriendsDataCallback( (int)eBraveBexError.eBraveBexErrorNoResult );
+				_getFacebookFriendsDataCallback = null;
+			}
 			throw new Exception( "Serious Error getting results from getFacebookFriendsData" );
 		}
 	}
@@ -744,7 +749,7 @@ public class GlobalDataModel : MonoBehaviour
 	{
 		// save no login
 		SavedLoginInfo info = new SavedLoginInfo();
-		FileStream file = File.Create( Application.persistentDataPath + SAVED_LOGIN_FILE);
+		FileStream file = File.Create( Path.Combine( Application.persistentDataPath, SAVED_LOGIN_FILE ) );
 		BinaryWriter writer = new BinaryWriter( file );
 		writer.Write( info.username );
 		writer.Write( info.password );

@@ -113,7 +113,7 @@ public class BraveBexLoader : MonoBehaviour
 
         if (i_loadTimeStr == "startup")
         {
-            loadTime = loadOnlyByRequest;
+            loadTime = loadAtStartup;
         }
         else if (i_loadTimeStr == "byInitialLoad")
         {

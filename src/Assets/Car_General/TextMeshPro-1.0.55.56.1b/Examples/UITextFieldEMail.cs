@@ -79,7 +79,7 @@ public class UITextFieldEMail : UITextField
             {
 
 
-                if (numShowStringChars == 0)
+                if (numShowStringChars == 0 || numShowStringChars >= Text.Length)
                 {
                     numShowStringChars = Text.Length - 1;
                 }

@@ -441,8 +441,13 @@ public class LoginPanel : AFUIPanel
           randomNumString += chars[UnityEngine.Random.Range(0, chars.Length)];
         }
 
+        string randomPassword = string.Empty;
+        for (int i = 0; i < 10; i++) {
+          randomPassword += chars[System.Security.Cryptography.RandomNumberGenerator.GetInt32(chars.Length)];
+        }
+
         userNameEntry.Text = "temp_" + randomNumString;
-        passwordEntry.Text = userNameEntry.Text;
+        passwordEntry.Text = randomPassword;
         string email = randomNumString + "@"+"temp-account.com";
 
         globalDataModel.CreateUser(userNameEntry.Text, passwordEntry.Text, email, CreationCompleteHandler);
@@ -461,7 +466,8 @@ public class LoginPanel : AFUIPanel
 
         _savedLogin.isTempLogin = true;
         globalDataModel.tempAccount = true;
-        _savedLogin.username = _savedLogin.password = userNameEntry.Text;
+        _savedLogin.username = userNameEntry.Text;
+        _savedLogin.password = passwordEntry.Text;
         SaveLoginInfo();
       } else {
         titleErrorMessage = "We're Sorry";
@@ -569,9 +575,9 @@ public class LoginPanel : AFUIPanel
 
     private void LoadSavedLogin() {
       _savedLogin = new SavedLoginInfo();
-      if (File.Exists(Application.persistentDataPath + "login.bin")) {
+      if (File.Exists(Path.Combine(Application.persistentDataPath, "login.bin"))) {
         try {
-          using (BinaryReader reader = new BinaryReader(File.Open(Application.persistentDataPath + "login.bin", FileMode.Open))) {
+          using (BinaryReader reader = new BinaryReader(File.Open(Path.Combine(Application.persistentDataPath, "login.bin"), FileMode.Open))) {
             _savedLogin.username = reader.ReadString();
             _savedLogin.password = reader.ReadString();
             _savedLogin.fbid = reader.ReadString();
@@ -591,7 +597,7 @@ public class LoginPanel : AFUIPanel
       SaveLoginInfo();
     }
     private void SaveLoginInfo() {
-      using (BinaryWriter writer = new BinaryWriter(File.Create(Application.persistentDataPath + "login.bin"))) {
+      using (BinaryWriter writer = new BinaryWriter(File.Create(Path.Combine(Application.persistentDataPath, "login.bin")))) {
         writer.Write(_savedLogin.username ?? string.Empty);
         writer.Write(_savedLogin.password ?? string.Empty);
         writer.Write(_savedLogin.fbid ?? string.Empty);

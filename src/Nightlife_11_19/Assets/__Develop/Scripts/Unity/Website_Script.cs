@@ -169,9 +169,9 @@ public class TestGuiScript : MonoBehaviour
         }
         if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
         {
-            if (sessionID == string.Empty)
+            if (userData == null || sessionID == string.Empty)
             {
-                Debug.LogWarning("Please use Login First");
+                Debug.LogWarning("Please use Login and GetUserData First");
             }
             else
             {
@@ -200,9 +200,9 @@ public class TestGuiScript : MonoBehaviour
         }
         if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
         {
-            if (sessionID == string.Empty)
+            if (userData == null || sessionID == string.Empty)
             {
-                Debug.LogWarning("Please use Login First");
+                Debug.LogWarning("Please use Login and GetUserData First");
             }
             else
             {
