@@ -34,6 +34,13 @@ public class HouseActionsJobsTests : GameRun
         Assert.False(dan.performingAction);
         Assert.Equal(positives + 20, Data.Player.Positives); // 2 points of 10
 
+        // a tap at the feet of Dan, idle at the flower bed: he stays, not off to the floor he was sent to before
+        Vector3 atBed = dan.transform.position;
+        dan.MoveTo(new Ray(atBed + Vector3.up * 500, Vector3.up * -1));
+        Wait(1);
+        Assert.Equal(atBed, dan.transform.position);
+        Assert.Null(GameObject.Find("Marker"));
+
         Click(ITEMS + "AFItem_Outdoor_Newspaper");
         Assert.Equal("NewspaperPanel", CurrentPanel);
     }

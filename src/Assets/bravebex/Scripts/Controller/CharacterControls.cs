@@ -358,10 +358,11 @@ public class CharacterControls : MonoBehaviour {
 				moving = false;
 			} else if (globalDataModel.AtHome && performingAction == false) {
 
-                if (distance > minimumDistanceToMove)
+                if (distance <= minimumDistanceToMove)
                 {
-                    this.targetLocation = hit.point;
+                    return;
                 }
+                this.targetLocation = hit.point;
 
                 if ( navigation != null ) {
 					if ( thisAnimation.IsPlaying( STAND ) == false && moving == false ) {
@@ -1537,10 +1538,10 @@ public class CharacterControls : MonoBehaviour {
 
 		case "startTreasureHunt":
 			character.State = 0;
-			thisAnimation.Play( METAL_DETECTOR_STAND );
+			thisAnimation.Play( metalDetecting ? METAL_DETECTOR_STAND : STAND );
 			jumpToItem( item );
             metalDetectorObj = item;
-            metalDetectorObj.SetActive( false );
+            metalDetectorObj.SetActive( !metalDetecting );
             break;
 
 		case "idle":
