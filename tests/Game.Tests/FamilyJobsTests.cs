@@ -129,6 +129,9 @@ public class FamilyJobsTests : GameRun
     {
         Launch();
         LogIn("ranch", "pw");
+        Tap(HUD + "RotatePanel/CharacterCameraButton"); // Fay, in her own view, is the one who leaves
+        Tap(HUD + "TopBarPanel/TopBarBack/RightCharacterButton");
+        Tap(HUD + "TopBarPanel/TopBarBack/RightCharacterButton");
         OpenStats("2");
         Assert.Equal("Fay", Text(STATS + "NameText"));
         Tap(STATS + "LeaveNestButton");
@@ -150,6 +153,9 @@ public class FamilyJobsTests : GameRun
         Assert.Equal(TeenProfile.CharacterType.Job, Data.houseHold.FormerKids[0].characterType);
         Assert.Null(GameObject.Find("Child: Fay Model"));
         Assert.Equal(4, CharacterType(Account(0), "Fay"));
+        Assert.Same(Data.Player, Data.CurrentCharacter); // Dan is played and seen in his view
+        Assert.True(Data.Player.playerControls.isActive);
+        Assert.True(Data.Player.playerCamera.activeInHierarchy);
     }
 
     [Fact]

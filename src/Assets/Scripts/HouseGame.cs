@@ -269,7 +269,12 @@ public class HouseGame : MonoBehaviour
 
 		globalDataModel.houseHold.RemoveChildFromHousehold(child);
 		if (globalDataModel.CurrentCharacter == child)
+		{
 			globalDataModel.CurrentCharacter = globalDataModel.Player;
+			globalDataModel.Player.playerControls.isActive = true;
+			if (!cam2.enabled)
+				globalDataModel.Player.playerCamera.SetActive(true);
+		}
 
 		UIManager.instance.RemoveCamera(1);
 		child.playerControls.StopMoving();
