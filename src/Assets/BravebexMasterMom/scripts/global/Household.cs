@@ -80,6 +80,11 @@ public class Household : IDisposable
 		{
 			PostData();
 		}
+		TimedActionEvent.Complete -= handleTimedAction;
+		foreach (Timer timer in postDataTimers)
+		{
+			GameObject.Destroy(timer.gameObject);
+		}
 		postDataTimers = null;
 		if (_player)
 		{
