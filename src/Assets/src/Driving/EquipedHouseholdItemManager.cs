@@ -190,6 +190,8 @@ public class EquipedHouseholdItemManager
 	public void placeItem( EquippedHouseholdItem i_item, Vector3 i_position, int i_orientation )
 	{
 		i_item.gameObject = createItemObject( i_item.itemDefinition.furnitureItems[0].definitionName, i_position, i_orientation );
+		if( i_item.gameObject == null )
+			return;
 
 		GardenFarm farm = i_item.gameObject.GetComponent<GardenFarm>();
 		if( farm != null )

@@ -88,7 +88,7 @@ public class EquippedHouseholdItem
 	{
 		placedItemData.PosX = (int)gameObject.transform.position.z;
 		placedItemData.PosY = (int)gameObject.transform.position.x;
-		placedItemData.Orientation = (int)gameObject.transform.rotation.eulerAngles.y;
+		placedItemData.Orientation = Mathf.RoundToInt(gameObject.transform.rotation.eulerAngles.y);
 	}
 
   public long dataID

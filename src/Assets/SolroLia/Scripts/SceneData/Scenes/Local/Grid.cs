@@ -318,7 +318,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 		float objectCenterZ = go.transform.position.z;
 		
 		// the object's rotation constrained to 90-degree steps
-		int yRotation = (int) go.transform.rotation.eulerAngles.y;
+		int yRotation = Mathf.RoundToInt(go.transform.rotation.eulerAngles.y);
 
 		// a list of all possible box colliders in the game object's hierarchy
 		BoxCollider[] bounds = go.transform.GetComponentsInChildren<BoxCollider>();
@@ -403,7 +403,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 		float objectCenterZ = go.transform.position.z;
 		
 		// the object's rotation constrained to 90-degree steps
-		int yRotation = (int) go.transform.rotation.eulerAngles.y;
+		int yRotation = Mathf.RoundToInt(go.transform.rotation.eulerAngles.y);
 		
 		// a list of all possible box colliders in the game object's hierarchy
 		BoxCollider[] bounds = go.transform.GetComponentsInChildren<BoxCollider>();
@@ -569,9 +569,9 @@ public class Grid : MonoBehaviour, System.IDisposable
 	{
 		string map = string.Empty;
 
-		for(int i = 0; i < GRID_SIZE_X; ++i)
+		for (int j = 0; j < GRID_SIZE_Y; ++j)
 		{
-			for (int j = 0; j < GRID_SIZE_Y; ++j)
+			for(int i = 0; i < GRID_SIZE_X; ++i)
 			{
 				Cell cellToPrint = GetCell(i, j);
 				if(cellToPrint != null)
