@@ -52,10 +52,10 @@ public class StoreScreen : AFUIPanel
 		switch (pressedButton.name.ToLower())
 		{
 		case "leftbutton":
-			_storeList.ScrollListTo(Mathf.Clamp(_storeList.ScrollPosition - 1f/(_storeList.Count-3), 0f, 1f));
+			_storeList.ScrollListTo(Mathf.Clamp(_storeList.ScrollPosition - 1f/Mathf.Max(_storeList.Count-3, 1), 0f, 1f));
 			break;
 		case "rightbutton":
-			_storeList.ScrollListTo(Mathf.Clamp(_storeList.ScrollPosition + 1f/(_storeList.Count-3), 0f, 1f));
+			_storeList.ScrollListTo(Mathf.Clamp(_storeList.ScrollPosition + 1f/Mathf.Max(_storeList.Count-3, 1), 0f, 1f));
 			break;
 		case "leftcharacterbutton":
 			ChangeCharacterLeft();
@@ -89,6 +89,14 @@ public class StoreScreen : AFUIPanel
 			if (_characterSprite != null)
 			{
 				_characterSprite.Hide(false);
+			}
+			if (_rightCharacterButton != null)
+			{
+				_rightCharacterButton.Hide(false);
+			}
+			if (_leftCharacterButton != null)
+			{
+				_leftCharacterButton.Hide(false);
 			}
 			DressCurrentCharacter();
             if (globalDataModel.CurrentCharacter.CharacterType == (int)CharacterDataModel.CHARACTER_TYPE.BABY)

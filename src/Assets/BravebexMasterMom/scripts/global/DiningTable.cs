@@ -25,12 +25,12 @@ public class DiningTable : MonoBehaviour
 			int count = 0;
 			foreach (Transform setting in food)
 			{
-				setting.gameObject.SetActive(true);
-				count++;
 				if (count >= settings)
 				{
 					break;
 				}
+				setting.gameObject.SetActive(true);
+				count++;
 			}
 		}
 	}

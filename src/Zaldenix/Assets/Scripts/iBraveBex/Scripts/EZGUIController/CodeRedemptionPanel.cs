@@ -132,10 +132,11 @@ public class CodeRedemptionPanel : AFUIPanel {
 		if (errorVal == 0)//no error
 		{
             long newId = Id;
-            EquippedHouseholdItem item = EquippedHouseholdItem.CreateFromHouseholdItem(HouseholdItemManager.getHouseholdItemByID(newId));
-            item.zeroCost = true;
+            HouseholdItem itemDefinition = HouseholdItemManager.getHouseholdItemByID(newId);
+            EquippedHouseholdItem item = itemDefinition != null ? EquippedHouseholdItem.CreateFromHouseholdItem(itemDefinition) : null;
             if (item != null && item.allowPlacement)
             {
+                item.zeroCost = true;
                 houseGame.BuyPlaceableItem(item);
             }
             else
