@@ -63,6 +63,8 @@ public class EquippedHouseholdItem
 			{
 				if(value == true)
 					placedItemData.StatusFlags = PlacedItemStatus.SetFlag(placedItemData.StatusFlags,(long)PlacedItemStatus.STATUSFLAG.ZERO_COST);
+				else
+					placedItemData.StatusFlags &= ~(long)PlacedItemStatus.STATUSFLAG.ZERO_COST;
 			}
 		}
 	}
