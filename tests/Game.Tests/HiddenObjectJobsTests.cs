@@ -27,6 +27,18 @@ public class HiddenObjectJobsTests : GameRun
         Wait(4); // 3, 2, 1, GO!
     }
 
+    static Vector3 ScreenPoint(HiddenThing thing)
+    {
+        Camera camera = GameObject.Find("House GUI/EZGui Camera").GetComponent<Camera>();
+        return camera.WorldToScreenPoint(thing.transform.TransformPoint(thing.GetComponent<BoxCollider>().center));
+    }
+
+    static void Touch(Vector3 screen)
+    {
+        EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
+        EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
+    }
+
     // A tap on the first name still to find: at its thing's screen point through the EZGui Camera, as the host's click.
     static void FindNext()
     {
@@ -36,17 +48,70 @@ public class HiddenObjectJobsTests : GameRun
                 wanted = Text(GAME + "Name" + i);
         foreach (HiddenThing thing in Object.FindObjectsOfType(typeof(HiddenThing)))
             if (thing.itemname == wanted)
-            {
-                Camera camera = GameObject.Find("House GUI/EZGui Camera").GetComponent<Camera>();
-                Vector3 screen = camera.WorldToScreenPoint(thing.transform.TransformPoint(thing.GetComponent<BoxCollider>().center));
-                EngineLoop.Step(() => FingerGestures.FireFingerDown(0, screen));
-                EngineLoop.Step(() => FingerGestures.FireFingerUp(0, screen, Time.deltaTime));
-            }
+                Touch(ScreenPoint(thing));
+    }
+
+    static string[] Names()
+    {
+        return Enumerable.Range(1, 10).Select(i => Text(GAME + "Name" + i)).Where(name => name != "").ToArray();
+    }
+
+    // the screen point of a thing still wanted over another one still wanted, if any
+    static Vector3? OverTwoWanted()
+    {
+        Camera camera = GameObject.Find("House GUI/EZGui Camera").GetComponent<Camera>();
+        string[] names = Names();
+        foreach (HiddenThing thing in Object.FindObjectsOfType(typeof(HiddenThing)))
+            if (Physics.RaycastAll(camera.ScreenPointToRay(ScreenPoint(thing)), Mathf.Infinity, camera.cullingMask)
+                .Count(hit => hit.collider.GetComponent<HiddenThing>() != null && names.Contains(hit.collider.GetComponent<HiddenThing>().itemname)) >= 2)
+                return ScreenPoint(thing);
+        return null;
     }
 
     static int Score
     {
         get { return int.Parse(Text(GAME + "TopBarContents/ScoreText")); }
+    }
+
+    // The names found one by one up to the success panel, its quest popup closed.
+    static void FindAll()
+    {
+        for (int found = 0; found < 10 && CurrentPanel == null; found++)
+        {
+            FindNext();
+            Wait(0.1f);
+        }
+        Wait(2.2f);
+        if (HousePopupTitle != null)
+            Tap("PanelManager/PopupPanel/CenterButton");
+    }
+
+    // The mute button silences the music and the effects until the game is left; in a round played again a tap finds
+    // one thing, even where two wanted things lie one over the other.
+    [Fact]
+    public void TheMuteButtonSilencesTheGameAndARoundPlayedAgainFindsOneThingATap()
+    {
+        OpenGarage();
+        SoundFXManager sound = SoundFXManager.FindSoundFXManager();
+        PlayNow();
+        Tap(GAME + "MuteOffButton");
+        Assert.Equal((0f, 0f), (sound.GetMusicVolume(), sound.fxVolume));
+        Vector3? point = null;
+        for (int round = 0; round < 20 && point == null; round++)
+        {
+            FindAll();
+            Tap(PANELS + "HiddenObjectSuccessPanel/PlayAgainButton");
+            PlayNow();
+            point = OverTwoWanted();
+        }
+        Touch(point.Value);
+        Assert.Equal(9, Names().Length);
+
+        Tap(GAME + "PauseButton");
+        Tap(PANELS + "HiddenObjectPausePanel/QuitButton");
+        Tap("PanelManager/PopupPanel/RightButton");
+        Wait(3);
+        Assert.Equal((0.5f, 0.5f), (sound.GetMusicVolume(), sound.fxVolume));
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
@@ -324,6 +325,7 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		_muteOffButton.RemoveInputDelegate( OnMuteOffButtonPressed );
 		_hintButton.RemoveInputDelegate( OnHintButtonPressed );
 		removeListenersFromThings();
+		MuteSound(false);
 	}
 
 	
@@ -361,22 +363,22 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 			foreach(KeyValuePair<string, string> pair in n.attributes) {
 				switch(pair.Key) {
 				case "xPos":
-					xpos = (int)Convert.ToDouble(pair.Value);
+					xpos = (int)Convert.ToDouble(pair.Value, CultureInfo.InvariantCulture);
 					break;
 				case "yPos":
-					ypos = (int)Convert.ToDouble(pair.Value);
+					ypos = (int)Convert.ToDouble(pair.Value, CultureInfo.InvariantCulture);
 					break;
 				case "layerwidth":
-					layerwidth = (int)Convert.ToDouble(pair.Value);
+					layerwidth = (int)Convert.ToDouble(pair.Value, CultureInfo.InvariantCulture);
 					break;
 				case "layerheight":
-					layerheight = (int)Convert.ToDouble(pair.Value);
+					layerheight = (int)Convert.ToDouble(pair.Value, CultureInfo.InvariantCulture);
 					break;
 				case "name":
 					myname = pair.Value;
 					break;
 				case "stack":
-					stack = (int)Convert.ToDouble(pair.Value);
+					stack = (int)Convert.ToDouble(pair.Value, CultureInfo.InvariantCulture);
 					break;
 				default:
 					break;
@@ -474,6 +476,10 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		_mutedSound = mute;
 		_muteOffButton.Hide(mute);
 		_muteOnButton.Hide(!mute);
+		if(soundManager != null) {
+			soundManager.SetMusicVolume(mute ? 0 : _musicVolumeAtLaunch);
+			soundManager.fxVolume = mute ? 0 : _fxVolumeAtLaunch;
+		}
 	}
 	
 	private void OnMuteOnButtonPressed( ref POINTER_INFO ptr )
@@ -552,8 +558,8 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		
 		int length = _desiredThings.Count;
 		for (i=0; i<length*7; i++) {
-			int item = Mathf.FloorToInt(UnityEngine.Random.value*length);
-			int dest = Mathf.FloorToInt(UnityEngine.Random.value*length);
+			int item = UnityEngine.Random.Range(0, length);
+			int dest = UnityEngine.Random.Range(0, length);
 			int tmp = _desiredThings[item];
 			_desiredThings[item] = _desiredThings[dest];
 			_desiredThings[dest] = tmp;
@@ -578,6 +584,7 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		_paused = false;
 		_doCountdown = false;
 		_elapsedGameTime = 0;
+		_timeOfLastFind = 0;
 		addListenersToThings();
 	}
 	
@@ -602,6 +609,7 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 	public void RestartGame()
 	{
 		ResetGame();
+		removeListenersFromThings();
 		_elapsedGameTime = 0;
 		_currentScore = 0;
 		_timeText.Text = GetTimeString(TIME_BONUS_LENGTH);
@@ -740,7 +748,7 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 	{
 		print("ON FINGER DOWN");
 
-		if(fingerIndex != 0) {
+		if(fingerIndex != 0 || _paused) {
 			return;
 		}
 		
