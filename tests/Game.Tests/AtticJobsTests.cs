@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -160,6 +162,39 @@ public class AtticJobsTests : GameRun
         Assert.Null(GameObject.Find("AtticGame"));
         Assert.NotNull(GameObject.Find(HUD + "TopBarPanel"));
         Assert.NotNull(Data.Player.playerControls);
+    }
+
+    // On a device that writes decimals with a comma the attic's things lie where they lie elsewhere, on the screen;
+    // a tap on a wanted thing while the game is paused finds nothing.
+    [Fact]
+    public void ACommaLocaleKeepsTheAtticsThingsOnScreenAndPausedTapsFindNothing()
+    {
+        Launch();
+        LogIn("ranch", "pw");
+        typeof(AtticGameController).GetField("_placements", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null); // as a new run's
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            EngineLoop.Step(() => AtticGameLauncher.instance.enterModeFromHouse()); // as the attic stairs
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
+        Wait(1);
+        foreach (HiddenThing thing in Object.FindObjectsOfType(typeof(HiddenThing)))
+            Assert.InRange(GuiPoint(thing.name).x, 0, Screen.width);
+
+        Tap(ATTIC + "PanelManager/AtticInstructionsPanel/PlayNowButton");
+        Wait(4.2f);
+        Tap(ATTIC + "AtticGame/GameBar/TopBarContents/PauseButton");
+        string wanted = Wanted();
+        Touch(wanted);
+        Assert.Equal(10, Names().Count);
+        Tap(ATTIC + "PanelManager/PauseAtticPanel/ResumeButton");
+        Touch(wanted);
+        Assert.Equal(9, Names().Count);
     }
 
     [Fact]

@@ -279,6 +279,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		_skipButton.RemoveInputDelegate(OnSkipButtonPressed);
 		
 		removeListenersFromThings();
+		MuteSound(false);
 		
 		
 	}
@@ -321,6 +322,10 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 
 		_muteOffButton.Hide(mute);
 		_muteOnButton.Hide(!mute);
+		if( soundManager != null ) {
+			soundManager.SetMusicVolume( mute ? 0 : _musicVolumeAtLaunch );
+			soundManager.fxVolume = mute ? 0 : _fxVolumeAtLaunch;
+		}
 	}
 
 	private void OnMuteOnButtonPressed( ref POINTER_INFO ptr ) {//Turn Music ON
@@ -398,6 +403,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		_paused = true;
 		_gameEnding = true;
         SetPauseButtonEnabled( false );
+		MuteSound(false);
 	}
 	
 	
@@ -419,6 +425,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 	public void RestartGame() {
 				
 		ResetGame();
+		removeListenersFromThings();
 		
 		// Set the game timers
 		_elapsedGameTime = 0;
@@ -428,7 +435,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		_guessesText.Text = "0";
 		_scoreText.Text = "0";
 		
-		_pauseButton.enabled = false;
+		SetPauseButtonEnabled( false );
 		_elapsedGameTime = 0;
 		_gameEnding = false;
         
@@ -594,8 +601,8 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 	}
 	
 	public void FingerGestures_OnFingerDown(int fingerIndex, Vector2 fingerPos) {
-		if (fingerIndex != 0) {
-        	return; // skip mouse events coming from multiple fingers
+		if (fingerIndex != 0 || _paused) {
+        	return; // skip mouse events coming from multiple fingers, and touches while the game is paused
         }
         Ray ray = ezcam.ScreenPointToRay(new Vector3(fingerPos.x, fingerPos.y, 0.0f));
    		RaycastHit[] hits;

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 
 public class AtticGameController : MonoBehaviour, IDisposable {
@@ -210,6 +211,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		_hintButton.RemoveInputDelegate(OnHintButtonPressed);
 		
 		removeListenersFromThings();
+		MuteSound(false);
 	}
 	#endregion
 	
@@ -260,22 +262,22 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 			foreach(KeyValuePair<string,string> kvp in node.attributes) {
 				switch(kvp.Key) {
 					case "xPos":
-						x = (int)Convert.ToDouble(kvp.Value);
+						x = (int)Convert.ToDouble(kvp.Value, CultureInfo.InvariantCulture);
 						break;
 					case "yPos":
-						y = (int)Convert.ToDouble(kvp.Value);
+						y = (int)Convert.ToDouble(kvp.Value, CultureInfo.InvariantCulture);
 						break;
 					case "layerwidth":
-						w = (int)Convert.ToDouble(kvp.Value);
+						w = (int)Convert.ToDouble(kvp.Value, CultureInfo.InvariantCulture);
 						break;
 					case "layerheight":
-						h = (int)Convert.ToDouble(kvp.Value);
+						h = (int)Convert.ToDouble(kvp.Value, CultureInfo.InvariantCulture);
 						break;
 					case "name":
 						name = kvp.Value;
 						break;
 					case "stack":
-						zindex = (int)Convert.ToDouble(kvp.Value);
+						zindex = (int)Convert.ToDouble(kvp.Value, CultureInfo.InvariantCulture);
 						break;
 				}
 			}
@@ -384,6 +386,10 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		_mutedSound = mute;
 		_muteOffButton.Hide(mute);
 		_muteOnButton.Hide(!mute);
+		if (soundManager != null) {
+			soundManager.SetMusicVolume(mute ? 0 : _musicVolumeAtLaunch);
+			soundManager.fxVolume = mute ? 0 : _fxVolumeAtLaunch;
+		}
 	}
 	
 	private void OnMuteOnButtonPressed(ref POINTER_INFO ptr)
@@ -451,8 +457,8 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		
 		//now shuffle
 		for(i=0;i<350;i++) {
-			int a = Mathf.FloorToInt(UnityEngine.Random.value * 50f);
-			int b = Mathf.FloorToInt(UnityEngine.Random.value * 50f);
+			int a = UnityEngine.Random.Range(0, 50);
+			int b = UnityEngine.Random.Range(0, 50);
 			int temp = _desiredThings[a];
 			_desiredThings[a] = _desiredThings[b];
 			_desiredThings[b] = temp;
@@ -477,6 +483,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		_paused = false;
 		_doCountdown = false;
 		_elapsedGameTime = 0;
+		_timeOfLastFind = 0;
 		addListenersToThings();
 	}
 	
@@ -495,18 +502,20 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		_paused = true;
 		_gameEnding = true;
 		SetPauseButtonEnabled(false);
+		MuteSound(false);
 		QuestManager.instance.HandleQuestRelatedAction(17);
 	}
 	
 	public void RestartGame()
 	{
 		ResetGame();
+		removeListenersFromThings();
 		_elapsedGameTime = 0; 
 		_currentScore = 0;
 		_timeText.Text = GetTimeString(TIME_BONUS_LENGTH);
 		_scoreText.Text = "0";
 		_speedBar.Value = 0;
-		_pauseButton.enabled = false;
+		SetPauseButtonEnabled(false);
 		_elapsedGameTime = 0;
 		_gameEnding = false;
 	}
@@ -645,8 +654,8 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 	{
 		print("ON FINGER DOWN");
 
-       // ignore secondary fingers
-       if (fingerIndex != 0)
+       // ignore secondary fingers, and taps while the game is paused
+       if (fingerIndex != 0 || _paused)
            return;
 		
 		RaycastHit[] hits = Physics.RaycastAll(ezcam.ScreenPointToRay(new Vector3(fingerPos.x, fingerPos.y, 0)), float.PositiveInfinity, ezcam.cullingMask);
