@@ -106,14 +106,14 @@ public class VehicleController : MonoBehaviour
     foreach( Vehicle vehicle in _vehicles )
       vehicle.Hide( true );
 
-    Reset();
-
 		if( _hudBar.Started == false )	// May not be started yet
 			_hudBar.Start();
     
 		_screenWidth = _hudBar.width;
     BOUNDARY_LEFT= 0.05f * _screenWidth;
     BOUNDARY_RIGHT= 0.65f * _screenWidth;
+
+    Reset();
 
   }
 

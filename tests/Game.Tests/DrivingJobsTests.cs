@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
@@ -83,6 +84,11 @@ public class DrivingJobsTests : GameRun
         Tap(PANELS + "PauseDrivingPanel/ResumeButton");
 
         Drive(false, "DrivingSuccessPanel");
+        // the score: the safety points, the crashes and the seconds to spare as the end showed them (to a float's rounding)
+        int bonus = int.Parse(Text(GAME + "HUD/FloatingTextGreen/Text"));
+        int crashes = (int)typeof(DrivingGameController).GetField("_hitObstacleCount", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Control<DrivingGameController>(GAME.TrimEnd('/')));
+        int points = int.Parse(Text(PANELS + "DrivingSuccessPanel/SafetyPointsText"));
+        Assert.InRange(int.Parse(Text(PANELS + "DrivingSuccessPanel/TotalScoreText")) - 500 * points + 1000 * crashes, bonus - 1, bonus + 1);
         Assert.Equal("2", Text(PANELS + "DrivingSuccessPanel/PositivesEarnedText"));
         Assert.Equal(energy.Select(e => e - 4), Data.houseHold.members.Select(c => c.UnadjEnergyForDB)); // the gym's rewards
         Assert.Equal(positives.Select(p => p + 2), Data.houseHold.members.Select(c => c.UnadjPositivesForDB));

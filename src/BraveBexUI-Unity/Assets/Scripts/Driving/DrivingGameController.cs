@@ -562,9 +562,9 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 				UIPanelManager.instance.BringIn("DrivingSuccessPanel");
 				
 				if (_destinationType == null)
-					(UIPanelManager.instance.CurrentPanel as DrivingSuccessPanel).SetStats(_hitObstacleCount, _collectedSafetyPointsCount, GAME_LENGTH - _elapsedGameTime, 0, 0, 0);
+					(UIPanelManager.instance.CurrentPanel as DrivingSuccessPanel).SetStats(_hitObstacleCount, _collectedSafetyPointsCount, Mathf.Max(0, GAME_LENGTH - (_showSuccessPanelTime - TIME_TO_WAIT_AT_END)), 0, 0, 0);
 				else
-					(UIPanelManager.instance.CurrentPanel as DrivingSuccessPanel).SetStats(_hitObstacleCount, _collectedSafetyPointsCount, GAME_LENGTH - _elapsedGameTime, _destinationType.positives, _destinationType.energy, _destinationType.cleanliness);
+					(UIPanelManager.instance.CurrentPanel as DrivingSuccessPanel).SetStats(_hitObstacleCount, _collectedSafetyPointsCount, Mathf.Max(0, GAME_LENGTH - (_showSuccessPanelTime - TIME_TO_WAIT_AT_END)), _destinationType.positives, _destinationType.energy, _destinationType.cleanliness);
 				
 				soundManager.PlaySound("driving_success");
 				
@@ -684,11 +684,11 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		{
 			if (_lastObjectAddedToRow < 0)
 			{
-				y = Mathf.FloorToInt(Random.value * 4f);
+				y = Random.Range(0, 4);
 			}
 			else
 			{
-				y = Mathf.FloorToInt(Random.value * 3f);
+				y = Random.Range(0, 3);
 				if (_lastObjectAddedToRow <= y)
 					y++;
 			}
