@@ -13,6 +13,7 @@ public class RackItem : UIStateToggleBtn {
 
 	// The rack rerolled this slot to the garment stateName.
 	public void changeItem( string stateName, XMLNode data ) {
+		SetToggleState( System.Array.IndexOf( states, stateName ) );
 		_xmlData = data;
 		_placed = false;
 	}

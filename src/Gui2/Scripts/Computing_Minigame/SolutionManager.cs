@@ -50,7 +50,7 @@ public class SolutionManager
 
 		XMLNodeList solutions = tmpNode.children;
 
-		int rand = ( int )Mathf.Floor( UnityEngine.Random.value * solutions.Count );
+		int rand = UnityEngine.Random.Range( 0, solutions.Count );
 
 		return solutions[ rand ];
 	}

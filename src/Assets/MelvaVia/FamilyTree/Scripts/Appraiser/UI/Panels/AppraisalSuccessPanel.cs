@@ -80,7 +80,7 @@ public class AppraisalSuccessPanel : AppraisalBasePanel
     {
         _totalScore = currentScore;
         _coinsEarned = (int)_totalScore / 50;
-        if (isOkayToPayoutReward() && !AppraisalGameController.usedSkip)
+        if (!AppraisalGameController.usedSkip && isOkayToPayoutReward())
         {
             GlobalDataModel gdm = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>();
             gdm.YourHousehold.AddToBankBalance(_coinsEarned);
