@@ -34,6 +34,7 @@ public class ComputingMinigame : MinigamePanel {
 		_board = createBoard( new Vector2( -174.0f, 65.0f ), width, height,
 		                     0.0f, solution  );
 		updateActive( _board );
+		_activeCount = 0;
 	}
 	
 	public void PlayNowButtonPressed() {
