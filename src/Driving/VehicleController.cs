@@ -135,7 +135,7 @@ public class VehicleController : MonoBehaviour
     this.ClearInput();
     _moveLock = false;
 		
-    int lane = Mathf.FloorToInt( Random.value * 3 );
+    int lane = Random.Range( 0, 3 );
     Vector3 v = this._currentVehicle.TheTransform.localPosition;
     v.y = _laneProxies[ lane ].localPosition.y;
     v.x = BOUNDARY_LEFT + _currentVehicle.Sprite.width;

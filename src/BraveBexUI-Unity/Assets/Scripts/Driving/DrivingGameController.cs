@@ -236,6 +236,10 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		this._muteOffButton.Hide(mute);
 		this._muteOnButton.Hide(!mute);
 		
+		if (soundManager == null)
+		{
+			return;
+		}
 		if (mute)
 		{
 			soundManager.SetMusicVolume(0);
