@@ -9,6 +9,7 @@ public class ServicesJobsTests : GameRun
 {
     const string SERVICES = "PanelManager/ServicesPanel/";
     const string STORK = "PanelManager/StorkPanel/";
+    const string STATS_BUTTON = HUD + "TopBarPanel/TopBarBack/StatsButton";
 
     static void OpenStork()
     {
@@ -45,10 +46,11 @@ public class ServicesJobsTests : GameRun
     }
 
     [Fact]
-    public void TheStorksChildSectorBringsAChildToItsRoomWhoStaysAfterARestartAndTheNextSpinWaitsADay()
+    public void TheStorksChildSectorBringsAChildToItsRoomAndStatsWhoStaysAfterARestartAndTheNextSpinWaitsADay()
     {
         Launch();
         LogIn("ranch", "pw");
+        Tap(STATS_BUTTON); // the stats panel seen with three members
         OpenStork();
         Assert.Null(GameObject.Find(SERVICES + "DatingButton")); // married
         Household house = Data.houseHold;
@@ -64,6 +66,10 @@ public class ServicesJobsTests : GameRun
         Assert.IsType<ChildCharacter>(child);
         Assert.Equal(XMLData.GetAllObjectsWithIdString("ChildStartReference2")[0].Coordinates, child.objPlayer.transform.parent.position);
         Assert.Equal("Congratulations!", HousePopupTitle);
+        Tap(STATS_BUTTON);
+        Wait(1);
+        Tap("PanelManager/StatsPanel/3"); // the new child's button
+        Assert.Equal(child.Profile.Name, Text("PanelManager/StatsPanel/NameText"));
         Wait(2);
 
         Launch(); // the saved login

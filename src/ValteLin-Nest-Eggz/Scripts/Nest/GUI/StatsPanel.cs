@@ -225,7 +225,7 @@ public class StatsPanel : AFUIPanel
 				s = e.Message;
 		}
 		
-		if (_selectedCharacter != null && mat != null)
+		if (_selectedCharacter != null)
 		{
 			RefreshStats(_selectedCharacter, mat);
 		}
@@ -239,11 +239,11 @@ public class StatsPanel : AFUIPanel
 	{
 		yield return(0);
 		
-		// Go through and hide all the buttons.
+		// Go through and show a button a character, hide the rest.
 		List<Character> chars = _houseGame.getAllCharacters();
-		for (int i=chars.Count; i<6; ++i)
+		for (int i=0; i<6; ++i)
 		{
-			CharacterChangeButtons[i].Hide(true);
+			CharacterChangeButtons[i].Hide(i >= chars.Count);
 		}
 		
 		// Move the camera and get the pictures.
