@@ -49,6 +49,12 @@ public class DisasterManager : IDisposable
 	
 	public void Dispose()
 	{
+		if (disasterCheckTimer != null)
+		{
+			disasterCheckTimer.stop();
+			GameObject.Destroy(disasterCheckTimer.gameObject);
+			disasterCheckTimer = null;
+		}
 		instance = null;
 	}
 	

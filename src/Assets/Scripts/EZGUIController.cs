@@ -98,6 +98,9 @@ public class EZGUIController : MonoBehaviour
 			}
 		}
 		
+		if(_detectLeaks == null)
+			return;
+		
 		if(_detectLeaks.enabled)
 		{
 			if(_detectLeaks.verbose)

@@ -57,7 +57,7 @@ public class KeyString
                 {
                     words.Add(globalDataModel.houseHold.Kids[i].Profile.Name);
                 }
-                int index = (int)Mathf.Floor(UnityEngine.Random.value * words.Count);
+                int index = UnityEngine.Random.Range(0, words.Count);
                 returnValue = words[index];
                 break;
 
@@ -86,7 +86,7 @@ public class KeyString
                 {
                     words.Add(globalDataModel.houseHold.Kids[i].Profile.Name);
                 }
-                index = (int)Mathf.Floor(UnityEngine.Random.value * words.Count);
+                index = UnityEngine.Random.Range(0, words.Count);
                 if (words.Count > 0)
                 {
                     returnValue = words[index];

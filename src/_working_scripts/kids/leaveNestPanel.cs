@@ -25,7 +25,8 @@ public class LeaveNestPanel : AFUIPanel
             _childName = "Your Child";
         }
 
-        _mainLabel.Text = _childName + " is ready to move on and leave the nest.  What would you like " + _childName + " to do?";
+        else
+            _mainLabel.Text = _childName + " is ready to move on and leave the nest.  What would you like " + _childName + " to do?";
     }
 
     private void ReturnToStatsPanel()

@@ -128,7 +128,7 @@ public class SoundFXManager : MonoBehaviour
 	public void stopSound (string name)
 	{
 		for (int i=0; i<audioSources.Count; i++) {
-			if (audioSources [i] != null && audioSources [i].clip.name.ToLower () == name.ToLower ()) {
+			if (audioSources [i] != null && audioSources [i].clip != null && audioSources [i].clip.name.ToLower () == name.ToLower ()) {
 				if (audioSources [i].isPlaying) {
 					audioSources [i].Stop ();
 					return;

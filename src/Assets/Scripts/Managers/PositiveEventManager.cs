@@ -35,7 +35,7 @@ public class PositiveEventManager
 		if(_positiveCheckTimer)
 		{
 			_positiveCheckTimer.stop();
-			GameObject.Destroy(_positiveCheckTimer);
+			GameObject.Destroy(_positiveCheckTimer.gameObject);
 			_positiveCheckTimer = null;
 		}
 		
@@ -78,7 +78,7 @@ public class PositiveEventManager
 		do
 		{
 			int allLength = PositiveEventType.allTypes.Length;
-			int testNum = (int)Mathf.Floor(allLength * Random.value);
+			int testNum = Random.Range(0, allLength);
 			
 			if(_testNum > -1)
 			{

@@ -41,6 +41,7 @@ public class GiftItem : IStoreItem {
 		_price = i_price;
 		_itemName = i_name;
 		_itemDescription = i_description;
+		_iconName = i_assetName;
 		
 		if( i_storeItem != null )
 		{
@@ -52,8 +53,6 @@ public class GiftItem : IStoreItem {
 		}
 		
 		_storeItem = i_storeItem;
-		
-		_iconName = i_assetName;
 	}
 	
 	public StoreItem storeItem

@@ -145,7 +145,8 @@ public class Player : Character, IDisposable {
 	{
 		get
 		{
-			return storkWait.timeStringBeforeNextUse;
+			TimedAction timedAction = storkWait;
+			return timedAction != null ? timedAction.timeStringBeforeNextUse : string.Empty;
 		}
 	}
 	

@@ -303,6 +303,7 @@ public class Pet : Actor {
 			if(navigation){
 				navigation.CancelActiveRequest();
 			}
+			actionTimer.stop();
 
 			goingToFood = true;
 

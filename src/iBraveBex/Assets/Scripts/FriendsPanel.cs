@@ -422,6 +422,7 @@ public class FriendsPanel : AFUIPanel
 		fbConnector.facebookConnected -= OnFacebookConnect;
 		fbConnector.facebookFriendsAllowed -= OnFacebookFriendsAllowed;
 		fbConnector.facebookDataReady -= OnFacebookDataReady;
+		fbConnector.facebookFailure -= GetFriendDataFailure;
 
         if (_spinnySprite!=null)
             _spinnySprite.GetComponent<MeshRenderer>().enabled = false;

@@ -150,8 +150,8 @@ public class FBFriendBox : UIListItemContainer, IDisposable
         {
             UpdateMarriageButton();
             UpdateMode();
+            ExcludeYourself();
         }
-        ExcludeYourself();
     }
 
     public override void Hide(bool tf)

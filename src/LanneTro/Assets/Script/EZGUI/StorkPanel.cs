@@ -120,7 +120,8 @@ public class StorkPanel : AFUIPanel
 					_glow2.Hide(false);
 					if(globalDataModel.houseHold.NumKids < 4)
 					{
-						_soundManager.PlaySound("bravebex_ui_Alert02");
+						if(_soundManager != null)
+							_soundManager.PlaySound("bravebex_ui_Alert02");
 						
 						EZGUIController.AddPopup("Congratulations!", "You have a new child.\nCongratulations!");
 						Character newBaby = CreateRandomChild();
@@ -182,7 +183,8 @@ public class StorkPanel : AFUIPanel
 	{
 		if(globalDataModel.houseHold.NumKids < 4)
 		{
-			_soundManager.PlaySound("bravebex_ui_Alert02");
+			if(_soundManager != null)
+				_soundManager.PlaySound("bravebex_ui_Alert02");
 			
 			EZGUIController.AddPopup("Congratulations!", "You have a new child.\nCongratulations!");
 			Character newBaby = CreateRandomChild();

@@ -2,14 +2,14 @@ using UnityEngine;
 using BrinoVia.Game.AFAttributes;
 
 
-public class GardenPlotPlantSeedAttribute : AFAttribute
+public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 {
 	[SerializeField]
 	private string 		_attribute;
 	
 	private PlantSeedType _seedType;
 	
-	public new event AttributeEventHandler OnAttributeApplication;
+	public new event AttributeEventHandler OnAttributeApplication = delegate {};
 	
 	public PlantSeedType SeedType
 	{

@@ -7,7 +7,7 @@ using System;
  */
 public class DebugConsoleScript : MonoBehaviour
 {
-    DebugConsoleScript _inst;
+    static DebugConsoleScript _inst;
     public void toggleConsole()
     {
         DebugConsole.IsOpen = !DebugConsole.IsOpen;
