@@ -24,7 +24,6 @@ public class LeaveNestPanel : AFUIPanel
             Debug.Log("_mainLabel reference set to null");
             _childName = "Your Child";
         }
-
         else
             _mainLabel.Text = _childName + " is ready to move on and leave the nest.  What would you like " + _childName + " to do?";
     }
