@@ -92,7 +92,7 @@ public class VehicleController : MonoBehaviour
         break;
       }
       
-    if( _currentVehicle != null )
+    if( _currentVehicle != null && _currentVehicle.name == key )
       _currentVehicle.Hide( false );
     else
     {

@@ -735,11 +735,11 @@ public class FriendsPanel : AFUIPanel
 
     protected void ScrollRight()
     {
-        friendList.ScrollListTo(Mathf.Clamp(friendList.ScrollPosition + 1.0f / (friendList.Count - 3), 0, 1.0f));
+        friendList.ScrollListTo(Mathf.Clamp(friendList.ScrollPosition + 1.0f / Mathf.Max(friendList.Count - 3, 1), 0, 1.0f));
     }
 
     protected void ScrollLeft()
     {
-        friendList.ScrollListTo(Mathf.Clamp(friendList.ScrollPosition - 1.0f / (friendList.Count - 3), 0, 1.0f));
+        friendList.ScrollListTo(Mathf.Clamp(friendList.ScrollPosition - 1.0f / Mathf.Max(friendList.Count - 3, 1), 0, 1.0f));
     }
 }

@@ -93,6 +93,11 @@ public class StatsPanel : AFUIPanel
 	
 	public override void OnDismiss()
 	{
+		// The pictures may not be done: set things back to normal before their materials go.
+		foreach (Character c in _houseGame.getAllCharacters())
+			c.storeCharacter.SetActive(c == globalDataModel.CurrentCharacter);
+		hudCharacter.GetComponent<SimpleSprite>().Color = Color.white;
+		hudCharacter.renderer.material = characterMaterial;
 		CleanUp();
 		base.OnDismiss();
 	}
