@@ -1,7 +1,4 @@
 using UnityEngine;
-using beltetro;
-using beltetro.trackers;
-using beltetro.paths;
 
 public class AFCharacter : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using BrinoVia.Common.Utilities;
 using BrinoVia.WebServices;
 using BrinoVia.WebServices.Enums;
 using System;

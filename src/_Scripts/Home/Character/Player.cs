@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using BrinoVia.WebServices.Header;
-using BrinoVia.WebServices.Parameters;
 using BrinoVia.WebServices.ReturnObjects;
 using BrinoVia.WebServices.ReturnObjects.Structs;
 	

@@ -1,5 +1,3 @@
-using BrinoVia.WebServices.Header;
-using BrinoVia.WebServices.Parameters;
 using SimpleAI;
 using BrinoVia.WebServices.ReturnObjects;
 using UnityEngine;

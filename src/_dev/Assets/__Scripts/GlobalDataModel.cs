@@ -9,7 +9,6 @@ using BrinoVia.WebServices.ReturnObjects;
 using BrinoVia.WebServices.ReturnObjects.Structs;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Collections.Generic;
-using BraveBex.SWF;
 
 public class GlobalDataModel : MonoBehaviour
 {

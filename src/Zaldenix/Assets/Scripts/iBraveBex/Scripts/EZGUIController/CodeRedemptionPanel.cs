@@ -1,6 +1,5 @@
 using UnityEngine;
 using BrinoVia.WebServices.Enums;
-using BrinoVia.WebServices.Classes;
 
 public class CodeRedemptionPanel : AFUIPanel {
 	#region Export variables
