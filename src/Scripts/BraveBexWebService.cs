@@ -3,7 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Threading;
-using BrinoVia;
+using BrinoVia.WebServices.Enums;
 
 public delegate void VersionStatusCallback(bool serviceAvailable, bool updateRequired, string instructions);
 
@@ -182,7 +182,7 @@ public class BraveBexWebService : MonoBehaviour
                     foreach (UpdateVersionEntry uve in updateVersionEntries)
                     {
                         BraveBexUtils.DebugLog("Found -- version: " + uve.version + "   required = " + uve.required + "   instructions = " + uve.instructions, 268435456L);
-                        if (15120200L < uve.version)
+                        if (GlobalDataModel.BUILD_VERSION < uve.version)
                         {
                             if (uve.required)
                             {
@@ -283,7 +283,7 @@ public class BraveBexWebService : MonoBehaviour
         SimpleTreeNode<DictionaryEntry> currentNode = FindResultNode(tree);
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -387,7 +387,7 @@ public class BraveBexWebService : MonoBehaviour
         int optionalNodeMarker = 0;
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -765,7 +765,7 @@ public class BraveBexWebService : MonoBehaviour
         SimpleTreeNode<DictionaryEntry> currentNode = FindResultNode(tree);
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -1005,7 +1005,7 @@ public class BraveBexWebService : MonoBehaviour
         int optionalNodeMarker = 0;
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -1127,7 +1127,7 @@ public class BraveBexWebService : MonoBehaviour
         int optionalNodeMarker = 0;
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -1426,7 +1426,7 @@ public class BraveBexWebService : MonoBehaviour
         SimpleTreeNode<DictionaryEntry> currentNode = FindResultNode(tree);
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -1594,7 +1594,7 @@ public class BraveBexWebService : MonoBehaviour
         SimpleTreeNode<DictionaryEntry> currentNode = FindResultNode(tree);
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 
@@ -1700,7 +1700,7 @@ public class BraveBexWebService : MonoBehaviour
         int optionalNodeMarker = 0;
         if (currentNode == null)
         {
-            result.ErrorVal = 4;
+            result.ErrorVal = (int)eBraveBexError.eBraveBexErrorNoResult;
             return -1;
         }
 

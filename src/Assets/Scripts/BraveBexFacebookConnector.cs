@@ -23,7 +23,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 	private bool _facebookAvailable = false;
 	private bool _connected = false;
 	private bool _dataReady = false;
-	private int _friendsShared = 0;
+	private int _friendsShared = eFacebookPermission.unknown;
 	private string _connectedUserID;
 	private BraveBexFacebookUser _you;
 	private GlobalDataModel _globalDataModel;
@@ -99,7 +99,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 		{
 			if( loggedIn )
 			{
-				_friendsShared = 1;
+				_friendsShared = eFacebookPermission.granted;
 				if( facebookFriendsAllowed != null )
 				{
 					facebookFriendsAllowed();
@@ -173,7 +173,7 @@ public class BraveBexFacebookConnector : MonoBehaviour
 		FB.Logout();
 		_connected = false;
 		_dataReady = false;
-		_friendsShared = 0;
+		_friendsShared = eFacebookPermission.unknown;
 		_connectedUserID = null;
 		_you = null;
 	}

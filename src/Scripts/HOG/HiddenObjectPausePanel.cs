@@ -40,7 +40,7 @@ public class HiddenObjectPausePanel : HiddenObjectBasePanel
 			callBaseOnButtonPressed = true;
 			break;
 		case @"quit":
-			GATrackingSingleton.GenericEvent(@"hogGameQuitMidLevel", HiddenObjectGameLauncher.instance.sceneName);
+			GATrackingSingleton.GenericEvent(TrackingEvent.HOG_GAME_QUIT_MID_LEVEL, HiddenObjectGameLauncher.instance.sceneName);
 			break;
 		default:
             break;

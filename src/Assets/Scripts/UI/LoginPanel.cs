@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using BrinoVia.WebServices.Enums;
 using BrinoVia.WebServices.ReturnObjects;
 using UnityEngine;
 using System.Text.RegularExpressions;
@@ -115,7 +116,7 @@ public class LoginPanel : AFUIPanel
         }
       }
       
-      OCTrackingSingleton.PageView("MS:iBraveBex:Connect");
+      OCTrackingSingleton.PageView(TrackingEvent.OCPV_LOGIN_SCREEN);
     }
     public override void Dispose() {
       fbConnector.facebookAvailable -= OnFacebookAvailable;
@@ -315,26 +316,26 @@ public class LoginPanel : AFUIPanel
     protected void LoginFacebookUserCompletedEventHandler(object sender, LoginFacebookUserCompletedEventArgs e) {
         webservice.LoginFacebookUserCompleted -= LoginFacebookUserCompletedEventHandler;
         LogonReturn result = e.Result;
-        if (result.ErrorVal == 7) {
+        if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorFacebookUserNotFound) {
             string bodyErrorMessage = "To begin customizing your character, click 'Ok'.";
             EZGUIController.AddPopup("Welcome to iBRAVEBEX", bodyErrorMessage);
             globalDataModel.CreateUser(fbConnector.ConnectedUserID, fbConnector.ConnectedUserID, fbConnector.ConnectedUserID + "@fbid.com", CreateUserCompleteHandler);
             fbConnector.firstLogin = true;
             _savedLogin.fbid = fbConnector.ConnectedUserID;
             SaveLoginInfo();
-        } else if (result.ErrorVal == 0) {
+        } else if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess) {
             _userName = result.Username;
             globalDataModel.SessionID = result.Session;
             globalDataModel.lastLogin = result.LastAccess;
             globalDataModel.GetUserData(_userName, GetUserDataComplete);
-            GATrackingSingleton.GenericEvent("login");
-            OCTrackingSingleton.GenericEvent(new string[]{"event10"}, string.Empty, "Facebook Connect");
+            GATrackingSingleton.GenericEvent(TrackingEvent.LOGIN);
+            OCTrackingSingleton.GenericEvent(new string[] {TrackingEvent.OCE_USER_LOGIN}, string.Empty, TrackingEvent.OCCS_FACEBOOK);
             // save what we need for this login here
             _savedLogin.fbid = fbConnector.ConnectedUserID;
             SaveLoginInfo();
         } else {
             string titleErrorMessage = "Sorry";
-            string bodyErrorMessage = "We were unable to log you in because your " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)result.ErrorVal) + ".  Please try again or click 'Sign Up' to create a new user. \n\n";
+            string bodyErrorMessage = "We were unable to log you in because your " + eBraveBexErrorLookup.eBraveBexErrorToString((eBraveBexError)result.ErrorVal) + ".  Please try again or click 'Sign Up' to create a new user. \n\n";
             EZGUIController.AddPopup(titleErrorMessage, bodyErrorMessage);
             _loginInProgress = false;
             facebookLoginButton.controlIsEnabled = true;
@@ -346,7 +347,7 @@ public class LoginPanel : AFUIPanel
     }
 
     private void CreateUserCompleteHandler(int errorVal) {
-        if (errorVal == 0) {
+        if (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess) {
             long facebookId = -1;
 
             if ((fbConnector != null) && fbConnector.Connected) {
@@ -369,7 +370,7 @@ public class LoginPanel : AFUIPanel
         string titleErrorMessage = string.Empty;
         string bodyErrorMessage = string.Empty;
         bool success = false;
-        if (result.ErrorVal == 0) {
+        if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess) {
             titleErrorMessage = "Congratulations!";
             bodyErrorMessage = "A new account has been created and linked to your facebook account!";
 
@@ -381,10 +382,10 @@ public class LoginPanel : AFUIPanel
             globalDataModel.Player.FacebookID = facebookId;
 
             success = true;
-        } else if (result.ErrorVal == 17) {
+        } else if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorFacebookIDInUse) {
             titleErrorMessage = "Sorry";
             bodyErrorMessage = "\n\nAnother account has already connected \nusing this facebook account.\nMake sure you are logged in to the facebook account you want to use, then restart the game.";
-        } else if (result.ErrorVal == 5) {
+        } else if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorFacebookAccountMismatch) {
             titleErrorMessage = "Sorry";
             bodyErrorMessage = "\n\nSomehow you tried to connect a different facebook account to an account that is already connected.  This is not allowed.\nMake sure you are logged in to the facebook account you want to use, then restart the game.";
         } else
@@ -403,10 +404,10 @@ public class LoginPanel : AFUIPanel
         facebookLoginButton.controlIsEnabled = true;
     }
     private void ConfirmCreation() {
-      GATrackingSingleton.GenericEvent ("login");
-      GATrackingSingleton.GenericEvent ("signUp");
-      OCTrackingSingleton.GenericEvent(new string[] {"event9"}, string.Empty, "Facebook Connect");
-      OCTrackingSingleton.GenericEvent(new string[] {"event10"}, string.Empty, "Facebook Connect");
+      GATrackingSingleton.GenericEvent(TrackingEvent.LOGIN);
+      GATrackingSingleton.GenericEvent(TrackingEvent.SIGN_UP);
+      OCTrackingSingleton.GenericEvent(new string[] {TrackingEvent.OCE_USER_REGISTERS}, string.Empty, TrackingEvent.OCCS_FACEBOOK);
+      OCTrackingSingleton.GenericEvent(new string[] {TrackingEvent.OCE_USER_LOGIN}, string.Empty, TrackingEvent.OCCS_FACEBOOK);
       BringInPanel("CreateCharacterPanel");
 
     }
@@ -433,7 +434,7 @@ public class LoginPanel : AFUIPanel
         
         _fastCreateInProgress = true;
 
-        GATrackingSingleton.GenericEvent("fastSignUp");
+        GATrackingSingleton.GenericEvent(TrackingEvent.FAST_SIGN_UP);
 
         string randomNumString = string.Empty;
         var chars = "abcdefghijklmnopqrstuvwxyz0123456789";
@@ -458,7 +459,7 @@ public class LoginPanel : AFUIPanel
       string bodyErrorMessage;
       string titleErrorMessage;
       
-      bool success = (errorVal == 0);
+      bool success = (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess);
       
       if (success) {
         titleErrorMessage = "Congratulations!";
@@ -471,7 +472,7 @@ public class LoginPanel : AFUIPanel
         SaveLoginInfo();
       } else {
         titleErrorMessage = "We're Sorry";
-        bodyErrorMessage = "Your "+ BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)(errorVal)) + ".  Please try again.";
+        bodyErrorMessage = "Your "+ eBraveBexErrorLookup.eBraveBexErrorToString((eBraveBexError)(errorVal)) + ".  Please try again.";
         _fastCreateInProgress = false;
         backToTopMenu();
       }
@@ -496,23 +497,23 @@ public class LoginPanel : AFUIPanel
         LogonReturn result = e.Result;
 
       validateLoginSprite.SetActive(false);
-        if (result.ErrorVal == 0) {
+        if (result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess) {
             globalDataModel.SessionID = result.Session;
             globalDataModel.lastLogin = result.LastAccess;
             globalDataModel.tempAccount = _savedLogin.isTempLogin;
 
             globalDataModel.GetUserData(userNameEntry.Text, GetUserDataComplete);
-            GATrackingSingleton.GenericEvent("login");
-            OCTrackingSingleton.GenericEvent(new string[] {"event10"}, string.Empty, "Other");
+            GATrackingSingleton.GenericEvent(TrackingEvent.LOGIN);
+            OCTrackingSingleton.GenericEvent(new string[] {TrackingEvent.OCE_USER_LOGIN}, string.Empty, TrackingEvent.OCCS_OTHER);
             UIPanelManager.instance.Dismiss( UIPanelManager.MENU_DIRECTION.NONE );
 
             // save what we need for this login here
-            _savedLogin.username = (string)userNameEntry.Text;
-            _savedLogin.password = (string)passwordEntry.Text;
+            _savedLogin.username = userNameEntry.Text;
+            _savedLogin.password = passwordEntry.Text;
 
             SaveLoginInfo();
         } else {
-            string bodyErrorMessage = "\n\nWe were unable to log you in\nbecause your " + BrinoVia.WebServices.Enums.eBraveBexErrorLookup.eBraveBexErrorToString((BrinoVia.WebServices.Enums.eBraveBexError)result.ErrorVal) + ".\n\nPlease check your user name and password\nor click 'Sign Up' to create a new user.";
+            string bodyErrorMessage = "\n\nWe were unable to log you in\nbecause your " + eBraveBexErrorLookup.eBraveBexErrorToString((eBraveBexError)result.ErrorVal) + ".\n\nPlease check your user name and password\nor click 'Sign Up' to create a new user.";
             EZGUIController.AddPopup("We're Sorry", bodyErrorMessage);
             _loginInProgress = false;
             facebookLoginButton.controlIsEnabled = true;
@@ -525,19 +526,19 @@ public class LoginPanel : AFUIPanel
     }
 
     private void GetUserDataComplete(int errorVal) {
-        if (errorVal == 0) {
+        if (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess) {
             fbConnector.facebookAvailable -= OnFacebookAvailable;
             fbConnector.facebookConnected -= OnFacebookConnect;
 
             if (globalDataModel.FBConnected) {
                 globalDataModel.GetMessages(null);
-                if (fbConnector.FriendsShared == 1) {
+                if (fbConnector.FriendsShared == eFacebookPermission.granted) {
                   fbConnector.GetAndPopulateFacebookFriendData();
                 }
             }
 
           UIPanelManager.instance.Dismiss();
-        } else if (errorVal == 22) {
+        } else if (errorVal == (int)eBraveBexError.eBraveBexErrorUserNotFoundError) {
             string bodyErrorMessage = "We were unable to log you in because you didn't finish creating a character.  Please continue the process.\n\n";
             EZGUIController.AddPopup("Sorry", bodyErrorMessage);
             BringInPanel("CreateCharacterPanel");

@@ -13,22 +13,22 @@ public class SelectCareerPanel : AFUIPanel
     switch(btn.name.ToLower())
     {
     case "computingbutton":
-      _currentCareerSelection = CareerManager.GetCareerById(0);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.COMPUTING);
       break;
     case "financebutton":
-      _currentCareerSelection = CareerManager.GetCareerById(1);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.FINANCE);
       break;
     case "jewelrybutton":
-      _currentCareerSelection = CareerManager.GetCareerById(2);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.JEWELRY);
       break;
     case "writingbutton":
-      _currentCareerSelection = CareerManager.GetCareerById(3);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.WRITING);
       break;
     case "fashionbutton":
-      _currentCareerSelection = CareerManager.GetCareerById(4);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.FASHION);
       break;
     case "artbutton":
-      _currentCareerSelection = CareerManager.GetCareerById(5);
+      _currentCareerSelection = CareerManager.GetCareerById((int)CareerType.eCareerType.ART);
       break;
     default:
       return; // bad button tag.  Nothing to do

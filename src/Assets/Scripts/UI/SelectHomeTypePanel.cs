@@ -15,16 +15,16 @@ public class SelectHomeTypePanel : AFUIPanel
       switch( btn.name.ToLower() ) // switches are case sensitive
       {
       case "capebutton":
-        _houseType = HouseType.allTypes[0];
+        _houseType = HouseType.allTypes[(int)HouseType.eHouseType.CAPE];
         break;
       case "ranchbutton":
-        _houseType = HouseType.allTypes[1];
+        _houseType = HouseType.allTypes[(int)HouseType.eHouseType.RANCH];
         break;
       case "modernbutton":
-        _houseType = HouseType.allTypes[2];
+        _houseType = HouseType.allTypes[(int)HouseType.eHouseType.MODERN];
         break;
       case "victorianbutton":
-        _houseType = HouseType.allTypes[3];
+        _houseType = HouseType.allTypes[(int)HouseType.eHouseType.VICTORIAN];
         break;
       default:
         return;

@@ -37,7 +37,7 @@ public class StartPanel : AFUIPanel
     protected void VersionStatusHandler( bool serviceAvailable, bool updateRequired, string instructions )
     {
       Debug.Log("Version/Service Check Results: \n serviceAvailable: " + serviceAvailable + "\n updateRequired: " + updateRequired + "\n instructions: " + instructions);
-      OCTrackingSingleton.PageView("MS:iBraveBex:Splash");
+      OCTrackingSingleton.PageView(TrackingEvent.OCPV_GAME_LOADED);
       if( updateRequired )
       {
         EZGUIController.AddPopup("Sorry", "\n\n\nAn update is required.\n\n" + instructions, new string[0]);

@@ -365,7 +365,7 @@ public class GlobalDataModel : MonoBehaviour
 	private void GetMessages( InboxListCallback callback, bool forceUpdate )
 	{
 		//only hit the server if we haven't got them already, or we specifically want to force an update
-		if( _inboxData == null || _inboxData.ErrorVal != 0 || forceUpdate )
+		if( _inboxData == null || _inboxData.ErrorVal != (int)eBraveBexError.eBraveBexErrorSuccess || forceUpdate )
 		{
 			if( _getMessagesCallback == null )
 			{
@@ -393,7 +393,7 @@ public class GlobalDataModel : MonoBehaviour
 		
 		if(_getMessagesCallback != null)
 		{
-			if( _inboxData.ErrorVal == 0 ) 
+			if( _inboxData.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess ) 
 			{
 				_getMessagesCallback( _inboxData );
 			}
@@ -608,7 +608,7 @@ public class GlobalDataModel : MonoBehaviour
 		
 		LogonReturn userResult = e.Result as LogonReturn;
 		
-		if( userResult.ErrorVal == 0 )
+		if( userResult.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
 		{
 			// Create a bogus / default user model.  May fill in some data from household / player webservice results
 			CreateDefaultUser();
@@ -649,7 +649,7 @@ public class GlobalDataModel : MonoBehaviour
 		FacebookFriendsReturn result = e.Result;
 		BraveBexFacebookFriendData[] friends = result.FriendsData;
 		
-		if( result.ErrorVal != 0 )
+		if( result.ErrorVal != (int)eBraveBexError.eBraveBexErrorSuccess )
 			BraveBexUtils.DebugLogWarning( "Error getting results from getFacebookFriendsData.  One of this users friends data may be corrupt.  ErrorCode: " + result.ErrorVal );
 		
 		//modify the fbFriends list to add the extra data
@@ -1188,7 +1188,7 @@ public class GlobalDataModel : MonoBehaviour
 				//old characters
 				if( (charDataItem.CharacterType == 3 ||
 					charDataItem.CharacterType == 4 ||
-					charDataItem.CharacterType == 5 ))
+					charDataItem.CharacterType == (int)GlobalConstants.CharacterType.OldChild ))
 				{
 					_oldKids.Add( charDataItem );
 				}
@@ -1267,16 +1267,16 @@ public class GlobalDataModel : MonoBehaviour
 		
 		//The items to connect to the appropriate spots on the wall for the  2 story house
 		
-		if (currentHouse != 3) {
+		if (currentHouse != (int)HouseType.eHouseType.VICTORIAN) {
 			AddOwnedAndActiveItemToDatabase ( Player.UserName, 410086); //f bed, bed or jmy bed -- these are the same skus switch on sex
 		}
-		if (currentHouse == 1 || currentHouse == 2 ) {
+		if (currentHouse == (int)HouseType.eHouseType.RANCH || currentHouse == (int)HouseType.eHouseType.MODERN ) {
 			AddOwnedAndActiveItemToDatabase ( Player.UserName, 410087 ); // f bed, desk or jmy desk -- these are the same skus switch on sex
 		}
-		if (currentHouse == 2 ) {
+		if (currentHouse == (int)HouseType.eHouseType.MODERN ) {
 			AddOwnedAndActiveItemToDatabase ( Player.UserName, 410088 ); // fbed, table or jmy table -- these are the same skus switch on sex
 		}
-		if (currentHouse == 2)  {			
+		if (currentHouse == (int)HouseType.eHouseType.MODERN)  {			
 			AddOwnedAndActiveItemToDatabase ( Player.UserName, 410089);  // fbed, lamp or jmylamp -- these are the same skus switch on sex
 		}		
 		
