@@ -479,11 +479,9 @@ public class BraveBexWebService : MonoBehaviour
         if (optionalNode.Value.Key as string == "OwnedItems")
         {
             result.OwnedItems = new List<Int64>();
-            Int64 item;
             foreach (SimpleTreeNode<DictionaryEntry> itemNode in optionalNode.Children)
             {
-                item = Convert.ToInt64(itemNode.Value.Value);
-                result.OwnedItems.Add(item);
+                result.OwnedItems.Add(Convert.ToInt64(itemNode.Value.Value));
             }
             optionalNodeMarker++;
         }
@@ -496,11 +494,9 @@ public class BraveBexWebService : MonoBehaviour
         if (optionalNode.Value.Key as string == "ActiveItems")
         {
             result.ActiveItems = new List<Int64>();
-            Int64 item;
             foreach (SimpleTreeNode<DictionaryEntry> itemNode in optionalNode.Children)
             {
-                item = Convert.ToInt64(itemNode.Value.Value);
-                result.ActiveItems.Add(item);
+                result.ActiveItems.Add(Convert.ToInt64(itemNode.Value.Value));
             }
             optionalNodeMarker++;
         }
@@ -716,11 +712,11 @@ public class BraveBexWebService : MonoBehaviour
             character.Children.Add(new DictionaryEntry("Birthday", charData.Birthday.ToString("o")));
 
             SimpleTreeNode<DictionaryEntry> careersRoot = character.Children.Add(new DictionaryEntry("Careers", null));
-            foreach (BrinoVia.WebServices.ReturnObjects.Structs.CareerData carData in charData.Careers)
+            foreach (BrinoVia.WebServices.ReturnObjects.Structs.CareerData careerData in charData.Careers)
             {
                 SimpleTreeNode<DictionaryEntry> career = careersRoot.Children.Add(new DictionaryEntry("CareerData", null));
-                career.Children.Add(new DictionaryEntry("CareerType", carData.CareerType));
-                career.Children.Add(new DictionaryEntry("NumWorked", carData.NumWorked));
+                career.Children.Add(new DictionaryEntry("CareerType", careerData.CareerType));
+                career.Children.Add(new DictionaryEntry("NumWorked", careerData.NumWorked));
             }
         }
         tree.Children.Add(new DictionaryEntry("sessionID", sessionID));
@@ -1140,11 +1136,9 @@ public class BraveBexWebService : MonoBehaviour
         if (optionalNode.Value.Key as string == "IdList")
         {
             List<Int64> idList = new List<Int64>();
-            Int64 thisNum;
             foreach (SimpleTreeNode<DictionaryEntry> idNode in optionalNode.Children)
             {
-                thisNum = Convert.ToInt64(idNode.Value.Value);
-                idList.Add(thisNum);
+                idList.Add(Convert.ToInt64(idNode.Value.Value));
             }
             result.IdList = idList.ToArray();
             optionalNodeMarker++;
@@ -1158,11 +1152,9 @@ public class BraveBexWebService : MonoBehaviour
         if (optionalNode.Value.Key as string == "ChangeTypeList")
         {
             List<int> changeTypeList = new List<int>();
-            int changeType;
             foreach (SimpleTreeNode<DictionaryEntry> changeTypeNode in optionalNode.Children)
             {
-                changeType = Convert.ToInt32(changeTypeNode.Value.Value);
-                changeTypeList.Add(changeType);
+                changeTypeList.Add(Convert.ToInt32(changeTypeNode.Value.Value));
             }
             result.ChangeTypeList = changeTypeList.ToArray();
             optionalNodeMarker++;
@@ -1435,15 +1427,15 @@ public class BraveBexWebService : MonoBehaviour
         SimpleTreeNode<DictionaryEntry> friendsDataRoot = currentNode.Children[1];
         List<BrinoVia.WebServices.ReturnObjects.Structs.BraveBexFacebookFriendData> friendsDataList = new List<BrinoVia.WebServices.ReturnObjects.Structs.BraveBexFacebookFriendData>();
         BrinoVia.WebServices.ReturnObjects.Structs.BraveBexFacebookFriendData friendData = null;
-        foreach (SimpleTreeNode<DictionaryEntry> datNode in friendsDataRoot.Children)
+        foreach (SimpleTreeNode<DictionaryEntry> friendNode in friendsDataRoot.Children)
         {
-            if (datNode.Children.Count == 4)
+            if (friendNode.Children.Count == 4)
             {
                 friendData = new BrinoVia.WebServices.ReturnObjects.Structs.BraveBexFacebookFriendData();
-                friendData.Happiness = Convert.ToDouble(datNode.Children[0].Value.Value);
-                friendData.HasAvailableChildrenForMarriage = Convert.ToBoolean(datNode.Children[1].Value.Value);
-                friendData.NetWorth = Convert.ToInt32(datNode.Children[2].Value.Value);
-                friendData.NeighborhoodHappiness = Convert.ToDouble(datNode.Children[3].Value.Value);
+                friendData.Happiness = Convert.ToDouble(friendNode.Children[0].Value.Value);
+                friendData.HasAvailableChildrenForMarriage = Convert.ToBoolean(friendNode.Children[1].Value.Value);
+                friendData.NetWorth = Convert.ToInt32(friendNode.Children[2].Value.Value);
+                friendData.NeighborhoodHappiness = Convert.ToDouble(friendNode.Children[3].Value.Value);
             }
             else
             {
@@ -1713,11 +1705,9 @@ public class BraveBexWebService : MonoBehaviour
         if (optionalNode.Value.Key as string == "MessageIDs")
         {
             List<Int64> messageIdList = new List<Int64>();
-            Int64 newId;
             foreach (SimpleTreeNode<DictionaryEntry> messageIdNode in optionalNode.Children)
             {
-                newId = Convert.ToInt64(messageIdNode.Value.Value);
-                messageIdList.Add(newId);
+                messageIdList.Add(Convert.ToInt64(messageIdNode.Value.Value));
             }
             result.MessageIDs = messageIdList.ToArray();
             optionalNodeMarker++;

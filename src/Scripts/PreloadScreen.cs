@@ -55,7 +55,7 @@ public class PreloadScreen : MonoBehaviour
     {
 		if (level != 0 && level != 3)
 		{
-			loadingText.gameObject.SetActive(false);
+			loadingText.SetActive(false);
 			loadingGraphic.gameObject.SetActive(false);
         	gameObject.SetActive(false);
 		}

@@ -153,9 +153,9 @@ public class TestGuiScript : MonoBehaviour
     public void OnGUI()
     {
         int itop = 10;
-        int ibottom = 30;
+        int buttonHeight = 30;
 
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "BraveBex Purchase Item Request"))
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "BraveBex Purchase Item Request"))
         {
             if (sessionID == string.Empty)
             {
@@ -167,7 +167,7 @@ public class TestGuiScript : MonoBehaviour
                 ReturnObject retObj = webservice.PurchaseItem(userName, sessionID, 12345678, 5);
             }
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -185,8 +185,8 @@ public class TestGuiScript : MonoBehaviour
             }
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "BraveBex Sell Item Request"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "BraveBex Sell Item Request"))
         {
             if (sessionID == string.Empty)
             {
@@ -198,7 +198,7 @@ public class TestGuiScript : MonoBehaviour
                 ReturnObject retObj = webservice.SellItem(userName, sessionID, 12345678, 5);
             }
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -216,8 +216,8 @@ public class TestGuiScript : MonoBehaviour
             }
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "BraveBex Update Character Request"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "BraveBex Update Character Request"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -229,7 +229,7 @@ public class TestGuiScript : MonoBehaviour
                 ReturnObject retObj = webservice.UpdateCharacter(input, sessionID);
             }
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -247,8 +247,8 @@ public class TestGuiScript : MonoBehaviour
             }
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "BraveBex Post User Data Request"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "BraveBex Post User Data Request"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -260,7 +260,7 @@ public class TestGuiScript : MonoBehaviour
                 ReturnObject retObj = webservice.PostUserData(input, sessionID);
             }
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -279,13 +279,13 @@ public class TestGuiScript : MonoBehaviour
         }
 
 
-        itop += ibottom + 5; 
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "** BraveBex Login Request **"))
+        itop += buttonHeight + 5; 
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "** BraveBex Login Request **"))
         {
             LogonReturn retObj = webservice.LoginUser(userName, password);
             sessionID = retObj.Session;
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             webservice.LoginUserCompleted += delegate(object sender, LoginUserCompletedEventArgs e)
             {
@@ -294,13 +294,13 @@ public class TestGuiScript : MonoBehaviour
             webservice.LoginUserAsync(userName, password);
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "BraveBex FB Login Request"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "BraveBex FB Login Request"))
         {
             LogonReturn retObj = webservice.LoginFacebookUser(fbID);
             sessionID = retObj.Session;
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             webservice.LoginFacebookUserCompleted += delegate(object sender, LoginFacebookUserCompletedEventArgs e)
             {
@@ -309,13 +309,12 @@ public class TestGuiScript : MonoBehaviour
             webservice.LoginFacebookUserAsync(fbID);
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "** GetUserData Request **"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "** GetUserData Request **"))
         {
-            UserDataReturn retObj = webservice.GetUserData(userName);
-            userData = retObj;
+            userData = webservice.GetUserData(userName);
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             webservice.GetUserDataCompleted += delegate(object sender, GetUserDataCompletedEventArgs e)
             {
@@ -324,13 +323,12 @@ public class TestGuiScript : MonoBehaviour
             webservice.GetUserDataAsync(userName);
         }
 
-        itop += ibottom + 5;
-        if (GUI.Button(new Rect(10, itop, 220, ibottom), "GetUserData By FB Request"))
+        itop += buttonHeight + 5;
+        if (GUI.Button(new Rect(10, itop, 220, buttonHeight), "GetUserData By FB Request"))
         {
-            UserDataReturn retObj = webservice.GetUserDataByFB(fbID);
-            userData = retObj;
+            userData = webservice.GetUserDataByFB(fbID);
         }
-        if (GUI.Button(new Rect(230, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(230, itop, 50, buttonHeight), "async"))
         {
             webservice.GetUserDataByFBCompleted += delegate(object sender, GetUserDataByFBCompletedEventArgs e)
             {
@@ -339,7 +337,7 @@ public class TestGuiScript : MonoBehaviour
             webservice.GetUserDataByFBAsync(fbID);
         }
 
-        itop += ibottom + 5; 
+        itop += buttonHeight + 5; 
         Rect r;
         r = new Rect();
         r.x = 10;
@@ -363,13 +361,13 @@ public class TestGuiScript : MonoBehaviour
         r.height = 200;
         itop += 55;
         if (results != null) {
-            string xxxx = string.Empty;
-            EnumParmTree(results, ref xxxx);
-            GUI.Label(r, xxxx);
+            string treeText = string.Empty;
+            EnumParmTree(results, ref treeText);
+            GUI.Label(r, treeText);
         }
 
         itop = 10;
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "BraveBex Upd Actv Itms Request"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "BraveBex Upd Actv Itms Request"))
         {
             if (sessionID == string.Empty)
             {
@@ -380,7 +378,7 @@ public class TestGuiScript : MonoBehaviour
                 BrinoVia.WebServices.ReturnObjects.ReturnObject retObj = webservice.UpdateActiveItems(userName, sessionID, 12345678, -1);
             }
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             if (sessionID == string.Empty)
             {
@@ -395,7 +393,7 @@ public class TestGuiScript : MonoBehaviour
                 webservice.UpdateActiveItemsAsync(userName, sessionID, 12345678, -1);
             }
         }
-        if (GUI.Button(new Rect(600, itop, 25, ibottom), "R"))
+        if (GUI.Button(new Rect(600, itop, 25, buttonHeight), "R"))
         {
             if (sessionID == string.Empty)
             {
@@ -406,7 +404,7 @@ public class TestGuiScript : MonoBehaviour
                 BrinoVia.WebServices.ReturnObjects.ReturnObject retObj = webservice.UpdateActiveItems(userName, sessionID, -1, 12345678);
             }
         }
-        if (GUI.Button(new Rect(625, itop, 60, ibottom), "R-async"))
+        if (GUI.Button(new Rect(625, itop, 60, buttonHeight), "R-async"))
         {
             if (sessionID == string.Empty)
             {
@@ -422,13 +420,13 @@ public class TestGuiScript : MonoBehaviour
             }
         }
 
-        itop += ibottom + 5;
+        itop += buttonHeight + 5;
 
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "Create Facebook User"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "Create Facebook User"))
         {
             BrinoVia.WebServices.ReturnObjects.ReturnObject retObj = webservice.CreateFacebookUser(fbID);
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             webservice.CreateFacebookUserCompleted += (sender, e) =>
             {
@@ -437,13 +435,13 @@ public class TestGuiScript : MonoBehaviour
             webservice.CreateFacebookUserAsync(fbID);
         }
 
-        itop += ibottom + 5;
+        itop += buttonHeight + 5;
 
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "Create User"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "Create User"))
         {
             BrinoVia.WebServices.ReturnObjects.ReturnObject retObj = webservice.CreateUser(userName, password, email);
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             webservice.CreateUserCompleted += (sender, e) =>
             {
@@ -452,9 +450,9 @@ public class TestGuiScript : MonoBehaviour
             webservice.CreateUserAsync(userName, password, email);
         }
 
-        itop += ibottom + 5;
+        itop += buttonHeight + 5;
 
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "Create Character"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "Create Character"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -466,7 +464,7 @@ public class TestGuiScript : MonoBehaviour
                 BrinoVia.WebServices.ReturnObjects.ReturnObject retObj = webservice.CreateCharacter(input, sessionID);
             }
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -485,14 +483,14 @@ public class TestGuiScript : MonoBehaviour
             }
         }
 
-        itop += ibottom + 5;
+        itop += buttonHeight + 5;
 
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "Get FB Friend Data"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "Get FB Friend Data"))
         {
             BuildFacebookFriendIdsInput();
             FacebookFriendsReturn retVal = webservice.GetFacebookFriendsData(fbFriendIds);
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             BuildFacebookFriendIdsInput();
             webservice.GetFacebookFriendsDataCompleted += (sender, e) =>
@@ -502,9 +500,9 @@ public class TestGuiScript : MonoBehaviour
             webservice.GetFacebookFriendsDataAsync(fbFriendIds);
         }
 
-        itop += ibottom + 5;
+        itop += buttonHeight + 5;
 
-        if (GUI.Button(new Rect(330, itop, 220, ibottom), "Post Timed Action Data"))
+        if (GUI.Button(new Rect(330, itop, 220, buttonHeight), "Post Timed Action Data"))
         {
             if (userData == null || sessionID == string.Empty)
             {
@@ -514,7 +512,7 @@ public class TestGuiScript : MonoBehaviour
             {
             }
         }
-        if (GUI.Button(new Rect(550, itop, 50, ibottom), "async"))
+        if (GUI.Button(new Rect(550, itop, 50, buttonHeight), "async"))
         {
             if (userData == null || sessionID == string.Empty)
             {

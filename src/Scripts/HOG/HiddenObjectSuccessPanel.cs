@@ -152,15 +152,15 @@ public class HiddenObjectSuccessPanel : HiddenObjectBasePanel
 	{
         string scene_name = HiddenObjectGameLauncher.instance.sceneName;
         scene_name = scene_name.Substring(0, 1).ToUpper() + scene_name.Substring (1);
-		TimedActionType[] waitBeforeCallingForADecoratItem = new TimedActionType[] { 
+		TimedActionType[] rewardTimerTypes = new TimedActionType[] { 
 			TimedActionType.getActionByName("waitBefore" + scene_name + "Reward1"),
 			TimedActionType.getActionByName("waitBefore" + scene_name + "Reward2"),
 			TimedActionType.getActionByName("waitBefore" + scene_name + "Reward3") 
 		};
-        MonoBehaviour.print("Looking for waitBefore" + scene_name + "Reward1 and it seemed to have worked: " + waitBeforeCallingForADecoratItem[0]);
+        MonoBehaviour.print("Looking for waitBefore" + scene_name + "Reward1 and it seemed to have worked: " + rewardTimerTypes[0]);
 		for(int i=0; i<3; i++)
 		{
-			TimedAction timer = TimedActionManager.instance.getAction(waitBeforeCallingForADecoratItem[i]);
+			TimedAction timer = TimedActionManager.instance.getAction(rewardTimerTypes[i]);
 			if (timer != null)
 			{
 				MonoBehaviour.print("TIMER[" + i + "] = " + timer.usesSinceLastUpdate + ", " + timer.timeSinceLastUse + ", " + timer.lastTimeUsed);

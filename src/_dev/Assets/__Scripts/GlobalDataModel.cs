@@ -553,8 +553,7 @@ public class GlobalDataModel : MonoBehaviour
 		string messageBody = sender.first_name + " sent a gift" + "§" + "Hey!  Your friend " + sender.first_name + " " + sender.last_name + " sent you a " + gift.name;
 		
 		//FBUserIdSender, FBUserIdRecipient, MessageID, itemID, MessageBody
-		SendGiftInput giftInput = new SendGiftInput( You.FacebookID, recipient.uid, -1, gift.uid, messageBody, gift.price);
-		return giftInput;
+		return new SendGiftInput( You.FacebookID, recipient.uid, -1, gift.uid, messageBody, gift.price);
 	}
 	
 	public void SendGift( SendGiftInput giftInput, BasicDataServiceCallback callback )
@@ -613,8 +612,7 @@ public class GlobalDataModel : MonoBehaviour
 			// Create a bogus / default user model.  May fill in some data from household / player webservice results
 			CreateDefaultUser();
 			Player.UserName = userResult.Username;
-			long fbID = -1;
-			Player.FacebookID = fbID;
+			Player.FacebookID = -1;
 			SessionID = userResult.Session;	//set session id now, because these calls require current session
 			lastLogin = userResult.LastAccess;
 		}
@@ -1094,18 +1092,14 @@ public class GlobalDataModel : MonoBehaviour
 	{
 		_afService.GetUserDataCompleted -= GetUserDataCompletedEventHandler;
 		
-		UserDataReturn result = e.Result; 
-			
-		PopulateCurrentModelWithUserData( result );
+		PopulateCurrentModelWithUserData( e.Result );
 	}
 
 	protected void GetUserDataByFBCompletedEventHandler( object sender, GetUserDataByFBCompletedEventArgs e )
 	{
 		_afService.GetUserDataByFBCompleted -= GetUserDataByFBCompletedEventHandler;
 		
-		UserDataReturn result = e.Result; 
-			
-		PopulateCurrentModelWithUserData( result );
+		PopulateCurrentModelWithUserData( e.Result );
 	}
 	
 	protected void PopulateCurrentModelWithUserData( UserDataReturn userDataResult )
@@ -1403,9 +1397,7 @@ public class GlobalDataModel : MonoBehaviour
 	{
 		_afService.UpdateItemStateCompleted -= UpdateItemStateCompletedEventHandler;
 		
-		ReturnObject result = e.Result;
-		
-		GenericWebserviceResultHandler( "UpdateItemState: ", result );
+		GenericWebserviceResultHandler( "UpdateItemState: ", e.Result );
 	}
 	
 	
@@ -1486,13 +1478,13 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 	{
 		_afService.UpdatePlacedItemCompleted -= UpdatePlacedItemCompletedEventHandler;
 		
-		UpdateReturn id = e.Result;
+		UpdateReturn result = e.Result;
 		EquippedHouseholdItem item = _UpdatePlacedItemCallbackItem;
 		
-		if( id.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
+		if( result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
 		{
 			//if it is brand new, spend money, update the active item, and add it to the placedItems list
-			if( id.DataChangeType == DataChangeType.dsDataNew && item != null)
+			if( result.DataChangeType == DataChangeType.dsDataNew && item != null)
 			{
 				//if it's set as the active item don't spend any money, just close out the topper job
 				if( EquipedHouseholdItemManager.instance.getActiveItemCurrentlyEquippedByType(item.type) == item )
@@ -1509,14 +1501,14 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 				}
 				
 				houseHold.placedItems.Add( item.placedItemData );
-				item.dataID = id.Id;
+				item.dataID = result.Id;
 			}
 
 			_UpdatePlacedItemCallbackItem = null;
 		}
 		else 
 		{
-			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: UpdatePlacedItem   Error Code: " + id.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)id.ErrorVal ) );
+			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: UpdatePlacedItem   Error Code: " + result.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)result.ErrorVal ) );
 		}
 	}
 
@@ -1531,10 +1523,10 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 	{
 		_afService.RemovePlacedItemCompleted -= RemovePlacedItemCompletedEventHandler;
 		
-		ReturnObject id = e.Result;
+		ReturnObject result = e.Result;
 		EquippedHouseholdItem item = _RemovePlacedItemCallbackItem;
 		
-		if( id.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
+		if( result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
 		{
 			if( item != null)
 			{
@@ -1551,7 +1543,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		}
 		else 
 		{
-			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: RemovePlacedItem   Error Code: " + id.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)id.ErrorVal ) );
+			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: RemovePlacedItem   Error Code: " + result.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)result.ErrorVal ) );
 		}
 	}
 	
@@ -1572,13 +1564,13 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 	{
 		_afService.UpdateGardenPlotsCompleted -= UpdateGardenPlotsCompletedEventHandler;
 		
-		UpdateListReturn id = e.Result;
+		UpdateListReturn result = e.Result;
 		GardenPlotData[] plots = _updateGardenPlotsCallbackPlots;
 		_updateGardenPlotsCallbackPlots = null;
 		
-		if( id.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess ) 
+		if( result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess ) 
 		{
-			if( plots.Length != id.IdList.Length || id.IdList.Length != id.ChangeTypeList.Length )
+			if( plots.Length != result.IdList.Length || result.IdList.Length != result.ChangeTypeList.Length )
 			{
 				Debug.LogError("ERROR - posting plot data input/output count (or result ids to changetypes) doesn't match.  Not continuing.");
 				return;
@@ -1586,10 +1578,10 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		
 			// any new plots get a new ID from the webservice.  Here we look up the plots
 			// and assign the new IDs back into the plots that we passed to the webservice
-			for( int i = 0; i < id.IdList.Length; i++ )
+			for( int i = 0; i < result.IdList.Length; i++ )
 			{
 				long oldPlotId = plots[i].PlotID;
-				long currentPlotId = id.IdList[i];
+				long currentPlotId = result.IdList[i];
 				
 				if( oldPlotId != currentPlotId )
 				{					
@@ -1604,7 +1596,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 					GardenPlotManager.Instance.ReassignPlotID( plot, currentPlotId );
 				}
 				
-				if( id.ChangeTypeList[i] == (int)DataChangeType.dsDataNew )
+				if( result.ChangeTypeList[i] == (int)DataChangeType.dsDataNew )
 				{
 					YourHousehold.gardenPlots.Add( plots[i] );
 				}
@@ -1612,7 +1604,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		}
 		else 
 		{
-			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: UpdateGardenPlots   Error Code: " + id.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)id.ErrorVal ) );
+			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: UpdateGardenPlots   Error Code: " + result.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)result.ErrorVal ) );
 		}
 	}
 	
@@ -1627,10 +1619,10 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 	{
 		_afService.RemoveGardenPlotsByGardenIDCompleted -= RemoveGardenPlotsByGardenIDCompletedEventHandler;
 		
-		ReturnObject id = e.Result;
+		ReturnObject result = e.Result;
 		EquippedHouseholdItem item = _RemoveGardenPlotsItemCallbackItem;
 		
-		if( id.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
+		if( result.ErrorVal == (int)eBraveBexError.eBraveBexErrorSuccess )
 		{
 			if( item != null)
 			{
@@ -1642,7 +1634,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 		}
 		else 
 		{
-			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: RemoveGardenPlotsByGardenID   Error Code: " + id.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)id.ErrorVal ) );
+			BraveBexUtils.DebugLogError( "Error in BraveBexWebService: RemoveGardenPlotsByGardenID   Error Code: " + result.ErrorVal + "   Error Message: " + eBraveBexErrorLookup.eBraveBexErrorToString( (eBraveBexError)result.ErrorVal ) );
 		}
 	}
 	
