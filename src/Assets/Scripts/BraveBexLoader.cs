@@ -39,7 +39,7 @@ public class BraveBexLoader : MonoBehaviour
 		public BundleLocationRecord (string i_id, string i_url, int i_version, int i_loadTime)
 		{
 			_id = i_id;
-			_url = i_url.StartsWith ("http", true, null) ? i_url : BraveBexLoader._BuildUrl ("", BraveBexLoader.AssetBundlePath + i_url);
+			_url = i_url.StartsWith ("http", true, null) ? i_url : BraveBexLoader._BuildUrl (_baseDataURL, BraveBexLoader.AssetBundlePath + i_url);
 			_version = i_version;
 			_loadTime = i_loadTime;
 		}
@@ -80,7 +80,7 @@ public class BraveBexLoader : MonoBehaviour
 			: base (i_id, "", i_version, i_loadTime)
 		{
 			_bundle = i_bundle;
-			_url = BraveBexLoader._BuildUrl ("", i_url);
+			_url = BraveBexLoader._BuildUrl (_baseDataURL, i_url);
 		}
 
 		public string Bundle { get { return _bundle; } }
@@ -145,7 +145,7 @@ public class BraveBexLoader : MonoBehaviour
 		_assetsManifest = new Dictionary<string, AssetLocationRecord>();
 		_bundleLoadRequests = new Dictionary<string, BundleLoadRequest>();
 
-		GenericLoader<string> loader = new GenericLoader<string>("");
+		GenericLoader<string> loader = new GenericLoader<string>(_baseDataURL);
 		
 			StartCoroutine (loader.RequestLoad (string.Empty, _BuildUrl (_baseManifestURL, BraveBexLoader.XMLDataPath + "manifest.xml"), ParseManifest));
 	}
@@ -255,7 +255,7 @@ public class BraveBexLoader : MonoBehaviour
 			// Now do the actual load.
 			BundleLocationRecord blr = _bundlesManifest[i_bundleId];
 			
-			GenericLoader<AssetBundle> loader = new GenericLoader<AssetBundle>("");
+			GenericLoader<AssetBundle> loader = new GenericLoader<AssetBundle>(_baseDataURL);
 			StartCoroutine (loader.RequestLoad (i_bundleId, blr.Url, delegate(AssetBundle a) {
 				_loaded[i_bundleId] = a;
 				_bundleLoadRequests[i_bundleId].LoadingComplete (a);

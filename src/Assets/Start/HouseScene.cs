@@ -527,8 +527,8 @@ public static class HouseScene
 			SceneKit.Control<UIButton>( department, household.transform, department );
 		StoreButtons( household.transform );
 
-		StoreScreen( "StoreScreen", panelManager );
-		StoreScreen( "StoreScreenClothing", panelManager );
+		BuildStoreScreen( "StoreScreen", panelManager );
+		BuildStoreScreen( "StoreScreenClothing", panelManager );
 	}
 
 	static void StoreButtons( Transform panel )
@@ -537,7 +537,7 @@ public static class HouseScene
 		SceneKit.Control<UIButton>( "Redeem", panel, "Redeem" );
 	}
 
-	static void StoreScreen( string name, Transform panelManager )
+	static void BuildStoreScreen( string name, Transform panelManager )
 	{
 		StoreScreen screen = SceneKit.Panel<StoreScreen>( name, panelManager );
 		Transform t = screen.transform;

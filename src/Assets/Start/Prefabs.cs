@@ -180,7 +180,7 @@ public static class Prefabs
 			GardenPlot plot = plotObject.AddComponent<GardenPlot>();
 			SceneKit.Set( plot, "_farm", farm );
 			farm.plots.Add( plot );
-			System.Collections.Generic.List<string> stages = new System.Collections.Generic.List<string> { "garden:garden", "garden:sprout", "garden:withered1", "garden:withered2" };
+			List<string> stages = new List<string> { "garden:garden", "garden:sprout", "garden:withered1", "garden:withered2" };
 			for( int type = 1; type < PlantSeedType.allTypes.Length; type++ )
 			{
 				stages.Add( ePlantStage.getNameByType( ePlantStage.growing, PlantSeedType.allTypes[type].name ) );
@@ -324,7 +324,7 @@ public static class Prefabs
 	{
 		UIStateToggleBtn garment = (UIStateToggleBtn)SceneKit.Make( type.Name, null, type ).GetComponent( type );
 		XMLNode clothing = new XMLReader().read( ( Resources.Load( "xml/minigames/clothing", typeof( TextAsset ) ) as TextAsset ).text );
-		System.Collections.Generic.List<string> ids = new System.Collections.Generic.List<string>();
+		List<string> ids = new List<string>();
 		foreach( XMLNode item in new XPath().parse( clothing, "Item" ) )
 			ids.Add( item.attributes["id"] );
 		garment.states = ids.ToArray();
@@ -386,9 +386,9 @@ public static class Prefabs
 		vault.position = new Vector3( 0, 0, 100 ); // in front of the GUI camera
 		SceneKit.Set( game, "_gameBackground", SceneKit.Make( "Background", vault ).AddComponent<PackedSprite>() );
 		SceneKit.Set( game, "introAnimParent", SceneKit.Make( "IntroAnim", vault ).transform );
-		System.Collections.Generic.List<GameObject> boxes = new System.Collections.Generic.List<GameObject>();
-		System.Collections.Generic.List<GameObject> items = new System.Collections.Generic.List<GameObject>();
-		System.Collections.Generic.List<GameObject> checks = new System.Collections.Generic.List<GameObject>();
+		List<GameObject> boxes = new List<GameObject>();
+		List<GameObject> items = new List<GameObject>();
+		List<GameObject> checks = new List<GameObject>();
 		for( int i = 0; i < 10; i++ )
 		{
 			boxes.Add( GuiThing( "Shelf" + i, vault ) );
@@ -411,7 +411,7 @@ public static class Prefabs
 		GamePanel<AppraisalPausePanel>( "PauseAppraisalPanel", panels, "Resume", "Quit" );
 		AppraisalSuccessPanel success = GamePanel<AppraisalSuccessPanel>( "AppraisalSuccessPanel", panels, "PlayAgain", "Quit", "Share" );
 		SuccessPanel( success );
-		System.Collections.Generic.List<SpriteText> prices = new System.Collections.Generic.List<SpriteText>();
+		List<SpriteText> prices = new List<SpriteText>();
 		for( int i = 0; i < 10; i++ )
 			prices.Add( SceneKit.Label( "Price" + i, success.transform, "" ) );
 		SceneKit.Set( success, "_prices", prices );
@@ -438,7 +438,7 @@ public static class Prefabs
 	// The ten names of the things a game wants found.
 	static void NamesToFind( MonoBehaviour game, Transform parent )
 	{
-		System.Collections.Generic.List<SpriteText> names = new System.Collections.Generic.List<SpriteText>();
+		List<SpriteText> names = new List<SpriteText>();
 		for( int i = 1; i <= 10; i++ )
 			names.Add( SceneKit.Label( "Name" + i, parent, "" ) );
 		SceneKit.Set( game, "_names", names );
