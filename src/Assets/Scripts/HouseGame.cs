@@ -570,7 +570,7 @@ public class HouseGame : MonoBehaviour
 		Household houseHold = globalDataModel.houseHold;
 		houseHold.AddLemons(-1);
 		houseHold.AddToBankBalance(bonus);
-		OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", bonus);
+		OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, bonus);
 
 		if (_lemonadeChild == null)
 			return;

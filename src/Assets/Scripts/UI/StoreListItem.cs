@@ -225,10 +225,10 @@ public class StoreListItem : MonoBehaviour
                         }
                 }
                 globalDataModel.houseHold.SpendMoney(storeItem.price);
-                OCTrackingSingleton.GenericEvent(new string[]{"event35", "event8"},
-                                                    "iBraveBex:Grocery Item Purchase",
+                OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_SPENT, TrackingEvent.OCE_GAME_ACTION},
+                                                    TrackingEvent.OCGA_GROCERY_ITEM_PURCHASE,
                                                     string.Empty,
-                                                    ";;;;event35=",
+                                                    TrackingEvent.OCP_COIN_SPENT_VALUE,
                                                     storeItem.price);
             }
             else

@@ -1533,7 +1533,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 				YourHousehold.placedItems.Remove( item.placedItemData );
 				if( item.price > 0 ) {
 					YourHousehold.AddToBankBalance(item.price);
-					OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", item.price);
+					OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, item.price);
 				}
 				
 				item.dispose();
@@ -1921,7 +1921,7 @@ private void AddOwnedAndActiveItemToDatabase( string userName, long itemID)
 	private void SellItemCompleteHandler( object sender, SellItemCompletedEventArgs e )
 	{
 		_afService.SellItemCompleted -= SellItemCompleteHandler;
-		OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", _sellItemCompletedPrice);
+		OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, _sellItemCompletedPrice);
 		_sellItemCompletedPrice = 0;
 		GenericWebserviceResultHandler( "SellItem: ", e.Result );
 	}

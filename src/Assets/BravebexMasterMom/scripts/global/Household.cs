@@ -179,7 +179,7 @@ public class Household : IDisposable
 			if (action.usesSinceLastUpdate > 0)
 			{
 				AddToBankBalance(100);
-				OCTrackingSingleton.GenericEvent(new string[] { "event52" }, string.Empty, string.Empty, ";;;;event52=", 100f);
+				OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_COIN_EARNED }, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, 100f);
 				postNow = true;
 			}
 			break;
@@ -595,7 +595,7 @@ public class Household : IDisposable
 		if (insuranceType != null)
 		{
 			AddToBankBalance(-insuranceType.payment);
-			OCTrackingSingleton.GenericEvent(new string[] { "event35" }, string.Empty, string.Empty, ";;;;event35=", insuranceType.payment);
+			OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_COIN_SPENT }, string.Empty, string.Empty, TrackingEvent.OCP_COIN_SPENT_VALUE, insuranceType.payment);
 		}
 	}
 

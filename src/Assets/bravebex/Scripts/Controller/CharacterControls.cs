@@ -158,7 +158,7 @@ public class CharacterControls : MonoBehaviour {
 			state.speed = 0.5F;
 		}
 
-		thisAnimation["idle"].speed = 0;
+		thisAnimation[STAND].speed = 0;
         if ( thisAnimation[ METAL_DETECTOR_STAND ] )
         {
             thisAnimation[ METAL_DETECTOR_STAND ].speed = 0;
@@ -320,7 +320,7 @@ public class CharacterControls : MonoBehaviour {
 
 				bool disaster = false;
 				bool canDrive = false;
-				if( XMLData.houseHoldItems[ itemName ].clickAction == "repair" || XMLData.houseHoldItems[ itemName ].clickAction == "watch_tv" ) {
+				if( XMLData.houseHoldItems[ itemName ].clickAction == eActionType.REPAIR || XMLData.houseHoldItems[ itemName ].clickAction == eActionType.WATCH_TV ) {
 
 					//Check to see if they clicked on a disaster.  Disasters won't allow for any other clickable actions.
 					if( globalDataModel.AtHome ) {
@@ -372,7 +372,7 @@ public class CharacterControls : MonoBehaviour {
 							if(character.CharacterType != 2){
 								soundFXManager.StopDance(character.CharacterType == 0);
 							}
-							if( character.State == 17 )
+							if( character.State == eCharacterState.sellingLemonade )
 							{
 								GameObject.Find("HouseGame").GetComponent<HouseGame>().stopLemonadeStand();
 							}
@@ -506,7 +506,7 @@ public class CharacterControls : MonoBehaviour {
 		}
 
 		//Make sure we stop lemonade if we're selling it
-		if ( character.State == 17 ) {
+		if ( character.State == eCharacterState.sellingLemonade ) {
 			GameObject.Find("HouseGame").GetComponent<HouseGame>().stopLemonadeStand();
 		}
 		idle ();
@@ -577,8 +577,8 @@ public class CharacterControls : MonoBehaviour {
 		// do not exit metal dectector mode if taking treasure out of chest or moving puzzle pieces around
 		if( MetalDetectorManager.instance.metalDetectorModeOn == true &&
 			MetalDetectorManager.instance.currentCharacter == this.character &&
-			actionData.action != "startTreasureHunt" &&
-			actionData.action != "digForTreasure"
+			actionData.action != eActionType.START_TREASURE_HUNT &&
+			actionData.action != eActionType.DIG_FOR_TREASURE
 		  )
 		{
 			MetalDetectorManager.instance.metalDetectorModeOn = false;
@@ -588,13 +588,13 @@ public class CharacterControls : MonoBehaviour {
 
 		if( globalDataModel.AtHome ) {
 			switch ( actionData.action ) {
-			case "saunaSit":
+			case eActionType.SAUNA_SIT:
 				actionData.showActionBar = false;
 				actionData.idleWhenDone = false;
 				actionData.allowOtherActions = true;
 				break;
 
-			case "sit":
+			case SIT:
 				actionData.showActionBar = false;
 				actionData.idleWhenDone = false;
 				actionData.allowOtherActions = true;
@@ -689,7 +689,7 @@ public class CharacterControls : MonoBehaviour {
 				}
 				break;
 
-			case "zenRake":
+			case eActionType.ZEN_RAKE:
                 if ( character is ChildCharacter) {
 					errorChild = true;
 				} else {
@@ -730,7 +730,7 @@ public class CharacterControls : MonoBehaviour {
 				break;
 
 
-			case "watch_tv":
+			case eActionType.WATCH_TV:
 				actionData.time = 9000;
 				actionData.callBack = handleActionComplete;
 				actionData.showActionBar = true;
@@ -755,7 +755,7 @@ public class CharacterControls : MonoBehaviour {
 				actionData.idleWhenDone = true;
 				break;
 
-			case "cook":
+			case eActionType.COOK:
 
 				if ( globalDataModel.houseHold.FoodSupply > 0 ) {
 					actionData.time = 30000;
@@ -776,12 +776,12 @@ public class CharacterControls : MonoBehaviour {
 				actionData.idleWhenDone = true;
 				break;
 
-			case "openPaper":
+			case eActionType.OPEN_PAPER:
 				UIPanelManager.instance.BringIn( "NewspaperPanel" );
 				actionData = new ActionData( STAND );
 				break;
 
-			case "openInbox":
+			case eActionType.OPEN_INBOX:
 				if( globalDataModel.FBConnected ){
 					UIPanelManager.instance.BringIn( "InboxPanel" );
 				}else{
@@ -790,11 +790,11 @@ public class CharacterControls : MonoBehaviour {
 				actionData = new ActionData( STAND );
 				break;
 
-			case "feedPet":
+			case eActionType.FEED_PET:
 
 				break;
 
-			case "takeVitamin":
+			case eActionType.TAKE_VITAMIN:
 				if ( globalDataModel.houseHold.VitaminSupply > 0 && !character.hadVitaminsToday) {
 					bonus = ActionBonusType.getBonusByName ( actionData.action );
 					globalDataModel.houseHold.AddVitamins(-1);
@@ -810,24 +810,24 @@ public class CharacterControls : MonoBehaviour {
 				actionData = new ActionData( STAND );
 				break;
 
-			case "coin":
+			case eActionType.PICKUP_COIN:
 				bonus = ActionBonusType.getBonusByName ( actionData.action );
 				floatingTextController.displayFloatingText ( ( "COINS +" + bonus.value ).ToUpper () );
 				globalDataModel.YourHousehold.AddToBankBalance ( bonus.value );
-				OCTrackingSingleton.GenericEvent  (new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", bonus.value );
-				soundFXManager.PlaySound ( "bravebex_sfx_Coins" );
+				OCTrackingSingleton.GenericEvent  (new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, bonus.value );
+				soundFXManager.PlaySound ( SoundType.COINS );
 				m_grid.RemoveItemFromGrid ( actionData.item as GameObject );
 				UnityEngine.Object.Destroy(actionData.item);
 				globalDataModel.houseHold.randomEventManager.coinCount--;
 				break;
 
-			case "happyIcon":
+			case eActionType.HAPPY_ICON:
 				bonus = ActionBonusType.getBonusByName ( actionData.action );
 				floatingTextController.displayFloatingText ( ( "HAPPINESS + 1" ).ToUpper () );
 				character.AddPositives(1);
-				soundFXManager.PlaySound ( "bravebex_sfx_Coins" );
+				soundFXManager.PlaySound ( SoundType.COINS );
 				break;
-			case "lemon":
+			case eActionType.PICKUP_LEMON:
 				bonus = ActionBonusType.getBonusByName ( actionData.action );
 				floatingTextController.displayFloatingText ( ( "LEMON +" + bonus.value ).ToUpper () );
 				globalDataModel.YourHousehold.AddLemons ( bonus.value );
@@ -836,7 +836,7 @@ public class CharacterControls : MonoBehaviour {
 				globalDataModel.houseHold.randomEventManager.lemonCount--;
 				break;
 
-			case "iceCream":
+			case eActionType.ICE_CREAM:
 				bonus = ActionBonusType.getBonusByName ( actionData.action );
 				floatingTextController.displayFloatingText ( ( "FOOD +" + bonus.value + "\nPOSITIVES +" + bonus.value ).ToUpper () );
 				globalDataModel.YourHousehold.AddFood ( bonus.value );
@@ -845,14 +845,14 @@ public class CharacterControls : MonoBehaviour {
 				UnityEngine.Object.Destroy ( actionData.item );
 				break;
 
-			case "pickFlower":
+			case eActionType.PICK_FLOWER:
 				actionData.time = 1000;
 				actionData.callBack = handleActionComplete;
 				actionData.showActionBar = true;
 				actionData.idleWhenDone = true;
 				break;
 
-			case "playSand":
+			case eActionType.PLAY_IN_SAND:
                 if ( !( character is ChildCharacter) ) {
 					errorAdult = true;
 				} else {
@@ -863,7 +863,7 @@ public class CharacterControls : MonoBehaviour {
 				}
 				break;
 
-			case "playTrampoline":
+			case eActionType.PLAY_TRAMPOLINE:
                 if ( !( character is ChildCharacter) ) {
 					errorAdult = true;
 				} else {
@@ -874,7 +874,7 @@ public class CharacterControls : MonoBehaviour {
 				}
 				break;
 
-			case "sitInStand":
+			case eActionType.SIT_IN_STAND:
                 if ( !( character is ChildCharacter) ) {
 					errorAdult = true;
 				} else {
@@ -894,7 +894,7 @@ public class CharacterControls : MonoBehaviour {
 				}
 				break;
 
-			case "sellLemonade":
+			case eActionType.SELL_LEMONADE:
 				actionData.time = 10000;
 				actionData.callBack = handleActionComplete;
 				actionData.showActionBar = true;
@@ -902,7 +902,7 @@ public class CharacterControls : MonoBehaviour {
 				takeAction(actionData);
 				return;
 
-			case "openFridge":
+			case eActionType.OPEN_FRIDGE:
 				if ( character is ChildCharacter ) {
 					errorChild = true;
 				} else {
@@ -912,26 +912,26 @@ public class CharacterControls : MonoBehaviour {
 				}
 				break;
 
-			case "washDishes":
+			case eActionType.WASH_DISHES:
 				actionData.time = 30000;
 				actionData.callBack = handleActionComplete;
 				actionData.showActionBar = true;
 				actionData.idleWhenDone = true;
 				break;
 
-			case "digForTreasure":
+			case eActionType.DIG_FOR_TREASURE:
 				MetalDetectorManager.instance.removeTreasure();
 
 				int coinsToAdd = 50 * ( (int)Mathf.Ceil( UnityEngine.Random.value * 9.0f) + 1 );
 				globalDataModel.houseHold.AddToBankBalance( coinsToAdd );
-                OCTrackingSingleton.GenericEvent( new string[] { "event52" }, string.Empty, string.Empty, ";;;;event52=", coinsToAdd );
+                OCTrackingSingleton.GenericEvent( new string[] { TrackingEvent.OCE_COIN_EARNED }, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, coinsToAdd );
 
 				popupInformation = "You have found " + coinsToAdd + " coins in a treasure chest buried in your yard!";
 				EZGUIController.AddPopup("Found Treasure!", popupInformation);
 
 				break;
 
-			case "startTreasureHunt":
+			case eActionType.START_TREASURE_HUNT:
 				if ( character is ChildCharacter ) {
 					errorChild = true;
 				} else if( globalDataModel.houseHold.canWeTreasureHunt() ) {
@@ -950,7 +950,7 @@ public class CharacterControls : MonoBehaviour {
 							{
 								(this.character.accessory[0] as GameObject).GetComponent<SkinnedMeshRenderer>().enabled = false;
 							}
-							if(this.character.Profile.Sex == 0)
+							if(this.character.Profile.Sex == (int)GlobalConstants.Characters.Male)
 							{
 								this.character.SetOutfit("outfit_m_explore", false);
 							}
@@ -966,17 +966,17 @@ public class CharacterControls : MonoBehaviour {
 					actionData = new ActionData( STAND );
 				}
 				break;
-			case "plantHarvest":
+			case eActionType.PLANT_HARVEST:
 				
 				PlantAndHarvestController.instance.HandleGardenPlotAction( actionData.item as GameObject );
 				break;
-			case "enterAttic":
+			case eActionType.ENTER_ATTIC:
 				AtticGameLauncher.instance.enterModeFromHouse();
 				return;
-			case "enterAppraisal":
+			case eActionType.ENTER_APPRAISAL:
 				AppraisalGameLauncher.instance.enterModeFromHouse();
 				return;
-			case "enterHOG":
+			case eActionType.ENTER_HOG:
 				UnityEngine.MonoBehaviour.print( "ENTERING HOG FROM ITEM: " + actionData.item.name );
 				if( actionData.item.name == "AFItem_Outdoor_Garage" ){
 					HiddenObjectGameLauncher.instance.enterModeFromHouse( "garage" );
@@ -989,8 +989,8 @@ public class CharacterControls : MonoBehaviour {
 				}
 				return;
 			//Extra's go here, these dont' really belong in the list
-			case "animate":
-				actionData.action = "idle";
+			case eActionType.ANIMATE_OBJECT:
+				actionData.action = IDLE;
 				break;
 			}
 		} else {
@@ -1098,7 +1098,7 @@ public class CharacterControls : MonoBehaviour {
 			CleanUpDirtPile(actionData.item as GameObject);
 			break;
 
-		case "pickFlower":
+		case eActionType.PICK_FLOWER:
 			m_grid.RemoveItemFromGrid ( actionData.item as GameObject );
 			UnityEngine.Object.Destroy ( actionData.item );
 			globalDataModel.houseHold.randomEventManager.flowerCount--;
@@ -1114,7 +1114,7 @@ public class CharacterControls : MonoBehaviour {
 			ItemStateManager.instance.UpgradeGarden ( XMLData.GetStaticItemByInstance(actionData.item.GetInstanceID()).ID, actionData.item as GameObject );
 			break;
 
-		case "zenRake":
+		case eActionType.ZEN_RAKE:
 			rakeMesh.enabled = false;
 			TimedAction action = TimedActionManager.instance.getAction ( TimedActionType.WAIT_FOR_ZEN_RAKE, item.uid.ToString () );
 			if ( action != null ) {
@@ -1122,7 +1122,7 @@ public class CharacterControls : MonoBehaviour {
 			}
 			break;
 			
-		case "watch_tv":
+		case eActionType.WATCH_TV:
 			break;
 
 		case EAT:
@@ -1143,7 +1143,7 @@ public class CharacterControls : MonoBehaviour {
 			}
 			break;
 
-		case "washDishes":
+		case eActionType.WASH_DISHES:
 			MeshRenderer dirtyMesh = ( actionData.item as GameObject ).GetComponent<MeshRenderer> ();
 			MeshRenderer cleanMesh = GameObject.Find ( "AFItem_dishes_clean" ).GetComponent<MeshRenderer> ();
 			if ( dirtyMesh ) {
@@ -1152,10 +1152,10 @@ public class CharacterControls : MonoBehaviour {
 			}
 			break;
 
-		case "cook":
+		case eActionType.COOK:
 			break;
 
-		case "sellLemonade":
+		case eActionType.SELL_LEMONADE:
 			GameObject.Find("HouseGame").GetComponent<HouseGame>().sellLemonade ( bonus.value );
 			return;
 			
@@ -1186,7 +1186,7 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	public void doneWorking ( ActionData actionData, bool receivedBonus ) {
-		soundFXManager.PlaySound( "bravebex_sfx_Money" );
+		soundFXManager.PlaySound( SoundType.MONEY );
 		//check if we can get a promotion
 		if ( character.completeWork ( (int)(character.Position.rate * ( receivedBonus ? 1.5 : 1 )) ) ) {
 			EZGUIController.AddPopup(
@@ -1234,7 +1234,7 @@ public class CharacterControls : MonoBehaviour {
 
 			case "coin":
 				yourHousehold.AddToBankBalance ( value );
-				OCTrackingSingleton.GenericEvent  (new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", value );
+				OCTrackingSingleton.GenericEvent  (new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, value );
 				break;
 
 		    case "food and positives":
@@ -1256,7 +1256,7 @@ public class CharacterControls : MonoBehaviour {
 						value = bonus.value;
 
 						yourHousehold.AddPositives ( value );
-						soundFXManager.PlaySound ( "bravebex_sfx_ooh" );
+						soundFXManager.PlaySound ( SoundType.OOH );
 						TimedActionManager.instance.updateAction(TimedActionType.WAIT_FOR_FLOWERS);
 					}
 
@@ -1304,11 +1304,11 @@ public class CharacterControls : MonoBehaviour {
 			return;
 		}
 		//If we are selling lemonade and switch states, close our stand!
-		if ( character.State == 17 && actionData.action != "sellLemonade" ) {
+		if ( character.State == eCharacterState.sellingLemonade && actionData.action != eActionType.SELL_LEMONADE ) {
 			GameObject.Find("HouseGame").GetComponent<HouseGame>().stopLemonadeStand();
 		}
 
-		if ( actionData.action != "idle" ) {
+		if ( actionData.action != IDLE ) {
 			character.needBubble.HideBubble();
 		}
 
@@ -1320,13 +1320,13 @@ public class CharacterControls : MonoBehaviour {
 
 
 		switch ( actionData.action ) {
-		case "sit":
+		case SIT:
 			sit  ();
 			jumpToItem( item );
 			metalDetecting = false;
 			break;
 
-		case "feedPet":
+		case eActionType.FEED_PET:
 			metalDetecting = false;
 			feedPet ();
 			break;
@@ -1356,13 +1356,13 @@ public class CharacterControls : MonoBehaviour {
 			jumpToItem( item );
 			break;
 
-		case "zenRake":
+		case eActionType.ZEN_RAKE:
 			metalDetecting = false;
 			rake ();
 			jumpToItem( item );
 			break;
 
-		case "watch_tv":
+		case eActionType.WATCH_TV:
 			couch = EquipedHouseholdItemManager.instance.FindLinkedItem("AFItem_Couch");
 			if( couch != null )
 			{
@@ -1373,13 +1373,13 @@ public class CharacterControls : MonoBehaviour {
 			}
 			break;
 
-		case "openFridge":
+		case eActionType.OPEN_FRIDGE:
 			metalDetecting = false;
 			jumpToItem( item );
 			openFridge ();
 			break;
 
-		case "cook":
+		case eActionType.COOK:
 			cook ();
 			break;
 
@@ -1455,15 +1455,15 @@ public class CharacterControls : MonoBehaviour {
 
 			//hard coded bubble Jacuzzi check and sound
 			if( item.name.IndexOf("Jacuzzi") > -1 ){
-				soundFXManager.PlaySound( "bravebex_sfx_Jacuzzi", true );
-				_currentSound = "bravebex_sfx_Jacuzzi";
+				soundFXManager.PlaySound( SoundType.JACUZZI, true );
+				_currentSound = SoundType.JACUZZI;
 			}else{
                 QuestManager.instance.HandleQuestRelatedAction( 11 );
 			}
 
 			break;
 
-		case "saunaSit":
+		case eActionType.SAUNA_SIT:
 			metalDetecting = false;
 			sauna ();
 			jumpToItem( item );
@@ -1475,76 +1475,76 @@ public class CharacterControls : MonoBehaviour {
 			shower ();
 			break;
 
-		case "coin":
+		case eActionType.PICKUP_COIN:
 			jumpToItem( item );
 			metalDetecting = false;
 			baseJumpTo ();
 			break;
 
-		case "happyIcon":
+		case eActionType.HAPPY_ICON:
 			jumpToItem( item );
 			metalDetecting = false;
 			baseJumpTo ();
 			break;
 
-		case "lemon":
+		case eActionType.PICKUP_LEMON:
 			jumpToItem( item );
 			metalDetecting = false;
 			baseJumpTo ();
 			break;
 
-		case "iceCream":
+		case eActionType.ICE_CREAM:
 			metalDetecting = false;
 			jumpToItem( item );
 			baseJumpTo ();
 			break;
 
-		case "pickFlower":
+		case eActionType.PICK_FLOWER:
 			metalDetecting = false;
 			garden ();
 			jumpToItem( item );
 			break;
 
-		case "playSand":
+		case eActionType.PLAY_IN_SAND:
 			playInSand ();
 			jumpToItem( item );
 			break;
 
-		case "playTrampoline":
+		case eActionType.PLAY_TRAMPOLINE:
 			playTrampoline ();
 			jumpToItem( item );
 			break;
-		case "sellLemonade":
+		case eActionType.SELL_LEMONADE:
 			break;
 
-		case "sitInStand":
+		case eActionType.SIT_IN_STAND:
 			sit ();
-			character.State = 17;
+			character.State = eCharacterState.sellingLemonade;
 			jumpToItem( item );
 			break;
 
-		case "washDishes":
+		case eActionType.WASH_DISHES:
 			metalDetecting = false;
 			washDishes ();
 			jumpToItem( item );
 			thisAnimation.Play( STAND );
 			break;
 
-		case "digForTreasure":
+		case eActionType.DIG_FOR_TREASURE:
 			jumpToItem( item );
 			baseJumpTo();
 			metalDetecting = false;
 			break;
 
-		case "startTreasureHunt":
-			character.State = 0;
+		case eActionType.START_TREASURE_HUNT:
+			character.State = eCharacterState.idle;
 			thisAnimation.Play( metalDetecting ? METAL_DETECTOR_STAND : STAND );
 			jumpToItem( item );
             metalDetectorObj = item;
             metalDetectorObj.SetActive( !metalDetecting );
             break;
 
-		case "idle":
+		case IDLE:
 			//move us to our open cell if not in bed
 			if ( charSource ) {
 				charSource.MoveToClosestOpenCell ();
@@ -1598,7 +1598,7 @@ public class CharacterControls : MonoBehaviour {
 
 	//Animation methods
 	public void idle() {
-		character.State = 0;
+		character.State = eCharacterState.idle;
 		character.objectOccupied = null;
         if( metalDetecting )
         {
@@ -1616,64 +1616,64 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void sit(){
-		character.State = 2;
+		character.State = eCharacterState.sitting;
 		thisAnimation.Play ( SIT );
 	}
 
     protected void work() {
-		character.State = 3;
+		character.State = eCharacterState.working;
 		if ( Settings.MINIGAMES_ENABLED == false ) {
-			soundFXManager.PlaySound ( "bravebex_sfx_Typing", true );
-			_currentSound = "bravebex_sfx_Typing";
+			soundFXManager.PlaySound ( SoundType.TYPING, true );
+			_currentSound = SoundType.TYPING;
 		}
 		thisAnimation.Play ( WORK );
 	}
 
 	protected void rake() {
-		soundFXManager.PlaySound ( "bravebex_sfx_Raking" );
-		_currentSound = "bravebex_sfx_Raking";
-		character.State = 4;
+		soundFXManager.PlaySound ( SoundType.RAKING );
+		_currentSound = SoundType.RAKING;
+		character.State = eCharacterState.raking;
 		thisAnimation.Play ( RAKE );
 		rakeMesh.enabled = true;
 	}
 
 	protected void sweep() {
-		soundFXManager.PlaySound ( "bravebex_sfx_Sweeping", true );
-		_currentSound = "bravebex_sfx_Sweeping";
-		character.State = 11;
+		soundFXManager.PlaySound ( SoundType.SWEEPING, true );
+		_currentSound = SoundType.SWEEPING;
+		character.State = eCharacterState.sweeping;
 		thisAnimation.Play ( SWEEP );
 		broomMesh.enabled = true;
 	}
 
 	protected void garden() {
-		soundFXManager.PlaySound ( "bravebex_sfx_Gardening" );
-		_currentSound = "bravebex_sfx_Gardening";
-		character.State = 5;
+		soundFXManager.PlaySound ( SoundType.GARDENING );
+		_currentSound = SoundType.GARDENING;
+		character.State = eCharacterState.gardening;
 		thisAnimation.Play ( GARDEN );
 	}
 
 	protected void watchTV(){
-		soundFXManager.PlaySound ( "bravebex_sfx_TV" );
-		_currentSound = "bravebex_sfx_TV";
-		character.State = 6;
+		soundFXManager.PlaySound ( SoundType.TV );
+		_currentSound = SoundType.TV;
+		character.State = eCharacterState.watching_tv;
 		thisAnimation.Play ( WATCH_TV );
 	}
 
 	protected void eat(){
-		soundFXManager.PlaySound ( "bravebex_sfx_Eat", true );
-		_currentSound = "bravebex_sfx_Eat";
-		character.State = 8;
+		soundFXManager.PlaySound ( SoundType.EAT, true );
+		_currentSound = SoundType.EAT;
+		character.State = eCharacterState.eating;
 		thisAnimation.Play( EAT );
 	}
 
 	protected void openFridge(){
-		character.State = 19;
+		character.State = eCharacterState.atFridge;
 		UIPanelManager.instance.BringIn( "OpenFridgePanel" );
 		thisAnimation.Play( IDLE );
 	}
 
 	protected void cook(){
-		character.State = 18;
+		character.State = eCharacterState.cooking;
 		thisAnimation.Play( IDLE );
 	}
 
@@ -1683,10 +1683,10 @@ public class CharacterControls : MonoBehaviour {
 	/// <param name="stove">Stove.</param>
 	public void CookOnStove( GameObject stove ) {
 		jumpToItem ( stove );
-		character.State = 18;
+		character.State = eCharacterState.cooking;
 		thisAnimation.Play( IDLE );
 
-		ActionData actionData = new ActionData("cook");
+		ActionData actionData = new ActionData(eActionType.COOK);
 		actionData.allowOtherActions = false;
 		actionData.callBack = doneCooking;
 		actionData.idleWhenDone = true;
@@ -1741,14 +1741,14 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void exercise(){
-		soundFXManager.PlaySound ( "bravebex_sfx_Treadmill", true );
-		_currentSound = "bravebex_sfx_Treadmill";
-		character.State = 9;
+		soundFXManager.PlaySound ( SoundType.TREADMILL, true );
+		_currentSound = SoundType.TREADMILL;
+		character.State = eCharacterState.exercising;
 		thisAnimation.Play( EXERCISE );
 
 		//Change to workout outfit
 		string outfitKey;
-		if( character.Profile.Sex == 0 ) {
+		if( character.Profile.Sex == (int)GlobalConstants.Characters.Male ) {
 			outfitKey = "outfit_m_05";
 		} else {
 			outfitKey = "outfit_f_03";
@@ -1787,17 +1787,17 @@ public class CharacterControls : MonoBehaviour {
 
 	protected void dance(){
 		soundFXManager.Dance(character.CharacterType == 0);
-		character.State = 12;
+		character.State = eCharacterState.dancing;
 		thisAnimation.Play( DANCE );
 	}
 
 	protected void talk(){
-		character.State = 13;
+		character.State = eCharacterState.talking;
 		thisAnimation.Play( TALK );
 	}
 
 	protected void sleep(){
-		character.State = 14;
+		character.State = eCharacterState.sleeping;
 		thisAnimation.Play ( SLEEP );
 
 		//Change to pajama outfit
@@ -1807,7 +1807,7 @@ public class CharacterControls : MonoBehaviour {
 			outfitKey += "k_";
 		}
 		outfitKey += "outfit_";
-		if( character.Profile.Sex == 0 )
+		if( character.Profile.Sex == (int)GlobalConstants.Characters.Male )
 			outfitKey += "m";
 		else
 			outfitKey += "f";
@@ -1816,7 +1816,7 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void swim(){
-		character.State = 15;
+		character.State = eCharacterState.swimming;
         thisAnimation.Play(SWIM);
 
 		//Change to swimwear outfits
@@ -1825,7 +1825,7 @@ public class CharacterControls : MonoBehaviour {
 			outfitKey += "k_";
 		}
 		outfitKey += "outfit_";
-		if( character.Profile.Sex == 0 )
+		if( character.Profile.Sex == (int)GlobalConstants.Characters.Male )
 			outfitKey += "m";
 		else
 			outfitKey += "f";
@@ -1843,7 +1843,7 @@ public class CharacterControls : MonoBehaviour {
 	private IEnumerator ApplySkinColorToShirt()
 	{
 		yield return 0;
-		if (this.character.Profile.Sex == 0 && this.character.CharacterType != 2)
+		if (this.character.Profile.Sex == (int)GlobalConstants.Characters.Male && this.character.CharacterType != 2)
 		{
 			SkinnedMeshRenderer foundTShirtRenderer = null;
 			Transform[] transforms = this.character.objPlayer.transform.gameObject.GetComponentsInChildren<Transform>();
@@ -1868,19 +1868,19 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void sauna(){
-		character.State = 21;
+		character.State = eCharacterState.saunaSit;
 		thisAnimation.Play( SWIM );
 	}
 
 	protected void shower() {
-		soundFXManager.PlaySound ( "bravebex_sfx_Shower" );
-		_currentSound = "bravebex_sfx_Shower";
-		character.State = 16;
+		soundFXManager.PlaySound ( SoundType.SHOWER );
+		_currentSound = SoundType.SHOWER;
+		character.State = eCharacterState.showering;
 		thisAnimation.Play( SHOWER );
 	}
 
 	protected void feedPet() {
-		character.State = 0;
+		character.State = eCharacterState.idle;
 		//Check to make sure we have enough food
 		if ( globalDataModel.houseHold.PetFoodSupply > 0 )
 		{
@@ -1917,22 +1917,22 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void playInSand() {
-		character.State = 7;
+		character.State = eCharacterState.playing;
 		thisAnimation.Play( PLAY_IN_SAND );
 	}
 
 	protected void playTrampoline() {
-		character.State = 7;
+		character.State = eCharacterState.playing;
 		thisAnimation.Play( PLAY_TRAMPOLINE );
 	}
 
 	protected void washDishes() {
-		character.State = 20;
+		character.State = eCharacterState.washingDishes;
 		thisAnimation.Play( IDLE );
 	}
 
 	protected void baseJumpTo () {
-		character.State = 0;
+		character.State = eCharacterState.idle;
 		thisAnimation.Play( IDLE );
 		stopAction ();
 	}
@@ -1951,7 +1951,7 @@ public class CharacterControls : MonoBehaviour {
 
 	public void stopAction ( bool shouldIdle, bool shouldGoToOpen ) {
 		if ( _currentAction != null && _currentAction.allowOtherActions ) {
-			_currentAction = new ActionData ( "stop", null, 0 );
+			_currentAction = new ActionData ( eActionType.STOP, null, 0 );
 			_currentAction.allowOtherActions = false;
 
 			if ( shouldIdle ) {
@@ -1968,12 +1968,12 @@ public class CharacterControls : MonoBehaviour {
 	private string GetAttachPoint( string sAppend = "" ) {
 		string attachPoint = "AttachPoint_";
 		if(character.CharacterType == 2){
-			if( character.Profile.Sex == 0 )
+			if( character.Profile.Sex == (int)GlobalConstants.Characters.Male )
 				attachPoint += "BOY";
 			else
 				attachPoint += "GIRL";
 		}else{
-			if( character.Profile.Sex == 0 )
+			if( character.Profile.Sex == (int)GlobalConstants.Characters.Male )
 				attachPoint += "MALE";
 			else
 				attachPoint += "FEMALE";
