@@ -77,52 +77,52 @@ public class WeatherManager
 	{
 		switch(conditionCode)
 		{
-		case 1:
+		case GeoDataWeatherType.clear:
 			basicWeather = "sun";
 			return WeatherType.SUNNY;
-		case 2:
+		case GeoDataWeatherType.haze:
 			basicWeather = "sun";
 			return WeatherType.SUNNY_CLOUDY;
-		case 3:
+		case GeoDataWeatherType.partlycloudy:
 			basicWeather = "sun";
 			return WeatherType.SUNNY_CLOUDY;
-		case 4:
+		case GeoDataWeatherType.fog:
 			basicWeather = "sun";
 			return WeatherType.CLOUDY;
-		case 5:
+		case GeoDataWeatherType.drizzle:
 			basicWeather = "rain";
 			return WeatherType.RAIN;
-		case 6:
+		case GeoDataWeatherType.cloudy:
 			basicWeather = "sun";
 			return WeatherType.CLOUDY;
-		case 7:
+		case GeoDataWeatherType.windy:
 			basicWeather = "sun";
 			return WeatherType.WINDY;
-		case 8:
+		case GeoDataWeatherType.flurries:
 			basicWeather = "snow";
 			return WeatherType.SNOW_WINDY;
-		case 9:
+		case GeoDataWeatherType.partlycloudyshowers:
 			basicWeather = "snow";
 			return WeatherType.SUNNY_WINTRY_MIX;
-		case 10:
+		case GeoDataWeatherType.rain:
 			basicWeather = "rain";
 			return WeatherType.RAIN;
-		case 11:
+		case GeoDataWeatherType.thunderstorms:
 			basicWeather = "rain";
 			return WeatherType.LIGHTNING;
-		case 12:
+		case GeoDataWeatherType.partlycloudythunderstorms:
 			basicWeather = "rain";
 			return WeatherType.LIGHTNING;
-		case 13:
+		case GeoDataWeatherType.rainsnowmix:
 			basicWeather = "snow";
 			return WeatherType.SUNNY_WINTRY_MIX;
-		case 14:
+		case GeoDataWeatherType.freezingrain:
 			basicWeather = "rain";
 			return WeatherType.RAIN;
-		case 15:
+		case GeoDataWeatherType.snowshowers:
 			basicWeather = "snow";
 			return WeatherType.SNOW_GREY_CLOUDS;
-		case 16:
+		case GeoDataWeatherType.snow:
 			basicWeather = "snow";
 			return WeatherType.SNOW_GREY_CLOUDS;
 		default:

@@ -10,7 +10,7 @@ public class Cell
 	List<GameObject> _occupying;
 	Walls _walls;
 
-	public int floorType = 0;
+	public int floorType = FloorType.UNKNOWN;
 
 	public Cell( int i, int j, int x, int y )
 	{
@@ -128,7 +128,7 @@ public class Cell
 		/// </param>
 		public static int GetTypeByName( string name )
 		{
-			int type = 0;
+			int type = UNKNOWN;
 
 			switch( name )
 			{

@@ -42,14 +42,14 @@ public class EZGUIController : MonoBehaviour
 
 		if(topBarPanel)
 		{
-			characterNameText 		= ((SpriteText)topBarPanel.transform.Find("TopBarBack/CharacterNameText").GetComponent<SpriteText>());
-			hudHappinessSlider 		= ((UISlider)topBarPanel.transform.Find("TopBarBack/HappinessSlider").GetComponent<UISlider>());
-			houseGame				= (HouseGame)GameObject.Find("HouseGame").GetComponent<HouseGame>();
+			characterNameText 		= topBarPanel.transform.Find("TopBarBack/CharacterNameText").GetComponent<SpriteText>();
+			hudHappinessSlider 		= topBarPanel.transform.Find("TopBarBack/HappinessSlider").GetComponent<UISlider>();
+			houseGame				= GameObject.Find("HouseGame").GetComponent<HouseGame>();
 		}
 
 		if(topRightPanel)
 		{
-			moneyText 				= ((SpriteText)topRightPanel.transform.Find("MoneyText").GetComponent<SpriteText>());
+			moneyText 				= topRightPanel.transform.Find("MoneyText").GetComponent<SpriteText>();
 		}
 
 		if(genericPopupPanel)
@@ -62,19 +62,19 @@ public class EZGUIController : MonoBehaviour
 			((UIPanelBase)disasterPopupPanel).Dismiss();
 		}
 
-		globalDataModel = ((GameObject)GameObject.Find("Data Model/GlobalDataModel")).GetComponent<GlobalDataModel>();
+		globalDataModel = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>();
 		if (globalDataModel == null)
 		{
 			Debug.LogError("GlobalDataModel not found.");
 		}
 
-		GameObject soundFXObject = ((GameObject)GameObject.Find("SoundFXManager"));
+		GameObject soundFXObject = GameObject.Find("SoundFXManager");
 		if(soundFXObject != null)
 		{
 			soundFXManager = soundFXObject.GetComponent<SoundFXManager>();
 		}
 
-		_fbConnector = ((GameObject)GameObject.Find("Data Model/BraveBexFacebookConnector")).GetComponent<BraveBexFacebookConnector>();
+		_fbConnector = GameObject.Find("Data Model/BraveBexFacebookConnector").GetComponent<BraveBexFacebookConnector>();
 		if (_fbConnector == null)
 		{
 			Debug.LogError("BraveBexFacebookConnector not found for EZGuiController.");
@@ -90,7 +90,7 @@ public class EZGUIController : MonoBehaviour
 	{
 		if(_detectLeaks == null)
 		{
-			GameObject detectLeaksObj = ((GameObject)GameObject.Find("OopsStartDebug"));
+			GameObject detectLeaksObj = GameObject.Find("OopsStartDebug");
 			if(detectLeaksObj != null)
 			{
 				_detectLeaks = detectLeaksObj.GetComponent<DetectLeaks>();
@@ -157,7 +157,7 @@ public class EZGUIController : MonoBehaviour
 	{
 		Settings.DebugToggleMaxItemCount();
 
-		HUDController hud =((GameObject)GameObject.Find("House GUI/EZGui Camera/Screen Placement/HUD")).GetComponent<HUDController>();
+		HUDController hud =GameObject.Find("House GUI/EZGui Camera/Screen Placement/HUD").GetComponent<HUDController>();
 		if (hud!= null)
 		{
 			hud.DebugUpdateItemLimitCount();
@@ -186,7 +186,7 @@ public class EZGUIController : MonoBehaviour
 
 	static public void PostCharacterResult(int errorVal)
 	{
-		if(errorVal == 0)
+		if(errorVal == (int)eBraveBexError.eBraveBexErrorSuccess)
 		{
 			Debug.Log ("Post successful: character created");
 		}
@@ -205,7 +205,7 @@ public class EZGUIController : MonoBehaviour
 			//money
 			if(moneyText)
 			{
-				moneyText.Text = "" + (globalDataModel.houseHold.BankBalance).ToString("n0") ;
+				moneyText.Text = globalDataModel.houseHold.BankBalance.ToString("n0") ;
 			}
 			
 			if (globalDataModel.CurrentCharacter != null)
@@ -250,10 +250,10 @@ public class EZGUIController : MonoBehaviour
 		// Get the head camera if we don't have it yet.
 		if (headCam == null)
 		{
-			GameObject headCamParent= ((GameObject)GameObject.Find("HeadCamera"));
+			GameObject headCamParent= GameObject.Find("HeadCamera");
 			if (headCamParent != null)
 			{
-				headCam = ((GameObject)headCamParent).GetComponent< Camera>();
+				headCam = headCamParent.GetComponent< Camera>();
 			}
 			else
 			{
@@ -268,11 +268,11 @@ public class EZGUIController : MonoBehaviour
 		}
 		
 		Vector3 headLocalPos = headCam.transform.localPosition; 
-		if (i_char.CharacterType == 2)
+		if (i_char.CharacterType == CharacterTypes.Kid)
 		{
 			headLocalPos.y = 10;
 		}
-		else if (i_char.Profile.Sex == 1)
+		else if (i_char.Profile.Sex == (int)GlobalConstants.Characters.Female)
 		{
 			headLocalPos.y = 41;
 		}
@@ -446,7 +446,7 @@ public class EZGUIController : MonoBehaviour
 	
 	public static 	PopupPanel FindPopupPanel()
 	{
-		GameObject ezGUIControllerObj = ((GameObject)GameObject.Find("EZGUIController"));
+		GameObject ezGUIControllerObj = GameObject.Find("EZGUIController");
 		if (ezGUIControllerObj != null)
 		{
 			EZGUIController ezGUIController = ezGUIControllerObj.GetComponent<EZGUIController>();

@@ -50,11 +50,11 @@ public class EquipedHouseholdItemManager
 		Household houseHold = globalDataModel.houseHold;
 		List<long> defaults = new List<long>() { 410008, 410011, 410049, 410015, 410019, 410023, 410085 };
 		int currentHouse = houseHold.HouseType;
-		if( currentHouse != 3 )
+		if( currentHouse != (int)HouseType.eHouseType.VICTORIAN )
 			defaults.Add( 410086 );
-		if( currentHouse == 1 || currentHouse == 2 )
+		if( currentHouse == (int)HouseType.eHouseType.RANCH || currentHouse == (int)HouseType.eHouseType.MODERN )
 			defaults.Add( 410087 );
-		if( currentHouse == 2 )
+		if( currentHouse == (int)HouseType.eHouseType.MODERN )
 		{
 			defaults.Add( 410088 );
 			defaults.Add( 410089 );

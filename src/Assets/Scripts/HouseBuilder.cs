@@ -410,18 +410,18 @@ public class HouseBuilder : MonoBehaviour
             if (ID.IndexOf("SceneBoundry") == -1 && src != "Materials_Transparent_Swatch" )
             {
                 GameObject thisWall;
-                int outFace = -1, inFace = -1;
+                int outFace = WallCubeFaces.both, inFace = WallCubeFaces.both;
                 if (direction == "vertical")
                 {
                     // these walls are positioned front to back,
                     // so a vertical wall at xPos = 0 will appear to be
                     // outside the camera if it points in the +z direction.
                     // for this reason, we invert the values of the front / back walls.
-                    if (m_grid.TranslateToCell(position.x, position.z - 85).floorType == 2)
+                    if (m_grid.TranslateToCell(position.x, position.z - 85).floorType == Cell.FloorType.OUTDOOR)
                         outFace = WallCubeFaces.negZ;
                     else
                         inFace = WallCubeFaces.negZ;
-                    if (m_grid.TranslateToCell(position.x, position.z + 85).floorType == 2)
+                    if (m_grid.TranslateToCell(position.x, position.z + 85).floorType == Cell.FloorType.OUTDOOR)
                         outFace = WallCubeFaces.posZ;
                     else
                         inFace = WallCubeFaces.posZ;
@@ -429,11 +429,11 @@ public class HouseBuilder : MonoBehaviour
                 else
                 {
                     // these walls are positioned left to right from the exterior pov.
-                    if (m_grid.TranslateToCell(position.x - 85, position.z).floorType == 2)
+                    if (m_grid.TranslateToCell(position.x - 85, position.z).floorType == Cell.FloorType.OUTDOOR)
                         outFace = WallCubeFaces.negX;
                     else
                         inFace = WallCubeFaces.negX;
-                    if (m_grid.TranslateToCell(position.x + 85, position.z).floorType == 2)
+                    if (m_grid.TranslateToCell(position.x + 85, position.z).floorType == Cell.FloorType.OUTDOOR)
                         outFace = WallCubeFaces.posX;
                     else
                         inFace = WallCubeFaces.posX;

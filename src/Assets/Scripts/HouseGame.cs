@@ -100,7 +100,7 @@ public class HouseGame : MonoBehaviour
 			StorePetItem pet = item as StorePetItem;
 			if (pet != null && pet.petType != "fish" && globalDataModel.houseHold.Player.OwnedItems.Contains(pet.uid)
 				&& (pet.petType == "dog" ? PetController.instance.Dog : PetController.instance.Cat) == null)
-				Pet.CreatePet(globalDataModel, pet.petType == "dog" ? 0 : 1).AddToScene();
+				Pet.CreatePet(globalDataModel, pet.petType == "dog" ? ePetType.dog : ePetType.cat).AddToScene();
 		}
 
 		if (globalDataModel.AtHome)
@@ -555,7 +555,7 @@ public class HouseGame : MonoBehaviour
 	{
 		if (_lemonadeChild == null)
 			return;
-		_lemonadeChild.playerControls.actionItemClickHandler(new ActionData("sellLemonade", _lemonadeChild.objectOccupied));
+		_lemonadeChild.playerControls.actionItemClickHandler(new ActionData(eActionType.SELL_LEMONADE, _lemonadeChild.objectOccupied));
 	}
 
 	public void stopLemonadeStand()
@@ -576,7 +576,7 @@ public class HouseGame : MonoBehaviour
 			return;
 		if (houseHold.LemonSupply > 0)
 		{
-			_lemonadeChild.State = 17;
+			_lemonadeChild.State = eCharacterState.sellingLemonade;
 			WaitForCustomer();
 		}
 		else

@@ -18,7 +18,7 @@ public class HouseType
   public string url;
   public string description;
 
-  private static HouseType[] _allTypes = new HouseType[4];
+  private static HouseType[] _allTypes = new HouseType[(int)eHouseType.NUM_HOUSE_TYPES];
   private static bool _bInitialized = false;
 
   public static string GetHouseXmlAssetId( HouseType.eHouseType type )

@@ -92,7 +92,7 @@ public class MetalDetectorManager
 			finderType = 3;
 			if(_lastClosestDistance > 225f)
 			{
-				changeSound("bravebex_sfx_MetalDetectorClosest");
+				changeSound(SoundType.METAL_DETECTING_CLOSEST);
 			}
 		}
 		else if(distance <= 375f)
@@ -104,7 +104,7 @@ public class MetalDetectorManager
 			finderType = 1;
 			if(_lastClosestDistance > 750f)
 			{
-				changeSound("bravebex_sfx_MetalDetectorCloser");
+				changeSound(SoundType.METAL_DETECTING_CLOSER);
 			}
 		}
 		
@@ -114,9 +114,9 @@ public class MetalDetectorManager
 	
 	private void changeSound(string sound)
 	{
-		soundFXManager.stopSound("bravebex_sfx_MetalDetector");
-		soundFXManager.stopSound("bravebex_sfx_MetalDetectorCloser");
-		soundFXManager.stopSound("bravebex_sfx_MetalDetectorClosest");
+		soundFXManager.stopSound(SoundType.METAL_DETECTING);
+		soundFXManager.stopSound(SoundType.METAL_DETECTING_CLOSER);
+		soundFXManager.stopSound(SoundType.METAL_DETECTING_CLOSEST);
 		if(sound!=null && sound!= string.Empty)
 			soundFXManager.PlaySound(sound, true);
 	}
@@ -169,10 +169,10 @@ public class MetalDetectorManager
                     detector.transform.localPosition = new Vector3(0, 0, 0);
                     metalDetectorUI = detector.GetComponent<MetalDetectorUI>();
                     metalDetectorUI.gotoAndStop(0);
-                    changeSound("bravebex_sfx_MetalDetector");
+                    changeSound(SoundType.METAL_DETECTING);
                     Cell[] allGrassCells = m_grid.GetCells(
                         delegate(Cell a) {
-                            return(a.floorType == 2 && !a.walls.HasAny() && a.empty && a.i > 8 && a.i < 67 && a.j > 8 && a.j < 67);
+                            return(a.floorType == Cell.FloorType.OUTDOOR && !a.walls.HasAny() && a.empty && a.i > 8 && a.i < 67 && a.j > 8 && a.j < 67);
                         }
                     );
 

@@ -28,7 +28,7 @@ public class StoreCharacter : MonoBehaviour
 	public void Dress()
 	{
 		CharacterProfile profile = character.Profile;
-		bool isKid = character.CharacterType == 2;
+		bool isKid = character.CharacterType == CharacterTypes.Kid;
 		SetOutfit( ProfileUtil.getDescriptionString( "outfit", profile.Outfit, profile.Sex, isKid ) );
 		SetHair( ProfileUtil.getDescriptionString( "hair", profile.HairStyle, profile.Sex, isKid ) );
 		SetAccessory( ProfileUtil.getDescriptionString( "accessory", profile.Accessory, profile.Sex, isKid ) );

@@ -238,7 +238,7 @@ public class StoreListItem : MonoBehaviour
                     StorePetItem petItem = storeItem as StorePetItem;
                     if (petItem.petType == "cat")
                     {
-                        Pet cat = Pet.CreatePet(globalDataModel, 1);
+                        Pet cat = Pet.CreatePet(globalDataModel, ePetType.cat);
                         if (cat)
                         {
                             cat.AddToScene();
@@ -248,7 +248,7 @@ public class StoreListItem : MonoBehaviour
                     }
                     else if (petItem.petType == "dog")
                     {
-                        Pet dog = Pet.CreatePet(globalDataModel, 0);
+                        Pet dog = Pet.CreatePet(globalDataModel, ePetType.dog);
                         if (dog)
                         {
                             dog.AddToScene();

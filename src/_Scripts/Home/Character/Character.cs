@@ -286,9 +286,9 @@ public class Character : Actor {
 	// Prefix of the model prefabs: MaleModel, FemaleModel, BoyModel, GirlModel (and Store... for the store copy).
 	private string ModelName {
 		get {
-			if ( _characterType == 2 )
-				return Profile.Sex == 0 ? "Boy" : "Girl";
-			return Profile.Sex == 0 ? "Male" : "Female";
+			if ( _characterType == CharacterTypes.Kid )
+				return Profile.Sex == (int)GlobalConstants.Characters.Male ? "Boy" : "Girl";
+			return Profile.Sex == (int)GlobalConstants.Characters.Male ? "Male" : "Female";
 		}
 	}
 
@@ -320,9 +320,9 @@ public class Character : Actor {
 		StoreCharacter dresser = storeCharacter.GetComponent<StoreCharacter>();
 		dresser.character = this;
 		dresser.Dress();
-		storeCharacter.SetActive( _characterType == 0 );
+		storeCharacter.SetActive( _characterType == (int)GlobalConstants.CharacterType.Player );
 
-		bool isKid = _characterType == 2;
+		bool isKid = _characterType == CharacterTypes.Kid;
 		SetOutfit( ProfileUtil.getDescriptionString( "outfit", Profile.Outfit, Profile.Sex, isKid ), false );
 		SetHair( ProfileUtil.getDescriptionString( "hair", Profile.HairStyle, Profile.Sex, isKid ) );
 		SetAccessory( ProfileUtil.getDescriptionString( "accessory", Profile.Accessory, Profile.Sex, isKid ) );

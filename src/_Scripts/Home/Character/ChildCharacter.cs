@@ -9,7 +9,7 @@ public class ChildCharacter : Character {
 	// Equivelant to a constructor
 	public override void Init( AFCharacter source, CharacterProfile inProfile, Household houseHold ){
 		base.Init( source, inProfile, houseHold );
-		_characterType = 2;
+		_characterType = CharacterTypes.Kid;
 		_careerId = -1;
 	}
 

@@ -9,7 +9,7 @@ public static class ProfileUtil {
 	public static string getDescriptionString( string kind, int index, int sex, bool isKid )
 	{
 		string key = isKid ? "k_" : "";
-		key += kind + "_" + ( sex == 0 ? "m" : "f" ) + "_" + index.ToString( "00" );
+		key += kind + "_" + ( sex == (int)GlobalConstants.Characters.Male ? "m" : "f" ) + "_" + index.ToString( "00" );
 		return key;
 	}
 
@@ -17,7 +17,7 @@ public static class ProfileUtil {
 	{
 		CharacterProfile profile = new CharacterProfile();
 		profile.Sex = sex;
-		if ( sex == 0 ) {
+		if ( sex == (int)GlobalConstants.Characters.Male ) {
 			profile.Name = BOY_NAMES[ Random.Range( 0, BOY_NAMES.Length ) ];
 			profile.BodyType = Random.Range( 1, Settings.CHILD_MALE_BODY_NUM + 1 );
 			profile.HairStyle = Random.Range( 1, Settings.CHILD_MALE_HAIR_STYLE_NUM + 1 );

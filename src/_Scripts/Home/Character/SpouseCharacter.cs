@@ -5,7 +5,7 @@ public class SpouseCharacter : Character {
 	// Equivelant to a constructor
 	public override void Init( AFCharacter source, CharacterProfile inProfile, Household houseHold ){
 		base.Init( source, inProfile, houseHold );
-		_characterType = 1;
+		_characterType = (int)GlobalConstants.CharacterType.Spouse;
 	}
 
 	// Called independently of Init to not break XML load process.

@@ -125,7 +125,7 @@ public class Pet : Actor {
 		GameObject prefab = null;
 		Vector3 spawnPosition = new Vector3();
 		// Dog Prefab
-		if (pettype == 0) {
+		if (pettype == ePetType.dog) {
 			prefab = Resources.Load ("DogModel", typeof (GameObject)) as GameObject;
 			prefab.name = "Dog";
 			spawnPosition = new Vector3 (2100.0f, 0.0f, 2200.0f);
@@ -141,7 +141,7 @@ public class Pet : Actor {
 			Quaternion rotationOfPrefab = prefab.transform.rotation;
 			prefab = Instantiate (prefab, spawnPosition, rotationOfPrefab) as GameObject;
 			Pet newPet = prefab.GetComponent (typeof(Pet)) as Pet;
-			if( pettype == 0 ){
+			if( pettype == ePetType.dog ){
 				PetController.instance.Dog = newPet;
 			}
 			else {
@@ -191,7 +191,7 @@ public class Pet : Actor {
 		foreach (AnimationState state in thisAnimation)
 		{
 
-			if (state.name == WALK && _pettype == 0){
+			if (state.name == WALK && _pettype == ePetType.dog){
 				state.speed = .6f;
 			}
 			else {
@@ -242,7 +242,7 @@ public class Pet : Actor {
 
 		// Place the pet at the reference pos/under the house.
 		Vector3 startpos = PetController.instance.GetPetStartReference();
-		if( _pettype == 0 ){
+		if( _pettype == ePetType.dog ){
 			thisTransform.position = new Vector3( startpos.x, 0.0f, startpos.z-30.0f ); // Starts behind the house.
 		}
 		else {
@@ -433,7 +433,7 @@ public class Pet : Actor {
 	}
 
 	protected void eat () {
-		soundFXManager.PlaySound( "bravebex_sfx_Eat", true );
+		soundFXManager.PlaySound( SoundType.EAT, true );
 		actionTimer.stop();
 		actionTimer.reset();
 		actionTimer.call = FinishEating;
@@ -447,7 +447,7 @@ public class Pet : Actor {
 	}
 
 	protected void FinishEating(Timer timer) {
-		soundFXManager.stopSound( "bravebex_sfx_Eat" );
+		soundFXManager.stopSound( SoundType.EAT );
 		// Reset the last time the pet ate.
 		timeLastAte = Time.time;
 		UpdateNeedIcon();
@@ -459,7 +459,7 @@ public class Pet : Actor {
 
 	/**** Helper Functions ****/
 	private string GetAttachPoint(){
-		if( _pettype == 0 ){
+		if( _pettype == ePetType.dog ){
 			return "AttachPoint_DOG";
 		}
 		return "AttachPoint_CAT";

@@ -114,7 +114,7 @@ public class CharacterControls : MonoBehaviour {
                 else
                 {
                     metalDetectorObj.SetActive( true );
-                    character.SetOutfit( ProfileUtil.getDescriptionString( "outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == 2 ) );
+                    character.SetOutfit( ProfileUtil.getDescriptionString( "outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == CharacterTypes.Kid ) );
 
                     if( metalDetectorMesh != null )
                     {
@@ -369,8 +369,8 @@ public class CharacterControls : MonoBehaviour {
 						Debug.Log ( "not idling" );
 						if ( this.charSource ) {
 							Debug.Log ( "calling move" );
-							if(character.CharacterType != 2){
-								soundFXManager.StopDance(character.CharacterType == 0);
+							if(character.CharacterType != CharacterTypes.Kid){
+								soundFXManager.StopDance(character.CharacterType == (int)GlobalConstants.CharacterType.Player);
 							}
 							if( character.State == eCharacterState.sellingLemonade )
 							{
@@ -519,7 +519,7 @@ public class CharacterControls : MonoBehaviour {
 		{
 			broomMesh.enabled = false;
 		}
-		character.SetOutfit( ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType==2) );
+		character.SetOutfit( ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == CharacterTypes.Kid) );
 		_currentAction = null;
 	}
 
@@ -1160,15 +1160,15 @@ public class CharacterControls : MonoBehaviour {
 			return;
 			
 		case SLEEP:
-			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType==2));
+			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == CharacterTypes.Kid));
 			break;
 			
 		case SWIM:
-			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType==2));
+			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == CharacterTypes.Kid));
 			break;
 
 		case EXERCISE:
-			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType==2));
+			character.SetOutfit(ProfileUtil.getDescriptionString("outfit", character.Profile.Outfit, character.Profile.Sex, character.CharacterType == CharacterTypes.Kid));
 			break;
 
 		default:
@@ -1312,8 +1312,8 @@ public class CharacterControls : MonoBehaviour {
 			character.needBubble.HideBubble();
 		}
 
-		if( character.CharacterType != 2 ){
-			soundFXManager.StopDance(character.CharacterType == 0);
+		if( character.CharacterType != CharacterTypes.Kid ){
+			soundFXManager.StopDance(character.CharacterType == (int)GlobalConstants.CharacterType.Player);
 		}
 
 		GameObject couch = null;
@@ -1786,7 +1786,7 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	protected void dance(){
-		soundFXManager.Dance(character.CharacterType == 0);
+		soundFXManager.Dance(character.CharacterType == (int)GlobalConstants.CharacterType.Player);
 		character.State = eCharacterState.dancing;
 		thisAnimation.Play( DANCE );
 	}
@@ -1803,7 +1803,7 @@ public class CharacterControls : MonoBehaviour {
 		//Change to pajama outfit
 		string outfitKey = "";
 
-		if ( character.CharacterType == 2 ) {
+		if ( character.CharacterType == CharacterTypes.Kid ) {
 			outfitKey += "k_";
 		}
 		outfitKey += "outfit_";
@@ -1821,7 +1821,7 @@ public class CharacterControls : MonoBehaviour {
 
 		//Change to swimwear outfits
 		string outfitKey = "";
-		if ( character.CharacterType == 2 ) {
+		if ( character.CharacterType == CharacterTypes.Kid ) {
 			outfitKey += "k_";
 		}
 		outfitKey += "outfit_";
@@ -1829,7 +1829,7 @@ public class CharacterControls : MonoBehaviour {
 			outfitKey += "m";
 		else
 			outfitKey += "f";
-		if ( character.CharacterType == 2 ) {
+		if ( character.CharacterType == CharacterTypes.Kid ) {
 			outfitKey += "_07";
 		} else {
 			outfitKey += "_swim";	}
@@ -1843,7 +1843,7 @@ public class CharacterControls : MonoBehaviour {
 	private IEnumerator ApplySkinColorToShirt()
 	{
 		yield return 0;
-		if (this.character.Profile.Sex == (int)GlobalConstants.Characters.Male && this.character.CharacterType != 2)
+		if (this.character.Profile.Sex == (int)GlobalConstants.Characters.Male && this.character.CharacterType != CharacterTypes.Kid)
 		{
 			SkinnedMeshRenderer foundTShirtRenderer = null;
 			Transform[] transforms = this.character.objPlayer.transform.gameObject.GetComponentsInChildren<Transform>();
@@ -1892,7 +1892,7 @@ public class CharacterControls : MonoBehaviour {
 			//set our position and rotation
 			thisTransform.position = youPos;
 			thisTransform.forward = bowlPos - youPos;
-			if(character.CharacterType != 2){
+			if(character.CharacterType != CharacterTypes.Kid){
 				thisAnimation.Play( GARDEN );
 			}
 
@@ -1967,7 +1967,7 @@ public class CharacterControls : MonoBehaviour {
 
 	private string GetAttachPoint( string sAppend = "" ) {
 		string attachPoint = "AttachPoint_";
-		if(character.CharacterType == 2){
+		if(character.CharacterType == CharacterTypes.Kid){
 			if( character.Profile.Sex == (int)GlobalConstants.Characters.Male )
 				attachPoint += "BOY";
 			else

@@ -44,7 +44,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 		{
 			i = 0;
 		}
-		else if(x >= GRID_SIZE_X * CELL_SIZE)
+		else if(x >= GRID_PIXELS_X)
 		{
 			i = GRID_SIZE_X-1;
 		}
@@ -57,7 +57,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 		{
 			j = 0;
 		}
-		else if(y >= GRID_SIZE_Y * CELL_SIZE)
+		else if(y >= GRID_PIXELS_Y)
 		{
 			j = GRID_SIZE_Y-1;
 		}

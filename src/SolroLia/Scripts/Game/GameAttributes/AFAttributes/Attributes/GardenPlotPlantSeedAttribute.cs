@@ -52,7 +52,7 @@ public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 	public override bool Applicable (IAFAttributable target = null)
 	{
 		GardenPlot gp = GetGardenPlotFromAttribute( target );
-		return (gp != null && gp.PlotState == 0 && gp.PlotType == PlantSeedType.DIRT) || (gp != null && gp.Initialized == false);
+		return (gp != null && gp.PlotState == ePlantStage.DIRT && gp.PlotType == PlantSeedType.DIRT) || (gp != null && gp.Initialized == false);
 	}
 	
 	public override bool Apply( IAFAttributable target = null )
@@ -68,7 +68,7 @@ public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 		
 		if(gp != null && !gp.Initialized)
 		{
-			gp = GardenPlotManager.Instance.CreateAndAddNewPlot(gp, 0, 0);
+			gp = GardenPlotManager.Instance.CreateAndAddNewPlot(gp, PlantSeedType.DIRT.typeID, ePlantStage.DIRT);
 		}
 		
 		if(gp == null)

@@ -40,7 +40,7 @@ public class GardenPlot : MonoBehaviour, IAFAttributable, IAFAttributeEventSende
                 this._plotData.Position = pos;
                 this._plotData.PlotID = 0;
                 this._plotData.PlotType = PlantSeedType.DIRT.typeID;
-                this._plotState = 0;
+                this._plotState = ePlantStage.DIRT;
             }
 
             return this._plotData;
@@ -106,7 +106,7 @@ public class GardenPlot : MonoBehaviour, IAFAttributable, IAFAttributeEventSende
         }
     }
 
-    public void Init(GardenPlotData i_plotData, int i_plotState = 0)
+    public void Init(GardenPlotData i_plotData, int i_plotState = ePlantStage.DIRT)
     {
         if (i_plotData == null)
         {
@@ -125,7 +125,7 @@ public class GardenPlot : MonoBehaviour, IAFAttributable, IAFAttributeEventSende
     public void OnDestroy()
     {
         this._plotData = null;
-        this._plotState = -1;
+        this._plotState = ePlantStage.invalid;
         this._initialized = false;
         OnAttributeApplication = null;
     }
@@ -176,40 +176,40 @@ public class GardenPlot : MonoBehaviour, IAFAttributable, IAFAttributeEventSende
         int startingState = this._plotState;
         if (this.PlotType == PlantSeedType.DIRT)
         {
-            this._plotState = 0;
+            this._plotState = ePlantStage.DIRT;
         }
-        else if (this._plotState > 0)
+        else if (this._plotState > ePlantStage.DIRT)
         {
             if (this.GrowTimeRemaining > 0)
             {
                 float growTimeThird = this.PlotType.growTime/3;
                 if (ElapsedTime < growTimeThird)
                 {
-                    this._plotState = 1;
+                    this._plotState = ePlantStage.SEED;
                 }
                 else
                 {
-                    this._plotState = 2;
+                    this._plotState = ePlantStage.growing;
                 }
             }
             else
             {
-                this._plotState = 3;
+                this._plotState = ePlantStage.FINISHED;
                 float fullTime = (this.PlotType.growTime + this.PlotType.wiltTime);
                 float wiltTimeThird = this.PlotType.wiltTime / 3;
                 if (ElapsedTime > fullTime)
                 {
-                    this._plotState = 5;
+                    this._plotState = ePlantStage.WILTED_DONE;
                 }
                 else if (ElapsedTime > fullTime - wiltTimeThird)
                 {
                     if (this.PlotType.category == PlantSeedType.CATEGORY_FLOWER)
                     {
-                        this._plotState = 4;
+                        this._plotState = ePlantStage.WILTED;
                     }
                     else if (this.PlotType.category == PlantSeedType.CATEGORY_VEGETABLE)
                     {
-                        this._plotState = 5;
+                        this._plotState = ePlantStage.WILTED_DONE;
                     }
                 }
             }     
@@ -235,7 +235,7 @@ public class GardenPlot : MonoBehaviour, IAFAttributable, IAFAttributeEventSende
         bool wasFound = false;
         foreach (Transform child in this.thisTransform)
         {
-            if (child.name == ePlantStage.getNameByType(this.PlotState, this.PlotType.name) || child.name == ePlantStage.getNameByType(PlantSeedType.DIRT.typeID, string.Empty))
+            if (child.name == ePlantStage.getNameByType(this.PlotState, this.PlotType.name) || child.name == ePlantStage.getNameByType(ePlantStage.DIRT, string.Empty))
             {
                 wasFound = true;
             }

@@ -116,7 +116,7 @@ public class GardenPlotManager
     /// <summary>
     /// gives a plot that has never been saved its data; until the webservice gives it an id it has a temporary one (0 or less)
     /// </summary>
-    public GardenPlot CreateAndAddNewPlot(GardenPlot plot, int plotType = 0, int plotState = 0)
+    public GardenPlot CreateAndAddNewPlot(GardenPlot plot, int plotType = 0, int plotState = ePlantStage.DIRT)
     {
         Transform farmTransform = plot.transform;
         while (farmTransform.GetComponent<GardenFarm>() == null)
