@@ -51,7 +51,7 @@ public class HouseholdStoreItem : StoreItem
     {
         get
         {
-            return globalDataModel.Player.OwnedItems.Contains((long)_hiUID);
+            return globalDataModel.Player.OwnedItems.Contains(_hiUID);
         }
     }
     public bool allowPlacement { get { return _allowPlacement; } }

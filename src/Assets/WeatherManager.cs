@@ -43,8 +43,7 @@ public class WeatherManager
 		if (basicWeather == "snow" || basicWeather == "rain")
 		{
 			GameObject prefab = Resources.Load("Gui/" + basicWeather, typeof(GameObject)) as GameObject;
-			GameObject obj = GameObject.Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as GameObject;
-			weatherAnimation = obj as GameObject;
+			weatherAnimation = GameObject.Instantiate(prefab, prefab.transform.position, prefab.transform.rotation) as GameObject;
 
 			weatherAnimation.AddComponent<DontDestroyOnLoad>();
 		}

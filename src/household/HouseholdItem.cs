@@ -7,11 +7,11 @@ public class HouseholdItem
 	private string _key;
 	private string _type;
 	private long _uid;
-	private List<FurnitureItem> _addItems;
+	private List<FurnitureItem> _furnitureItems;
 
 	public HouseholdItem()
 	{
-		_addItems = new List<FurnitureItem>();
+		_furnitureItems = new List<FurnitureItem>();
 	}
 
 	public string key
@@ -33,7 +33,7 @@ public class HouseholdItem
 
 	public List<FurnitureItem> furnitureItems
 	{
-		get { return _addItems; }
+		get { return _furnitureItems; }
 	}
 
 	public void initFromXML(XMLNode xml)
@@ -57,7 +57,7 @@ public class HouseholdItem
 			{
 				item.orientation = Convert.ToInt32(node.attributes["orientation"]);
 			}
-			_addItems.Add(item);
+			_furnitureItems.Add(item);
 		}
 	}
 }

@@ -141,7 +141,7 @@ public class PetsGardenJobsTests : GameRun
 
 	static Vector3 Treasure
 	{
-		get { return (Vector3)typeof(MetalDetectorManager).GetField("position", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MetalDetectorManager.instance); }
+		get { return (Vector3)typeof(MetalDetectorManager).GetField("treasurePosition", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MetalDetectorManager.instance); }
 	}
 
 	// Dan stands this far from the buried treasure

@@ -87,8 +87,7 @@ public class DisasterType
     {
         if (_allTypes.ContainsKey(typeName))
         {
-            DisasterType returnValue = _allTypes[typeName] as DisasterType;
-            return returnValue;
+            return _allTypes[typeName];
         }
 
         return null;
@@ -98,8 +97,7 @@ public class DisasterType
     {
         if (_allTypesID.ContainsKey(i_uid))
         {
-            DisasterType returnValue = _allTypesID[i_uid] as DisasterType;
-            return returnValue;
+            return _allTypesID[i_uid];
         }
 
         return null;

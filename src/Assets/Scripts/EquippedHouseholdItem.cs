@@ -155,22 +155,17 @@ public class EquippedHouseholdItem
 
 	public static EquippedHouseholdItem CreateFromHouseholdItem( HouseholdItem i_hhiDef )
 	{
-		EquippedHouseholdItem hhi = null;
 		StoreItem tItem = XMLStoreItemProvider.findItemByUID( i_hhiDef.uid );
 
-		HouseholdStoreItem i_storeDef = tItem as HouseholdStoreItem; // Found this item in the store?  If so its definition
-		hhi = new EquippedHouseholdItem( i_hhiDef, i_storeDef );
-		
-		return hhi;
+		HouseholdStoreItem storeDef = tItem as HouseholdStoreItem; // Found this item in the store?  If so its definition
+		return new EquippedHouseholdItem( i_hhiDef, storeDef );
 	}
 
   public static EquippedHouseholdItem CreateFromStoreItem( HouseholdStoreItem i_storeDef )
   {
 		Debug.Log( "Getting Item by ID = " + i_storeDef.uid );
-    HouseholdItem i_hhiDef = HouseholdItemManager.getHouseholdItemByID( i_storeDef.uid );
-    EquippedHouseholdItem hhi = new EquippedHouseholdItem( i_hhiDef, i_storeDef );
-
-    return hhi;
+    HouseholdItem hhiDef = HouseholdItemManager.getHouseholdItemByID( i_storeDef.uid );
+    return new EquippedHouseholdItem( hhiDef, i_storeDef );
   }
 
   public static EquippedHouseholdItem CreateFromPlacedItemData( PlacedItemData i_placedItemData )
@@ -178,9 +173,7 @@ public class EquippedHouseholdItem
     long itemID = i_placedItemData.ItemId;
     HouseholdItem hhi = HouseholdItemManager.getHouseholdItemByID( itemID );
     HouseholdStoreItem storeItem = XMLStoreItemProvider.findItemByUID( itemID ) as HouseholdStoreItem;
-    EquippedHouseholdItem equippedItem = new EquippedHouseholdItem( hhi, storeItem, i_placedItemData );
-    
-    return equippedItem;
+    return new EquippedHouseholdItem( hhi, storeItem, i_placedItemData );
   }
 
   public void dispose()

@@ -197,10 +197,10 @@ public class HouseBuilder : MonoBehaviour
         if(globalDataModel.houseHold.Spouse != null)
             globalDataModel.houseHold.Spouse.objPlayer.transform.parent.position = XMLData.GetAllObjectsWithIdString("SpouseStartReference")[0].Coordinates;
 
-        int i2 = 1;
+        int childNumber = 1;
         foreach(Character kid in globalDataModel.houseHold.Kids)
         {
-            kid.objPlayer.transform.parent.position = XMLData.GetAllObjectsWithIdString("ChildStartReference" + (i2++))[0].Coordinates;
+            kid.objPlayer.transform.parent.position = XMLData.GetAllObjectsWithIdString("ChildStartReference" + (childNumber++))[0].Coordinates;
         }
         
         PetController.instance.PlaceFish();
@@ -256,19 +256,19 @@ public class HouseBuilder : MonoBehaviour
                         break;
 
                     case "x":
-                        posX = (float)System.Convert.ToInt32(floorAttState.Value);
+                        posX = System.Convert.ToInt32(floorAttState.Value);
                         break;
                     case "y":
-                        posY = (float)System.Convert.ToInt32(floorAttState.Value);
+                        posY = System.Convert.ToInt32(floorAttState.Value);
                         break;
                     case "z":
                         posZ = (float)System.Convert.ToDouble(floorAttState.Value);
                         break;
                     case "width":
-                        width = (float)System.Convert.ToInt32(floorAttState.Value);
+                        width = System.Convert.ToInt32(floorAttState.Value);
                         break;
                     case "height":
-                        height = (float)System.Convert.ToInt32(floorAttState.Value);
+                        height = System.Convert.ToInt32(floorAttState.Value);
                         break;
                     case "src":
                         src = floorAttState.Value;
@@ -368,19 +368,19 @@ public class HouseBuilder : MonoBehaviour
                         ID = wallAttState.Value;
                         break;
                     case "x":
-                        posX = (float)System.Convert.ToInt32(wallAttState.Value);
+                        posX = System.Convert.ToInt32(wallAttState.Value);
                         break;
                     case "y":
-                        posY = (float)System.Convert.ToInt32(wallAttState.Value);
+                        posY = System.Convert.ToInt32(wallAttState.Value);
                         break;
                     case "direction":
                         direction = wallAttState.Value;
                         break;
                     case "size":
-                        size = (float)System.Convert.ToInt32(wallAttState.Value);
+                        size = System.Convert.ToInt32(wallAttState.Value);
                         break;
                     case "height":
-                        height = (float)System.Convert.ToInt32(wallAttState.Value);
+                        height = System.Convert.ToInt32(wallAttState.Value);
                         break;
                     case "src":
                         src = wallAttState.Value;
@@ -565,20 +565,20 @@ public class HouseBuilder : MonoBehaviour
                         break;
                         
                     case "x":
-                        posX = (float)System.Convert.ToInt32(baseboardAttState.Value);
+                        posX = System.Convert.ToInt32(baseboardAttState.Value);
                         break;
                         
                     case "y":
-                        posY = (float)System.Convert.ToInt32(baseboardAttState.Value);
+                        posY = System.Convert.ToInt32(baseboardAttState.Value);
                         break;
                     case "direction":
                         direction = baseboardAttState.Value;
                         break;
                     case "size":
-                        size = (float)System.Convert.ToInt32(baseboardAttState.Value);
+                        size = System.Convert.ToInt32(baseboardAttState.Value);
                         break;
                     case "orientation":
-                        orientation = (float)System.Convert.ToInt32(baseboardAttState.Value);
+                        orientation = System.Convert.ToInt32(baseboardAttState.Value);
                         break;
                     case "src":
                         src = baseboardAttState.Value;
@@ -682,26 +682,26 @@ public class HouseBuilder : MonoBehaviour
 
                 if (gameItem)
                 {
-                    GameObject _instance = Instantiate (gameItem, new Vector3 (x, y, z), gameItem.transform.rotation) as GameObject;
-                    _instance.name = gameItem.name;
-                    _instance.transform.parent = parent;
+                    GameObject itemObject = Instantiate (gameItem, new Vector3 (x, y, z), gameItem.transform.rotation) as GameObject;
+                    itemObject.name = gameItem.name;
+                    itemObject.transform.parent = parent;
 
-                    if (_instance.GetComponent<BoxCollider>() != null)
+                    if (itemObject.GetComponent<BoxCollider>() != null)
                     {
-                        _instance.AddComponent(typeof(FootprintComponent));
+                        itemObject.AddComponent(typeof(FootprintComponent));
 
                         if (m_grid && globalDataModel.AtHome )
                         {
-                            m_grid.AddObject(_instance);
+                            m_grid.AddObject(itemObject);
                         }
                     }
 
-                    XMLData.houseHoldItems [gameItem.name].item = _instance;
-                    staticItem.gameObject = _instance;
+                    XMLData.houseHoldItems [gameItem.name].item = itemObject;
+                    staticItem.gameObject = itemObject;
 
                     if (globalDataModel.weatherManager.hasInitialized && globalDataModel.weatherManager.basicWeather != "sun")
-                        if (_instance.name.IndexOf("Path") > -1 || _instance.name.IndexOf("Garden") > -1)
-                            WeatherItem (_instance, globalDataModel.weatherManager.basicWeather);
+                        if (itemObject.name.IndexOf("Path") > -1 || itemObject.name.IndexOf("Garden") > -1)
+                            WeatherItem (itemObject, globalDataModel.weatherManager.basicWeather);
                 }
             }
 
@@ -761,17 +761,17 @@ public class HouseBuilder : MonoBehaviour
                         break;
 
                     case "x":
-                        posX = (float)System.Convert.ToInt32(decalAttState.Value);
+                        posX = System.Convert.ToInt32(decalAttState.Value);
                         break;
 
                     case "y":
-                        posY = (float)System.Convert.ToInt32(decalAttState.Value);
+                        posY = System.Convert.ToInt32(decalAttState.Value);
                         break;
                     case "scale":
-                        scaleFactor = (float)System.Convert.ToInt32(decalAttState.Value);
+                        scaleFactor = System.Convert.ToInt32(decalAttState.Value);
                         break;
                     case "orientation":
-                        orientation = (float)System.Convert.ToInt32(decalAttState.Value);
+                        orientation = System.Convert.ToInt32(decalAttState.Value);
                         break;
                     case "src":
                         src = decalAttState.Value;

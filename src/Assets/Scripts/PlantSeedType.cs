@@ -108,7 +108,7 @@ public class PlantSeedType
 
         string[] parts = timeString.Split(new char[]{':'});
 		
-		float time = (float)System.Convert.ToUInt32(parts[0]);
+		float time = System.Convert.ToUInt32(parts[0]);
         string suffix = parts[1];
 		suffix = suffix.ToLower();
 		switch(suffix)

@@ -74,8 +74,6 @@ public class TimedActionType  {
 	
 	public float chance = 1;
 
-    private static Dictionary<string, int> fi;
-
 	public TimedActionType (string name, int id) {
 		this.name = name;
 		this.id = id;

@@ -59,8 +59,7 @@ public class WeatherType {
 	
 	public static WeatherType getTypeByName(string typeName) {
 		if(_allTypes.ContainsKey(typeName)) {
-			WeatherType type = _allTypes[typeName];
-			return type;
+			return _allTypes[typeName];
 		}
 		return null;
 	}

@@ -13,8 +13,8 @@ public class MetalDetectorManager
     
     private GameObject revealingTreasure = null;
     
-    private float _lastClosestDistance;
-	private Vector3 position;
+    private float _lastDistance;
+	private Vector3 treasurePosition;
 	
 	private SoundFXManager	soundFXManager;
 	private Grid m_grid;
@@ -79,37 +79,36 @@ public class MetalDetectorManager
 		if(revealingTreasure)
 			return;
 		
-		AFCharacter tmpCharacter = currentCharacter.Source;
-		float distance = calculateDistance(tmpCharacter.transform.position, position);
-		int finderType = 0;
+		float distance = calculateDistance(currentCharacter.Source.transform.position, treasurePosition);
+		int meterLevel = 0;
 		if(distance <= 113f)
 		{
 			revealTreasure();
-			finderType = 4;
+			meterLevel = 4;
 		}
 		else if(distance <= 225f)
 		{
-			finderType = 3;
-			if(_lastClosestDistance > 225f)
+			meterLevel = 3;
+			if(_lastDistance > 225f)
 			{
 				changeSound(SoundType.METAL_DETECTING_CLOSEST);
 			}
 		}
 		else if(distance <= 375f)
 		{
-			finderType = 2;
+			meterLevel = 2;
 		}
 		else if(distance <= 750f)
 		{
-			finderType = 1;
-			if(_lastClosestDistance > 750f)
+			meterLevel = 1;
+			if(_lastDistance > 750f)
 			{
 				changeSound(SoundType.METAL_DETECTING_CLOSER);
 			}
 		}
 		
-		_lastClosestDistance = distance;
-		metalDetectorUI.gotoAndStop(finderType);
+		_lastDistance = distance;
+		metalDetectorUI.gotoAndStop(meterLevel);
 	}
 	
 	private void changeSound(string sound)
@@ -123,8 +122,7 @@ public class MetalDetectorManager
 	
 	private float calculateDistance(Vector3 pointOne, Vector3 pointTwo)
 	{
-        float result = Mathf.Sqrt(Mathf.Pow(pointTwo.x - pointOne.x,2) + Mathf.Pow(pointTwo.z - pointOne.z, 2));
-        return result;
+        return Mathf.Sqrt(Mathf.Pow(pointTwo.x - pointOne.x,2) + Mathf.Pow(pointTwo.z - pointOne.z, 2));
 	}
 	
 	public void giveHint()
@@ -138,7 +136,7 @@ public class MetalDetectorManager
 			return;
         
         GameObject treasure = Resources.Load("GameItems/AFItem_Outdoor_Buried_Treasure", typeof(GameObject)) as GameObject;
-		revealingTreasure = Object.Instantiate(treasure, position, Quaternion.identity) as GameObject;
+		revealingTreasure = Object.Instantiate(treasure, treasurePosition, Quaternion.identity) as GameObject;
 		revealingTreasure.name = treasure.name;
 		revealingTreasure.transform.parent = parent;
         m_grid.AddObject(revealingTreasure);
@@ -179,7 +177,7 @@ public class MetalDetectorManager
                     if(allGrassCells.Length>0)
                     {
                         Cell targetCell = allGrassCells[UnityEngine.Random.Range(0,allGrassCells.Length)];
-                        position = new Vector3(targetCell.x, 0, targetCell.y);
+                        treasurePosition = new Vector3(targetCell.x, 0, targetCell.y);
                     }
                 }
                 else

@@ -104,18 +104,14 @@ public class SeedSelectionPanel : AFUIPanel
 
                 _lastClickedSeedType = plantType;
 
-                EZInputDelegate closeHandler = CancelHandler;
-
-                EZInputDelegate confirmHandler = ConfirmHandler;
-
                 EZGUIController.AddPopup(popTitle,
                                          popMessage,
                                          popLabels,
                                          new EZInputDelegate[]
                                          {
-                                             closeHandler,
+                                             CancelHandler,
                                              null,
-                                             confirmHandler
+                                             ConfirmHandler
                                          });
 
             }

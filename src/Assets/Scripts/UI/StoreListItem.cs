@@ -42,11 +42,7 @@ public class StoreListItem : MonoBehaviour
 	{
 		if (purchaseButton != null && ownedButton != null)
 		{
-            HouseholdStoreItem hsItem = null;
-            if (storeItem is HouseholdStoreItem)
-            {
-                hsItem = storeItem as HouseholdStoreItem;
-            }
+            HouseholdStoreItem hsItem = storeItem as HouseholdStoreItem;
             int owned = storeItem.owned ? 1 : 0;
             if (storeItem is StorePetItem)
             {
@@ -178,11 +174,7 @@ public class StoreListItem : MonoBehaviour
         }
         else
         {
-            HouseholdStoreItem hsItem = null;
-            if (storeItem is HouseholdStoreItem)
-            {
-                hsItem = storeItem as HouseholdStoreItem;
-            }
+            HouseholdStoreItem hsItem = storeItem as HouseholdStoreItem;
             if (hsItem != null && hsItem.householdObjectKey != null)
             {
                 EquippedHouseholdItem equipItem = EquippedHouseholdItem.CreateFromHouseholdItem(HouseholdItemManager.getHouseholdItemByKey(hsItem.householdObjectKey));
@@ -263,11 +255,7 @@ public class StoreListItem : MonoBehaviour
                         ownedButton.gameObject.SetActive(true);
                     }
                 }
-                HouseholdStoreItem hsItem = null;
-                if (storeItem is HouseholdStoreItem)
-                {
-                    hsItem = storeItem as HouseholdStoreItem;
-                }
+                HouseholdStoreItem hsItem = storeItem as HouseholdStoreItem;
                 if (hsItem != null && hsItem.allowPlacement)
                 {
                     int placedCount = globalDataModel.YourHousehold.PlacedItemsCount(hsItem.uid) + (hsItem.owned ? 1 : 0);

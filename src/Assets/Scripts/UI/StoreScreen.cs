@@ -229,45 +229,45 @@ public class StoreScreen : AFUIPanel
 	
 	private void DressCurrentCharacter()
 	{
-		GameObject _characterC = globalDataModel.CurrentCharacter.storeCharacter; 
-		if (_characterC != null)
+		GameObject storeCharacterObject = globalDataModel.CurrentCharacter.storeCharacter; 
+		if (storeCharacterObject != null)
 		{
-			StoreCharacter _character = _characterC.GetComponent<StoreCharacter>();
-			if (_character != null)
+			StoreCharacter storeCharacter = storeCharacterObject.GetComponent<StoreCharacter>();
+			if (storeCharacter != null)
 			{
-				_character.Dress();
+				storeCharacter.Dress();
 			}
 		}
 	}
 	
 	private void ChangeCharacterRight()
 	{	
-		GameObject _characterC = globalDataModel.CurrentCharacter.storeCharacter;     // this refers to the player character
+		GameObject storeCharacterObject = globalDataModel.CurrentCharacter.storeCharacter;     // this refers to the player character
 		
 		_houseGame.switchCharacterRight();
 		
 		EZGUIController.PointCameraAtHead(globalDataModel.CurrentCharacter);
-		_characterC.SetActive(false);                              // turns off player character
-		_characterC = globalDataModel.CurrentCharacter.storeCharacter;				  // goes back to get new player
-		_characterC.SetActive(true);                               // new player character is turned on
+		storeCharacterObject.SetActive(false);                              // turns off player character
+		storeCharacterObject = globalDataModel.CurrentCharacter.storeCharacter;				  // goes back to get new player
+		storeCharacterObject.SetActive(true);                               // new player character is turned on
 		
-		_characterC.GetComponent<StoreCharacter>().Dress();
+		storeCharacterObject.GetComponent<StoreCharacter>().Dress();
 		
 		ChangeStoreCharacter();
 	}
 	
 	private void ChangeCharacterLeft()
 	{	
-		GameObject _characterC = globalDataModel.CurrentCharacter.storeCharacter;     // this refers to the player character
+		GameObject storeCharacterObject = globalDataModel.CurrentCharacter.storeCharacter;     // this refers to the player character
 		
 		_houseGame.switchCharacterLeft();
 		
 		EZGUIController.PointCameraAtHead(globalDataModel.CurrentCharacter);
-		_characterC.SetActive(false);                              // turns off player character
-		_characterC = globalDataModel.CurrentCharacter.storeCharacter;				  // goes back to get new player
-		_characterC.SetActive(true);                               // new player character is turned on
+		storeCharacterObject.SetActive(false);                              // turns off player character
+		storeCharacterObject = globalDataModel.CurrentCharacter.storeCharacter;				  // goes back to get new player
+		storeCharacterObject.SetActive(true);                               // new player character is turned on
 		
-		_characterC.GetComponent<StoreCharacter>().Dress();
+		storeCharacterObject.GetComponent<StoreCharacter>().Dress();
 		
 		ChangeStoreCharacter();
 	}

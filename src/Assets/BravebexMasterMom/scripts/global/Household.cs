@@ -119,10 +119,9 @@ public class Household : IDisposable
 		{
 			return;
 		}
-		TimedActionType actionType = action.actionType;
 		bool updateAction = true;
 		bool postNow = false;
-		switch (actionType.name)
+		switch (action.actionType.name)
 		{
 		case "cleanlinessDegrade":
 			AddCleanliness(action.factoredValue);

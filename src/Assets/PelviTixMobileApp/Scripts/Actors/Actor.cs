@@ -9,7 +9,7 @@ public class Actor : MonoBehaviour, System.IDisposable
 
 	public int State { get { return _state; } set { _state = value; } }
 	public CharacterProfile Profile { get { return _profile; } set { _profile = value; } }
-	public Vector3 Pos { get { return new Vector3 (_source.transform.position.x, _source.transform.position.y, _source.transform.position.z); } }
+	public Vector3 Pos { get { return _source.transform.position; } }
 
 	public AFCharacter Source
 	{

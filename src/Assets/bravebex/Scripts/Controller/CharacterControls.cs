@@ -108,7 +108,7 @@ public class CharacterControls : MonoBehaviour {
 
                     if( character.accessory[0] != null )
                     {
-                        (character.accessory[0] as GameObject).GetComponent<SkinnedMeshRenderer>().enabled = false;
+                        character.accessory[0].GetComponent<SkinnedMeshRenderer>().enabled = false;
                     }
                 }
                 else
@@ -123,7 +123,7 @@ public class CharacterControls : MonoBehaviour {
 
                     if( character.accessory[0] != null )
                     {
-                        (character.accessory[0] as GameObject).GetComponent<SkinnedMeshRenderer>().enabled = true;
+                        character.accessory[0].GetComponent<SkinnedMeshRenderer>().enabled = true;
                     }
                 }
             }
@@ -166,9 +166,9 @@ public class CharacterControls : MonoBehaviour {
 
 
 		if (cam2 == null){
-			GameObject gameObject2 = GameObject.Find("Camera2");
-			if (gameObject2 != null){
-				cam2 = gameObject2.GetComponent<Camera>();
+			GameObject camera2Object = GameObject.Find("Camera2");
+			if (camera2Object != null){
+				cam2 = camera2Object.GetComponent<Camera>();
 			}
 		}
 
@@ -182,37 +182,37 @@ public class CharacterControls : MonoBehaviour {
 
 
 		if (globalDataModel == null) {
-			globalDataModel = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel> () as GlobalDataModel;
+			globalDataModel = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel> ();
 		}
 
 		if ( ezguiController == null ) {
-			ezguiController = GameObject.Find ( "EZGUIController" ).GetComponent<EZGUIController>() as EZGUIController;
+			ezguiController = GameObject.Find ( "EZGUIController" ).GetComponent<EZGUIController>();
 		}
 
 		if ( soundFXManager == null ) {
-			soundFXManager = GameObject.Find ( "SoundFXManager" ).GetComponent<SoundFXManager> () as SoundFXManager;
+			soundFXManager = GameObject.Find ( "SoundFXManager" ).GetComponent<SoundFXManager> ();
 		}
 
-		m_grid = GameObject.Find ( "House Architecture" ).GetComponent<Grid>() as Grid;
+		m_grid = GameObject.Find ( "House Architecture" ).GetComponent<Grid>();
 
-		Transform xfrm = thisTransform.Find("All_Animations_Test/handle");
-		if( xfrm != null ) {
-			rakeMesh = xfrm.GetComponent<MeshRenderer>();
+		Transform rakeTransform = thisTransform.Find("All_Animations_Test/handle");
+		if( rakeTransform != null ) {
+			rakeMesh = rakeTransform.GetComponent<MeshRenderer>();
 		}
 
-		Transform xfrm2 = thisTransform.Find("All_Animations_Test/Broom");
-		if( xfrm2 != null ) {
-			broomMesh = xfrm2.GetComponent<MeshRenderer>();
+		Transform broomTransform = thisTransform.Find("All_Animations_Test/Broom");
+		if( broomTransform != null ) {
+			broomMesh = broomTransform.GetComponent<MeshRenderer>();
 		}
 
-        Transform xfrm3 = thisTransform.Find("All_Animations_Test/metal_detector");
-        if( xfrm3 == null )
+        Transform metalDetectorTransform = thisTransform.Find("All_Animations_Test/metal_detector");
+        if( metalDetectorTransform == null )
         {
-            xfrm3 = thisTransform.Find( "All_Animations_Test/metalDetector" );
+            metalDetectorTransform = thisTransform.Find( "All_Animations_Test/metalDetector" );
         }
-        if( xfrm3 != null )
+        if( metalDetectorTransform != null )
         {
-            metalDetectorMesh = xfrm3.GetComponent<MeshRenderer>();
+            metalDetectorMesh = metalDetectorTransform.GetComponent<MeshRenderer>();
         }
 
 		SetYawRotationImediate(315f);
@@ -268,11 +268,11 @@ public class CharacterControls : MonoBehaviour {
 
 	private void Start() {
 		if (globalDataModel == null) {
-			globalDataModel = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel> () as GlobalDataModel;
+			globalDataModel = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel> ();
 		}
 
 		if ( ezguiController == null ) {
-			ezguiController = GameObject.Find ( "EZGUIController" ).GetComponent<EZGUIController>() as EZGUIController;
+			ezguiController = GameObject.Find ( "EZGUIController" ).GetComponent<EZGUIController>();
 		}
 	}
 
@@ -333,8 +333,7 @@ public class CharacterControls : MonoBehaviour {
 							}
 						}
 
-						bool globalDriveable = Settings.DRIVING_FEATURE_ENABLED;
-                        canDrive = DrivingGameLauncher.IsDriveable( XMLData.houseHoldItems[ itemName ] ) && globalDriveable;
+                        canDrive = DrivingGameLauncher.IsDriveable( XMLData.houseHoldItems[ itemName ] ) && Settings.DRIVING_FEATURE_ENABLED;
 					}
 				}
 
@@ -449,8 +448,8 @@ public class CharacterControls : MonoBehaviour {
 			return;
 		}
 
-		Vector3 v = pos;
-		v.y = 0;
+		Vector3 groundPos = pos;
+		groundPos.y = 0;
 		if ( moving ) {
 			moving = false;
 			if ( navigation ) {
@@ -459,10 +458,10 @@ public class CharacterControls : MonoBehaviour {
 			RemoveMarker();
 		}
 		idle();
-		Vector3 vv = v-thisTransform.position;
-		if(vv.magnitude > 0.001f){
-			thisTransform.forward = vv.normalized;
-			thisTransform.position = v;
+		Vector3 toTarget = groundPos-thisTransform.position;
+		if(toTarget.magnitude > 0.001f){
+			thisTransform.forward = toTarget.normalized;
+			thisTransform.position = groundPos;
 		}
 		charSource.MoveToClosestOpenCell();
 	}
@@ -998,44 +997,44 @@ public class CharacterControls : MonoBehaviour {
 			switch ( actionData.action ) {
 			case RAKE:
 			case SWEEP:
-				BraveBexFacebookUser playerCharacter = globalDataModel.GetFacebookFriendByFacebookID( globalDataModel.Player.FacebookID );
-				BraveBexFacebookUser youCharacter = globalDataModel.GetFacebookFriendByFacebookID ( globalDataModel.You.FacebookID );
+				BraveBexFacebookUser visitedFriend = globalDataModel.GetFacebookFriendByFacebookID( globalDataModel.Player.FacebookID );
+				BraveBexFacebookUser you = globalDataModel.GetFacebookFriendByFacebookID ( globalDataModel.You.FacebookID );
 				//Code this for the facebook friend that we just cleaned
-				string keyValue = null;
+				string titlePrefix = null;
 				string title = null;
 				string message = null;
 				string popup = null;
 				bool firstMessage = false;
 
 				if ( actionData.action == SWEEP) {
-					keyValue = "SWEEP::";
-					title = youCharacter.first_name + " swept your house.";
-					message = "While you were away, your friend " + youCharacter.first_name + " " + youCharacter.last_name + " did some housecleaning for you.  Your cleanliness and their moral wellbeing have gone up."; 
+					titlePrefix = "SWEEP::";
+					title = you.first_name + " swept your house.";
+					message = "While you were away, your friend " + you.first_name + " " + you.last_name + " did some housecleaning for you.  Your cleanliness and their moral wellbeing have gone up."; 
 					popup = "You just swept your friends house.";
-					firstMessage = !playerCharacter.visitActionCount.ContainsKey ( RAKE );
+					firstMessage = !visitedFriend.visitActionCount.ContainsKey ( RAKE );
 				} else if( actionData.action == RAKE) {
-					keyValue = "RAKE::";
-					title = youCharacter.first_name + " raked your lawn.";
-					message = "While you were away, your friend " + youCharacter.first_name + " " + youCharacter.last_name + " did some yard work for you.  Your cleanliness and their moral wellbeing have gone up.";
+					titlePrefix = "RAKE::";
+					title = you.first_name + " raked your lawn.";
+					message = "While you were away, your friend " + you.first_name + " " + you.last_name + " did some yard work for you.  Your cleanliness and their moral wellbeing have gone up.";
 					popup = "You just raked your friends lawn.";
-					firstMessage = !playerCharacter.visitActionCount.ContainsKey ( SWEEP );
+					firstMessage = !visitedFriend.visitActionCount.ContainsKey ( SWEEP );
 				}
 
-				playerCharacter.lastVisitAction = actionData;
+				visitedFriend.lastVisitAction = actionData;
 
 				
 
-				if( playerCharacter.visitActionCount.ContainsKey ( actionData.action ) == false ) {
-					playerCharacter.visitActionCount[ actionData.action ] = 1;
+				if( visitedFriend.visitActionCount.ContainsKey ( actionData.action ) == false ) {
+					visitedFriend.visitActionCount[ actionData.action ] = 1;
 				} else {
-                    playerCharacter.visitActionCount[actionData.action]++;
+                    visitedFriend.visitActionCount[actionData.action]++;
 					firstMessage = false;
 				}
 
 				if ( title != null ) {
 					globalDataModel.YourHousehold.AddCleanliness ( 1 );
 					globalDataModel.PostUserHousehold ( null, globalDataModel.YourHousehold );
-					globalDataModel.SendFriendMessage ( globalDataModel.Player.FacebookID, keyValue + title, message );
+					globalDataModel.SendFriendMessage ( globalDataModel.Player.FacebookID, titlePrefix + title, message );
 					UnityEngine.Object.Destroy ( actionData.item );
 
 					if ( firstMessage ) {
@@ -1216,7 +1215,7 @@ public class CharacterControls : MonoBehaviour {
 	public void processActionBonus ( ActionBonusType bonus, Character currentPlayer, bool forceNotDisplay ) {
 		string statistic = bonus.statistic;
 		int value = bonus.value;
-		Household yourHousehold = globalDataModel.houseHold;
+		Household household = globalDataModel.houseHold;
 		bool validBonus = true;
 
 		switch ( statistic ) {
@@ -1225,7 +1224,7 @@ public class CharacterControls : MonoBehaviour {
 				break;
 
 			case "cleanliness":
-				yourHousehold.AddCleanliness ( value );
+				household.AddCleanliness ( value );
 				break;
 
 			case "energy":
@@ -1233,21 +1232,21 @@ public class CharacterControls : MonoBehaviour {
 				break;
 
 			case "coin":
-				yourHousehold.AddToBankBalance ( value );
+				household.AddToBankBalance ( value );
 				OCTrackingSingleton.GenericEvent  (new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, value );
 				break;
 
 		    case "food and positives":
-				yourHousehold.AddFood ( value );
-				yourHousehold.AddPositives ( value );
+				household.AddFood ( value );
+				household.AddPositives ( value );
 				break;
 
 			case "flower":
-				if( yourHousehold.FlowersGathered < 5 )
+				if( household.FlowersGathered < 5 )
 				{
-					yourHousehold.FlowersGathered +=value;
+					household.FlowersGathered +=value;
 
-					if( yourHousehold.FlowersGathered == 5 )
+					if( household.FlowersGathered == 5 )
 					{
 						EZGUIController.AddPopup("Congratulations", "You've filled your flower vase!");
 						bonus = ActionBonusType.FILL_VASE;
@@ -1255,7 +1254,7 @@ public class CharacterControls : MonoBehaviour {
 						statistic = bonus.statistic;
 						value = bonus.value;
 
-						yourHousehold.AddPositives ( value );
+						household.AddPositives ( value );
 						soundFXManager.PlaySound ( SoundType.OOH );
 						TimedActionManager.instance.updateAction(TimedActionType.WAIT_FOR_FLOWERS);
 					}
@@ -1287,7 +1286,7 @@ public class CharacterControls : MonoBehaviour {
 	public bool jumpToItem(GameObject item, string sAttachAlt = "") {
 		Transform offset = item.transform.Find( GetAttachPoint(sAttachAlt));
 		if ( offset != null ) {
-			thisTransform.position = new Vector3( offset.position.x, offset.position.y, offset.position.z );
+			thisTransform.position = offset.position;
 			thisTransform.rotation = offset.rotation;
 
 			character.objectOccupied = item;
@@ -1697,7 +1696,7 @@ public class CharacterControls : MonoBehaviour {
 	}
 
 	public void doneCooking( ActionData actionData ) {
-		DiningTable dt = FindObjectOfType( typeof( DiningTable ) as System.Type ) as DiningTable;
+		DiningTable dt = FindObjectOfType( typeof( DiningTable ) ) as DiningTable;
 
 		if ( dt == null ) {
 			//We don't have anything to eat this at.  :( Dang
@@ -1846,7 +1845,7 @@ public class CharacterControls : MonoBehaviour {
 		if (this.character.Profile.Sex == (int)GlobalConstants.Characters.Male && this.character.CharacterType != CharacterTypes.Kid)
 		{
 			SkinnedMeshRenderer foundTShirtRenderer = null;
-			Transform[] transforms = this.character.objPlayer.transform.gameObject.GetComponentsInChildren<Transform>();
+			Transform[] transforms = this.character.objPlayer.GetComponentsInChildren<Transform>();
 			foreach(Transform t in transforms )
 			{
 				if(t.name.Contains("TShirt") )
@@ -1860,7 +1859,7 @@ public class CharacterControls : MonoBehaviour {
 				for(int i = 0; i < foundTShirtRenderer.materials.Length; ++i )
 				{
 					Material material = foundTShirtRenderer.materials[i];
-					material.color = (Color)SkinColors.Colors[this.character.Profile.BodyType - 1];
+					material.color = SkinColors.Colors[this.character.Profile.BodyType - 1];
 					foundTShirtRenderer.materials[i] = material;
 				}
 			}

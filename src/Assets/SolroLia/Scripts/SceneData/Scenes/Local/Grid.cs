@@ -66,8 +66,7 @@ public class Grid : MonoBehaviour, System.IDisposable
 			j = ((int)y) / CELL_SIZE;
 		}
 
-		Cell cell = GetCell(i,j);
-		return cell;
+		return GetCell(i,j);
 	}
 
 	// Get the grid cells
@@ -144,10 +143,10 @@ public class Grid : MonoBehaviour, System.IDisposable
 
 	public void RemoveItemFromGridCell(int i, int j, GameObject go)
 	{
-		Cell cellToAdd = GetCell(i,j);
-		if(cellToAdd != null && cellToAdd.occupying.Contains(go))
+		Cell cell = GetCell(i,j);
+		if(cell != null && cell.occupying.Contains(go))
 		{
-			cellToAdd.occupying.Remove(go);
+			cell.occupying.Remove(go);
 		}
 	}
 
@@ -195,10 +194,10 @@ public class Grid : MonoBehaviour, System.IDisposable
 
 	public void RemoveWallFromGridCell(int i, int j, GameObject go)
 	{
-		Cell cellToAdd = GetCell(i,j);
-		if(cellToAdd != null)
+		Cell cell = GetCell(i,j);
+		if(cell != null)
 		{
-			cellToAdd.walls.Remove(go);
+			cell.walls.Remove(go);
 		}
 	}
 

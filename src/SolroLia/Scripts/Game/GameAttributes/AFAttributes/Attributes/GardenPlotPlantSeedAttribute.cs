@@ -38,7 +38,7 @@ public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 		}
 	}
 	
-	private GardenPlot GetGardenPlotFromAttribute( IAFAttributable target )
+	private GardenPlot GetGardenPlotFromTarget( IAFAttributable target )
 	{	
 		if( target.AttributableControl != null)
 		{
@@ -51,7 +51,7 @@ public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 	
 	public override bool Applicable (IAFAttributable target = null)
 	{
-		GardenPlot gp = GetGardenPlotFromAttribute( target );
+		GardenPlot gp = GetGardenPlotFromTarget( target );
 		return (gp != null && gp.PlotState == ePlantStage.DIRT && gp.PlotType == PlantSeedType.DIRT) || (gp != null && gp.Initialized == false);
 	}
 	
@@ -64,7 +64,7 @@ public class GardenPlotPlantSeedAttribute : AFAttribute, IAFAttributeEventSender
 			return false;
 		}
 		
-		GardenPlot gp = GetGardenPlotFromAttribute( target );
+		GardenPlot gp = GetGardenPlotFromTarget( target );
 		
 		if(gp != null && !gp.Initialized)
 		{
