@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// The art shift (issue 10), driven as the host drives it: the seed's Dan, made an artist, works at the office computer.
+// The art shift, driven as the host drives it: the seed's Dan, made an artist, works at the office computer.
 public class ArtMinigameJobsTests : GameRun
 {
     const string GAME = "PanelManager/MinigameArt/MinigameArt/";

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The attic and appraisal games (issue 13), driven as the host drives them: the attic's items and the vault's shelves
+// The attic and appraisal games, driven as the host drives them: the attic's items and the vault's shelves
 // are tapped and dragged at their screen points through the GUI camera.
 public class AtticJobsTests : GameRun
 {

@@ -3,7 +3,7 @@ using System.Xml.Linq;
 using UnityEngine;
 using Xunit;
 
-// The Computing shift (issue 10) with the user "ranch": Dan works in Computing at 100 coins a shift, at the house's
+// The Computing shift with the user "ranch": Dan works in Computing at 100 coins a shift, at the house's
 // computer.
 public class ComputingMinigameJobsTests : GameRun
 {

@@ -8,7 +8,7 @@ using BrinoVia.WebServices.ReturnObjects;
 using UnityEngine;
 using Xunit;
 
-// The tools behind the tool bar's Debug button, the web-service test screen and the preload screen (issue 15), with
+// The tools behind the tool bar's Debug button, the web-service test screen and the preload screen, with
 // the user "ranch".
 public class DebugToolsJobsTests : GameRun
 {

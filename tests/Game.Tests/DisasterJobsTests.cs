@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Disasters and insurance (issue 11), driven as the host drives the game, with the user "ranch" (1700 coins at login).
+// Disasters and insurance, driven as the host drives the game, with the user "ranch" (1700 coins at login).
 public class DisasterJobsTests : GameRun
 {
     const string ITEMS = "House Architecture/Items/";

@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// The driving game (issue 13) with the user "ranch", who owns the family car here, driven as the host drives it:
+// The driving game with the user "ranch", who owns the family car here, driven as the host drives it:
 // a click on the car, taps on the panels, touches above or below the car (the host's click on a lane).
 public class DrivingJobsTests : GameRun
 {

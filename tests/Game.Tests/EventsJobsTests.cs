@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Events in the house and the weather (issue 11) with the user "ranch" (Dan, his wife Eve and their girl Fay): positive
+// Events in the house and the weather with the user "ranch" (Dan, his wife Eve and their girl Fay): positive
 // events, the yard's coins, flowers, lemons and ice-cream truck, and the weather the lookups give.
 public class EventsJobsTests : GameRun
 {

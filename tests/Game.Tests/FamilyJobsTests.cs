@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// Visiting a friend and going home, leaving the nest, the family tree and the stats panel (issue 14, jobs 4-7),
+// Visiting a friend and going home, leaving the nest, the family tree and the stats panel,
 // driven as the host drives the game. "ranch" (Dan, his wife Eve and their grown daughter Fay, under 2000 coins) is
 // the player; a friend is a copy of that account under another name, Facebook id, house and family.
 public class FamilyJobsTests : GameRun

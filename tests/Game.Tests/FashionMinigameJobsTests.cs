@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The Fashion shift (issue 10), driven as the host drives it: a new Fashion player works at the office computer.
+// The Fashion shift, driven as the host drives it: a new Fashion player works at the office computer.
 public class FashionMinigameJobsTests : GameRun
 {
     const string GAME = "PanelManager/MinigameFashion/MinigameFashion/";

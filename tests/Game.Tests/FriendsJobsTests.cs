@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text.Json.Nodes;
 using Xunit;
 
-// The Facebook friends panel, sending a gift and the inbox (issue 14), driven as the host drives the game. The user
+// The Facebook friends panel, sending a gift and the inbox, driven as the host drives the game. The user
 // "ranch" is Pat Smith (100001) on Facebook; "sam" (100002) and "kim" (100003), copies of ranch's household, are
 // friends, Kim the happiest, then Sam.
 public class FriendsJobsTests : GameRun

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// The jobs of the game's start (issue 6), driven as the host drives them.
+// The jobs of the game's start, driven as the host drives them.
 public class GameStartJobsTests : GameRun
 {
     [Fact]

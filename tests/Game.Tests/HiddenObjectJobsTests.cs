@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The hidden-object games (issue 13), driven as the host drives them: the ranch's garage opens its game over the house.
+// The hidden-object games, driven as the host drives them: the ranch's garage opens its game over the house.
 public class HiddenObjectJobsTests : GameRun
 {
     const string GAME = "HiddenObjectGame(Clone)/HiddenObjectGame/";

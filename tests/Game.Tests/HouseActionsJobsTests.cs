@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// The family acting on the house's items (issue 9): clicks on the floor and on house objects as the host clicks them,
+// The family acting on the house's items: clicks on the floor and on house objects as the host clicks them,
 // with the user "ranch" (Dan, his wife Eve and their girl Fay).
 public class HouseActionsJobsTests : GameRun
 {

@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Needs and timed actions (issue 9), driven as the host drives the game. Time passes as the game means it: the
+// Needs and timed actions, driven as the host drives the game. Time passes as the game means it: the
 // timed actions count real milliseconds since their last use, kept by the service; a stay away is the service's
 // clocks set back by that much. family.seed.json holds the user "ranch" (Dan, Eve and Fay) with no timed actions.
 public class NeedsJobsTests : GameRun

@@ -7,7 +7,7 @@ using UnityEngine;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// Pets, the garden and the metal detector (issue 12), driven as the host drives the game; the user "ranch" of
+// Pets, the garden and the metal detector, driven as the host drives the game; the user "ranch" of
 // family.seed.json (Dan, Eve and Fay, 1600 coins).
 public class PetsGardenJobsTests : GameRun
 {

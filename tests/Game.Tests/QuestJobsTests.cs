@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// The quests (issue 9, job 3), driven as the host drives them, as the user "ranch" of family.seed.json (Dan, Eve and
+// The quests, driven as the host drives them, as the user "ranch" of family.seed.json (Dan, Eve and
 // Fay, 1600 coins); then the rules the quest list rests on, entered where the game enters them.
 public class QuestJobsTests : GameRun
 {

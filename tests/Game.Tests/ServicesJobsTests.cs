@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// The services panel and the stork (issue 11), driven as the host drives the game. The user "ranch" is married to Eve
+// The services panel and the stork, driven as the host drives the game. The user "ranch" is married to Eve
 // and has one child, Fay.
 public class ServicesJobsTests : GameRun
 {

@@ -4,7 +4,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// The store, edit mode, the item limit and code redemption (issue 12), with the user "ranch" (Dan, whom the data
+// The store, edit mode, the item limit and code redemption, with the user "ranch" (Dan, whom the data
 // makes a woman, Eve a man and Fay a girl), driven as the host drives them.
 public class StoreJobsTests : GameRun
 {

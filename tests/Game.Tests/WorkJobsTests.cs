@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Going to work (issue 10) with Eve of the user "ranch", a Finance bank teller: her career has no game here, so each
+// Going to work with Eve of the user "ranch", a Finance bank teller: her career has no game here, so each
 // shift ends through the skip, paid without a bonus.
 public class WorkJobsTests : GameRun
 {
