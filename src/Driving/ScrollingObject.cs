@@ -106,7 +106,7 @@ public class ScrollingObject : ScrollingSprite
 		_speedModifier = null;
 
     if( _sprite != null )
-      (_sprite as SpriteBase).Hide( true ); //Hide for progress bar
+      _sprite.Hide( true ); //Hide for progress bar
     else 
       Debug.LogError( "PackedSprite not found in ScrollingObject" );
 
@@ -117,13 +117,13 @@ public class ScrollingObject : ScrollingSprite
   /// <value>The sprite's entire visiblitiy to false if true</value>
   protected virtual void Hide( bool hide )
   {
-    (this.Sprite as SpriteBase).Hide( hide );
+    this.Sprite.Hide( hide );
   }
   
   /// <value>True if the sprite has been hidden</value>
   public virtual bool Hidden
   {
-    get { return (this.Sprite as SpriteRoot).IsHidden(); }
+    get { return this.Sprite.IsHidden(); }
   }
 
   public ScrollingLayer ParentLayer

@@ -250,8 +250,7 @@ public class VehicleController : MonoBehaviour
 				_lastInput.x = fingerPos.x * _currentVehicle.Sprite.WorldUnitsPerScreenPixel;
 				_lastInput.y = fingerPos.y * _currentVehicle.Sprite.WorldUnitsPerScreenPixel;
 				
-				string tmsg = msg;
-				msg = tmsg + "    fingerInWorld : " + _lastInput.x + ", " + _lastInput.y;
+				msg += "    fingerInWorld : " + _lastInput.x + ", " + _lastInput.y;
 				Debug.Log(msg);
 			}
     }
@@ -287,14 +286,14 @@ public class VehicleController : MonoBehaviour
 
     if( _down && !_moveLock )
     {
-      //(_lanes.Length-1) represents we don't want _lane to have a invalid reference
-      for( int _lane = 0; _lane < _laneProxies.Count - 1; _lane++ )
+      //(_lanes.Length-1) represents we don't want lane to have a invalid reference
+      for( int lane = 0; lane < _laneProxies.Count - 1; lane++ )
       {
-        if( v.y >= _laneProxies[ _lane ].localPosition.y )
+        if( v.y >= _laneProxies[ lane ].localPosition.y )
         {
           _moveLock = true;
           _sourceY = v.y;
-          _targetY = _laneProxies[ _lane + 1 ].localPosition.y;
+          _targetY = _laneProxies[ lane + 1 ].localPosition.y;
           break;
         }
       }
@@ -302,23 +301,23 @@ public class VehicleController : MonoBehaviour
     
     if( _up && !_moveLock )
     {
-      //_lane > 0  represents we don't want _lane to have a invalid reference
+      //lane > 0  represents we don't want lane to have a invalid reference
       //start at the bottom to see what lane we are at
-      for( int _lane = _laneProxies.Count - 1; _lane > 0; _lane-- )
+      for( int lane = _laneProxies.Count - 1; lane > 0; lane-- )
       {
-        if( v.y <= _laneProxies[ _lane ].localPosition.y )
+        if( v.y <= _laneProxies[ lane ].localPosition.y )
         {
           _moveLock = true;
           _sourceY = v.y;
-          _targetY = _laneProxies[ _lane - 1 ].localPosition.y;
+          _targetY = _laneProxies[ lane - 1 ].localPosition.y;
           break;
         }
       }
     }
     if( _moveLock )
     {
-      float totalTime = ( _targetY - _sourceY ) / _currentVehicle.LaneSwitchSpeed;
-      v.y = v.y + ( ( totalTime ) * deltaTime );
+      float laneSpeed = ( _targetY - _sourceY ) / _currentVehicle.LaneSwitchSpeed;
+      v.y = v.y + ( ( laneSpeed ) * deltaTime );
       if( _targetY >= _sourceY && v.y >= _targetY )
       {
         v.y = _targetY;

@@ -314,7 +314,7 @@ public static class Prefabs
 		foreach( string part in new string[] { "femaleHead1", "femaleHead2", "maleHead1", "maleHead2", "femaleHair1", "femaleHair2", "maleHair1", "maleHair2", "collegeIcon", "workIcon" } )
 			SceneKit.Set( item, part, SceneKit.Make( part, row.transform, typeof( MeshRenderer ) ) );
 		SceneKit.Set( item, "nameText", SceneKit.Label( "NameText", row.transform, "" ) );
-		SceneKit.Set( item, "text", SceneKit.Label( "Text", row.transform, "" ) );
+		SceneKit.Set( item, "messageText", SceneKit.Label( "Text", row.transform, "" ) );
 		return row;
 	}
 

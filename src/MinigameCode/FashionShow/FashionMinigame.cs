@@ -124,17 +124,17 @@ public class FashionMinigame : MinigamePanel
         onClothingLoadComplete();
 
 
-        if (difficulty == 1)
+        if (difficulty == eMinigameDifficulty.EASY)
         {
             _totalCount = 6;
             _goalScore = 6000;
         }
-        else if (difficulty == 2)
+        else if (difficulty == eMinigameDifficulty.MEDIUM)
         {
             _totalCount = 8;
             _goalScore = 10000;
         }
-        else if (difficulty == 3)
+        else if (difficulty == eMinigameDifficulty.HARD)
         {
             _totalCount = 10;
             _goalScore = 14000;
@@ -200,7 +200,7 @@ public class FashionMinigame : MinigamePanel
 
     private void handleNewRack(IUIObject obj)
     {
-    	soundFXManager.PlaySound("fashion_Newrack");
+    	soundFXManager.PlaySound(SoundType.FASHION_NEWRACK);
         _clothesRack.rerollRack();
     }
 

@@ -24,7 +24,7 @@ public class ModelItem : UIStateToggleBtn
 
 
     public bool optional
-    {get {return (type != "top" && type != "bottom" && type != "shoes" && type != "outfit");}}
+    {get {return (type != ClothingTypes.SHIRT && type != ClothingTypes.PANTS && type != ClothingTypes.SHOES && type != ClothingTypes.OUTFIT);}}
 
     #region accessors
 
@@ -57,7 +57,7 @@ public class ModelItem : UIStateToggleBtn
 
     public float typeY
     {
-        get {return (float) ClothingTypes.getY(_type);}
+        get {return ClothingTypes.getY(_type);}
     }
 
     #endregion

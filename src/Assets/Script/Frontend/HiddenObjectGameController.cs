@@ -62,7 +62,7 @@ public class HiddenThing : MonoBehaviour {
 	}
 
 	public bool containsPoint(Vector2 p, Camera cam) {
-		spr = (PackedSprite)GetComponent<PackedSprite>();
+		spr = GetComponent<PackedSprite>();
 		Vector3 a = new Vector3(p.x - Screen.width/2, p.y - Screen.height/2, 0);
 		Vector3 pos = new Vector3(this.transform.localPosition.x * myScaleX, this.transform.localPosition.y * myScaleY);
 		if(itemname=="Compass"){
@@ -78,7 +78,7 @@ public class HiddenThing : MonoBehaviour {
 	}
 
 	public void addGraphic(int num, int w, int h) {
-		spr = (PackedSprite)GetComponent<PackedSprite>();
+		spr = GetComponent<PackedSprite>();
 		if(spr) {
 			spr.Setup(w, h);
 			gameObject.layer = LayerMask.NameToLayer("GUI");
@@ -90,7 +90,7 @@ public class HiddenThing : MonoBehaviour {
 			myHeight = h;
 		}
 		
-		box = (BoxCollider)GetComponent<BoxCollider>();
+		box = GetComponent<BoxCollider>();
 		box.size = new Vector3(myWidth, myHeight, 1);
 	}
 	
@@ -101,7 +101,7 @@ public class HiddenThing : MonoBehaviour {
 			myWidth = w;
 			myHeight = h;		
 	
-			box = (BoxCollider)GetComponent<BoxCollider>();
+			box = GetComponent<BoxCollider>();
 			box.size = new Vector3(myWidth, myHeight, 1);	
 		}
 	}
@@ -194,7 +194,6 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 
 	private static XMLNode _placementXml;
 	private static List<Item_Placement> _placements;
-	private static Dictionary<string, int> dg = new Dictionary<string, int>();
 
 	private void Awake() {
 		if(_globalDataModel == null) {
@@ -292,7 +291,6 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		}
 		topBarContents.transform.localPosition = new Vector3(_names[0].transform.localPosition.x, 140f, 5f);
 
-		float pauseGap = needsLowResHacks ? 28 : 40f;
 		
 
 		
@@ -384,14 +382,14 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 					break;
 				}
 			}
-			Item_Placement temp = new Item_Placement();
-			temp.x = xpos;
-			temp.y = ypos;
-			temp.layerwidth = layerwidth;
-			temp.layerheight = layerheight;
-			temp.name = myname;
-			temp.number = stack;
-			_placements.Add(temp);
+			Item_Placement placement = new Item_Placement();
+			placement.x = xpos;
+			placement.y = ypos;
+			placement.layerwidth = layerwidth;
+			placement.layerheight = layerheight;
+			placement.name = myname;
+			placement.number = stack;
+			_placements.Add(placement);
 			i++;
 		}
 	}
@@ -399,22 +397,22 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 	public void makeTheHiddenThings() {
 		_hiddenThings = new List<HiddenThing>();
 		string currentLevel = HiddenObjectGameLauncher.instance.sceneName;
-		GameObject HiddenObjectPrefab = Resources.Load("HiddenObjectGame/HiddenObjectPrefab_" + currentLevel) as GameObject;
+		GameObject prefab = Resources.Load("HiddenObjectGame/HiddenObjectPrefab_" + currentLevel) as GameObject;
 		
 		for(int i = 0; i < _placements.Count; i++)
 		{	
-			GameObject hiddenObjectGameObject = Instantiate(HiddenObjectPrefab) as GameObject;
-			HiddenThing myObject = hiddenObjectGameObject.GetComponent<HiddenThing>();
+			GameObject hiddenObjectGameObject = Instantiate(prefab) as GameObject;
+			HiddenThing thing = hiddenObjectGameObject.GetComponent<HiddenThing>();
 
 			hiddenObjectGameObject.transform.localPosition = new Vector3(_placements[i].x, _placements[i].y, 0);
 			hiddenObjectGameObject.name = "item_" + i;	
 			hiddenObjectGameObject.transform.parent = hiddenObjectParent;
-			myObject.itemname = _placements[i].name;
-			myObject.number = i;
-			myObject.price = _placements[i].price;
-			myObject.addGraphic(i, _placements[i].layerwidth, _placements[i].layerheight);
-			myObject.isMaskLayer = _placements[i].name.Contains("mask_layer_");
-			_hiddenThings.Add(myObject);
+			thing.itemname = _placements[i].name;
+			thing.number = i;
+			thing.price = _placements[i].price;
+			thing.addGraphic(i, _placements[i].layerwidth, _placements[i].layerheight);
+			thing.isMaskLayer = _placements[i].name.Contains("mask_layer_");
+			_hiddenThings.Add(thing);
 		}
 		
 		Material bgMat = (Material)Resources.Load("HiddenObjectGame/" + currentLevel + "_bg_mat");
@@ -422,18 +420,18 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 	}
 	
 	public static List<Item_Placement> getTenThings() {
-		List<Item_Placement> returnlist = new List<Item_Placement>();
+		List<Item_Placement> things = new List<Item_Placement>();
 		int i=0;
 		for(i=0; i<10; i++) {
-			Item_Placement tempplace = new Item_Placement();
+			Item_Placement placement = new Item_Placement();
 			int desiredindex = _theTenThings[i];
-			tempplace.name = _placements[desiredindex].name;
-			tempplace.price = _placements[desiredindex].price;
-			tempplace.number = _placements[desiredindex].number;
+			placement.name = _placements[desiredindex].name;
+			placement.price = _placements[desiredindex].price;
+			placement.number = _placements[desiredindex].number;
 			
-			returnlist.Add(tempplace);
+			things.Add(placement);
 		}
-		return returnlist;
+		return things;
 	}
 	
 	private bool IsValidButtonPress(ref POINTER_INFO ptr) {
@@ -503,12 +501,12 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		if(enabled == true)
 		{
 			_pauseButton.controlIsEnabled = true;
-			_pauseButton.SetState(0);
+			_pauseButton.SetState((int)UIButton.CONTROL_STATE.NORMAL);
 		}
 		else
 		{
 			_pauseButton.controlIsEnabled = false;
-			_pauseButton.SetState(3);
+			_pauseButton.SetState((int)UIButton.CONTROL_STATE.DISABLED);
 		}
 	}
 
@@ -646,13 +644,13 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 	
 	public string GetTimeString(int milliseconds)
 	{
-		float seconds = (float)milliseconds/1000f;
+		float seconds = milliseconds/1000f;
 		if(seconds <= 0)
 		{
 			return "0:00";
 		}
 		float remainingSeconds = seconds;
-		int minutes = (int)Mathf.FloorToInt(remainingSeconds/60);
+		int minutes = Mathf.FloorToInt(remainingSeconds/60);
 		remainingSeconds -= minutes*60;
 		int roundedSeconds = Mathf.FloorToInt(remainingSeconds);
 		return "" + minutes + ":" + ((roundedSeconds<10) ? "0" : "") + roundedSeconds;
@@ -689,7 +687,6 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 			{
 				float mypercentcomplete = (float)_elapsedGameTime/3000;
 				mypercentcomplete = mypercentcomplete > 1.0f ? 1.0f : mypercentcomplete;
-				float spbscale = mypercentcomplete*SPEED_BAR_WIDTH;
 				_speedBar.Value = mypercentcomplete;
 			}
 			return;
@@ -705,8 +702,7 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		{
 			_timeText.Text = GetTimeString(remainingTime);
 			_scoreText.Text = (string.Empty + _currentScore);
-			float sbscale = (float)remainingTime/90000*SPEED_BAR_WIDTH;
-			_speedBar.Value = (float)remainingTime/90000;
+			_speedBar.Value = (float)remainingTime/TIME_BONUS_LENGTH;
 		}
 		
 		if(_gameEnding || isGameComplete())
@@ -726,10 +722,10 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 			}
 			if(_elapsedGameTime >= _showSuccessPanelTime)
 			{
-				int rt = (TIME_BONUS_LENGTH-(_elapsedGameTime-TIME_TO_WAIT_AT_END));
+				int timeLeft = (TIME_BONUS_LENGTH-(_elapsedGameTime-TIME_TO_WAIT_AT_END));
 				_paused = true;
 				EndGame();
-				HiddenObjectSuccessPanel.SetStats(_currentScore, rt);
+				HiddenObjectSuccessPanel.SetStats(_currentScore, timeLeft);
 				UIPanelManager.instance.BringIn("HiddenObjectSuccessPanel");
 			}
 		}
@@ -754,11 +750,11 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		
 		RaycastHit[] hits = Physics.RaycastAll(ezcam.ScreenPointToRay(new Vector3(fingerPos.x, fingerPos.y, 0)), Mathf.Infinity, ezcam.cullingMask);
 		foreach(RaycastHit hit in hits) {
-			HiddenThing nodelayer = hit.collider.gameObject.GetComponent<HiddenThing>();
-			if(nodelayer) {
-				print ("Hit on "+nodelayer.itemname);
-				if(_desiredThings.Contains(nodelayer.number)) {
-					onFoundThing(nodelayer, nodelayer.number);
+			HiddenThing thing = hit.collider.gameObject.GetComponent<HiddenThing>();
+			if(thing) {
+				print ("Hit on "+thing.itemname);
+				if(_desiredThings.Contains(thing.number)) {
+					onFoundThing(thing, thing.number);
 					break;
 				}
 			} else {
@@ -787,27 +783,27 @@ public class HiddenObjectGameController : MonoBehaviour, IDisposable
 		_names[foundposition].Text = string.Empty;
 		_desiredThings[foundposition] = -1;
 		
-		int timediff = _elapsedGameTime-_timeOfLastFind;
-		int baseplus = 500;
-		string ss = "very fast";
-		if(timediff < 1000) {
-			baseplus = 1250;
-			ss = "astounding!!";
-		} else if(timediff < 2000) {
-			baseplus = 1000;
-			ss = "very fast!";
-		} else if(timediff < 3000) {
-			baseplus = 750;
-			ss = "fast";
+		int timeSinceLastFind = _elapsedGameTime-_timeOfLastFind;
+		int scoreAdded = 500;
+		string comment = "very fast";
+		if(timeSinceLastFind < 1000) {
+			scoreAdded = 1250;
+			comment = "astounding!!";
+		} else if(timeSinceLastFind < 2000) {
+			scoreAdded = 1000;
+			comment = "very fast!";
+		} else if(timeSinceLastFind < 3000) {
+			scoreAdded = 750;
+			comment = "fast";
 		} else {
-			baseplus = 500;
-			ss = string.Empty;
+			scoreAdded = 500;
+			comment = string.Empty;
 		}
 
 		_floatingTextGreen.transform.localPosition = new Vector3(t.transform.localPosition.x, t.transform.localPosition.y, 1f);
-		_floatingTextGreen.displayFloatingText(string.Empty + baseplus + " " + ss);
+		_floatingTextGreen.displayFloatingText(string.Empty + scoreAdded + " " + comment);
 		
-		_currentScore += baseplus;
+		_currentScore += scoreAdded;
 		_timeOfLastFind = _elapsedGameTime;
 	}
 	

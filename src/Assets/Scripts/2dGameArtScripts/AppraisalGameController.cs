@@ -204,24 +204,24 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		SetPositionInFlashCoordinates( _allChecks[8], 242.0f, 23.0f, 408.0f, 23.0f );
 		SetPositionInFlashCoordinates( _allChecks[9], 382.0f, 23.0f, 408.0f, 23.0f );
 		
-		List<AtticGameController.Item_Placement> itemnums = AtticGameController.getTenThings();
+		List<AtticGameController.Item_Placement> tenThings = AtticGameController.getTenThings();
 		
-		float longestSize = widthFactor > heightFactor ? heightFactor : widthFactor;
-		float itemPixels = 70 * longestSize;
+		float smallerFactor = widthFactor > heightFactor ? heightFactor : widthFactor;
+		float itemPixels = 70 * smallerFactor;
 		
 		
 		
 		for( i = 0 ; i < 10 ; i++ ) {
 			VaultThing vt = _allItems[i].GetComponent<VaultThing>();
-			vt.setGraphics(itemnums[i].number + 1, i);
-			vt.price = itemnums[i].price;
-			vt.itemname = itemnums[i].name;
+			vt.setGraphics(tenThings[i].number + 1, i);
+			vt.price = tenThings[i].price;
+			vt.itemname = tenThings[i].name;
 			
 			vt.GetComponent<BoxCollider>().size = new Vector3(itemPixels, itemPixels, 1);
 			vt.GetComponent<PackedSprite>().SetSize(itemPixels, itemPixels);
 			
 
-			_intendedContents[i] = itemnums[i].price;
+			_intendedContents[i] = tenThings[i].price;
 		}
 		
 		_intendedContents.Sort();
@@ -391,7 +391,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 	
 	public void ResumeGame() {
 		_paused = false;
-		soundManager.PlaySound("driving_engine_rev");
+		soundManager.PlaySound(SoundType.ENGINE_REV);
 	}
 	
 	protected void PauseGame() {
@@ -407,18 +407,18 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 	}
 	
 	
-	protected void hideGame (bool show) {
-		_gameBackground.Hide (show);
-		_topBar.Hide (show);
-		_skipButton.Hide (show);
-		_submitButton.Hide (show);
+	protected void hideGame (bool hide) {
+		_gameBackground.Hide (hide);
+		_topBar.Hide (hide);
+		_skipButton.Hide (hide);
+		_submitButton.Hide (hide);
 		
-		float topBarPos = !show ? 140 : 10000;
+		float topBarPos = !hide ? 140 : 10000;
 		
 		topBarContents.transform.position = new Vector3(screenWidth / -2.0f + 5.0f, topBarPos, 5);
 		
         for (int q = 0; q < 10; q++) {
-        	_allItems[q].GetComponent<PackedSprite>().Hide (show);
+        	_allItems[q].GetComponent<PackedSprite>().Hide (hide);
         }
 	}
 	
@@ -486,8 +486,8 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 
 	}
 	
-	public static void SetRoundOneScore(int r1) {
-		_roundOneScore = r1;
+	public static void SetRoundOneScore(int score) {
+		_roundOneScore = score;
 	}
 	
 	public string GetTimeString(int milliseconds) {
@@ -499,21 +499,21 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		int min = 0;
 		int sec = 0;
 		
-		float fl = time;
+		float remaining = time;
 		
-		while( fl >= 60 ) {
+		while( remaining >= 60 ) {
 			min++;
-			fl -= 60;
+			remaining -= 60;
 		}
-		sec = Mathf.FloorToInt( fl );
+		sec = Mathf.FloorToInt( remaining );
 		
-		string oc = string.Empty;
-		oc += min + ":";
+		string timeString = string.Empty;
+		timeString += min + ":";
 		if( sec < 10 ) {
-			oc += "0";
+			timeString += "0";
 		}
-		oc += string.Empty + sec;
-		return oc;
+		timeString += string.Empty + sec;
+		return timeString;
 	}
 	
 	#endregion
@@ -611,9 +611,9 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
    		
 		foreach(RaycastHit hit in hits)
 		{
-		    VaultThing v = hit.collider.gameObject.GetComponent<VaultThing>();
-			if (v) {
-				mouseDownOnThing(v);
+		    VaultThing thing = hit.collider.gameObject.GetComponent<VaultThing>();
+			if (thing) {
+				mouseDownOnThing(thing);
 			}
 		}
 	}
@@ -699,7 +699,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 				print ("Trying to swap with a correct item. Don't do that.");
 			}
 			
-			soundManager.PlaySound ("jigsaw_Placewrong");
+			soundManager.PlaySound (SoundType.JIGSAW_PLACEWRONG);
 			return;
 		}
 		
@@ -778,11 +778,11 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		}
 		
 		if (hasMismatch) {
-			soundManager.PlaySound ("jigsaw_Placewrong");
+			soundManager.PlaySound (SoundType.JIGSAW_PLACEWRONG);
 			print ("Incorrect sorting.");
 		}
 		else {
-			soundManager.PlaySound("jigsaw_Placecorrect");
+			soundManager.PlaySound(SoundType.JIGSAW_PLACECORRECT);
 			print ("Correct sorting! You win the game!");
 			_submittedWin = true;
 		}
@@ -801,7 +801,7 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 	
 	protected bool getGtOrLtForSlot(int slot) {
 
-		return _intendedContents[slot] > _allItems[_boxContents[slot]].GetComponent<VaultThing>().price ? true : false;
+		return _intendedContents[slot] > _allItems[_boxContents[slot]].GetComponent<VaultThing>().price;
 	}
 	
 	protected int getScoreForShelf(int attempts, int numConsecutive) {
@@ -834,35 +834,35 @@ public class AppraisalGameController : MonoBehaviour, IDisposable {
 		else {
 			if (destination != -1) {
 				if (_boxContents[destination] != -1) {
-					VaultThing ot = _allItems[_boxContents[destination]].GetComponent<VaultThing>();
-					if (ot.isFinal()) {
+					VaultThing occupant = _allItems[_boxContents[destination]].GetComponent<VaultThing>();
+					if (occupant.isFinal()) {
 						print ("Tried to swap onto a finalized shelf. Don't do that.");
 						_allItems[_heldItem].GetComponent<VaultThing>().goBackHome();
 						_heldItem = -1;
 						return;
 					}
 					
-					print ("Shelf " + destination + " was already occupied by $" + ot.price);
+					print ("Shelf " + destination + " was already occupied by $" + occupant.price);
 					
-					ot.unplaceMe();
+					occupant.unplaceMe();
 					_boxContents[destination] = -1;
 					_allChecks[boxNum].GetComponent<PackedSprite>().Hide(true);
 					
 					if (_swapWithPosition == -1) {
 						//send back OLD item
-						ot.goBackHome();
-						print ("Kicked out $" + ot.price + " and sent it back home.");
+						occupant.goBackHome();
+						print ("Kicked out $" + occupant.price + " and sent it back home.");
 					}
 					else {
 						//else move OLD item to the shelf the held item came from
-						_boxContents[_swapWithPosition] = ot.getNumber();
-						ot.PlaceMe();
-						ot.GetComponent<Transform>().position = new Vector3(
+						_boxContents[_swapWithPosition] = occupant.getNumber();
+						occupant.PlaceMe();
+						occupant.GetComponent<Transform>().position = new Vector3(
 							_allBoxes[_swapWithPosition].GetComponent<Transform>().position.x, 
 							_allBoxes[_swapWithPosition].GetComponent<Transform>().position.y, 
-							ot.GetComponent<Transform>().position.z
+							occupant.GetComponent<Transform>().position.z
 						);
-						print ("Moved $" + ot.price + " over to shelf " + _swapWithPosition);
+						print ("Moved $" + occupant.price + " over to shelf " + _swapWithPosition);
 					}
 				}
 				print ("Shelf " + destination + " is now filled by " + _heldItem);

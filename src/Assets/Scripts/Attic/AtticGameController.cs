@@ -503,7 +503,7 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 		_gameEnding = true;
 		SetPauseButtonEnabled(false);
 		MuteSound(false);
-		QuestManager.instance.HandleQuestRelatedAction(17);
+		QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.playMinigame);
 	}
 	
 	public void RestartGame()
@@ -582,7 +582,6 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 			if (_elapsedGameTime != 0) {
 				float sbVal = _elapsedGameTime/(COUNTDOWN_LENGTH * 0.75f);
 				sbVal = (sbVal>1?1:sbVal); //clamp speedbar value to 1
-				float speedBarLength = sbVal * SPEED_BAR_WIDTH;
 
 				_speedBar.Value = sbVal;
 			}	
@@ -600,7 +599,6 @@ public class AtticGameController : MonoBehaviour, IDisposable {
 			_timeText.Text = GetTimeString(timeRemaining);
 
 			_scoreText.Text = string.Empty + _currentScore;
-			float speedBarLength = timeRemaining/90000f * SPEED_BAR_WIDTH;
 			_speedBar.Value = (timeRemaining/(float)TIME_BONUS_LENGTH);
 		}
 		

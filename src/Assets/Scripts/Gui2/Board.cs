@@ -28,11 +28,9 @@ public class Board : IDisposable {
 		float xpos = topLeft.x;
 		float ypos = topLeft.y;
 
-		UIStateToggleBtn pip;
 		for( int y = 0; y < height; y++ ) {
 			for( int x = 0; x < width; x++ ) {
-				pip = createPiece( xpos, ypos );
-				_board.Add( pip );
+				_board.Add( createPiece( xpos, ypos ) );
 				xpos += spacing;
 			}
 			xpos = topLeft.x;
@@ -57,7 +55,7 @@ public class Board : IDisposable {
 	public Vector2 getCoords( UIStateToggleBtn piece ) {
 		int index = _board.IndexOf( piece );
 		int x = index % _width;
-		int y = ( int )Mathf.Floor( index / _width );
+		int y = index / _width;
 		return new Vector2( x, y );
 	}
 

@@ -27,12 +27,12 @@ public class ClothesRack {
 	}
 
 	public void fillRack( int numItems ) {
-		float margin = _rackSpace.width / (numItems / 2);
+		float columnSpacing = _rackSpace.width / (numItems / 2);
 		
 		List<string> currentItems = new List<string>();
 		for (var r = 0; r < 2; r++) {
 			for (var c = 0; c < numItems / 2; c++) {		
-				RackItem item = (GameObject.Instantiate(itemSource, new Vector3(_rackSpace.x + c * margin, _rackSpace.y - r * 104.5f, 1.0f),
+				RackItem item = (GameObject.Instantiate(itemSource, new Vector3(_rackSpace.x + c * columnSpacing, _rackSpace.y - r * 104.5f, 1.0f),
 				                                       Quaternion.identity ) as GameObject).GetComponent< RackItem >();
 				item.SetToggleState( (int)Mathf.Floor( UnityEngine.Random.value * 36 ) );
 
@@ -54,7 +54,7 @@ public class ClothesRack {
 
 	private void itemClick( ref POINTER_INFO ptr ) {
 		if ( ptr.evt == POINTER_INFO.INPUT_EVENT.TAP ) {
-			fashionMinigame.soundFXManager.PlaySound("fashion_Placeclothing");
+			fashionMinigame.soundFXManager.PlaySound(SoundType.FASHION_PLACECLOTHING);
 
 			( ptr.targetObj as RackItem ).placed = true;
 			fashionMinigame._model.showItem(( ptr.targetObj as RackItem ));

@@ -6,28 +6,28 @@ public class ClothingManager {
 	
 	public void loadClothing( string url ) {
 
-		TextAsset _xmlResource = Resources.Load( url, typeof(TextAsset) ) as TextAsset;
-		if( _xmlResource ) {
+		TextAsset xmlAsset = Resources.Load( url, typeof(TextAsset) ) as TextAsset;
+		if( xmlAsset ) {
 			XMLReader reader = new XMLReader();
-			_clothingXml = reader.read( _xmlResource.text);
+			_clothingXml = reader.read( xmlAsset.text);
 		}
 	}
 	
 	public XMLNode getClothingData( string id ) {
-		XMLNode tmpNode = null;
+		XMLNode item = null;
 		XPath path = new XPath();
 		XMLNodeList items = path.parse( _clothingXml, "Item");
 		foreach( XMLNode entryNode in items ) {
 			if( entryNode.attributes[ "id" ] == id ) {
-				tmpNode = entryNode;
+				item = entryNode;
 				break;
 			}
 		}
 		
-		if( tmpNode == null )
+		if( item == null )
 			Debug.LogError( "[ClothingManager : Error] Item not found: " + id );
 		
-		return tmpNode;
+		return item;
 	}
 
 	public void dispose() {

@@ -20,10 +20,10 @@ public class ComputingMinigame : MinigamePanel {
 
 	public BallAnimation _electron;
 
-	private Dictionary< string, string > keyMap = new Dictionary< string, string> ()
+	private Dictionary< string, string > prefabNames = new Dictionary< string, string> ()
 	{
-		{ "I", "pipeStraight" },
-		{ "L", "pipeElbow"}
+		{ PipeTypes.I, "pipeStraight" },
+		{ PipeTypes.L, "pipeElbow"}
 	};
 
 	private int _activeCount;
@@ -51,7 +51,7 @@ public class ComputingMinigame : MinigamePanel {
 	public void NoThanksButtonPressed() {
 		OnSkipClick();
 		FinishGame(false);
-		soundFXManager.stopSound( "circuit_Animation" );
+		soundFXManager.stopSound( SoundType.CIRCUIT_ANIMATION );
 		disableBoxes();
 		removeBoxes();
 		UIPanelManager.instance.Dismiss();
@@ -71,7 +71,7 @@ public class ComputingMinigame : MinigamePanel {
 
 		if ( WinCondition ) {
 			_electron.Reset();
-			soundFXManager.stopSound( "circuit_Animation" );
+			soundFXManager.stopSound( SoundType.CIRCUIT_ANIMATION );
 		}
 		disableBoxes();
 		removeBoxes();
@@ -92,13 +92,13 @@ public class ComputingMinigame : MinigamePanel {
 		_solutions = new SolutionManager();
 		_solutions.loadSolutions( "xml/minigames/pipesolutions" );
 
-		if( difficulty == 1 ) {
+		if( difficulty == eMinigameDifficulty.EASY ) {
 			width = height = 6;
 		}
-		else if( difficulty == 2 ) {
+		else if( difficulty == eMinigameDifficulty.MEDIUM ) {
 			width = height = 7;
 		}
-		else if( difficulty == 3 ) {
+		else if( difficulty == eMinigameDifficulty.HARD ) {
 			width = height = 8;
 		}
 	}
@@ -122,24 +122,24 @@ public class ComputingMinigame : MinigamePanel {
 		
 		PipeTile pipe = null;
 		
-		for( int x = 0; x < width; x++ ) {
-			for( int y = 0; y < height; y++ ) {
+		for( int row = 0; row < height; row++ ) {
+			for( int column = 0; column < width; column++ ) {
 				
 				
-				XMLNode tmpNode = null;
+				XMLNode cellNode = null;
 				string type = string.Empty;
 				
 				foreach( XMLNode node in solution.children ) {
-					int tmpx = -1; 
-					int tmpy = -1;
+					int cellX = -1; 
+					int cellY = -1;
 					
 					foreach( KeyValuePair<string, string> entry in node.attributes ) {
 						switch( entry.Key ) {
 						case "x":
-							tmpx = Convert.ToInt32( entry.Value );
+							cellX = Convert.ToInt32( entry.Value );
 							break;
 						case "y":
-							tmpy = Convert.ToInt32( entry.Value );
+							cellY = Convert.ToInt32( entry.Value );
 							break;
 						case "type":
 							type = entry.Value;
@@ -147,32 +147,30 @@ public class ComputingMinigame : MinigamePanel {
 						}
 					}
 					
-					if( y == tmpx && x == tmpy ) {
-						tmpNode = node;
+					if( column == cellX && row == cellY ) {
+						cellNode = node;
 						break;
 					}
 				}
 				
 				GameObject obj;
 				
-				if( tmpNode != null ) {
-					obj = Resources.Load("Gui/Minigames/" + keyMap[ type ], typeof(GameObject)) as GameObject;
+				if( cellNode != null ) {
+					obj = Resources.Load("Gui/Minigames/" + prefabNames[ type ], typeof(GameObject)) as GameObject;
 					obj = GameObject.Instantiate( obj, new Vector3( xpos, ypos, 1.0f ),
 					                             Quaternion.identity) as GameObject;
 					
 					
 					pipe = obj.GetComponent< PipeTile >();
-					pipe.init( y, x, type );
+					pipe.init( column, row, type );
 				} else {
-					float random = UnityEngine.Random.value;
-
-					if( random < 0.5 ) {
+					if( UnityEngine.Random.value < 0.5 ) {
 						obj = Resources.Load("Gui/Minigames/pipeStraight", typeof(GameObject)) as GameObject;
 						obj = GameObject.Instantiate( obj, new Vector3( xpos, ypos, 1.0f ),
 						                             Quaternion.identity) as GameObject;
 						
 						pipe = obj.GetComponent< PipeTile >();
-						pipe.init( y, x, "I" );
+						pipe.init( column, row, PipeTypes.I );
 					}
 					else {
 						obj = Resources.Load("Gui/Minigames/pipeElbow", typeof(GameObject)) as GameObject;
@@ -180,7 +178,7 @@ public class ComputingMinigame : MinigamePanel {
 						                             Quaternion.identity) as GameObject;
 						
 						pipe = obj.GetComponent< PipeTile >();
-						pipe.init( y, x, "L" );
+						pipe.init( column, row, PipeTypes.L );
 					}
 					
 				}
@@ -224,7 +222,7 @@ public class ComputingMinigame : MinigamePanel {
 			updateActive( _board );
 			int curActive = _board.getActiveCount();
 			if( curActive > _activeCount ) {
-				soundFXManager.PlaySound( "circuit_Connection" );
+				soundFXManager.PlaySound( SoundType.CIRCUIT_CONNECTION );
 			}
 			_activeCount = curActive;
 		}
@@ -257,7 +255,7 @@ public class ComputingMinigame : MinigamePanel {
 			if (_board.getPipeAt(0, 0) == pipe && WinCondition) {
 				disableBoxes();
 				_electron.Init(_board, this);
-				soundFXManager.PlaySound("circuit_Animation", true);
+				soundFXManager.PlaySound(SoundType.CIRCUIT_ANIMATION, true);
 			}
 
 			PipeTile next = board.getNextPipe( pipe, from );
@@ -313,7 +311,7 @@ public class ComputingMinigame : MinigamePanel {
 	}
 
 	public override void Dispose() {
-		soundFXManager.stopSound( "circuit_Animation" );
+		soundFXManager.stopSound( SoundType.CIRCUIT_ANIMATION );
 		disableBoxes();
 		removeBoxes();
 		base.Dispose();

@@ -42,7 +42,7 @@ public abstract class MinigamePanel : AFUIPanel {
 
 	protected void FinishShift( bool receivedBonus ) {
 		if ( control != null ) {
-			control.doneWorking( new ActionData( "work" ), receivedBonus );
+			control.doneWorking( new ActionData( eActionType.WORK ), receivedBonus );
 			control = null;
 		}
 

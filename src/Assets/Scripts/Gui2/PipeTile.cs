@@ -26,7 +26,7 @@ public class PipeTile : AFUIStateToggleBtn, IDisposable {
 	
 	public void onClick( ref POINTER_INFO ptr ) {
 		if( ptr.evt == POINTER_INFO.INPUT_EVENT.TAP ) {
-			soundFXManager.PlaySound( "circuit_Rotate" );
+			soundFXManager.PlaySound( SoundType.CIRCUIT_ROTATE );
 			transform.Rotate( new Vector3( 0.0f, 0.0f, -90.0f ) );
 		}
 	}

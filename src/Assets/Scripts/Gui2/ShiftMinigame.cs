@@ -1,8 +1,8 @@
-// The shift of a career with no game of its own here (Finance, Jewelry, Writing): the shift is worked and ends through
+// The shift of a career without a minigame (Finance, Jewelry, Writing): the shift is worked and ends through
 // the skip, paid without a bonus.
 public class ShiftMinigame : MinigamePanel {
 
-	public int difficulty = 1; // set as each game's is (MinigamePanel.SetDifficulty); no game here reads it
+	public int difficulty = 1; // set as each game's is (MinigamePanel.SetDifficulty); nothing reads it
 
 	protected override bool WinCondition {
 		get { return false; }

@@ -11,48 +11,46 @@ public class SolutionManager
 	public void loadSolutions( string url ) {
 		_solutionXml = null;
 
-		TextAsset _xmlResource = Resources.Load( url, typeof(TextAsset) ) as TextAsset;
-		if( _xmlResource ) {
+		TextAsset xmlAsset = Resources.Load( url, typeof(TextAsset) ) as TextAsset;
+		if( xmlAsset ) {
 			XMLReader reader = new XMLReader();
-			_solutionXml = reader.read( _xmlResource.text);
+			_solutionXml = reader.read( xmlAsset.text);
 		}
 	}
 	
 	public XMLNode getSolution( int width, int height ) {
-		XMLNode tmpNode = null;
+		XMLNode grid = null;
 		XPath path = new XPath();
 		XMLNodeList grids = path.parse( _solutionXml, "Grid" );
 		foreach( XMLNode entryNode in grids ) {
-			int tmpWidth = -1;
-			int tmpHeight = -1;
+			int gridWidth = -1;
+			int gridHeight = -1;
 
 			foreach( KeyValuePair<string, string> entry in entryNode.attributes ) {
 				switch( entry.Key ) {
 				
 				case "w" : 
-					tmpWidth = Convert.ToInt32( entry.Value );
+					gridWidth = Convert.ToInt32( entry.Value );
 					break;
 				case "h" : 
-					tmpHeight = Convert.ToInt32( entry.Value );
+					gridHeight = Convert.ToInt32( entry.Value );
 					break;
 				}
 			}
 			
-			if( tmpHeight == height && tmpWidth == width ) {
-				tmpNode = entryNode;
+			if( gridHeight == height && gridWidth == width ) {
+				grid = entryNode;
 				break;
 			}
 		}
 		
-		if( tmpNode == null ) {
+		if( grid == null ) {
 			Debug.LogError( "Error: No solutions found for grid size: " + width + "x" + height );
 		}
 
-		XMLNodeList solutions = tmpNode.children;
+		XMLNodeList solutions = grid.children;
 
-		int rand = UnityEngine.Random.Range( 0, solutions.Count );
-
-		return solutions[ rand ];
+		return solutions[ UnityEngine.Random.Range( 0, solutions.Count ) ];
 	}
 
 	

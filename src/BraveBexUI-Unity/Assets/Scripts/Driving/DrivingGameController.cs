@@ -365,7 +365,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			a.Resume();
 		});
 		
-		soundManager.PlaySound("driving_engine_rev");
+		soundManager.PlaySound(SoundType.ENGINE_REV);
 	}
 	
 	protected void PauseGame()
@@ -411,7 +411,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		_doCountdown = false;
 		_elapsedGameTime = 0;
 		
-		soundManager.PlaySound("driving_engine_start");
+		soundManager.PlaySound(SoundType.ENGINE_START);
 		
 		StartGame();
 	}
@@ -509,8 +509,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 	{
 		if (_paused) { return; }
 		
-		float dt = Time.deltaTime;
-		_elapsedGameTime += dt;
+		_elapsedGameTime += Time.deltaTime;
 		
 		if (_doCountdown)
 		{
@@ -549,7 +548,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 					curPos.x = timePos.x;
 					curPos.y = timePos.y;
 					this._floatingTextGreen.transform.position = curPos;
-					this._floatingTextGreen.displayFloatingText("" + Mathf.Max(0, Mathf.FloorToInt(100 * timeRemaining)));
+					this._floatingTextGreen.displayFloatingText("" + Mathf.Max(0, Mathf.FloorToInt(DrivingSuccessPanel.SCORE_PER_REMAINING_SECOND * timeRemaining)));
 				}
 				
 				EndGame();
@@ -570,9 +569,9 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 				else
 					(UIPanelManager.instance.CurrentPanel as DrivingSuccessPanel).SetStats(_hitObstacleCount, _collectedSafetyPointsCount, Mathf.Max(0, GAME_LENGTH - (_showSuccessPanelTime - TIME_TO_WAIT_AT_END)), _destinationType.positives, _destinationType.energy, _destinationType.cleanliness);
 				
-				soundManager.PlaySound("driving_success");
+				soundManager.PlaySound(SoundType.DRIVING_SUCCESS);
 				
-				GATrackingSingleton.GenericEvent("drivingGameWin");
+				GATrackingSingleton.GenericEvent(TrackingEvent.DRIVING_GAME_WIN);
 			}
 			
 			return;
@@ -606,7 +605,7 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		});
 		
 		float y;
-		ScrollingObject so8;
+		ScrollingObject spawned;
 		ScrollingLayer sl;
 		float timeToNext;
 		
@@ -622,10 +621,10 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			
 			y += Random.value * variance;
 			
-			so8 = _trees[0];
+			spawned = _trees[0];
 			_trees.RemoveAt(0);
-			so8.Init(y - 20, _scrollingLayers[0]);
-			_scrollingObjects.Add(so8);
+			spawned.Init(y - 20, _scrollingLayers[0]);
+			_scrollingObjects.Add(spawned);
 			
 			timeToNext = Mathf.Ceil(Random.value * 1f + 1f) ;
 			timeToNext *= speedModifier;
@@ -642,10 +641,10 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			
 			y += Random.value * variance;
 			
-			so8 = _flowers[0];
+			spawned = _flowers[0];
 			_flowers.RemoveAt(0);
-			so8.Init(y, _scrollingLayers[0]);
-			_scrollingObjects.Add(so8);
+			spawned.Init(y, _scrollingLayers[0]);
+			_scrollingObjects.Add(spawned);
 			
 			timeToNext = Mathf.Ceil(Random.value * 1f + 0.5f);
 			timeToNext *= speedModifier;
@@ -661,10 +660,10 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			
 			y += Random.value * variance + 10;
 			
-			so8 = _clouds[0];
+			spawned = _clouds[0];
 			_clouds.RemoveAt(0);
-			so8.Init(y, _scrollingLayers[2]);
-			_scrollingObjects.Add(so8);
+			spawned.Init(y, _scrollingLayers[2]);
+			_scrollingObjects.Add(spawned);
 			
 			timeToNext = Mathf.Ceil(Random.value * 1f + 1.5f);
 			timeToNext *= speedModifier;
@@ -677,9 +676,9 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			sl = _scrollingLayers[0];
 			y = _grassLayerProxy.transform.localPosition.y - 20;
 			
-			so8 = _store;
-			so8.Init(y, sl);
-			_scrollingObjects.Add(so8);
+			spawned = _store;
+			spawned.Init(y, sl);
+			_scrollingObjects.Add(spawned);
 			_roadPixelsToBuilding = float.MaxValue;
 			_timeToNextCloud = _timeToNextFlower = _timeToNextTree = _timeToNextObject = float.MaxValue;
 		}
@@ -704,18 +703,18 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			
 			if (isSafetyPoint)
 			{
-				so8 = _safetyPoints[0];
+				spawned = _safetyPoints[0];
 				_safetyPoints.RemoveAt(0);
 			}
 			else
 			{
-				so8 = _obstacles[0];
+				spawned = _obstacles[0];
 				_obstacles.RemoveAt(0);
-				so8.Sprite.PlayAnim(Mathf.FloorToInt(Random.value * so8.Sprite.animations.Length));
+				spawned.Sprite.PlayAnim(Mathf.FloorToInt(Random.value * spawned.Sprite.animations.Length));
 			}
 			
-			so8.Init(y, _scrollingLayers[0]);
-			_scrollingObjects.Add(so8);
+			spawned.Init(y, _scrollingLayers[0]);
+			_scrollingObjects.Add(spawned);
 			
 			float percentRemaining = (GAME_LENGTH - _elapsedGameTime) / GAME_LENGTH;
 			
@@ -787,22 +786,22 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 			
 			_vehicleController.FlashCar(2);
 			
-			soundManager.PlaySound("driving_crash");
+			soundManager.PlaySound(SoundType.CRASH);
 			
 			Vector3 curPos = this._floatingTextRed.transform.position;
 			Vector3 nextPos = this._vehicleController.GetVehiclePosition();
 			curPos.x = nextPos.x;
 			curPos.y = nextPos.y;
 			this._floatingTextRed.transform.position = curPos;
-			this._floatingTextRed.displayFloatingText("" + (-1000));
+			this._floatingTextRed.displayFloatingText("" + DrivingSuccessPanel.SCORE_PER_HIT);
 			
 			if (_hitObstacleCount >= 3)
 			{
 				EndGame();
 				UIPanelManager.instance.BringIn("DrivingFailurePanel");
-				soundManager.PlaySound("driving_failure");
+				soundManager.PlaySound(SoundType.DRIVING_FAILURE);
 				
-				GATrackingSingleton.GenericEvent("drivingGameLose");
+				GATrackingSingleton.GenericEvent(TrackingEvent.DRIVING_GAME_LOSE);
 			}
 			
 			
@@ -812,14 +811,14 @@ public class DrivingGameController : MonoBehaviour, IDisposable
 		{
 			ResetAndRelinquishScrollingObject(i_so);
 			
-			soundManager.PlaySound("driving_collect_safety_point");
+			soundManager.PlaySound(SoundType.COLLECT_SAFETY_POINT);
 			
 			Vector3 curPos = this._floatingTextGreen.transform.position;
 			Vector3 nextPos = this._vehicleController.GetVehiclePosition();
 			curPos.x = nextPos.x;
 			curPos.y = nextPos.y;
 			this._floatingTextGreen.transform.position = curPos;
-			this._floatingTextGreen.displayFloatingText("" + 500);
+			this._floatingTextGreen.displayFloatingText("" + DrivingSuccessPanel.SCORE_PER_SAFTEY_POINT);
 			
 			
 			_collectedSafetyPointsCount++;

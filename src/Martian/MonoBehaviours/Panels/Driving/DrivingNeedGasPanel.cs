@@ -58,11 +58,10 @@ public class DrivingNeedGasPanel : DrivingBasePanel
 
     private void OnBuyGasButton()
     {
-        var globalData = globalDataModel;
-        if (globalData.YourHousehold.SpendMoney(COST_OF_TANK_OF_GAS))
+        if (globalDataModel.YourHousehold.SpendMoney(COST_OF_TANK_OF_GAS))
         {
             GATrackingSingleton.GenericEvent("drivingGameFuelPurchase");
-            ItemStateManager.instance.SetAvailableFuelForVehicleUID(drivingGameController.VehicleUID, 5);
+            ItemStateManager.instance.SetAvailableFuelForVehicleUID(drivingGameController.VehicleUID, DrivingGameController.MAX_FUEL_PER_VEHICLE);
             UIPanelManager.instance.BringIn("ChooseDrivingDestinationPanel");
         }
         else

@@ -48,7 +48,7 @@ public class PauseDrivingPanel : DrivingBasePanel
                 wasHandled = true;
                 break;
             case "quit":
-                GATrackingSingleton.GenericEvent("drivingGameQuitMidLevel");
+                GATrackingSingleton.GenericEvent(TrackingEvent.DRIVING_GAME_QUIT_MID_LEVEL);
                 // just fall out and treat as goto home
                 break;
         }

@@ -28,7 +28,7 @@ public class ChildItem : MonoBehaviour {
 	[SerializeField]
 	private SpriteText nameText;
 	[SerializeField]
-	private SpriteText text;
+	private SpriteText messageText;
 	
 	private GlobalDataModel globalDataModel;
 	
@@ -77,7 +77,7 @@ public class ChildItem : MonoBehaviour {
 
 		nameText.Text = child.Name;
 
-		if ( child.Sex == 0 ) //male
+		if ( child.Sex == (int)GlobalConstants.Characters.Male ) //male
         {
 		  
             if ( child.BodyType == 1 )
@@ -124,12 +124,12 @@ public class ChildItem : MonoBehaviour {
 		if ( child.characterType == TeenProfile.CharacterType.College )
 		{
 			collegeIcon.SetActive(true);
-			text.Text = child.Name + " went to college!";
+			messageText.Text = child.Name + " went to college!";
 		}
 		else if ( child.characterType == TeenProfile.CharacterType.Job )
 		{
 			workIcon.SetActive(true);
-			text.Text = child.Name + " went off to work!";
+			messageText.Text = child.Name + " went off to work!";
 		}
 		else if ( child.characterType == TeenProfile.CharacterType.Spouse )
 		{
@@ -146,7 +146,7 @@ public class ChildItem : MonoBehaviour {
 				firstname = user.first_name;
 			}
 			
-			text.Text = child.Name + " married your friend " + firstname + "'s child!";
+			messageText.Text = child.Name + " married your friend " + firstname + "'s child!";
 		}
 	}
 }

@@ -67,9 +67,9 @@ public class ChooseDrivingDestinationPanel : DrivingBasePanel
 	
 		bool buttonHit = false;
 
-		string buttonText = btn.name.ToLower().Replace("button", string.Empty);
+		string buttonName = btn.name.ToLower().Replace("button", string.Empty);
 		
-		switch (buttonText)
+		switch (buttonName)
 		{
 			case "supermarket":
 				OnChooseDestinationButton(DestType.SUPER_MARKET);
@@ -101,7 +101,7 @@ public class ChooseDrivingDestinationPanel : DrivingBasePanel
 	{
 		if(this._amountOfGas > 0)
 		{	
-			GATrackingSingleton.GenericEvent("drivingGameDestinationChosen");
+			GATrackingSingleton.GenericEvent(TrackingEvent.DRIVING_GAME_DESTINATION_CHOSEN);
 			UIPanelManager.instance.Dismiss();
 			drivingGameController.OnDestinationChosen(destinationType);
 		}

@@ -86,14 +86,14 @@ public class CodeRedemptionPanel : AFUIPanel {
 	protected void RedeemCode()
 	{
 
-        string itemName = codeEntryTextField.Text;
+        string code = codeEntryTextField.Text;
 
 		#region DEBUG_CODE
 		bool bypassWebCheck = false;
 		if (!bypassWebCheck)
 		{
-			Debug.Log("Redeem Code: " + itemName);
-			globalDataModel.RedeemItemCode(itemName, new RedeemItemCodeCallback(ItemRedeemedHandler));
+			Debug.Log("Redeem Code: " + code);
+			globalDataModel.RedeemItemCode(code, new RedeemItemCodeCallback(ItemRedeemedHandler));
 		}
         #endregion
 	}
@@ -106,7 +106,7 @@ public class CodeRedemptionPanel : AFUIPanel {
 		string title = string.Empty;
 		string body = string.Empty;
 	
-		if (errorVal == 0)//no error
+		if (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess)//no error
 		{
 			title = "Removed";
 			body = "\n\nYou successfully removed " + _pendingRequestItemName + ".";
@@ -123,16 +123,15 @@ public class CodeRedemptionPanel : AFUIPanel {
 		}
 	}	
 	
-	private void ItemRedeemedHandler(int errorVal, long Id)
+	private void ItemRedeemedHandler(int errorVal, long itemId)
 	{
 		string title = string.Empty;
 		string body = string.Empty;
 	
-		if (errorVal == 0)//no error
+		if (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess)//no error
 		{
-            long newId = Id;
-            HouseholdItem itemDefinition = HouseholdItemManager.getHouseholdItemByID(newId);
-            EquippedHouseholdItem item = itemDefinition != null ? EquippedHouseholdItem.CreateFromHouseholdItem(itemDefinition) : null;
+            HouseholdItem householdItem = HouseholdItemManager.getHouseholdItemByID(itemId);
+            EquippedHouseholdItem item = householdItem != null ? EquippedHouseholdItem.CreateFromHouseholdItem(householdItem) : null;
             if (item != null && item.allowPlacement)
             {
                 item.zeroCost = true;
@@ -140,24 +139,24 @@ public class CodeRedemptionPanel : AFUIPanel {
             }
             else
             {
-                PurchaseController.instance.equipItem(newId);
+                PurchaseController.instance.equipItem(itemId);
             }
-			ShowRedeemPopup(Id);
+			ShowRedeemPopup(itemId);
 			EZGUIController.DismissCodeRedemption(false);
 		}
-		else if (errorVal == 34)
+		else if (errorVal == (int)eBraveBexError.eBraveBexErrorInvalidCode)
 		{
 			title = "Oops";
 			body = "\n\nYou have entered an invalid redemption code.";
 			EZGUIController.AddPopup(title, body);
 		}
-		else if(errorVal == 19)
+		else if(errorVal == (int)eBraveBexError.eBraveBexErrorCodeAlreadyUsed)
 		{
 			title = "Sorry";
 			body = "\n\nYou have already used this code, or already have the item.";
 			EZGUIController.AddPopup(title, body);
 		}
-		else if(errorVal == 15 || errorVal == 16)
+		else if(errorVal == (int)eBraveBexError.eBraveBexErrorSessionExpired || errorVal == (int)eBraveBexError.eBraveBexErrorSessionInvalid)
 		{	
 			EZGUIController.AddPopup("Session Expired", 
 			                         "You either timed out\n" +
@@ -245,7 +244,7 @@ public class CodeRedemptionPanel : AFUIPanel {
 	{
 		if(codeEntryTextField.Text == string.Empty)
 		{
-			codeEntryTextField.Text= new string(_originalCodeEntryText.ToCharArray());
+			codeEntryTextField.Text= _originalCodeEntryText;
 		}
 	}
 	

@@ -53,9 +53,9 @@ public class DrivingBasePanel : AFUIPanel {
 			return;
 		}
 
-		string buttonText = btn.name.ToLower().Replace("button", string.Empty);
+		string buttonName = btn.name.ToLower().Replace("button", string.Empty);
 		
-		switch (buttonText)
+		switch (buttonName)
 		{
 			case "playagain":
 				OnPlayAgainButton();

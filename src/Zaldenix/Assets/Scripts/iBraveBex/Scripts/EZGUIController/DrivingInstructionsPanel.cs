@@ -35,9 +35,9 @@ public class DrivingInstructionsPanel : DrivingBasePanel
 	
 		bool buttonHit = false;
 
-		string buttonText = btn.name.ToLower().Replace("button", string.Empty);
+		string buttonName = btn.name.ToLower().Replace("button", string.Empty);
 		
-		switch (buttonText)
+		switch (buttonName)
 		{
 			case "playnow":
 				OnPlayNowButton();

@@ -50,7 +50,7 @@ public class AppraisalPausePanel : AppraisalBasePanel
                 }
             case "quit":
                 {
-                    GATrackingSingleton.GenericEvent("appraisalGameQuitMidLevel");
+                    GATrackingSingleton.GenericEvent(TrackingEvent.APPRAISAL_GAME_QUIT_MID_LEVEL);
                     break;
                 }
             default:

@@ -79,7 +79,7 @@ public class AppraisalSuccessPanel : AppraisalBasePanel
     public static void SetStats(int currentScore)
     {
         _totalScore = currentScore;
-        _coinsEarned = (int)_totalScore / 50;
+        _coinsEarned = _totalScore / 50;
         if (!AppraisalGameController.usedSkip && isOkayToPayoutReward())
         {
             GlobalDataModel gdm = GameObject.Find("Data Model/GlobalDataModel").GetComponent<GlobalDataModel>();
@@ -100,10 +100,10 @@ public class AppraisalSuccessPanel : AppraisalBasePanel
             tenThings.Sort((x, y) => x.price - y.price);
             for (int i = 0; i < 10; i++)
             {
-                GameObject _thing = GameObject.Find("vault_" + i);
-                PackedSprite _ps = _thing.GetComponent("PackedSprite") as PackedSprite;
-                _ps.PlayAnim(0);
-                _ps.SetCurFrame(50 - tenThings[i].number - 1);
+                GameObject vaultItem = GameObject.Find("vault_" + i);
+                PackedSprite sprite = vaultItem.GetComponent("PackedSprite") as PackedSprite;
+                sprite.PlayAnim(0);
+                sprite.SetCurFrame(50 - tenThings[i].number - 1);
 
                 _prices[i].Text = "$" + tenThings[i].price;
             }

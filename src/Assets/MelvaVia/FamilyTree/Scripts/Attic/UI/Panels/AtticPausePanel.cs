@@ -50,7 +50,7 @@ public class AtticPausePanel : AtticBasePanel
                 }
             case "quit":
                 {
-                    GATrackingSingleton.GenericEvent("atticGameQuitMidLevel");
+                    GATrackingSingleton.GenericEvent(TrackingEvent.ATTIC_GAME_QUIT_MID_LEVEL);
                     break;
                 }
             default:

@@ -107,10 +107,10 @@ public class AtticSuccessPanel : AtticBasePanel
             List <AtticGameController.Item_Placement> tenThings = AtticGameController.getTenThings();
             for (int i = 0; i < 10; i++)
             {
-                GameObject _thing = GameObject.Find("vault_" + i);
-                PackedSprite _ps = _thing.GetComponent("PackedSprite") as PackedSprite;
-                _ps.PlayAnim(0);
-                _ps.SetCurFrame(50 - tenThings[i].number - 1);
+                GameObject vaultItem = GameObject.Find("vault_" + i);
+                PackedSprite sprite = vaultItem.GetComponent("PackedSprite") as PackedSprite;
+                sprite.PlayAnim(0);
+                sprite.SetCurFrame(50 - tenThings[i].number - 1);
             }
         }
     }
