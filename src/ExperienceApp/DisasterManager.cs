@@ -136,13 +136,13 @@ public class DisasterManager : IDisposable
 		causeDisaster(disaster);
 	}
 	
-	private bool hasItem(long[] ownedObjects)
+	private bool hasItem(long[] itemIds)
 	{
 		bool has = false;
-		int len = ownedObjects.Length;
+		int len = itemIds.Length;
 		for (int i = 0; i < len; i++)
 		{
-			if (_houseHold.Player.OwnedItems.Contains(ownedObjects[i]))
+			if (_houseHold.Player.OwnedItems.Contains(itemIds[i]))
 			{
 				has = true;
 				break;
@@ -272,7 +272,7 @@ public class DisasterManager : IDisposable
 	private void addDisasterResultHandler(DisasterType disaster)
 	{		
 		displayDisasterDialog(disaster);
-		soundFXManager.PlaySound("bravebex_sfx_Disaster");
+		soundFXManager.PlaySound(SoundType.DISASTER);
 		_houseHold.addDisaster(disaster);
 	}
 	
@@ -315,8 +315,8 @@ public class DisasterManager : IDisposable
 		(ezguiController.disasterPopupPanel.transform.Find("PopupText").GetComponent<SpriteText>()).Text ="\n" + text;
 		
 		ezguiController.disasterPopupPanel.transform.Find("RepairButton").GetComponent<UIButton>().SetValueChangedDelegate(handleButtonClick);
-		ezguiController.disasterPopupPanel.transform.Find("ClaimButton").GetComponent<UIButton>().GetComponent<UIButton>().SetValueChangedDelegate(handleButtonClick);
-		ezguiController.disasterPopupPanel.transform.Find("IgnoreButton").GetComponent<UIButton>().GetComponent<UIButton>().SetValueChangedDelegate(handleButtonClick);
+		ezguiController.disasterPopupPanel.transform.Find("ClaimButton").GetComponent<UIButton>().SetValueChangedDelegate(handleButtonClick);
+		ezguiController.disasterPopupPanel.transform.Find("IgnoreButton").GetComponent<UIButton>().SetValueChangedDelegate(handleButtonClick);
 		ezguiController.disasterPopupPanel.BringIn();
 		
 		

@@ -57,11 +57,11 @@ public class LeaveNestPanel : AFUIPanel
                 globalDataModel.ChildGoesToCollege(_childName, null);
                 EZGUIController.AddPopup("Off to College!", "\n\n\nYou have spent 2000 coins to send\n" + _childName + " to college.", ReturnToStatsPanel);
                 globalDataModel.YourHousehold.AddToBankBalance(-2000);
-                OCTrackingSingleton.GenericEvent(new string[] { "event35" }, "", "", ";;;;event35=", 2000);
+                OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_COIN_SPENT }, "", "", TrackingEvent.OCP_COIN_SPENT_VALUE, 2000);
                 IncreaseHappiness(5);
                 childIsRemoved = true;
                 childType = 3;
-                QuestManager.instance.HandleQuestRelatedAction(13);
+                QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.childToCollege);
             }
             else
             {
@@ -74,7 +74,7 @@ public class LeaveNestPanel : AFUIPanel
             EZGUIController.AddPopup("Off to Work They Go!", "\n\n\n" + _childName + " has gotten a job\nand moved out of the house.", ReturnToStatsPanel);
             childIsRemoved = true;
             childType = 4;
-            QuestManager.instance.HandleQuestRelatedAction(14);
+            QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.childToJob);
             break;
         case "marriagebutton":
             if (globalDataModel.FBConnected)

@@ -163,6 +163,6 @@ public class HUDController : MonoBehaviour
     {
         transform.Find("GoHomeButton").GetComponent<EZScreenPlacement>().PositionOnScreen();
         transform.Find("GoHomeButton").GetComponent<UIButton>().Hide(true);
-        StartCoroutine(globalDataModel.GetComponent<GlobalDataModel>().prepareDataToReturnHome());
+        StartCoroutine(globalDataModel.prepareDataToReturnHome());
     }
 }

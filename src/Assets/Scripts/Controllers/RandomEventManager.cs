@@ -154,7 +154,7 @@ public class RandomEventManager
 			
 			GameObject coinPrefab = Resources.Load("GameItems/AFItem_Outdoor_Coin", typeof(GameObject)) as GameObject;
 
-			Cell[] cells = m_grid.GetCells(x => x.floorType == 2 && !x.walls.HasAny() && x.empty && x.i > 8 && x.i < 67 && x.j > 8 && x.j < 67);
+			Cell[] cells = m_grid.GetCells(x => x.floorType == Cell.FloorType.OUTDOOR && !x.walls.HasAny() && x.empty && x.i > 8 && x.i < 67 && x.j > 8 && x.j < 67);
 			
 			if (cells.Length > 0)
 			{
@@ -201,7 +201,7 @@ public class RandomEventManager
 		itemGameObject.transform.position = newPosition;
 		m_grid.AddObject (itemGameObject);
 
-		soundFXManager.PlaySound ("bravebex_sfx_IceCreamTruck");
+		soundFXManager.PlaySound (SoundType.ICE_CREAM_TRUCK);
 	}
 
 	private void addFlower(Timer timer)
@@ -212,7 +212,7 @@ public class RandomEventManager
 			
 			GameObject flowerPrefab = Resources.Load("GameItems/AFItem_Outdoor_Flower_" + colors[UnityEngine.Random.Range(0, 3)], typeof(GameObject)) as GameObject;
 			
-			Cell[] cells = m_grid.GetCells(x => x.floorType == 2 && !x.walls.HasAny() && x.empty && x.i > 8 && x.i < 67 && x.j > 8 && x.j < 67);
+			Cell[] cells = m_grid.GetCells(x => x.floorType == Cell.FloorType.OUTDOOR && !x.walls.HasAny() && x.empty && x.i > 8 && x.i < 67 && x.j > 8 && x.j < 67);
 			
 			if (cells.Length > 0)
 			{
@@ -268,7 +268,7 @@ public class RandomEventManager
 			
 			GameObject lemonPrefab = Resources.Load("GameItems/AFItem_Outdoor_Lemon", typeof(GameObject)) as GameObject;
 			
-			Cell[] cells = m_grid.GetCells(x => x.floorType == 2 && !x.walls.HasAny() && x.empty && x.i > treeX - 4 && x.i < treeX + 4 && x.j > treeY - 4 && x.j < treeY + 4);
+			Cell[] cells = m_grid.GetCells(x => x.floorType == Cell.FloorType.OUTDOOR && !x.walls.HasAny() && x.empty && x.i > treeX - 4 && x.i < treeX + 4 && x.j > treeY - 4 && x.j < treeY + 4);
 			
 			if (cells.Length > 0)
 			{

@@ -55,7 +55,7 @@ public class SoundFXManager : MonoBehaviour
 	public void Dance (bool isPlayer)
 	{
 		if (!playerDancing && !spouseDancing) {
-			musicSource.clip = Resources.Load ("Sounds/SFX/bravebex_sfx_Dance", typeof(AudioClip)) as AudioClip;
+			musicSource.clip = Resources.Load (SFX_PATH + SoundType.DANCE, typeof(AudioClip)) as AudioClip;
 			musicSource.Play ();
 
 		}

@@ -78,7 +78,7 @@ public class PositiveEventManager
 		do
 		{
 			int allLength = PositiveEventType.allTypes.Length;
-			int testNum = Random.Range(0, allLength);
+			int randomIndex = Random.Range(0, allLength);
 			
 			if(_testNum > -1)
 			{
@@ -91,7 +91,7 @@ public class PositiveEventManager
 			}
 			else
 			{	
-				positiveEventType = PositiveEventType.allTypes[testNum];
+				positiveEventType = PositiveEventType.allTypes[randomIndex];
 			}
 			
 			doEvent = checkRequirements(positiveEventType);
@@ -173,7 +173,7 @@ public class PositiveEventManager
 					}
 					break;
 				case "treadmill":
-					if(!globalDataModel.Player.OwnedItems.Contains(410013))
+					if(!globalDataModel.Player.OwnedItems.Contains(ItemOwnType.TREADMILL))
 					{
 						allPassed = false;
 					}
@@ -203,7 +203,7 @@ public class PositiveEventManager
 					allPassed = false;
 					break;
 				case "noDeluxeGrill":
-					if(EquipedHouseholdItemManager.instance.hasEquippedItemOfType("Grill"))
+					if(EquipedHouseholdItemManager.instance.hasEquippedItemOfType(ItemOwnType.GRILL_TYPE))
 					{
 						allPassed = false;
 					}
@@ -225,27 +225,27 @@ public class PositiveEventManager
 	private void causePositiveEvent(PositiveEventType positive)
 	{
 		bool forSpouse = false;
-		string soundToPlay = "bravebex_ui_Alert01";
+		string soundToPlay = SoundType.UI_ALERT_01;
 		
 		switch(positive.benefit)
 		{
 			case "money":
 				_houseHold.AddToBankBalance(positive.value);
-				OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", positive.value);
-				soundToPlay = "bravebex_sfx_Money";
+				OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, positive.value);
+				soundToPlay = SoundType.MONEY;
 				break;
 			case "promotion":
 				_houseHold.Player.promotePlayer();
 				_houseHold.AddToBankBalance(_houseHold.Player.Position.rate);
-				OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", _houseHold.Player.Position.rate);
-				soundToPlay = "bravebex_sfx_Money";
-				QuestManager.instance.HandleQuestRelatedAction(0, _houseHold.Player);
+				OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, _houseHold.Player.Position.rate);
+				soundToPlay = SoundType.MONEY;
+				QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.promotion, _houseHold.Player);
 				break;
 			case "spousePromotion":
 				_houseHold.Spouse.promotePlayer();
 				_houseHold.AddToBankBalance(_houseHold.Spouse.Position.rate);
-				OCTrackingSingleton.GenericEvent(new string[]{"event52"}, string.Empty, string.Empty, ";;;;event52=", _houseHold.Spouse.Position.rate);
-				soundToPlay = "bravebex_sfx_Money";
+				OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_COIN_EARNED}, string.Empty, string.Empty, TrackingEvent.OCP_COIN_EARNED_VALUE, _houseHold.Spouse.Position.rate);
+				soundToPlay = SoundType.MONEY;
 				forSpouse = true;
 				break;
 			case "food":
@@ -255,7 +255,7 @@ public class PositiveEventManager
 				_houseHold.AddVitamins(positive.value);
 				break;
 			case "deluxeGrill":
-				PurchaseController.instance.equipItem(410051);
+				PurchaseController.instance.equipItem(ItemOwnType.DELUXE_GRILL);
 				break;
 			default:
 				break;

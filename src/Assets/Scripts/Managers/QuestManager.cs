@@ -208,7 +208,7 @@ public class QuestManager : IDisposable
 		
 		foreach(KeyValuePair<string, QuestListItem> kvp in _questLookupTable)
 		{
-			itemForRendererOrder = (QuestListItem)kvp.Value;
+			itemForRendererOrder = kvp.Value;
 			if(itemForRendererOrder.Available)
 			{	
 				listRendererOrder.Add(itemForRendererOrder);
@@ -240,7 +240,7 @@ public class QuestManager : IDisposable
 		QuestListItem quest = null;
 		foreach(KeyValuePair<string, QuestListItem> kvp in _questLookupTable)
 		{
-			quest = (QuestListItem)kvp.Value;
+			quest = kvp.Value;
 			if(!(quest.Completed) && quest.Available)
 			{
 				numUnfinished++;
@@ -423,7 +423,7 @@ public class QuestManager : IDisposable
 		// of Setter: 'gotoVisitFriend'.  So, the only exception occurs my allowing the QuestAction associated wtih which is 
 		// through the VistFriend2 key QUEST_VISIT_FRIEND.  If you add additional methods here please honor the AtHome flag
 		// on the GlobalDataModel in order to prevent unintended Quest progression from occurring.
-		if(_globalDataModel.AtHome == false && questAction != 9) 
+		if(_globalDataModel.AtHome == false && questAction != eQuestActionType.visitFriend) 
 		{
 			return;
 		}
@@ -432,7 +432,7 @@ public class QuestManager : IDisposable
 		int tempCount = 0;
 		switch(questAction)
 		{
-			case 0:
+			case eQuestActionType.promotion:
 				if(!MarkQuestCompleted("FirstCareerPromotion") && !MarkQuestCompleted("MoreCareerPromotions"))
 				{
 					Character cPromote = arg as Character;
@@ -442,13 +442,13 @@ public class QuestManager : IDisposable
 						break;
 					}
 					
-					if(cPromote.CharacterType == 0 && cPromote.Position.level == 10)
+					if(cPromote.CharacterType == (int)GlobalConstants.CharacterType.Player && cPromote.Position.level == 10)
 					{
 						MarkQuestCompleted("MaxOutCareer");
 					}
 				}
 				break;
-			case 1:
+			case eQuestActionType.purchaseItem:
 				StoreItem sItemPurchased = arg as StoreItem;
 				
 				if(sItemPurchased.subcatagory == "Furniture")
@@ -467,7 +467,7 @@ public class QuestManager : IDisposable
 					MarkQuestCompleted("BuyPool");
 				}
 				break;
-			case 2:
+			case eQuestActionType.purchaseInsurance:
 				InsuranceType iPurchased = arg as InsuranceType;
 				if(iPurchased == InsuranceType.HOME_INSURANCE)
 				{
@@ -478,10 +478,10 @@ public class QuestManager : IDisposable
 					MarkQuestCompleted("BuyLifeInsurance");
 				}
 				break;
-			case 3:
+			case eQuestActionType.clean:
 				HouseholdItemDefinition hItemClicked = arg as HouseholdItemDefinition;
 				
-				if(hItemClicked.clickAction == "sweep")
+				if(hItemClicked.clickAction == eActionType.SWEEP)
 				{
 					quest = _questLookupTable["CleanHouse2"];
 					tempCount = ItemStateManager.instance.GetItemState(quest.Id.ToString());
@@ -492,7 +492,7 @@ public class QuestManager : IDisposable
 						MarkQuestCompleted("CleanHouse2");
 					}
 				}
-				else if(hItemClicked.clickAction == "rake")
+				else if(hItemClicked.clickAction == eActionType.RAKE)
 				{
 					quest = _questLookupTable["RakeLeaves2"];
 					tempCount = ItemStateManager.instance.GetItemState(quest.Id.ToString());
@@ -504,13 +504,13 @@ public class QuestManager : IDisposable
 					}
 				}
 				break;
-			case 4:
+			case eQuestActionType.marriage:
 				MarkQuestCompleted("GetSpouse");
 				break;
-			case 5:
+			case eQuestActionType.child:
 				MarkQuestCompleted("GetKid");
 				break;
-			case 7:
+			case eQuestActionType.happiness:
 				int happinesslevel = (int)(float)arg;
 				if(happinesslevel >= 85)
 				{
@@ -525,10 +525,10 @@ public class QuestManager : IDisposable
 					MarkQuestCompleted("HappinessNinetyFive");
 				}
 				break;
-			case 9:
+			case eQuestActionType.visitFriend:
 				MarkQuestCompleted("VisitFriend2");
 				break;
-			case 11:
+			case eQuestActionType.exercise:
 				quest = _questLookupTable["DailyFitness"];
 				tempCount = IncrementDailyCount(quest);
 				if(tempCount >= Convert.ToInt32(quest.EventValue))
@@ -536,16 +536,16 @@ public class QuestManager : IDisposable
 					MarkQuestCompleted("DailyFitness");
 				}
 				break;
-			case 13:
+			case eQuestActionType.childToCollege:
 				MarkQuestCompleted("ChildGraduates");
 				break;
-			case 14:
+			case eQuestActionType.childToJob:
 				MarkQuestCompleted("ChildHired");
 				break;
-			case 15:
+			case eQuestActionType.purchaseNewHouse:
 				MarkQuestCompleted("Remodel");
 				break;
-			case 16:
+			case eQuestActionType.eatMeal:
 				quest = _questLookupTable["RegularMeals"];
 				tempCount = IncrementDailyCount(quest);
 				if(tempCount >= Convert.ToInt32(quest.EventValue))
@@ -553,7 +553,7 @@ public class QuestManager : IDisposable
 					MarkQuestCompleted("RegularMeals");
 				}
 				break;
-			case 17:
+			case eQuestActionType.playMinigame:
 				MarkQuestCompleted("PlayAtticGame");
 				break;
 		}
@@ -620,7 +620,7 @@ public class QuestManager : IDisposable
 	
 	private void QuestCompleteResultHandler(int errorVal, QuestListItem quest)
 	{
-		if(errorVal == 0)
+		if(errorVal == (int)eBraveBexError.eBraveBexErrorSuccess)
 		{
 			_globalDataModel.You.OwnedItems.Add(quest.Id);
 
@@ -638,7 +638,7 @@ public class QuestManager : IDisposable
 				
 				if(_soundManager != null)
 				{
-					_soundManager.PlaySound("bravebex_ui_Alert02");
+					_soundManager.PlaySound(SoundType.UI_ALERT_02);
 				}
 				else
 				{

@@ -135,8 +135,7 @@ public class TimedAction
 	
 	public string detailedString {
 		get {
-			string timeString = "timeBeforeNextUse: " + timeBeforeNextUse + "\nusesSinceLastUpdate: " + usesSinceLastUpdate + "\ntimeSinceLastUse: " + timeSinceLastUse;
-			return timeString;
+			return "timeBeforeNextUse: " + timeBeforeNextUse + "\nusesSinceLastUpdate: " + usesSinceLastUpdate + "\ntimeSinceLastUse: " + timeSinceLastUse;
 		}
 	}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using BrinoVia.WebServices.Enums;
 using BrinoVia.WebServices.ReturnObjects.Structs;
 
 public class TimedActionManager
@@ -184,7 +185,7 @@ public class TimedActionManager
 
 	private void PostResult (int errorVal)
 	{
-		if (errorVal != 0) {
+		if (errorVal != (int)eBraveBexError.eBraveBexErrorSuccess) {
 			Debug.Log ("PostTimedActionData failed: " + errorVal);
 		}
 	}

@@ -148,7 +148,7 @@ public class FriendsPanel : AFUIPanel
 			fbConnector.facebookFriendsAllowed += OnFacebookFriendsAllowed;
 			fbConnector.facebookDataReady += OnFacebookDataReady;
 			
-            if (fbConnector.FacebookAvailable && fbConnector.Connected && fbConnector.FriendsShared == 1 &&
+            if (fbConnector.FacebookAvailable && fbConnector.Connected && fbConnector.FriendsShared == eFacebookPermission.granted &&
                 fbConnector.DataReady)
             {
                 OnFacebookDataReady();
@@ -167,7 +167,7 @@ public class FriendsPanel : AFUIPanel
             }
             else
             {
-                if (fbConnector.FriendsShared != 1)   //If we do not yet have facebook permission to get friends we should ask
+                if (fbConnector.FriendsShared != eFacebookPermission.granted)   //If we do not yet have facebook permission to get friends we should ask
                 {
                     AddRequestFriendPermissionPopup();
                 }
@@ -347,14 +347,14 @@ public class FriendsPanel : AFUIPanel
 			
             successfullConnection = true;
         }
-        else if (errorVal == 17)
+        else if (errorVal == (int)BrinoVia.WebServices.Enums.eBraveBexError.eBraveBexErrorFacebookIDInUse)
         {
             //That FB account is already connected to a different iBraveBex account!
             title = "Sorry";
             msg = "\n\nAnother account has already connected \nusing this facebook account." +
                 "\nMake sure you are logged in to the facebook account you want to use, then restart the game.";
         }
-        else if (errorVal == 5)//Tried to connect a different FB account to an iamfam account that's already connected to FB!
+        else if (errorVal == (int)BrinoVia.WebServices.Enums.eBraveBexError.eBraveBexErrorFacebookAccountMismatch)//Tried to connect a different FB account to an iamfam account that's already connected to FB!
         {
             title = "Sorry";
             msg = "\n\nSomehow you tried to connect a different facebook account to an account that is already connected.  This is not allowed." +
@@ -374,7 +374,7 @@ public class FriendsPanel : AFUIPanel
 			                         new BraveBexUtils.Action(ConfirmCreation));
 			
 			//we only want to dismiss if we don't have to request here:
-			if (fbConnector.FriendsShared != 1)
+			if (fbConnector.FriendsShared != eFacebookPermission.granted)
 			{
 				UIPanelManager.instance.Dismiss();
 			}
@@ -399,7 +399,7 @@ public class FriendsPanel : AFUIPanel
     {
 		if (fbConnector.DataReady)
 			UpdateFriendBoxes();
-		else if (fbConnector.FriendsShared != 1)
+		else if (fbConnector.FriendsShared != eFacebookPermission.granted)
 			AddRequestFriendPermissionPopup();
     }
 
@@ -442,7 +442,7 @@ public class FriendsPanel : AFUIPanel
                 for (int i = 0; i < globalDataModel.fbFriends.Count; i++)
                 {
                     FBFriendBox fBFriendBox = (FBFriendBox)friendList.GetItem(i);
-                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i] as BraveBexFacebookUser;
+                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i];
 
                     bool shouldHide = true;
 
@@ -488,7 +488,7 @@ public class FriendsPanel : AFUIPanel
                     FBFriendBox fBFriendBox = (FBFriendBox)friendList.GetItem(i);
                     fBFriendBox.UpdateData();
                     fBFriendBox.UpdateRank(i+1);//Update rank after the sort
-                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i] as BraveBexFacebookUser;
+                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i];
 
 
                     bool shouldHide = true;
@@ -514,7 +514,7 @@ public class FriendsPanel : AFUIPanel
 				
                 for (int i = 0; i < globalDataModel.fbFriends.Count; i++)
                 {
-                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i] as BraveBexFacebookUser;
+                    BraveBexFacebookUser friedData = globalDataModel.fbFriends[i];
 
 
                     FBFriendBox fBFriendBox = (FBFriendBox)friendList.CreateItem(_facebookFriendsBoxPrefab);
@@ -579,8 +579,8 @@ public class FriendsPanel : AFUIPanel
     private void StartVisitingFriend(BraveBexFacebookUser i_friendData)
     {
         globalDataModel.prepareDataToVisitFriend(i_friendData.uid, new BasicDataServiceCallback(globalDataModel.LoadFriend));
-        GATrackingSingleton.GenericEvent("default", "friendVisit");
-		OCTrackingSingleton.GenericEvent(new string [] {"event8"}, "iBraveBex:Visit Friend", "", "", float.NaN);
+        GATrackingSingleton.GenericEvent("default", TrackingEvent.FRIEND_VISIT);
+		OCTrackingSingleton.GenericEvent(new string [] {TrackingEvent.OCE_GAME_ACTION}, TrackingEvent.OCGA_VISIT_FRIEND, "", "", float.NaN);
         
 		UIPanelManager.instance.Dismiss();
     }
@@ -707,8 +707,8 @@ public class FriendsPanel : AFUIPanel
 
     protected void InviteFriends()
     {
-        GATrackingSingleton.GenericEvent("clickInviteFBFriend");
-		OCTrackingSingleton.GenericEvent(new string[]{"event11"}, OCTrackingSingleton.EVENT_PRIME_65_INVITE_FRIENDS, "", "", float.NaN);
+        GATrackingSingleton.GenericEvent(TrackingEvent.CLICK_INVITE_FBFRIEND);
+		OCTrackingSingleton.GenericEvent(new string[]{TrackingEvent.OCE_INVITE_FRIEND_PRESSED}, OCTrackingSingleton.EVENT_PRIME_65_INVITE_FRIENDS, "", "", float.NaN);
 
         fbConnector.MakeFriendRequest(FRIENDS_INVITATION, InviteFriendsFallback);
     }

@@ -153,7 +153,7 @@ public class SettingsPanel : AFUIPanel
 		//Launch bravebex.com in a native web browser
 		
 		//Google analytics below
-		GATrackingSingleton.GenericEvent("clickToBravebexCom");
+		GATrackingSingleton.GenericEvent(TrackingEvent.CLICK_TO_BRAVEBEX_COM);
 		
 		Application.OpenURL("http://www.bravebex.com");
 	}

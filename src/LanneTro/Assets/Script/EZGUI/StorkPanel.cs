@@ -121,7 +121,7 @@ public class StorkPanel : AFUIPanel
 					if(globalDataModel.houseHold.NumKids < 4)
 					{
 						if(_soundManager != null)
-							_soundManager.PlaySound("bravebex_ui_Alert02");
+							_soundManager.PlaySound(SoundType.UI_ALERT_02);
 						
 						EZGUIController.AddPopup("Congratulations!", "You have a new child.\nCongratulations!");
 						Character newBaby = CreateRandomChild();
@@ -135,14 +135,14 @@ public class StorkPanel : AFUIPanel
 						//move the baby to it's bedroom
 						newBaby.objPlayer.transform.parent.position = XMLData.GetAllObjectsWithIdString("ChildStartReference" + globalDataModel.houseHold.NumKids)[0].Coordinates;
 						
-						QuestManager.instance.HandleQuestRelatedAction(5);
+						QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.child);
 						
 						//Google analytics below
-						GATrackingSingleton.GenericEvent("childAdopted");
+						GATrackingSingleton.GenericEvent(TrackingEvent.CHILD_ADOPTED);
 						
 						//Omniture tracking
-						OCTrackingSingleton.GenericEvent(new string[] { "event8" }, 
-                                     "iBraveBex:Adoption",
+						OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_GAME_ACTION }, 
+                                     TrackingEvent.OCGA_ADOPTION,
                                      string.Empty, string.Empty, float.NaN);
 						
 						
@@ -184,7 +184,7 @@ public class StorkPanel : AFUIPanel
 		if(globalDataModel.houseHold.NumKids < 4)
 		{
 			if(_soundManager != null)
-				_soundManager.PlaySound("bravebex_ui_Alert02");
+				_soundManager.PlaySound(SoundType.UI_ALERT_02);
 			
 			EZGUIController.AddPopup("Congratulations!", "You have a new child.\nCongratulations!");
 			Character newBaby = CreateRandomChild();
@@ -198,14 +198,14 @@ public class StorkPanel : AFUIPanel
 			//move the baby to it's bedroom
 			newBaby.objPlayer.transform.parent.position = XMLData.GetAllObjectsWithIdString("ChildStartReference" + globalDataModel.houseHold.NumKids)[0].Coordinates;
 			
-			QuestManager.instance.HandleQuestRelatedAction(5);
+			QuestManager.instance.HandleQuestRelatedAction(eQuestActionType.child);
 			
 			//Google analytics below
-			GATrackingSingleton.GenericEvent("childAdopted");
+			GATrackingSingleton.GenericEvent(TrackingEvent.CHILD_ADOPTED);
 			
 			//Omniture tracking
-			OCTrackingSingleton.GenericEvent(new string[] { "event8" }, 
-                                     "iBraveBex:Adoption",
+			OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_GAME_ACTION }, 
+                                     TrackingEvent.OCGA_ADOPTION,
                                      string.Empty, string.Empty, float.NaN);
 		}	
 	}

@@ -203,7 +203,7 @@ public class SendGiftPanel : AFUIPanel
 		foreach (GiftItem item in catalog)
 	    {
 			// first get the rarity 1 ones...
-			if (item.rarity == 1)
+			if (item.rarity == eItemRarity.always)
 			{
 				giftList.Add(item);
 			}
@@ -219,15 +219,15 @@ public class SendGiftPanel : AFUIPanel
 			
 			foreach (GiftItem item in catalog)
 			{
-				if (item.rarity == 1 || item.rarity == 0) continue;
+				if (item.rarity == eItemRarity.always || item.rarity == eItemRarity.never) continue;
 				
 				scratch = UnityEngine.Random.value;
 				
-				if (item.rarity == 2)				
+				if (item.rarity == eItemRarity.common)				
 					giftList.Add(item);
-				else if (item.rarity == 3 && scratch < .4)
+				else if (item.rarity == eItemRarity.uncommon && scratch < .4)
 					giftList.Add(item);
-				else if (item.rarity == 4 && scratch < .2)
+				else if (item.rarity == eItemRarity.rare && scratch < .2)
 					giftList.Add(item);
 				// make sure we leave early if we don't need more.
 				if (giftList.Count >= numToSelect)
@@ -303,7 +303,7 @@ public class SendGiftPanel : AFUIPanel
 
 	protected void GiftSentHandler(int errorVal)
 	{
-		if (errorVal == 0)
+		if (errorVal == (int)eBraveBexError.eBraveBexErrorSuccess)
 		{
 			// succeeded, report it.
 			SendGiftListItem sendGiftListItem = _giftList.SelectedItem as SendGiftListItem;
@@ -311,15 +311,15 @@ public class SendGiftPanel : AFUIPanel
 
 			// do a popup.
 			EZGUIController.AddPopup("Send a Gift", "Your gift has been sent.");
-			GATrackingSingleton.GenericEvent("facebookGiftSent");
-			OCTrackingSingleton.GenericEvent(new string[] { "event35", "event8" }, "iBraveBex:Gift Sent", string.Empty, ";;;;event35=", sendGiftListItem.GiftPrice);
+			GATrackingSingleton.GenericEvent(TrackingEvent.FACEBOOK_GIFT_SENT);
+			OCTrackingSingleton.GenericEvent(new string[] { TrackingEvent.OCE_COIN_SPENT, TrackingEvent.OCE_GAME_ACTION }, TrackingEvent.OCGA_GIFT_SENT, string.Empty, TrackingEvent.OCP_COIN_SPENT_VALUE, sendGiftListItem.GiftPrice);
 
 			// send it back to the quest manager to handle gift quests.
 			QuestManager.instance.HandleQuestRelatedAction((int)QuestManager.QuestRelatedActions.SendGift);
 
 			// GA tracking for Gardening
 			if (GardenPlotManager.Instance.IsStoreItemAGarden(sendGiftListItem.GetStoreItem()))
-				GATrackingSingleton.GenericEvent("gardeningSendSeed");
+				GATrackingSingleton.GenericEvent(TrackingEvent.GARDENING_SEND_SEED);
 			// and send the request.
 			if (_fbConnector != null)
 			{

@@ -45,8 +45,8 @@ public class InboxListItem : UIListItem
 
         //Copy All but the last token
         List<string> tokenList = new List<string>();
-        foreach (string i in _dataTokens)
-            tokenList.Add(i);
+        foreach (string token in _dataTokens)
+            tokenList.Add(token);
 
         tokenList.RemoveAt(tokenList.Count-1);
         _dataTokens = tokenList.ToArray();

@@ -60,7 +60,7 @@ public class DebugConsoleScript : MonoBehaviour
                 {
                     if (val.ToString().ToLower().Equals(level.ToLower()))
                     {
-                        Logger._level = Logger.levelToInt[(Logger.Level)(int)val];
+                        Logger._level = Logger.levelToInt[(Logger.Level)val];
                         return "log level set!";
                     }
                 }

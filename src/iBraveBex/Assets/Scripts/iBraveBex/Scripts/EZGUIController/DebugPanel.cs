@@ -23,14 +23,14 @@ public class DebugPanel : AFUIPanel
 		
 		if (_version != null)
 		{
-			string intVersion = Convert.ToString(15120200L);
+			string version = Convert.ToString(GlobalDataModel.BUILD_VERSION);
 			//should be eight digits
-			if(intVersion.Length == 8)
+			if(version.Length == 8)
 			{
-				intVersion = intVersion.Insert(6,".");
-				intVersion = intVersion.Insert(4,".");
-				intVersion = intVersion.Insert(2,".");
-				_version.Text = "v" + intVersion;
+				version = version.Insert(6,".");
+				version = version.Insert(4,".");
+				version = version.Insert(2,".");
+				_version.Text = "v" + version;
 			}
 			else
 			{
